@@ -663,7 +663,7 @@ namespace Guest
                     }
                     if (currEmail != vEmail)
                     {
-                        bool edit = ocGuest.CheckEmailOtherUsr(vEmail, vGuestId);
+                        bool edit = ocGuest.CheckEmailOtherUser(vEmail, vGuestId);
                         if (!edit)
                         {
                             if (ocGuest.ErrorFlag)
@@ -706,7 +706,7 @@ namespace Guest
                 }
                 if ((vGuestType == 3) || (vGuestType == 4))
                 {
-                    bool status = ocGuest.UpdateNonUserDetails(vGuestId, vFirstName, vLastName, vDialingCode, vPhoneNo, vUpdatedBy, vAdultStatus);
+                    bool status = ocGuest.UpdateNonUserDetails(vGuestId, vFirstName, vLastName, vDialingCode, vPhoneNo, vUpdatedBy, DateTime.Now, vAdultStatus);
                     if (!status)
                     {
                         if (ocGuest.ErrorFlag)
@@ -878,7 +878,7 @@ namespace Guest
                 {
                     if ((vGuestType == 3) || (vGuestType == 4))
                     {
-                        bool updateusrmail = ocGuest.UpdateUserNonEmail(vGuestId, vEmail);
+                        bool updateusrmail = ocGuest.UpdateNonUserEmail(vGuestId, vEmail);
                         if (!updateusrmail)
                         {
                             throw new Exception(ocGuest.ErrorLog);
@@ -938,6 +938,30 @@ namespace Guest
                 dictresult.Add("success", "0");
                 dictresult.Add("data", cErrorLog);
                 return giveJson(dictresult);
+            }
+        }
+        #endregion
+
+        #region "Mail"
+        // Sends a mail (HTML body) through the SMTP server of App.config; true when sent.
+        public bool MailAllotOcc(string vTo, string vSubject, string vBody)
+        {
+            try
+            {
+                ClearErrors();
+                System.Net.Mail.MailMessage oMail = new System.Net.Mail.MailMessage(System.Configuration.ConfigurationManager.AppSettings["MailFrom"], vTo, vSubject, vBody);
+                oMail.IsBodyHtml = true;
+                System.Net.Mail.SmtpClient oSmtp = new System.Net.Mail.SmtpClient(System.Configuration.ConfigurationManager.AppSettings["SmtpHost"],
+                    Convert.ToInt32(System.Configuration.ConfigurationManager.AppSettings["SmtpPort"]));
+                oSmtp.Send(oMail);
+                return true;
+            }
+            catch (Exception ex)
+            {
+                cErrorFlag = true;
+                cErrorLog = "MailAllotOcc :" + ex.Message;
+                objErr.GetErrorMessage(cErrorLog, "Wedding");
+                return false;
             }
         }
         #endregion

@@ -448,6 +448,46 @@ namespace Guest
             }
         }
 
+        public DataTable GetGuestGroup(int vUserId, int vEventId)
+        {
+            SqlConnection CONN = null;
+
+            try
+            {
+                ClearErrors();
+                DataTable GGroupList = new DataTable();
+                GGroupList.Columns.Add("GroupName");//0
+                GGroupList.Columns.Add("CreatedBy");//1
+
+                String cStoredProcedure = "spGetGuestGroupByUser";
+                SqlParameter[] osqlParameter = new SqlParameter[2];
+                osqlParameter[0] = new SqlParameter("@UserId", SqlDbType.BigInt);
+                osqlParameter[0].Value = vUserId;
+                osqlParameter[1] = new SqlParameter("@EventId", SqlDbType.BigInt);
+                osqlParameter[1].Value = vEventId;
+                CONN = ocSql.OpenDatabaseConnection();
+                SqlDataReader pResult = ocSql.ExecuteReader(CONN, CommandType.StoredProcedure, cStoredProcedure, osqlParameter);
+                while (pResult.Read())
+                {
+                    GGroupList.Rows.Add(pResult["Group_Name"], pResult["CreatedBy"]);
+                }
+
+                pResult.Close();
+
+                return GGroupList;
+            }
+            catch (Exception ex)
+            {
+                cErrorFlag = true;
+                cErrorLog = "DB_GetGuestGroup :" + ex.Message;
+                return null;
+            }
+            finally
+            {
+                ocSql.CloseDatabaseConncetion(CONN);
+            }
+        }
+
         public DataTable GetRoleMaster()
         {
             SqlConnection CONN = null;
@@ -603,13 +643,13 @@ namespace Guest
             }
         }
 
-        public Boolean UpdateGuestDetails(int vUserId, String vFirstName, String vLastName, String vAddress, int vGender, int vInvitationStatus, int vUpdatedBy, DateTime vUpdatedOn, DateTime vDOB, int vAdultStatus)
+        public Boolean UpdateGuestDetails(int vUserId, String vFirstName, String vLastName, String vAddress, int vGender, int vInvitationStatus, int vUpdatedBy, DateTime vDOB, int vCompCount, int vAdultStatus, int vEventId)
         {
             try
             {
                 ClearErrors();
                 String cStoredProcedure = "spUpdateGuestDetails";
-                SqlParameter[] osqlParameter = new SqlParameter[10];
+                SqlParameter[] osqlParameter = new SqlParameter[12];
                 osqlParameter[0] = new SqlParameter("@UserId", SqlDbType.BigInt);
                 osqlParameter[0].Value = vUserId;
                 osqlParameter[1] = new SqlParameter("@FirstName", SqlDbType.NVarChar, 100);
@@ -627,9 +667,13 @@ namespace Guest
                 osqlParameter[7] = new SqlParameter("@UpdatedBy", SqlDbType.BigInt);
                 osqlParameter[7].Value = vUpdatedBy;
                 osqlParameter[8] = new SqlParameter("@UpdatedOn", SqlDbType.DateTime);
-                osqlParameter[8].Value = vUpdatedOn.ToString("yyyy-MM-dd HH:mm:ss");
+                osqlParameter[8].Value = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
                 osqlParameter[9] = new SqlParameter("@AdultStatus", SqlDbType.Int);
                 osqlParameter[9].Value = vAdultStatus;
+                osqlParameter[10] = new SqlParameter("@CompCount", SqlDbType.Int);
+                osqlParameter[10].Value = vCompCount;
+                osqlParameter[11] = new SqlParameter("@EventId", SqlDbType.BigInt);
+                osqlParameter[11].Value = vEventId;
                 ocSql.ExecuteNonQuery(ocSql.connString(), CommandType.StoredProcedure, cStoredProcedure, osqlParameter);
                 return true;
             }

@@ -19,7 +19,7 @@ namespace Guest
         #region "Declarations"
         ErrorHandlerClass objErr = new ErrorHandlerClass();
         clsComman ocComm = new clsComman();
-        Guest ocGuest;
+        GuestDBHelper ocGuest;
         BudgetMgntXML ocBudget;
         #endregion
 
@@ -62,7 +62,7 @@ namespace Guest
         #region "Contructor"
         public GuestXML()
         {
-            ocGuest = new Guest();
+            ocGuest = new GuestDBHelper();
             ocBudget = new BudgetMgntXML();
         }
         #endregion

@@ -156,9 +156,9 @@ namespace Guest
                     }
                     
                     DateTime Credate = new DateTime(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day, DateTime.Now.Hour, DateTime.Now.Minute, DateTime.Now.Second);
-                    string vPassword = ocGuest.CreateRandomPassword(6);
-                    string vFiPass = ocGuest.CreateHash(vPassword);
-                    string vOTP = ocGuest.CreateRandomOTP(6);
+                    string vPassword = ocGuestWeb.CreateRandomPassword(6);
+                    string vFiPass = ocGuestWeb.CreateHash(vPassword);
+                    string vOTP = ocGuestWeb.CreateRandomOTP(6);
 
                     bool StoreUserFlg = false;
 

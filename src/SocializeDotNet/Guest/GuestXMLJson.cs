@@ -209,9 +209,9 @@ namespace Guest
                 if (pStatus == true)
                 {
                     DateTime dDateAdded = new DateTime(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day, DateTime.Now.Hour, DateTime.Now.Minute, DateTime.Now.Second);
-                    String iPassword = ocGuest.CreateRandomPassword(6);
-                    String sPasswordHash = ocGuest.CreateHash(iPassword);
-                    String sOTP = ocGuest.CreateRandomOTP(6);
+                    String iPassword = ocGuestWeb.CreateRandomPassword(6);
+                    String sPasswordHash = ocGuestWeb.CreateHash(iPassword);
+                    String sOTP = ocGuestWeb.CreateRandomOTP(6);
                     bool pNumberExist = false;
                     if (vGuestTypeId == 2 || vGuestTypeId == 3)
                     {

@@ -2,7 +2,6 @@ using System;
 using ErrorHandler;
 using Core;
 using System.Xml;
-using Core.Util;
 using System.Data;
 using System.Linq;
 

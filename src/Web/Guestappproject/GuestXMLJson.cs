@@ -534,7 +534,7 @@ namespace Guest
                     throw (new Exception(ocGuest.ErrorLog));
                 }
 
-                DataTable dtGroup = ocGuest.GetGroupMaster();
+                DataTable dtGroup = ocGuest.GetGuestGroup();
                 if (dtGroup == null)
                 {
                     throw (new Exception(ocGuest.ErrorLog));

@@ -12,12 +12,12 @@ using Event;
 
 namespace Guest
 {
-	public class GuestXMLWeb
+	public partial class GuestXMLWeb
 	{
 		private Boolean cErrorFlag;
 		private String cErrorLog;
 
-        private Guest ocGuest;
+        private GuestDBHelper ocGuest;
         private GuestWeb ocGuestWeb;        
         private EventMgnt ocEvent;      
         private BudgetMgntXML ocBudget;
@@ -44,7 +44,7 @@ namespace Guest
 
         public GuestXMLWeb()
         {
-            ocGuest = new Guest();
+            ocGuest = new GuestDBHelper();
             ocGuestWeb = new GuestWeb();
             ocBudget = new BudgetMgntXML();
             ocEvent = new EventMgnt();   
@@ -153,7 +153,7 @@ namespace Guest
                     }
 
                 }
-                dt = ocGuest.GetGroupMaster();
+                dt = ocGuest.GetGuestGroup();
                 if (dt == null)
                 {
                     throw new Exception(ocGuest.ErrorLog);

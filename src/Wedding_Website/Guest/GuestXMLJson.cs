@@ -737,5 +737,52 @@ namespace Guest
             }
         }
 
+
+        // Builds the JSON body that SendNotification reads: the message of vJsonText with the event's details.
+        public string JsonForSendNotification(int vEventId, string vJsonText, int vUserId, string vModule, int vOccId)
+        {
+            try
+            {
+                ClearErrors();
+                Jayrock.Json.JsonObject obj = Jayrock.Json.Conversion.JsonConvert.Import<Jayrock.Json.JsonObject>(vJsonText);
+                DataTable dtEvent = ocGuest.GetEventInfoByEventId(vEventId);
+                if (dtEvent == null)
+                {
+                    throw new Exception(ocGuest.ErrorLog);
+                }
+                DataTable dtCurrency = ocGuest.GetCurrCodeSymbol(vEventId);
+                if (dtCurrency == null)
+                {
+                    throw new Exception(ocGuest.ErrorLog);
+                }
+                Dictionary<string, string> dict = new Dictionary<string, string>();
+                dict.Add("Message", Convert.ToString(obj["Message"]));
+                dict.Add("EventId", Convert.ToString(vEventId));
+                dict.Add("Module", vModule);
+                dict.Add("UserId", Convert.ToString(vUserId));
+                dict.Add("RoleId", Convert.ToString(ocGuest.GetUserEventRole(vUserId, vEventId)));
+                dict.Add("OccId", Convert.ToString(vOccId));
+                dict.Add("OccName", vOccId == 0 ? "" : ocGuest.GetOccName(vOccId));
+                foreach (DataRow dr in dtEvent.Rows)
+                {
+                    dict.Add("EventName", Convert.ToString(dr["EventName"]));
+                    dict.Add("EventDate", Convert.ToString(dr["EventDate"]));
+                    dict.Add("ImageUrl", Convert.ToString(dr["EventImage"]));
+                }
+                foreach (DataRow dr in dtCurrency.Rows)
+                {
+                    dict.Add("CurrencyCode", Convert.ToString(dr["CurrencyCode"]));
+                    dict.Add("Symbol", Convert.ToString(dr["CurSymbol"]));
+                }
+                return giveJson(dict);
+            }
+            catch (Exception ex)
+            {
+                cErrorFlag = true;
+                cErrorLog = "JsonForSendNotification :" + ex.Message;
+                objErr.GetErrorMessage(cErrorLog + " Event Id :" + vEventId, "Wedding");
+                return null;
+            }
+        }
     }
 }

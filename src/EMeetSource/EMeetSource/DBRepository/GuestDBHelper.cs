@@ -1,7 +1,6 @@
 using Core;
 using System;
 using System.Data.SqlClient;
-using ErrorNameSpace;
 using System.Data;
 
 namespace Guest

@@ -67,7 +67,7 @@ namespace Guest
                 ClearErrors();
                 if (vEmail != string.Empty)
                 {
-                    DataTable dgUser = ocGuest.CheckEmailExits_New(vEmail);
+                    DataTable dgUser = ocGuest.CheckEmailexitsForOccgstNonUser(vEmail);
                     if (dgUser == null)
                     {
                         if (ocGuest.ErrorFlag == true)
@@ -130,7 +130,7 @@ namespace Guest
                 }
                 else
                 {
-                    dtGDetails = ocGuest.CkeckMobileNumbWithDCodeExits(vContactNo, vDialingCode);
+                    dtGDetails = ocGuest.CheckMobileNumberWithDCode_New(vContactNo, vDialingCode);
                     if (dtGDetails == null)
                     {
                         throw new Exception(ocGuest.ErrorLog);
@@ -427,7 +427,7 @@ namespace Guest
                 }
                 if (vOccId != 0)
                 {
-                    bool ret = ocGuest.DeleteGuestDetails(vGuestId, vOccId, vCompOccId, vLUserId, vCurrentTimeHog);
+                    bool ret = ocGuest.DeleteGuest(vGuestId, vOccId, vCompOccId, vLUserId, vCurrentTimeHog);
                     if (!ret)
                     {
                         if (ocGuest.ErrorFlag == true)

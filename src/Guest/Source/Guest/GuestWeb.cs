@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
-using ErrorHandlerNameSpace;
 using System.Xml;
 using System.Xml.XPath;
 

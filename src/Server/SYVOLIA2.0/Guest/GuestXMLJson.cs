@@ -153,15 +153,15 @@ namespace Guest
             {
                 ClearErrors();
 
-                int OutVal = ocGuest.StoreGuestData(vFirstName, vLastName, vAddress, vContactNo, vEmail, vGender, vMenu, vGroup,
-                                                     vRole, vCreatedBy, vAccountId, vGuestTypeId, vParentId, vDOB, vEventIds, vCompCount, vAdultStatus, vDialingCode);
+                int OutVal = ocGuestWeb.StoreGuestData(vFirstName, vLastName, vAddress, vContactNo, vEmail, vGender, vMenu, vGroup,
+                                                     vRole, vCreatedBy, vAccountId, vGuestTypeId, vParentId, vDOB, vEventIds, vCompCount, vAdultStatus, vDialingCode, "", "", "");
 
                 if (OutVal == 0)
                 {
 
-                    if (ocGuest.ErrorFlag)
+                    if (ocGuestWeb.ErrorFlag)
                     {
-                        throw (new System.Exception(ocGuest.ErrorLog));
+                        throw (new System.Exception(ocGuestWeb.ErrorLog));
                     }
                     else
                     {
@@ -169,7 +169,7 @@ namespace Guest
                         Dictionary<string, string> JsonData = new Dictionary<string, string>();
 
                         JsonData.Add("success", "0");
-                        JsonData.Add("data", ocGuest.ErrorLog);
+                        JsonData.Add("data", ocGuestWeb.ErrorLog);
 
                         return giveJson(JsonData);
                     }
@@ -649,7 +649,7 @@ namespace Guest
             {
                 ClearErrors();
 
-                DataTable dtGuest = ocGuest.GetEvGuestDetailsById(vUserId, vEventId);
+                DataTable dtGuest = ocGuest.GetEVGuestDetailsById(vUserId, vEventId);
 
                 if (dtGuest == null)
                 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Data;
-using Wedding_code;
 using ErrorHandler;
 
 namespace Guest

@@ -92,7 +92,7 @@ namespace Guest
                     oAllocatedGuest.Columns.Add("UserId", typeof(int));
                     oAllocatedGuest.Columns.Add("AdultStatus", typeof(int));
 
-                    DataTable dtAllocGuest = ocGuest.GetChairAllocatUserUserWise_New(vOccId, vEventId, vEUserId);
+                    DataTable dtAllocGuest = ocGuest.GetChairAllocatUserUserWise__New(vOccId, vEventId, vEUserId);
 
                     if (dtAllocGuest == null)
                         throw new Exception(ocGuest.ErrorLog);

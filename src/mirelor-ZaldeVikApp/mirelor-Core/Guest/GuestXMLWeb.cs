@@ -291,7 +291,7 @@ namespace Guest
                 }
 
                 #region Adult Existance liquor status, Group Name and Grouped by User
-                int nUserStatus = ocGuest.GetUserStatus(vUserId);
+                int nUserStatus = ocGuest.GetUserAdultStatus_New(vUserId, vEventId);
                 if (nUserStatus == 0)
                 {
                     if (ocGuest.ErrorFlag)

@@ -295,7 +295,7 @@ namespace Guest
                 int vFlag = 3; ClearErrors();
                 if (vEmail != string.Empty) 
                 {
-                    DataTable dtLUserEmail = ocGuest.CheckEmailExits_New(vEmail);
+                    DataTable dtLUserEmail = ocGuest.CheckEmailexitsForOccgstNonUser(vEmail);
                     if (dtLUserEmail == null)
                     {
                         throw new Exception(ocGuest.ErrorLog);
@@ -385,7 +385,7 @@ namespace Guest
                     }
                     else
                     {
-                        dtUser = ocGuest.CkeckMobileNumbWithDCodeExits(vContactNo, vDialingCode);
+                        dtUser = ocGuest.CheckMobileNumberWithDCode_New(vContactNo, vDialingCode);
                         if (dtUser == null)
                         {
                             throw new Exception(ocGuest.ErrorLog);

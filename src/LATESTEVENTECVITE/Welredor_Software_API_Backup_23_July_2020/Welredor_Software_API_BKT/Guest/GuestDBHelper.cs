@@ -7,13 +7,13 @@ namespace Guest
 {
     public partial class GuestDBHelper
     {
-        public Boolean UpdateEventGuest(int vUserId, int vEventId, string vFirstName, string vLastName, string vUserAddress, int vGenderId, int vAdultStatus, int vUpdatedBy, int vInvitationStatus,string vDialingCode)
+        public Boolean UpdateEventGuest(int vUserId, int vEventId, string vFirstName, string vLastName, string vUserAddress, int vGenderId, int vAdultStatus, int vUpdatedBy, int vInvitationStatus, int vCompCount, string vDialingCode)
         {
             try
             {
                 ClearErrors();
                 string lSqlQuery = "UpdateEventGuest";
-                SqlParameter[] lSqlParam = new SqlParameter[11];
+                SqlParameter[] lSqlParam = new SqlParameter[12];
                 lSqlParam[0] = new SqlParameter("@UserId", SqlDbType.BigInt);
                 lSqlParam[0].Value = vUserId;
                 lSqlParam[1] = new SqlParameter("@EventId", SqlDbType.BigInt);
@@ -36,6 +36,8 @@ namespace Guest
                 lSqlParam[9].Value = vInvitationStatus;
                 lSqlParam[10] = new SqlParameter("@DialingCode", SqlDbType.NVarChar, 50);
                 lSqlParam[10].Value = vDialingCode;
+                lSqlParam[11] = new SqlParameter("@CompCount", SqlDbType.Int);
+                lSqlParam[11].Value = vCompCount;
                
 
                 ocSql.ExecuteNonQuery(ocSql.connString(), CommandType.StoredProcedure, lSqlQuery, lSqlParam);

@@ -55,7 +55,7 @@ namespace Guest
                         throw new Exception(ocGuest.ErrorLog);
                     }
                 }
-                    DataTable dtGuestGroup = ocGuest.GetGroupMaster();
+                    DataTable dtGuestGroup = ocGuest.GetGuestGroup();
                     if (dtGuestGroup == null)
                     {
                         throw new Exception(ocGuest.ErrorLog);
@@ -402,7 +402,7 @@ namespace Guest
                     {
                         throw new Exception(ocGuest.ErrorLog);
                     }
-                    int OccasionId = ocGuest.GetOccID(VenueId, OccDate, ACTime, OccName, "", vUserId, ACdateTime, GetEventId, Convert.ToInt32(IsMain), CheckFlag);
+                    int OccasionId = ocGuest.GetOccId(VenueId, OccDate, ACTime, OccName, "", vUserId, ACdateTime, GetEventId, Convert.ToInt32(IsMain), CheckFlag);
                     if (OccasionId == 0)
                     {
                         if (ocGuest.ErrorFlag)
@@ -749,7 +749,7 @@ namespace Guest
                     ClearErrors();
                     if (vEmail != string.Empty)
                     {
-                        DataTable dtChkExitsVendor = ocGuest.CheckEmailExits_New(vEmail);
+                        DataTable dtChkExitsVendor = ocGuest.CheckEmailexitsForOccgstNonUser(vEmail);
                         if (dtChkExitsVendor == null)
                         {
                             if (ocGuest.ErrorFlag)
@@ -784,7 +784,7 @@ namespace Guest
                     }
                     else
                     {
-                        dtContactNo = ocGuest.CkeckMobileNumbWithDCodeExits(vContactNo, vDialingCode);
+                        dtContactNo = ocGuest.CheckMobileNumberWithDCode_New(vContactNo, vDialingCode);
                         if (dtContactNo == null)
                         {
                             throw new Exception(ocGuest.ErrorLog);
@@ -845,7 +845,7 @@ namespace Guest
                     }
                     if (vCompanionType == 3 || vCompanionType == 4)
                     {
-                        bool flag1 = ocGuest.UpdateNonUserDetails(vCompanionId, vFirstName, vLastName, vDialingCode, vContactNo, vLUserId, vAdultStatus);
+                        bool flag1 = ocGuest.UpdateNonUserDetails(vCompanionId, vFirstName, vLastName, vDialingCode, vContactNo, vLUserId, DateTime.Now, vAdultStatus);
                         if (flag1 == false)
                         {
                             if (ocGuest.ErrorFlag)
@@ -853,7 +853,7 @@ namespace Guest
                                 throw new Exception(ocGuest.ErrorLog);
                             }
                         }
-                        bool flag = ocGuest.UpdateUserNonEmail(vCompanionId, vEmail);
+                        bool flag = ocGuest.UpdateNonUserEmail(vCompanionId, vEmail);
                         if (flag == false)
                         {
                             if (ocGuest.ErrorFlag)

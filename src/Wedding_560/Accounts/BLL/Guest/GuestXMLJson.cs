@@ -12,7 +12,7 @@ using System.Data;
 
 namespace Guest
 {
-    public class GuestXMLJson
+    public partial class GuestXMLJson
     {
         private Boolean cErrorFlag;
         private String cErrorLog;
@@ -28,17 +28,18 @@ namespace Guest
         public String ErrorLog { get { return cErrorLog; } set { cErrorLog = value; } }
 
 
-        Guest ocGuest;
+        GuestDBHelper ocGuest;
         Budgets.BudgetMgntXML ocBudget;
         GuestDBHelper ocGDB;
         Event.EventMgnt ocEvent;
         ErrorHandler.ErrorHandlerClass objErr = new ErrorHandler.ErrorHandlerClass();
         clsComman ocComm = new clsComman();
+        GuestWeb ocGuestWeb = new GuestWeb();
 
         /*/// <summary>   /// To Instance Class  /// </summary>   */
         public GuestXMLJson()
         {
-            ocGuest = new Guest();
+            ocGuest = new GuestDBHelper();
             ocBudget = new Budgets.BudgetMgntXML();
             ocGDB = new GuestDBHelper();
             ocEvent = new Event.EventMgnt();
