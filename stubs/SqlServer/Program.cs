@@ -2,7 +2,6 @@
 // answers PRELOGIN, LOGIN7, RPC (stored procedure by name), SQLBatch and ATTENTION as Mono's System.Data.SqlClient
 // sends them, and hands every call on to MariaDB (MySqlConnector; MARIADB_HOST, MARIADB_PORT) with the login's
 // user, password and database. Nothing is answered from here: every row, count and error comes from MariaDB.
-using System.Collections.Concurrent;
 using System.Globalization;
 using System.Net;
 using System.Net.Sockets;
@@ -32,7 +31,7 @@ class Session
 {
     public static readonly string MariaHost = Environment.GetEnvironmentVariable("MARIADB_HOST") ?? "127.0.0.1";
     public static readonly int MariaPort = int.Parse(Environment.GetEnvironmentVariable("MARIADB_PORT") ?? "3306");
-    static readonly ConcurrentDictionary<string, string[]> ProcParams = new(StringComparer.OrdinalIgnoreCase);
+    readonly Dictionary<string, string[]> ProcParams = new(StringComparer.OrdinalIgnoreCase); // per connection: a rebuilt database is read afresh
     const byte SelectCmd = 0xC1, DoneMore = 0x01, DoneError = 0x02, DoneCount = 0x10, DoneAttn = 0x20;
 
     readonly TcpClient client;
@@ -40,7 +39,7 @@ class Session
     int packetSize = 4096;
     MySqlConnection db;
 
-    public Session(TcpClient client) { this.client = client; net = client.GetStream(); }
+    public Session(TcpClient client) { this.client = client; client.NoDelay = true; net = client.GetStream(); }
 
     public void Run()
     {
@@ -95,6 +94,7 @@ class Session
     void Send(Tw t)
     {
         var data = t.ToArray();
+        var all = new MemoryStream();
         int max = packetSize - 8, id = 1, off = 0;
         do
         {
@@ -102,9 +102,10 @@ class Session
             var p = new byte[len];
             p[0] = 0x04; p[1] = (byte)(off + n >= data.Length ? 1 : 0); p[2] = (byte)(len >> 8); p[3] = (byte)len; p[6] = (byte)id++;
             Array.Copy(data, off, p, 8, n);
-            net.Write(p);
+            all.Write(p);
             off += n;
         } while (off < data.Length);
+        net.Write(all.ToArray());
     }
 
     // PRELOGIN answer: version, encryption not supported, instance OK, no MARS.
@@ -159,33 +160,27 @@ class Session
     {
         r.SkipHeaders();
         int nameLen = r.U16();
-        if (nameLen == 0xFFFF)
-        {
-            var t = new Tw();
-            t.Error(2812, 16, $"The stand-in takes procedures by name only (ProcID {r.U16()})", "");
-            t.Done(0xFE, DoneError, 0, 0);
-            Send(t);
-            return;
-        }
+        if (nameLen == 0xFFFF) { Execute(null, null, "", true, new NotSupportedException($"The stand-in takes procedures by name only (ProcID {r.U16()})")); return; }
         string proc = r.Chars(nameLen).Split('.')[^1].Trim('[', ']');
-        r.U16();
-        var args = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
-        while (r.Pos < r.Length)
-        {
-            string name = r.Chars(r.U8()).TrimStart('@');
-            r.U8();
-            args[name] = r.Value();
-        }
         var ps = new List<MySqlParameter>();
-        string[] declared;
-        try { declared = Declared(proc); }
-        catch (MySqlException e) { Execute(null, null, proc, true, e); return; }
-        foreach (var p in declared)
-            ps.Add(new MySqlParameter("@p" + ps.Count, args.TryGetValue(p, out var v) ? v : DBNull.Value));
+        try
+        {
+            r.U16();
+            var args = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
+            while (r.Pos < r.Length)
+            {
+                string name = r.Chars(r.U8()).TrimStart('@');
+                r.U8();
+                args[name] = r.Value();
+            }
+            foreach (var p in Declared(proc))
+                ps.Add(new MySqlParameter("@p" + ps.Count, args.TryGetValue(p, out var v) ? v : DBNull.Value));
+        }
+        catch (Exception e) { Execute(null, null, proc, true, e); return; }
         Execute($"CALL `{proc.Replace("`", "``")}`({string.Join(", ", ps.Select(p => p.ParameterName))})", ps, proc, true);
     }
 
-    // The procedure's declared parameter names in order (information_schema.PARAMETERS), cached per procedure.
+    // The procedure's declared parameter names in order (information_schema.PARAMETERS), cached per procedure and connection.
     string[] Declared(string proc)
     {
         string key = db.Database + "." + proc;
@@ -200,7 +195,7 @@ class Session
     }
 
     // Runs SQL on MariaDB and answers its result sets, its affected-row count or its error.
-    void Execute(string sql, List<MySqlParameter> ps, string proc, bool rpc, MySqlException error = null)
+    void Execute(string sql, List<MySqlParameter> ps, string proc, bool rpc, Exception error = null)
     {
         var t = new Tw();
         byte inner = rpc ? (byte)0xFF : (byte)0xFD;
@@ -218,20 +213,22 @@ class Session
                     var cols = Col.Of(rd);
                     t.ColMetadata(cols);
                     long rows = 0;
+                    var values = new object[cols.Length];
                     for (; rd.Read(); rows++)
                     {
+                        rd.GetValues(values);
                         t.U8(0xD1);
-                        for (int i = 0; i < cols.Length; i++) t.Value(cols[i], rd.GetValue(i));
+                        for (int i = 0; i < cols.Length; i++) t.Value(cols[i], values[i]);
                     }
                     t.Done(inner, DoneMore | DoneCount, SelectCmd, rows);
                 } while (rd.NextResult());
                 affected = rd.RecordsAffected;
             }
-            catch (MySqlException e) { error = e; }
+            catch (Exception e) { error = e; }
         }
-        if (error != null) t.Error(error.Number, 16, error.Message, proc);
+        if (error != null) t.Error((error as MySqlException)?.Number ?? 50000, 16, error.Message, proc);
         else if (affected >= 0) t.Done(inner, DoneMore | DoneCount, 0xC3, affected);
-        if (rpc) { t.U8(0x79); t.I32(error == null ? 0 : -6); }
+        if (rpc) { t.U8(0x79); t.I32(0); }
         t.Done(rpc ? (byte)0xFE : (byte)0xFD, error == null ? 0 : DoneError, 0xE0, 0);
         Send(t);
     }

@@ -15,7 +15,7 @@ class Rd(byte[] b)
     public uint U32() { Pos += 4; return BitConverter.ToUInt32(b, Pos - 4); }
     public byte[] Bytes(int n) { Pos += n; return b[(Pos - n)..Pos]; }
     public string Chars(int n) => Encoding.Unicode.GetString(Bytes(n * 2));
-    public void SkipHeaders() { int start = Pos; Pos = start + (int)U32(); }
+    public void SkipHeaders() => Pos += (int)BitConverter.ToUInt32(b, Pos); // ALL_HEADERS: its total length first
 
     static readonly DateTime Base1900 = new(1900, 1, 1);
     static readonly Encoding Ansi = Encoding.GetEncoding(1252);
@@ -88,7 +88,7 @@ record Col(string Name, byte Type, int Size, byte Precision, byte Scale)
     {
         var f = c.DataType;
         string name = c.ColumnName.Length > 128 ? c.ColumnName[..128] : c.ColumnName;
-        if (f == typeof(bool)) return new Col(name, 0x68, 1, 0, 0);
+        if (f == typeof(bool) || c.DataTypeName == "BIT" && c.ColumnSize == 1) return new Col(name, 0x68, 1, 0, 0);
         if (f == typeof(sbyte) || f == typeof(byte)) return new Col(name, 0x26, 1, 0, 0);
         if (f == typeof(short)) return new Col(name, 0x26, 2, 0, 0);
         if (f == typeof(int) || f == typeof(ushort)) return new Col(name, 0x26, 4, 0, 0);
@@ -98,8 +98,10 @@ record Col(string Name, byte Type, int Size, byte Precision, byte Scale)
         if (f == typeof(DateTime)) return new Col(name, 0x6F, 8, 0, 0);
         if (f == typeof(decimal))
         {
-            int p = Math.Clamp(c.NumericPrecision ?? 38, 1, 38);
-            return new Col(name, 0x6A, 17, (byte)p, (byte)Math.Min(c.NumericScale ?? 0, Math.Min(p, 28)));
+            // a scale small enough that the values fit the 96 bits of .NET's decimal, which the caller reads them into
+            int p = c.NumericPrecision ?? 38, s = c.NumericScale ?? 0;
+            s = Math.Min(s, Math.Max(28 - (p - s), 18));
+            return new Col(name, 0x6A, 17, (byte)Math.Clamp(p, Math.Max(s, 1), 38), (byte)s);
         }
         int size = c.ColumnSize ?? int.MaxValue;
         if (f == typeof(byte[])) return new Col(name, 0xA5, size > 0 && size <= 8000 ? size : 0xFFFF, 0, 0);

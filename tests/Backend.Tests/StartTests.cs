@@ -16,6 +16,14 @@ namespace Backend.Tests
         }
 
         [Fact]
+        public void ARequestReachesItsClasssMethod()
+        {
+            string body;
+            Assert.Equal(200, Program.Dispatch("/GuestXMLJson/GetLockFlag", new NameValueCollection { { "vOccId", "1" } }, out body));
+            Assert.StartsWith("{\"success\":", body);
+        }
+
+        [Fact]
         public void MissingOrMalformedValueAnswers400WithTheReason()
         {
             string body;
