@@ -8,4 +8,525 @@ BEGIN
   SELECT d.Id, d.Drink_Type FROM DrinkMaster d WHERE d.Valid_Entry = 1 ORDER BY d.Id;
 END //
 
+-- GuestDBHelper.GetCurrencyId (EventEntryPoint, EventEntryPointWeb): the currency of a currency code
+CREATE PROCEDURE spGetCurrencyId(CurCode VARCHAR(50))
+BEGIN
+  SELECT c.Id FROM CountryMaster c WHERE c.Currency_Code = CurCode AND c.Valid_Entry = 1 ORDER BY c.Id LIMIT 1;
+END //
+
+-- GuestDBHelper.StoreEventInfo: a new event
+CREATE PROCEDURE spStoreEventInfo(EventName VARCHAR(200), EventDate DATETIME, EventBudget DECIMAL(18,2), CreatedBy BIGINT,
+  CreatedOn DATETIME, OccName VARCHAR(200), EventTypeId INT, CurrencyId BIGINT, EventSubTypeId INT)
+BEGIN
+  INSERT INTO EventInfo (Event_Name, Event_Date, Event_Budget, CreatedBy, CreatedOn, Occ_Name, EventType_Id, Currency_Id, EventSubType_Id, UpdatedBy, UpdatedOn)
+  VALUES (EventName, EventDate, EventBudget, CreatedBy, CreatedOn, OccName, EventTypeId, CurrencyId, EventSubTypeId, CreatedBy, CreatedOn);
+END //
+
+-- GuestDBHelper.GetEventInfoId: the id of the event just stored
+CREATE PROCEDURE spGetEventInfoId(EventName VARCHAR(200), EventDate DATETIME, EventBudget DECIMAL(18,2), OccName VARCHAR(200),
+  EventTypeId INT, CreatedBy BIGINT, CreatedOn DATETIME, CurrencyId BIGINT, EventSubId INT)
+BEGIN
+  SELECT e.Id FROM EventInfo e
+  WHERE e.Event_Name = EventName AND e.EventType_Id = EventTypeId AND e.CreatedBy = CreatedBy AND e.CreatedOn = CreatedOn AND e.Valid_Entry = 1
+  ORDER BY e.Id DESC LIMIT 1;
+END //
+
+-- GuestDBHelper.UpdateEventDate: the event's main date (its earliest occasion)
+CREATE PROCEDURE spUpdateEventDate(EventId BIGINT, EventDate DATETIME)
+BEGIN
+  UPDATE EventInfo e SET e.Event_Date = EventDate, e.UpdatedOn = NOW() WHERE e.Id = EventId;
+END //
+
+-- GuestDBHelper.GetWeddingInfo: an event's name, date, budget and occasion name
+CREATE PROCEDURE spGetWeddingInfo(EventId BIGINT)
+BEGIN
+  SELECT e.Id, e.Event_Name, e.Event_Date, e.Event_Budget, e.Occ_Name AS Occassion_Name
+  FROM EventInfo e WHERE e.Id = EventId AND e.Valid_Entry = 1;
+END //
+
+-- BudgetMgntXML.StoreBudgetDefault: the budget that a new event starts with
+CREATE PROCEDURE spStoreBudgetDefault(Amount DECIMAL(18,2), UserId BIGINT, EventId BIGINT, Occasions TEXT, EventType INT)
+BEGIN
+  INSERT INTO EventBudget (Event_Id, Amount, Occasions, EventType_Id, CreatedBy) VALUES (EventId, Amount, Occasions, EventType, UserId);
+END //
+
+-- GuestDBHelper.StoreEventYearMonthDays: when an undated occasion is planned
+CREATE PROCEDURE spStoreEventYearMonthDays(EventId BIGINT, Year BIGINT, Month VARCHAR(50), Days VARCHAR(50), CreatedBy BIGINT, CreatedOn DATETIME)
+BEGIN
+  INSERT INTO EventYearMonthDays (Event_Id, Year, Month, Days, CreatedBy, CreatedOn) VALUES (EventId, Year, Month, Days, CreatedBy, CreatedOn);
+END //
+
+-- GuestDBHelper.GetGuestGroup (EventEntryPoint, EventEntryPointWeb): the group master
+CREATE PROCEDURE spGetGuestGroup()
+BEGIN
+  SELECT g.Id, g.Guest_Group FROM GroupMaster g WHERE g.Valid_Entry = 1 ORDER BY g.Id;
+END //
+
+-- GuestDBHelper.AddEditGuestGroupMaster: adds an event group (Id 0) or renames one
+CREATE PROCEDURE spAddEditGuestGroupMaster(Id BIGINT, Name VARCHAR(100), UserId BIGINT, EventId BIGINT, GroupId INT)
+BEGIN
+  IF Id = 0 THEN
+    INSERT INTO EventGroupMaster (Event_Id, Group_Name, GroupMaster_Id, CreatedBy, UpdatedBy) VALUES (EventId, Name, GroupId, UserId, UserId);
+  ELSE
+    UPDATE EventGroupMaster eg SET eg.Group_Name = Name, eg.UpdatedBy = UserId, eg.UpdatedOn = NOW() WHERE eg.Id = Id AND eg.Event_Id = EventId;
+  END IF;
+END //
+
+-- GuestDBHelper.GetEventGroupIdByGroupId: an event's group made from a master group
+CREATE PROCEDURE spGetEventGroupIdByGroupId(EventId BIGINT, GroupId INT)
+BEGIN
+  SELECT eg.Id FROM EventGroupMaster eg WHERE eg.Event_Id = EventId AND eg.GroupMaster_Id = GroupId AND eg.Valid_Entry = 1 ORDER BY eg.Id LIMIT 1;
+END //
+
+-- GuestDBHelper.StoreUserMaster (GuestWeb.StoreGuestData): a new user account
+CREATE PROCEDURE spStoreUserMaster(PhoneNumber VARCHAR(50), UserStatus TINYINT, UserEmail VARCHAR(100), HashKey VARCHAR(100), ValidStatus TINYINT)
+BEGIN
+  INSERT INTO UserMaster (PhoneNumber, UserStatus, UserEmail, HashKey, Valid_Entry) VALUES (PhoneNumber, UserStatus, UserEmail, HashKey, ValidStatus);
+END //
+
+-- GuestDBHelper.GetUserId: the id of the user just stored
+CREATE PROCEDURE spGetUserId(PhoneNumber VARCHAR(50), UserStatus TINYINT, UserEmail VARCHAR(100), HashKey VARCHAR(100), ValidStatus TINYINT)
+BEGIN
+  SELECT u.Id FROM UserMaster u WHERE u.PhoneNumber = PhoneNumber AND u.UserEmail = UserEmail AND u.HashKey = HashKey ORDER BY u.Id DESC LIMIT 1;
+END //
+
+-- GuestDBHelper.StoreUserDetails: a user's personal details
+CREATE PROCEDURE spStoreUserDetails(UserId BIGINT, FirstName VARCHAR(100), LastName VARCHAR(100), UserAddress VARCHAR(200), GenderId INT,
+  DOB DATETIME, InvitationStatus INT, ParentId BIGINT, CreatedBy BIGINT, CreatedOn DATETIME, AdultStatus INT, DialingCode VARCHAR(10))
+BEGIN
+  UPDATE UserMaster u SET u.FirstName = FirstName, u.LastName = LastName, u.User_Address = UserAddress, u.GenderId = GenderId,
+    u.DOB = DOB, u.Invitation_Status = InvitationStatus, u.Parent_Id = ParentId, u.CreatedBy = CreatedBy, u.CreatedOn = CreatedOn,
+    u.Adult_Status = AdultStatus, u.Dialing_Code = DialingCode
+  WHERE u.Id = UserId;
+END //
+
+-- GuestDBHelper.GetUserDetailsByUserId: a user's personal details
+CREATE PROCEDURE spGetUserDetailsByUserId(UserId BIGINT)
+BEGIN
+  SELECT u.FirstName, u.LastName, u.User_Address, u.GenderId, u.Invitation_Status, u.Adult_Status, u.Dialing_Code
+  FROM UserMaster u WHERE u.Id = UserId AND u.Valid_Entry = 1;
+END //
+
+-- GuestDBWeb.StoreGuestImg: a user's picture
+CREATE PROCEDURE spStoreGuestImg(GuestId BIGINT, GuestImg VARCHAR(200))
+BEGIN
+  UPDATE UserMaster u SET u.UserImage = GuestImg WHERE u.Id = GuestId;
+END //
+
+-- GuestDBHelper.GetUIdOTP: the OTP of a user
+CREATE PROCEDURE spGetUIdOTP(UserId BIGINT)
+BEGIN
+  SELECT o.User_Id, o.OTP FROM UserOTP o WHERE o.User_Id = UserId ORDER BY o.Id;
+END //
+
+-- GuestDBHelper.StoreUserOTP: a user's OTP
+CREATE PROCEDURE spStoreUserOTP(UserId BIGINT, OTP VARCHAR(20))
+BEGIN
+  INSERT INTO UserOTP (User_Id, OTP) VALUES (UserId, OTP);
+END //
+
+-- GuestDBHelper.CheckMobileNumberWithDCode: the user account of a phone number
+CREATE PROCEDURE spCheckMobileNumberWithDCode(MobileNo VARCHAR(50), DialingCode VARCHAR(10))
+BEGIN
+  SELECT u.Id, u.PhoneNumber, u.UserEmail, u.HashKey,
+    (SELECT IFNULL(MIN(r.Role_Id), 0) FROM UserEvents ue JOIN UserRole r ON r.User_Id = ue.Id AND r.Valid_Entry = 1
+     WHERE ue.Guest_Type = 1 AND ue.Guest_Id = u.Id AND ue.Valid_Entry = 1) AS Role_Id
+  FROM UserMaster u WHERE u.PhoneNumber = MobileNo AND u.Dialing_Code = DialingCode AND u.Valid_Entry = 1 ORDER BY u.Id;
+END //
+
+-- GuestDBHelper.CheckMobileNumberWithDCode_New (AddGuestDetails): the non-user guest of a phone number
+CREATE PROCEDURE spCheckMobileNumberWithDCode_New(MobileNo VARCHAR(50), DialingCode VARCHAR(10))
+BEGIN
+  SELECT n.Id, n.PhoneNo, n.Email FROM OccGuestNonUser n
+  WHERE n.PhoneNo = MobileNo AND n.Dialing_Code = DialingCode AND n.Valid_Entry = 1 ORDER BY n.Id;
+END //
+
+-- GuestDBHelper.CheckEmailexitsForOccgstNonUser (AddGuestDetails): the non-user guests with an email address
+CREATE PROCEDURE spCheckEmailexitsInOccGstNonUser(UserEmail VARCHAR(100))
+BEGIN
+  SELECT n.Id FROM OccGuestNonUser n WHERE n.Email = UserEmail AND n.Valid_Entry = 1 ORDER BY n.Id;
+END //
+
+-- GuestDBHelper.StoreOccGuestNonUser: a new guest without an account
+CREATE PROCEDURE spStoreOccGuestNonUser(FName VARCHAR(100), LName VARCHAR(100), AdultStatus INT, PhoneNo VARCHAR(50), Email VARCHAR(100),
+  DialingCode VARCHAR(10), CreatedBy BIGINT, CreatedOn DATETIME)
+BEGIN
+  INSERT INTO OccGuestNonUser (FirstName, LastName, Adult_Status, PhoneNo, Email, Dialing_Code, CreatedBy, CreatedOn, UpdatedBy, UpdatedOn)
+  VALUES (FName, LName, AdultStatus, PhoneNo, Email, DialingCode, CreatedBy, CreatedOn, CreatedBy, CreatedOn);
+END //
+
+-- GuestDBHelper.GetNonGuestUserId: the id of the non-user guest just stored
+CREATE PROCEDURE spGetNonGuestUserId(FName VARCHAR(100), LName VARCHAR(100), AdultStatus INT, PhoneNo VARCHAR(50), Email VARCHAR(100),
+  DialCode VARCHAR(10), CreatedBy BIGINT, CreatedOn DATETIME)
+BEGIN
+  SELECT n.Id FROM OccGuestNonUser n
+  WHERE n.FirstName = FName AND n.LastName = LName AND n.PhoneNo = PhoneNo AND n.CreatedBy = CreatedBy AND n.CreatedOn = CreatedOn
+  ORDER BY n.Id DESC LIMIT 1;
+END //
+
+-- GuestDBHelper.StoreUserEvents: a person joins an event (registered user or non-user, by Guest_Type)
+CREATE PROCEDURE spStoreUserEvents(EventId BIGINT, GuestId BIGINT, GuestType INT, FavriteFlag INT, UserTypeId INT, GuestGroupId BIGINT,
+  CreatedBy BIGINT, CreatedOn DATETIME)
+BEGIN
+  INSERT INTO UserEvents (Event_Id, Guest_Id, Guest_Type, FavoriteFlag, UserType_Id, Guest_Group_Id, CreatedBy, CreatedOn, UpdatedBy, UpdatedOn)
+  VALUES (EventId, GuestId, GuestType, FavriteFlag, UserTypeId, GuestGroupId, CreatedBy, CreatedOn, CreatedBy, CreatedOn);
+END //
+
+-- GuestDBHelper.GetUserEventsId: the user-events id just stored
+CREATE PROCEDURE spGetUserEventsId(EventId BIGINT, GuestId BIGINT, GuestType INT, FavriteFlag INT, UserTypeId INT, GuestGroupId BIGINT,
+  CreatedBy BIGINT, CreatedOn DATETIME)
+BEGIN
+  SELECT ue.Id FROM UserEvents ue
+  WHERE ue.Event_Id = EventId AND ue.Guest_Id = GuestId AND ue.Guest_Type = GuestType AND ue.Valid_Entry = 1
+  ORDER BY ue.Id DESC LIMIT 1;
+END //
+
+-- GuestDBHelper.StoreUserEvent (EventEntryPointWeb, GuestWeb.StoreGuestData): a user joins an event
+CREATE PROCEDURE spStoreUserEvent(UserId BIGINT, EventId BIGINT, RelationId INT, UserTypeId INT, GuestGroupId INT)
+BEGIN
+  INSERT INTO UserEvents (Event_Id, Guest_Id, Guest_Type, Relation_Id, UserType_Id, Guest_Group_Id) VALUES (EventId, UserId, 1, RelationId, UserTypeId, GuestGroupId);
+END //
+
+-- GuestDBHelper.GetUserEventsIdForRole: a user's user-events id in an event
+CREATE PROCEDURE spGetUserEventsIdFoRole(UserId BIGINT, EventId BIGINT)
+BEGIN
+  SELECT ue.Id FROM UserEvents ue
+  WHERE ue.Guest_Id = UserId AND ue.Guest_Type = 1 AND ue.Event_Id = EventId AND ue.Valid_Entry = 1 ORDER BY ue.Id LIMIT 1;
+END //
+
+-- GuestDBHelper.CheckUserEvents (AddGuestDetails): a guest's place in an event
+CREATE PROCEDURE spCheckUserEvents(UserId BIGINT, EventId BIGINT, GuestType INT)
+BEGIN
+  SELECT ue.Id, ue.Guest_Id AS User_Id, ue.Event_Id FROM UserEvents ue
+  WHERE ue.Guest_Id = UserId AND ue.Event_Id = EventId AND ue.Guest_Type = GuestType AND ue.Valid_Entry = 1;
+END //
+
+-- GuestDBHelper.CheckUserEvent (GuestWeb.StoreGuestData): a user's place in an event
+CREATE PROCEDURE spCheckUserEvent(UserId BIGINT, EventId BIGINT)
+BEGIN
+  SELECT ue.Id, ue.Guest_Id AS User_Id, ue.Event_Id FROM UserEvents ue
+  WHERE ue.Guest_Id = UserId AND ue.Guest_Type = 1 AND ue.Event_Id = EventId AND ue.Valid_Entry = 1;
+END //
+
+-- GuestDBHelper.CheckPhNoInEvent: the event's people (users and non-users) with a phone number
+CREATE PROCEDURE spCheckPhNoInEvent(MobileNo VARCHAR(50), EventId BIGINT)
+BEGIN
+  SELECT ue.Guest_Id AS Id, ue.Event_Id, ue.Guest_Type AS GuestType
+  FROM UserEvents ue
+  LEFT JOIN UserMaster u ON ue.Guest_Type = 1 AND u.Id = ue.Guest_Id
+  LEFT JOIN OccGuestNonUser n ON ue.Guest_Type = 3 AND n.Id = ue.Guest_Id
+  WHERE ue.Event_Id = EventId AND ue.Valid_Entry = 1 AND MobileNo <> '' AND (u.PhoneNumber = MobileNo OR n.PhoneNo = MobileNo)
+  ORDER BY ue.Id;
+END //
+
+-- GuestDBHelper.CheckMobile (AddGuestDetails): the event's users with a phone number
+CREATE PROCEDURE spCheckMobile(MobileNo VARCHAR(50), EventId BIGINT)
+BEGIN
+  SELECT u.Id AS User_Id FROM UserEvents ue JOIN UserMaster u ON u.Id = ue.Guest_Id
+  WHERE ue.Guest_Type = 1 AND ue.Event_Id = EventId AND ue.Valid_Entry = 1 AND MobileNo <> '' AND u.PhoneNumber = MobileNo;
+END //
+
+-- GuestDBHelper.CheckMobileEmail (GuestWeb.StoreGuestData): the event's users with a phone number or email address
+CREATE PROCEDURE spCheckMobileEmail(MobileNo VARCHAR(50), Email VARCHAR(100), EventId BIGINT)
+BEGIN
+  SELECT u.Id AS User_Id FROM UserEvents ue JOIN UserMaster u ON u.Id = ue.Guest_Id
+  WHERE ue.Guest_Type = 1 AND ue.Event_Id = EventId AND ue.Valid_Entry = 1
+    AND ((MobileNo <> '' AND u.PhoneNumber = MobileNo) OR (Email <> '' AND u.UserEmail = Email));
+END //
+
+-- GuestDBHelper.UpdateUserType: a person of the event becomes groom or bride (type and group)
+CREATE PROCEDURE spUpdateUserType(UserId BIGINT, EventId BIGINT, UserType INT, GroupId INT, GuestType INT)
+BEGIN
+  UPDATE UserEvents ue SET ue.UserType_Id = UserType, ue.Guest_Group_Id = GroupId, ue.UpdatedOn = NOW()
+  WHERE ue.Guest_Id = UserId AND ue.Event_Id = EventId AND ue.Guest_Type = GuestType AND ue.Valid_Entry = 1;
+END //
+
+-- GuestDBHelper.UpdateUserGuestType (AddGuestDetails, GuestWeb.StoreGuestData): the type (UserType_Id) of a user in an event
+CREATE PROCEDURE spUpdateUserGuestType(UserId BIGINT, EventId BIGINT, GuestType BIGINT)
+BEGIN
+  UPDATE UserEvents ue SET ue.UserType_Id = GuestType, ue.UpdatedOn = NOW()
+  WHERE ue.Guest_Id = UserId AND ue.Guest_Type = 1 AND ue.Event_Id = EventId AND ue.Valid_Entry = 1;
+END //
+
+-- GuestDBHelper.StoreGuestCompCount: how many companions a user may bring to an event
+CREATE PROCEDURE spStoreGuestCompCount(GuestId BIGINT, CompCount INT, EventId BIGINT)
+BEGIN
+  UPDATE UserEvents ue SET ue.Companion_Count = CompCount
+  WHERE ue.Guest_Id = GuestId AND ue.Guest_Type = 1 AND ue.Event_Id = EventId AND ue.Valid_Entry = 1;
+END //
+
+-- GuestDBHelper.GetGuestCompCount, GetGuestCompCount_New: how many companions a user may bring (the callers send the event id as OccId)
+CREATE PROCEDURE spGetGuestCompCount(UserId BIGINT, OccId BIGINT)
+BEGIN
+  SELECT ue.Companion_Count FROM UserEvents ue
+  WHERE ue.Guest_Id = UserId AND ue.Guest_Type = 1 AND ue.Event_Id = OccId AND ue.Valid_Entry = 1 ORDER BY ue.Id LIMIT 1;
+END //
+
+-- GuestDBHelper.StoreUserCompanion (GuestWeb.StoreGuestData): a user comes to the event as another's companion
+CREATE PROCEDURE spStoreUserCompanion(UserId BIGINT, EventId BIGINT, ParentId BIGINT)
+BEGIN
+  UPDATE UserEvents ue SET ue.Parent_Id = ParentId
+  WHERE ue.Guest_Id = UserId AND ue.Guest_Type = 1 AND ue.Event_Id = EventId AND ue.Valid_Entry = 1;
+END //
+
+-- GuestDBHelper.GetParentCompCount: how many companions a guest has in an event
+CREATE PROCEDURE spGetParentCompCount(ParentId BIGINT, EventId BIGINT)
+BEGIN
+  SELECT COUNT(*) FROM UserEvents ue WHERE ue.Parent_Id = ParentId AND ue.Event_Id = EventId AND ue.Valid_Entry = 1;
+END //
+
+-- GuestDBHelper.GetUserCompanionList (EventEntryPointWeb): the companions of a person of the event
+CREATE PROCEDURE spGetUserCompanionList(UserId BIGINT, EventId BIGINT)
+BEGIN
+  SELECT ue.Id AS User_Id FROM UserEvents ue WHERE ue.Parent_Id = UserId AND ue.Event_Id = EventId AND ue.Valid_Entry = 1 ORDER BY ue.Id;
+END //
+
+-- GuestDBHelper.GetEventHosts: the event's hosts (user-events ids)
+CREATE PROCEDURE spGetEventHosts(EventId BIGINT)
+BEGIN
+  SELECT ue.Id AS User_Id FROM UserEvents ue WHERE ue.Event_Id = EventId AND ue.UserType_Id = 1 AND ue.Valid_Entry = 1 ORDER BY ue.Id;
+END //
+
+-- GuestDBHelper.CheckParentHost (GuestWeb.StoreGuestData): whether a user is a host of the event
+CREATE PROCEDURE spCheckParentHost(EventId BIGINT, UserId BIGINT)
+BEGIN
+  SELECT ue.Guest_Id AS User_Id FROM UserEvents ue
+  WHERE ue.Event_Id = EventId AND ue.Guest_Id = UserId AND ue.Guest_Type = 1 AND ue.UserType_Id = 1 AND ue.Valid_Entry = 1;
+END //
+
+-- GuestDBHelper.GetEventBrideGroom: the event's bride and groom (user-events ids, names, types)
+CREATE PROCEDURE spGetEventBrideGroom(EventId BIGINT)
+BEGIN
+  SELECT ue.Id AS User_Id, COALESCE(u.FirstName, n.FirstName, '') AS FirstName, COALESCE(u.LastName, n.LastName, '') AS LastName, ue.UserType_Id
+  FROM UserEvents ue
+  LEFT JOIN UserMaster u ON ue.Guest_Type = 1 AND u.Id = ue.Guest_Id
+  LEFT JOIN OccGuestNonUser n ON ue.Guest_Type = 3 AND n.Id = ue.Guest_Id
+  WHERE ue.Event_Id = EventId AND ue.UserType_Id IN (2, 3, 5, 6) AND ue.Valid_Entry = 1
+  ORDER BY ue.Id;
+END //
+
+-- GuestDBWeb.StoreEventGuest (EventEntryPointWeb, GuestWeb.StoreGuestData): a guest's details as the event knows them
+CREATE PROCEDURE spStoreEventGuestWeb(UserId BIGINT, EventId BIGINT, FirstName VARCHAR(100), LastName VARCHAR(100), UserAddress VARCHAR(200),
+  GenderId INT, AdultStatus INT, CreatedBy BIGINT, CreatedOn DATETIME, DialingCode VARCHAR(10), userdetails TEXT)
+BEGIN
+  INSERT INTO EventGuest (User_Id, Event_Id, FirstName, LastName, User_Address, GenderId, Adult_Status, CreatedBy, CreatedOn, Dialing_Code, User_Details, UpdatedBy, UpdatedOn)
+  VALUES (UserId, EventId, FirstName, LastName, UserAddress, GenderId, AdultStatus, CreatedBy, CreatedOn, DialingCode, userdetails, CreatedBy, CreatedOn);
+END //
+
+-- GuestDBHelper.UpdateEventGuestUserName (EventEntryPoint): a guest's name as the event knows it
+CREATE PROCEDURE spUpdateEventGuestUserName(UserId BIGINT, EventId BIGINT, FirstName VARCHAR(100), LastName VARCHAR(100), DialingCode VARCHAR(10))
+BEGIN
+  UPDATE EventGuest eg SET eg.FirstName = FirstName, eg.LastName = LastName, eg.Dialing_Code = DialingCode, eg.UpdatedOn = NOW()
+  WHERE eg.User_Id = UserId AND eg.Event_Id = EventId AND eg.Valid_Entry = 1;
+END //
+
+-- GuestDBWeb.UpdateEventGuestUserName (EventEntryPointWeb): a guest's name and details as the event knows them
+CREATE PROCEDURE spUpdateEventGuestUserNameWeb(UserId BIGINT, EventId BIGINT, FirstName VARCHAR(100), LastName VARCHAR(100),
+  DialingCode VARCHAR(10), UserDescr TEXT)
+BEGIN
+  UPDATE EventGuest eg SET eg.FirstName = FirstName, eg.LastName = LastName, eg.Dialing_Code = DialingCode, eg.User_Details = UserDescr, eg.UpdatedOn = NOW()
+  WHERE eg.User_Id = UserId AND eg.Event_Id = EventId AND eg.Valid_Entry = 1;
+END //
+
+-- GuestDBHelper.StoreUserRole: a person's role in an event
+CREATE PROCEDURE spStoreUserRole(UserId BIGINT, RoleId BIGINT, EventId BIGINT)
+BEGIN
+  INSERT INTO UserRole (User_Id, Role_Id, Event_Id) VALUES (UserId, RoleId, EventId);
+END //
+
+-- GuestDBHelper.GetUserEventRole: a person's role in an event (0: none)
+CREATE PROCEDURE spGetUserEventRole(UserId BIGINT, EventId BIGINT)
+BEGIN
+  SELECT r.Role_Id FROM UserRole r WHERE r.User_Id = UserId AND r.Event_Id = EventId AND r.Valid_Entry = 1 ORDER BY r.Id DESC LIMIT 1;
+END //
+
+-- GuestDBHelper.CheckUserEventRole (GuestWeb.StoreGuestData): a person's role rows in an event
+CREATE PROCEDURE spCheckUserEventRole(EventId BIGINT, UserId BIGINT)
+BEGIN
+  SELECT r.User_Id, r.Event_Id AS Account_Id, r.Role_Id FROM UserRole r WHERE r.Event_Id = EventId AND r.User_Id = UserId AND r.Valid_Entry = 1;
+END //
+
+-- GuestDBHelper.CheckVenueNameAdd: a venue by name and address
+CREATE PROCEDURE spCheckVenueNameAdd(VenueName VARCHAR(100), VenueAddress VARCHAR(300))
+BEGIN
+  SELECT v.Id, v.Venue_Name, v.Venue_Address FROM VenueMaster v
+  WHERE v.Venue_Name = VenueName AND v.Venue_Address = VenueAddress AND v.Valid_Entry = 1 ORDER BY v.Id;
+END //
+
+-- GuestDBHelper.StoreVenueMaster: a new venue
+CREATE PROCEDURE spStoreVenueMaster(VenueName VARCHAR(100), VenueAddress VARCHAR(300), City VARCHAR(50), ContactNo VARCHAR(50),
+  VenuePhoto VARCHAR(100), CreatedBy BIGINT, CreatedOn DATETIME)
+BEGIN
+  INSERT INTO VenueMaster (Venue_Name, Venue_Address, City, Contact_No, Venue_Photo, CreatedBy, CreatedOn)
+  VALUES (VenueName, VenueAddress, City, ContactNo, VenuePhoto, CreatedBy, CreatedOn);
+END //
+
+-- GuestDBHelper.GetVenueId: the id of the venue just stored
+CREATE PROCEDURE spGetVenueId(VenueName VARCHAR(100), VenueAddress VARCHAR(300), City VARCHAR(50), ContactNo VARCHAR(50),
+  VenuePhoto VARCHAR(100), CreatedBy BIGINT)
+BEGIN
+  SELECT v.Id FROM VenueMaster v
+  WHERE v.Venue_Name = VenueName AND v.Venue_Address = VenueAddress AND v.CreatedBy = CreatedBy AND v.Valid_Entry = 1
+  ORDER BY v.Id DESC LIMIT 1;
+END //
+
+-- GuestDBHelper.StoreEventMaster: a new occasion of an event
+CREATE PROCEDURE spStoreEvent(VenueId BIGINT, EventDate DATETIME, EventTime DATETIME, EventName VARCHAR(100), Discription TEXT,
+  CreatedBy BIGINT, CreatedOn DATETIME, EventId BIGINT, IsMain TINYINT, Reorder TINYINT)
+BEGIN
+  INSERT INTO EventMaster (Event_Id, Venue_Id, Occ_Name, Occ_Date, Occ_Time, Discription, Is_Main, Reorder, CreatedBy, CreatedOn, UpdatedBy, UpdatedOn)
+  VALUES (EventId, VenueId, EventName, EventDate, EventTime, Discription, IsMain, Reorder, CreatedBy, CreatedOn, CreatedBy, CreatedOn);
+END //
+
+-- GuestDBHelper.GetOccId (EventEntryPoint): the id of the occasion just stored
+CREATE PROCEDURE sp_GetOccId(VenueId BIGINT, EventDate DATETIME, EventTime DATETIME, EventName VARCHAR(100), Discription TEXT,
+  CreatedBy BIGINT, CreatedOn DATETIME, EventId BIGINT, IsMain TINYINT, Reorder TINYINT)
+BEGIN
+  SELECT em.Id FROM EventMaster em
+  WHERE em.Event_Id = EventId AND em.Occ_Name = EventName AND em.Occ_Date = DATE(EventDate) AND em.Venue_Id = VenueId
+    AND em.CreatedBy = CreatedBy AND em.CreatedOn = CreatedOn AND em.Valid_Entry = 1
+  ORDER BY em.Id DESC LIMIT 1;
+END //
+
+-- GuestDBHelper.GetEventMasterId: the id of the occasion just stored
+CREATE PROCEDURE spGetEventIdByData(VenueId BIGINT, EventDate DATETIME, EventTime DATETIME, EventName VARCHAR(100), Discription TEXT,
+  CreatedBy BIGINT, CreatedOn DATETIME, EventId BIGINT)
+BEGIN
+  SELECT em.Id FROM EventMaster em
+  WHERE em.Event_Id = EventId AND em.Occ_Name = EventName AND em.Occ_Date = DATE(EventDate) AND em.Venue_Id = VenueId
+    AND em.CreatedBy = CreatedBy AND em.CreatedOn = CreatedOn AND em.Valid_Entry = 1
+  ORDER BY em.Id DESC LIMIT 1;
+END //
+
+-- GuestDBHelper.GetOccIdByNameDate (GuestWeb.StoreGuestData): an event's occasion by name and date
+CREATE PROCEDURE spGetOccIdByNameDate(OccName VARCHAR(100), OccDate DATETIME, EventId BIGINT)
+BEGIN
+  SELECT em.Id FROM EventMaster em
+  WHERE em.Event_Id = EventId AND em.Occ_Name = OccName AND em.Occ_Date = DATE(OccDate) AND em.Valid_Entry = 1 ORDER BY em.Id LIMIT 1;
+END //
+
+-- GuestDBHelper.GetOccImage: the image of an occasion ('' if none)
+CREATE PROCEDURE spGetOccImageById(OccId BIGINT)
+BEGIN
+  SELECT em.Event_Image FROM EventMaster em WHERE em.Id = OccId AND em.Valid_Entry = 1;
+END //
+
+-- GuestDBHelper.GetTop1EntryOfOccImage: the default image that the event's latest occasion got (0: none yet)
+CREATE PROCEDURE spGetOccImageTop1Entry(EventId BIGINT)
+BEGIN
+  SELECT em.Default_Image_Id FROM EventMaster em
+  WHERE em.Event_Id = EventId AND em.Default_Image_Id <> 0 AND em.Valid_Entry = 1 ORDER BY em.Id DESC LIMIT 1;
+END //
+
+-- GuestDBHelper.GetDefaultOccImgDetails: the first default image from Id on, of an event type (Type 1) or sub-type (Type 2)
+CREATE PROCEDURE spGetDefaultOccImageDetails(Id BIGINT, EventSubEventType INT, Type INT)
+BEGIN
+  SELECT d.Id, d.Image_Name FROM DefaultOccImage d
+  WHERE d.Category_Id = EventSubEventType AND d.Category_Type = Type AND d.Id >= Id AND d.Valid_Entry = 1 ORDER BY d.Id LIMIT 1;
+END //
+
+-- EventMgnt.StoreEventImage: the image of an occasion and the default image it was copied from
+CREATE PROCEDURE spStoreEventImage(OccId BIGINT, ImageName VARCHAR(200), DefaultId INT)
+BEGIN
+  UPDATE EventMaster em SET em.Event_Image = ImageName, em.Default_Image_Id = DefaultId WHERE em.Id = OccId;
+END //
+
+-- GuestDBHelper.StoreOccGuestMaster: a guest's answer for an occasion
+CREATE PROCEDURE spStoreOccGuestMaster(OccId BIGINT, UserId BIGINT, GuestStatus INT, CompCount INT, ParentId BIGINT, CreatedBy BIGINT, CreatedOn DATETIME)
+BEGIN
+  INSERT INTO OccGuestMaster (Occ_Id, User_Id, Guest_Status, Comp_Count, Parent_Id, CreatedBy, CreatedOn, UpdatedBy, UpdatedOn)
+  VALUES (OccId, UserId, GuestStatus, CompCount, ParentId, CreatedBy, CreatedOn, CreatedBy, CreatedOn);
+END //
+
+-- GuestDBHelper.StoreGuestEventAtten (EventEntryPointWeb): a guest attends an occasion (EventId: the occasion)
+CREATE PROCEDURE spStoreGuestEventAtten(EventId BIGINT, GuestId BIGINT, TableId BIGINT)
+BEGIN
+  INSERT INTO OccGuestMaster (Occ_Id, User_Id, Table_Id, Guest_Status) VALUES (EventId, GuestId, TableId, 1);
+END //
+
+-- GuestDBHelper.StoreGuestEventDefAtten (GuestWeb.StoreGuestData): a guest attends an occasion by default (EventId: the occasion)
+CREATE PROCEDURE spStoreGuestEventDefAtten(EventId BIGINT, GuestId BIGINT, TableId BIGINT)
+BEGIN
+  INSERT INTO OccGuestMaster (Occ_Id, User_Id, Table_Id, Guest_Status) VALUES (EventId, GuestId, TableId, 1);
+END //
+
+-- GuestDBHelper.StoreGuestEventDefNotAtten (GuestWeb.StoreGuestData): a guest does not attend an occasion by default (EventId: the occasion)
+CREATE PROCEDURE spStoreGuestEventDefNotAtten(EventId BIGINT, GuestId BIGINT, TableId BIGINT)
+BEGIN
+  INSERT INTO OccGuestMaster (Occ_Id, User_Id, Table_Id, Guest_Status) VALUES (EventId, GuestId, TableId, 2);
+END //
+
+-- GuestDBHelper.StoreGuestEventTable (GuestWeb.StoreGuestData): a guest's answer and table for an occasion (EventId: the occasion)
+CREATE PROCEDURE spStoreGuestEventTable(EventId BIGINT, GuestId BIGINT, TableId BIGINT, GuestStatus TINYINT)
+BEGIN
+  INSERT INTO OccGuestMaster (Occ_Id, User_Id, Table_Id, Guest_Status) VALUES (EventId, GuestId, TableId, GuestStatus);
+END //
+
+-- GuestDBHelper.GetGuestOccStatus (GuestWeb.StoreGuestData): a guest's answer for an occasion
+CREATE PROCEDURE spGetGuestOccStatus(UserId BIGINT, OccId BIGINT)
+BEGIN
+  SELECT og.Guest_Status FROM OccGuestMaster og WHERE og.User_Id = UserId AND og.Occ_Id = OccId AND og.Valid_Entry = 1 ORDER BY og.Id DESC LIMIT 1;
+END //
+
+-- GuestDBHelper.GetUserAllOcc (GuestWeb.StoreGuestData): a guest's occasions of an event with the answers
+CREATE PROCEDURE spGetUserAllOcc(UserId BIGINT, EventId BIGINT)
+BEGIN
+  SELECT og.Id, og.Occ_Id, em.Occ_Name, og.Guest_Status
+  FROM OccGuestMaster og JOIN EventMaster em ON em.Id = og.Occ_Id
+  WHERE og.User_Id = UserId AND em.Event_Id = EventId AND og.Valid_Entry = 1 AND em.Valid_Entry = 1 ORDER BY em.Id;
+END //
+
+-- GuestDBHelper.StoreGuestOccMenuDrink: a guest's menu choice (MenuId 0: none yet)
+CREATE PROCEDURE spStoreGuestOccMenuDrink(GuestId BIGINT, MenuId BIGINT)
+BEGIN
+  INSERT INTO GuestOccMenu (User_Id, MenuId) VALUES (GuestId, MenuId);
+END //
+
+-- GuestDBHelper.StoreGuestOccDrink: a guest's drink choice (DrinkId 0: none yet)
+CREATE PROCEDURE spStoreGuestOccDrink(GuestId BIGINT, DrinkId BIGINT)
+BEGIN
+  INSERT INTO GuestOccDrink (User_Id, DrinkId) VALUES (GuestId, DrinkId);
+END //
+
+-- GuestDBHelper.GetTaskListDefault: the tasks that a new event of a type starts with
+CREATE PROCEDURE spGetTaskListDefault(EventTypeId INT)
+BEGIN
+  SELECT t.Id, t.DaysBefore, t.TaskList, t.Category_Id FROM TaskListDefault t WHERE t.EventType_Id = EventTypeId AND t.Valid_Entry = 1 ORDER BY t.Id;
+END //
+
+-- GuestDBHelper.StoreTaskMgnt: a task of an event
+CREATE PROCEDURE spStoreTaskMgnt(TaskName VARCHAR(200), TaskPriority TINYINT, TaskDate DATETIME, TaskCatId INT, Note VARCHAR(200), AssignToId INT,
+  IsDone TINYINT, UserId BIGINT, CreatedOn DATETIME, EventId BIGINT, RemindMe DATETIME, DefaultEntry TINYINT, TaskDefId INT,
+  TaskTime DATETIME, RemindDate DATETIME)
+BEGIN
+  INSERT INTO TaskMgnt (Event_Id, Task_Name, Task_Priority, Task_Date, TaskCat_Id, Note, AssignTo_Id, Is_Done, Remind_Me, Default_Entry,
+    TaskDef_Id, Task_Time, Remind_Date, CreatedBy, CreatedOn)
+  VALUES (EventId, TaskName, TaskPriority, TaskDate, TaskCatId, Note, AssignToId, IsDone, RemindMe, DefaultEntry,
+    TaskDefId, TaskTime, RemindDate, UserId, CreatedOn);
+END //
+
+-- GuestDBHelper.GetRSVPDefaultTemplate: the RSVP messages that a new event starts with
+CREATE PROCEDURE spGetRSVPTemplate()
+BEGIN
+  SELECT t.Id, t.RSVPTemplate, t.Flag FROM RSVPTemplate t WHERE t.Valid_Entry = 1 ORDER BY t.Id;
+END //
+
+-- GuestDBHelper.StoreRSVPEventTemp: an RSVP message of an event
+CREATE PROCEDURE spStoreRSVPEventTemp(EventId BIGINT, RSVPTemplate TEXT, CreatedBy BIGINT, Flag INT, Type INT)
+BEGIN
+  INSERT INTO RSVPEventTemp (Event_Id, RSVPTemplate, Flag, Type, CreatedBy) VALUES (EventId, RSVPTemplate, Flag, Type, CreatedBy);
+END //
+
+-- GuestDBHelper.GetNotificationMaster: the kinds of notifications
+CREATE PROCEDURE spGetNotificationMaster()
+BEGIN
+  SELECT n.Id, n.Notification_Type FROM NotificationMaster n WHERE n.Valid_Entry = 1 ORDER BY n.Id;
+END //
+
+-- GuestDBHelper.StoreUserNotification: a person's setting for a kind of notification
+CREATE PROCEDURE spStoreUserNotification(UserId BIGINT, NotiTypeId BIGINT, NotiStatus TINYINT)
+BEGIN
+  INSERT INTO UserNotification (User_Id, NotiType_Id, NotiStatus) VALUES (UserId, NotiTypeId, NotiStatus);
+END //
+
 DELIMITER ;

@@ -231,7 +231,7 @@ namespace Guest
                                 vFirstName, vLastName, vAddress, vGender, vAdultStatus, vCreatedBy, vDialingCode, userDetails);
                             if (!aiResult5)
                             {
-                                throw (new Exception(ocGDB.ErrorLog));
+                                throw (new Exception(ocDB.ErrorLog));
                             }
 
 
@@ -467,7 +467,7 @@ namespace Guest
                                vFirstName, vLastName, vAddress, vGender, vAdultStatus, vCreatedBy, vDialingCode, userDetails);
                                 if (!aiResult3)
                                 {
-                                    throw (new Exception(ocGDB.ErrorLog));
+                                    throw (new Exception(ocDB.ErrorLog));
 
                                 }
 
@@ -796,7 +796,7 @@ namespace Guest
                         vFirstName, vLastName, vDialingCode,userdescr);
                 if (!aiResult5)
                 {
-                    throw (new Exception(ocGDB.ErrorLog));
+                    throw (new Exception(ocDB.ErrorLog));
                 }
                 return true;
             }

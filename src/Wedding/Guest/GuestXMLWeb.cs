@@ -144,7 +144,7 @@ namespace Guest
                 }
 
 
-                nEventId = ocGuest.GetEventInfoId(cEventName, dEventTime.Date, Convert.ToDouble(vBudgetAmt), cEventName, Convert.ToInt32(vEventSubType), vUserId, dEventDate, CurrencyId,Convert.ToInt32(vEventSubType));
+                nEventId = ocGuest.GetEventInfoId(cEventName, dEventTime.Date, Convert.ToDouble(vBudgetAmt), cEventName, Convert.ToInt32(vEventType), vUserId, dEventDate, CurrencyId,Convert.ToInt32(vEventSubType));
                 if (nEventId == 0)
                 {
                     if (ocGuest.ErrorFlag)
@@ -274,11 +274,13 @@ namespace Guest
                 {
                     int UserId = 0;
                     int EventId = 0;
+                    int GuestType = 0;
 
                     foreach (DataRow row in dt.Rows)
                     {
                         UserId = Convert.ToInt32(row["UserId"]);
                         EventId = Convert.ToInt32(row["EventId"]);
+                        GuestType = Convert.ToInt32(row["GuestType"]);
                     }
 
                     bReturn = ocGuestWeb.UpdateEventGuestUserName(UserId, EventId, cFirstName, cLastName, vUserCountryCode, userDetail);
@@ -287,7 +289,7 @@ namespace Guest
                         throw new Exception(ocGuestWeb.ErrorLog);
                     }
 
-                    bReturn = ocGuest.UpdateUserType(UserId, EventId, Convert.ToInt32(vUserType), EventGroupId, 0);
+                    bReturn = ocGuest.UpdateUserType(UserId, EventId, Convert.ToInt32(vUserType), EventGroupId, GuestType);
                     if (!bReturn)
                     {
                         throw new Exception(ocGuest.ErrorLog);
@@ -317,12 +319,14 @@ namespace Guest
                 {
                     int UserId = 0;
                     int EventId = 0;
+                    int GuestType = 0;
 
 
                     foreach (DataRow row in dt.Rows)
                     {
                         UserId = Convert.ToInt32(row["UserId"]);
                         EventId = Convert.ToInt32(row["EventId"]);
+                        GuestType = Convert.ToInt32(row["GuestType"]);
                     }
 
                     bReturn = ocGuestWeb.UpdateEventGuestUserName(UserId, EventId, cPartner, cPartnerLastName, vPartnerCountryCode, partnerDetail);
@@ -331,7 +335,7 @@ namespace Guest
                         throw new Exception(ocGuestWeb.ErrorLog);
                     }
 
-                    bReturn = ocGuest.UpdateUserType(UserId, EventId, Convert.ToInt32(vPartnerType), EventGroupId, 0);
+                    bReturn = ocGuest.UpdateUserType(UserId, EventId, Convert.ToInt32(vPartnerType), EventGroupId, GuestType);
                     if (!bReturn)
                     {
                         throw new Exception(ocGuest.ErrorLog);
