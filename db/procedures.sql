@@ -8,4 +8,10 @@ BEGIN
   SELECT d.Id, d.Drink_Type FROM DrinkMaster d WHERE d.Valid_Entry = 1 ORDER BY d.Id;
 END //
 
+-- GuestDBHelper.GetSMSSetting (GuestXMLJson.SendSMS): the SMS gateway's account and address
+CREATE PROCEDURE spGetSMSSetting()
+BEGIN
+  SELECT s.UserName, s.UserKey, s.APIUrl FROM SMSSetting s WHERE s.Valid_Entry = 1 ORDER BY s.Id;
+END //
+
 DELIMITER ;

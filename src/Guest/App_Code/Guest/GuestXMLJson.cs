@@ -140,7 +140,7 @@ namespace Guest
                 HttpClientHandler hendler = new HttpClientHandler();
 
                 HttpClient client = new HttpClient(hendler);
-                client.BaseAddress = new Uri("https://fcm.googleapis.com/v1/projects/your-firebase-project/messages:send");
+                client.BaseAddress = new Uri(System.Configuration.ConfigurationManager.AppSettings["FcmSendUrl"]);
                 client.DefaultRequestHeaders.Accept.Clear();
                 client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
                 client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", accessToken);
@@ -176,7 +176,7 @@ namespace Guest
 
                 content.Headers.ContentType = new MediaTypeHeaderValue("application/json");
 
-                HttpResponseMessage response = client.PostAsync("https://fcm.googleapis.com/v1/projects/your-firebase-project/messages:send", content).Result;
+                HttpResponseMessage response = client.PostAsync(System.Configuration.ConfigurationManager.AppSettings["FcmSendUrl"], content).Result;
 
                 // Read the response content
                 string responseContent = response.Content.ReadAsStringAsync().Result;
@@ -285,7 +285,7 @@ namespace Guest
                 System.Net.ServicePointManager.ServerCertificateValidationCallback = ValidateServerCertificate;
                 string serverkey = "YOUR_FCM_SERVER_KEY";
                 string senderid = "YOUR_FCM_SENDER_ID";
-                WebRequest tRequest = WebRequest.Create("https://fcm.googleapis.com/fcm/send");
+                WebRequest tRequest = WebRequest.Create(System.Configuration.ConfigurationManager.AppSettings["FcmLegacyUrl"]);
                 tRequest.Method = "post";
                 tRequest.ContentType = "application/json";
                 tRequest.Headers.Add(string.Format("Authorization: key={0}", serverkey));
@@ -341,7 +341,7 @@ namespace Guest
                 System.Net.ServicePointManager.ServerCertificateValidationCallback = ValidateServerCertificate;
                 string serverkey = "YOUR_FCM_SERVER_KEY";
                 string senderid = "YOUR_FCM_SENDER_ID";
-                WebRequest tRequest = WebRequest.Create("https://fcm.googleapis.com/fcm/send");
+                WebRequest tRequest = WebRequest.Create(System.Configuration.ConfigurationManager.AppSettings["FcmLegacyUrl"]);
                 tRequest.Method = "post";
                 tRequest.ContentType = "application/json";
                 tRequest.Headers.Add(string.Format("Authorization: key={0}", serverkey));
