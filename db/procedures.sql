@@ -529,4 +529,10 @@ BEGIN
   INSERT INTO UserNotification (User_Id, NotiType_Id, NotiStatus) VALUES (UserId, NotiTypeId, NotiStatus);
 END //
 
+-- GuestDBHelper.GetSMSSetting (GuestXMLJson.SendSMS): the SMS gateway's account and address
+CREATE PROCEDURE spGetSMSSetting()
+BEGIN
+  SELECT s.UserName, s.UserKey, s.APIUrl FROM SMSSetting s WHERE s.Valid_Entry = 1 ORDER BY s.Id;
+END //
+
 DELIMITER ;
