@@ -9,9 +9,9 @@ namespace BOConnection
         Guest = 4
     }
 
-    /// <summary>Guest groups of the group master (1: the couple's own group).</summary>
+    /// <summary>Guest groups of the group master (2: the bride's and groom's group, as EventEntryPoint fills it).</summary>
     public enum UserGroups
     {
-        Couple = 1
+        Couple = 2
     }
 }
