@@ -523,10 +523,26 @@ BEGIN
   SELECT n.Id, n.Notification_Type FROM NotificationMaster n WHERE n.Valid_Entry = 1 ORDER BY n.Id;
 END //
 
--- GuestDBHelper.StoreUserNotification: a person's setting for a kind of notification
+-- GuestDBHelper.StoreUserNotification (EventEntryPoint, GuestXMLJson.StoreUserNotification): a person's setting for a kind
+-- of notification; it takes the place of the setting stored before
 CREATE PROCEDURE spStoreUserNotification(UserId BIGINT, NotiTypeId BIGINT, NotiStatus TINYINT)
 BEGIN
+  UPDATE UserNotification un SET un.Valid_Entry = 0 WHERE un.User_Id = UserId AND un.NotiType_Id = NotiTypeId AND un.Valid_Entry = 1;
   INSERT INTO UserNotification (User_Id, NotiType_Id, NotiStatus) VALUES (UserId, NotiTypeId, NotiStatus);
+END //
+
+-- GuestDBHelper.GetUserNotification (GuestXMLJson.GetUserNotificationJson): a person's notification settings with their kinds
+CREATE PROCEDURE spGetUserNotification(UserId BIGINT)
+BEGIN
+  SELECT un.User_Id, un.NotiType_Id, n.Notification_Type, un.NotiStatus
+  FROM UserNotification un JOIN NotificationMaster n ON n.Id = un.NotiType_Id
+  WHERE un.User_Id = UserId AND un.Valid_Entry = 1 AND n.Valid_Entry = 1 ORDER BY un.NotiType_Id;
+END //
+
+-- GuestDBHelper.GetUserToken (GuestXMLJson.UpdateGuestStatusUserId): the device tokens of users (UserIds: UserMaster ids, comma-separated)
+CREATE PROCEDURE spGetUserToken(UserIds TEXT)
+BEGIN
+  SELECT t.User_Id, t.User_Token FROM UserToken t WHERE FIND_IN_SET(t.User_Id, UserIds) > 0 AND t.Valid_Entry = 1 ORDER BY t.Id;
 END //
 
 -- GuestDBHelper.GetSMSSetting (GuestXMLJson.SendSMS): the SMS gateway's account and address

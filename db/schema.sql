@@ -34,6 +34,15 @@ CREATE TABLE UserMaster (
   Valid_Entry TINYINT NOT NULL DEFAULT 1
 );
 
+-- The devices a user's app runs on (User_Id: UserMaster.Id; User_Token: the device's push token)
+CREATE TABLE UserToken (
+  Id BIGINT AUTO_INCREMENT PRIMARY KEY,
+  User_Id BIGINT NOT NULL,
+  User_Token VARCHAR(500) NOT NULL,
+  CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+  Valid_Entry TINYINT NOT NULL DEFAULT 1
+);
+
 -- One-time passwords sent to a user's phone
 CREATE TABLE UserOTP (
   Id BIGINT AUTO_INCREMENT PRIMARY KEY,

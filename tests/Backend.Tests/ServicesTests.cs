@@ -125,6 +125,58 @@ namespace Backend.Tests
         }
     }
 
+    // J18's settings: StoreUserNotification stores a user's setting for a kind of notification on the user's account in the
+    // event (UserEvents.Id), GetUserNotificationJson reads the account's settings back (EventEntryPoint stored them all on).
+    public class J18NotificationTests
+    {
+        static NameValueCollection Setting(Fixtures.CoupleEvent e, string vNotiTypeId, string vStatus)
+        {
+            return new NameValueCollection { { "vUserId", e.UserId.ToString() }, { "vNotiTypeId", vNotiTypeId }, { "vStatus", vStatus }, { "vEventId", e.EventId.ToString() } };
+        }
+
+        // An account's valid settings as "type:status"
+        static string[] Settings(int vAccountId)
+        {
+            return Db.Rows("SELECT NotiType_Id, NotiStatus FROM UserNotification WHERE Valid_Entry = 1 AND User_Id = " + vAccountId + " ORDER BY NotiType_Id")
+                .Rows.Cast<System.Data.DataRow>().Select(r => r["NotiType_Id"] + ":" + r["NotiStatus"]).ToArray();
+        }
+
+        [Fact]
+        public void StoreUserNotificationStoresTheSettingInPlaceOfTheAccountsEarlierOne()
+        {
+            Fixtures.CoupleEvent e = Fixtures.NewEvent();
+            Assert.Equal("{\"success\":\"1\",\"data\":\"\"}", StandIn.Call("StoreUserNotification", Setting(e, "2", "0")));
+            Assert.Equal(new[] { "1:1", "2:0", "3:1" }, Settings(e.AccountId));
+            Assert.Equal(1, Convert.ToInt32(Db.Scalar("SELECT COUNT(*) FROM UserNotification WHERE Valid_Entry = 0 AND NotiType_Id = 2 AND NotiStatus = 1 AND User_Id = " + e.AccountId)));
+            Assert.Equal(new[] { "1:1", "2:1", "3:1" }, Settings(e.GroomId));
+        }
+
+        [Fact]
+        public void GetUserNotificationJsonReadsTheAccountsValidSettingsWithTheirKinds()
+        {
+            Fixtures.CoupleEvent e = Fixtures.NewEvent();
+            Db.Scalar("UPDATE UserNotification SET Valid_Entry = 0 WHERE NotiType_Id = 1 AND User_Id = " + e.AccountId +
+                "; UPDATE UserNotification SET NotiStatus = 0 WHERE NotiType_Id = 3 AND User_Id = " + e.AccountId);
+            string account = "{\"UserId\":\"" + e.AccountId + "\",";
+            Assert.Equal("{\"Notification\":[" + account + "\"NotiTypeId\":\"2\",\"NotiTypeName\":\"RSVP answer\",\"NotiStatus\":\"1\"}," +
+                account + "\"NotiTypeId\":\"3\",\"NotiTypeName\":\"Reminder\",\"NotiStatus\":\"0\"}]}",
+                StandIn.Call("GetUserNotificationJson", new NameValueCollection { { "vUserId", e.UserId.ToString() }, { "vEventId", e.EventId.ToString() } }));
+            // a user who is not of the event has no settings there
+            Assert.Equal("{\"Notification\":[]}",
+                StandIn.Call("GetUserNotificationJson", new NameValueCollection { { "vUserId", Fixtures.NewUser().ToString() }, { "vEventId", e.EventId.ToString() } }));
+        }
+
+        [Fact]
+        public void AStatusOutOfRangeAnswersTheCodesMessageAndKeepsTheSetting()
+        {
+            Fixtures.CoupleEvent e = Fixtures.NewEvent();
+            string errors = StandIn.ErrorLog(), message = "StoreUserNotification :DB_StoreUserNotification :Failed to convert parameter value from a Int32 to a Byte.";
+            Assert.Equal("{\"success\":\"0\",\"data\":\"" + message + "\"}", StandIn.Call("StoreUserNotification", Setting(e, "2", "300")));
+            Assert.Equal(new[] { "1:1", "2:1", "3:1" }, Settings(e.AccountId));
+            Assert.StartsWith(message + "  ", StandIn.ErrorLog().Substring(errors.Length));
+        }
+    }
+
     // The stand-in of stubs/Services (the FcmLegacyUrl of the settings names it) and the logs that the code writes.
     static class StandIn
     {
