@@ -535,4 +535,372 @@ BEGIN
   SELECT s.UserName, s.UserKey, s.APIUrl FROM SMSSetting s WHERE s.Valid_Entry = 1 ORDER BY s.Id;
 END //
 
+-- GuestDBHelper.CheckEmailexits (StoreGuestDetails, StoreGuestDetailsNew): the users with an email address
+CREATE PROCEDURE spCheckEmailexits(UserEmail VARCHAR(100))
+BEGIN
+  SELECT u.Id FROM UserMaster u WHERE u.UserEmail = UserEmail AND u.Valid_Entry = 1 ORDER BY u.Id;
+END //
+
+-- GuestDBHelper.StoreEventGuest (StoreGuestDetails, StoreGuestDetailsNew): a guest's details as the event knows them (CreatedBy: who added the guest)
+CREATE PROCEDURE spStoreEventGuest(UserId BIGINT, EventId BIGINT, FirstName VARCHAR(100), LastName VARCHAR(100), UserAddress VARCHAR(200),
+  GenderId INT, AdultStatus INT, CreatedBy BIGINT, CreatedOn DATETIME, DialingCode VARCHAR(10), FavFlag INT)
+BEGIN
+  INSERT INTO EventGuest (User_Id, Event_Id, FirstName, LastName, User_Address, GenderId, Adult_Status, CreatedBy, CreatedOn, Dialing_Code, FavoriteFlag, UpdatedBy, UpdatedOn)
+  VALUES (UserId, EventId, FirstName, LastName, UserAddress, GenderId, AdultStatus, CreatedBy, CreatedOn, DialingCode, FavFlag, CreatedBy, CreatedOn);
+END //
+
+-- GuestDBHelper.CheckGroupAccess (StoreGuestDetails, StoreGuestDetailsNew): a co-planner's access to a group of the event
+CREATE PROCEDURE spCheckGroupAccess(EventId BIGINT, UserId BIGINT, GroupId BIGINT)
+BEGIN
+  SELECT a.Id, a.Access, a.AllowedCount FROM UserGroupAccess a JOIN EventGroupMaster eg ON eg.Id = a.Group_Id
+  WHERE a.User_Id = UserId AND a.Group_Id = GroupId AND eg.Event_Id = EventId AND a.Valid_Entry = 1 ORDER BY a.Id;
+END //
+
+-- GuestDBHelper.GetUserWithCompCountAddByUser (StoreGuestDetails): the users that a person added to the event (EventGuest.CreatedBy), with the companions each may bring
+CREATE PROCEDURE spGetUserWithCompCountAddByUser(UserId BIGINT, EventId BIGINT)
+BEGIN
+  SELECT ue.Guest_Id AS User_Id, eg.FirstName, eg.LastName, ue.Companion_Count
+  FROM EventGuest eg JOIN UserEvents ue ON ue.Guest_Id = eg.User_Id AND ue.Guest_Type = 1 AND ue.Event_Id = eg.Event_Id AND ue.Valid_Entry = 1
+  WHERE eg.CreatedBy = UserId AND eg.Event_Id = EventId AND eg.Valid_Entry = 1 ORDER BY eg.Id;
+END //
+
+-- GuestDBHelper.GetUserWithCompCountAddByUserGroupId (GetEventUserGroupRemCount): the same, in one group (companions too)
+CREATE PROCEDURE spGetUserWithCompCountAddByUserGroupId(UserId BIGINT, EventId BIGINT, GroupId BIGINT)
+BEGIN
+  SELECT ue.Guest_Id AS User_Id, eg.FirstName, eg.LastName, ue.Companion_Count
+  FROM EventGuest eg JOIN UserEvents ue ON ue.Guest_Id = eg.User_Id AND ue.Guest_Type = 1 AND ue.Event_Id = eg.Event_Id AND ue.Valid_Entry = 1
+  WHERE eg.CreatedBy = UserId AND eg.Event_Id = EventId AND ue.Guest_Group_Id = GroupId AND eg.Valid_Entry = 1 ORDER BY eg.Id;
+END //
+
+-- GuestDBHelper.GetUserWithCompCountAddByUserGroupIdNoComp (StoreGuestDetailsNew, GetEventUserGroupRemCount): the same, without the companions
+CREATE PROCEDURE spGetUserWithCompCountAddByUserGroupIdNoComp(UserId BIGINT, EventId BIGINT, GroupId BIGINT)
+BEGIN
+  SELECT ue.Guest_Id AS User_Id, eg.FirstName, eg.LastName, ue.Companion_Count
+  FROM EventGuest eg JOIN UserEvents ue ON ue.Guest_Id = eg.User_Id AND ue.Guest_Type = 1 AND ue.Event_Id = eg.Event_Id AND ue.Valid_Entry = 1
+  WHERE eg.CreatedBy = UserId AND eg.Event_Id = EventId AND ue.Guest_Group_Id = GroupId AND ue.Parent_Id = 0 AND eg.Valid_Entry = 1
+  ORDER BY eg.Id;
+END //
+
+-- GuestDBHelper.GetRoleMaster: the roles
+CREATE PROCEDURE spGetRoleMaster()
+BEGIN
+  SELECT r.Id, r.RoleName FROM RoleMaster r WHERE r.Valid_Entry = 1 ORDER BY r.Id;
+END //
+
+-- GuestDBHelper.GetGuestTypeMaster: the types of the event's people
+CREATE PROCEDURE spGetGuestTypeMaster()
+BEGIN
+  SELECT t.Id, t.Guest_Type FROM GuestTypeMaster t WHERE t.Valid_Entry = 1 ORDER BY t.Id;
+END //
+
+-- GuestDBHelper.GetCountryList: the countries with their dialing codes
+CREATE PROCEDURE spGetCountryList()
+BEGIN
+  SELECT c.Id, c.Country_Name, c.Dialing, c.Currency_Symbol FROM CountryMaster c WHERE c.Valid_Entry = 1 ORDER BY c.Id;
+END //
+
+-- GuestDBHelper.GetGuestDetailsById (GetGuestDetailsByIdJson, GetGuestDetailsByIdXML, GetEditGuestDetailXML): a user's details in an event (UserId: UserMaster.Id); the role is stored under the user-events id (app) or the user id (website)
+CREATE PROCEDURE spGetGuestDetailsById(UserId BIGINT, EventId BIGINT)
+BEGIN
+  SELECT u.Id AS User_Id, u.FirstName, u.LastName, u.PhoneNumber, u.UserEmail, ue.Guest_Group_Id, IFNULL(g.Group_Name, '') AS Guest_Group,
+    u.Invitation_Status, u.UserStatus, ue.UserType_Id, IFNULL(t.Guest_Type, '') AS Guest_Type, IFNULL(rm.Id, 0) AS Role_Id,
+    IFNULL(rm.RoleName, '') AS RoleName, u.DOB, u.Adult_Status, u.UpdatedOn AS UpdateOn, u.UserImage, u.Dialing_Code,
+    u.User_Address, u.GenderId, IFNULL(gm.Gender, '') AS Gender
+  FROM UserEvents ue JOIN UserMaster u ON u.Id = ue.Guest_Id
+  LEFT JOIN EventGroupMaster g ON g.Id = ue.Guest_Group_Id
+  LEFT JOIN GuestTypeMaster t ON t.Id = ue.UserType_Id
+  LEFT JOIN GenderMaster gm ON gm.Id = u.GenderId
+  LEFT JOIN RoleMaster rm ON rm.Id = (SELECT r.Role_Id FROM UserRole r
+    WHERE r.Event_Id = ue.Event_Id AND r.User_Id IN (ue.Id, ue.Guest_Id) AND r.Valid_Entry = 1 ORDER BY r.Id DESC LIMIT 1)
+  WHERE ue.Guest_Id = UserId AND ue.Guest_Type = 1 AND ue.Event_Id = EventId AND ue.Valid_Entry = 1;
+END //
+
+-- GuestDBHelper.GetEVGuestDetailsById (GetEvGuestDetailsByIdJson): the same, with the name, address, gender and adult status as the event knows them (EventGuest) where it has them
+CREATE PROCEDURE spGetEVGuestDetailsById(UserId BIGINT, EventId BIGINT)
+BEGIN
+  SELECT u.Id AS User_Id, IFNULL(eg.FirstName, u.FirstName) AS FirstName, IFNULL(eg.LastName, u.LastName) AS LastName,
+    IFNULL(eg.User_Address, u.User_Address) AS User_Address, u.PhoneNumber, u.UserEmail, ue.Guest_Group_Id, IFNULL(g.Group_Name, '') AS Guest_Group,
+    IFNULL(eg.GenderId, u.GenderId) AS GenderId, IFNULL(gm.Gender, '') AS Gender, u.Invitation_Status, u.UserStatus, ue.UserType_Id,
+    IFNULL(t.Guest_Type, '') AS Guest_Type, IFNULL(rm.Id, 0) AS Role_Id, IFNULL(rm.RoleName, '') AS RoleName,
+    IFNULL(eg.Adult_Status, u.Adult_Status) AS Adult_Status, IFNULL(eg.UpdatedOn, u.UpdatedOn) AS UpdatedOn, u.UserImage
+  FROM UserEvents ue JOIN UserMaster u ON u.Id = ue.Guest_Id
+  LEFT JOIN EventGuest eg ON eg.Id = (SELECT MAX(x.Id) FROM EventGuest x WHERE x.User_Id = ue.Guest_Id AND x.Event_Id = ue.Event_Id AND x.Valid_Entry = 1)
+  LEFT JOIN EventGroupMaster g ON g.Id = ue.Guest_Group_Id
+  LEFT JOIN GuestTypeMaster t ON t.Id = ue.UserType_Id
+  LEFT JOIN GenderMaster gm ON gm.Id = IFNULL(eg.GenderId, u.GenderId)
+  LEFT JOIN RoleMaster rm ON rm.Id = (SELECT r.Role_Id FROM UserRole r
+    WHERE r.Event_Id = ue.Event_Id AND r.User_Id IN (ue.Id, ue.Guest_Id) AND r.Valid_Entry = 1 ORDER BY r.Id DESC LIMIT 1)
+  WHERE ue.Guest_Id = UserId AND ue.Guest_Type = 1 AND ue.Event_Id = EventId AND ue.Valid_Entry = 1;
+END //
+
+-- GuestDBHelper.GetUserDetails (GetUserDetails): a user's details and role in an event
+CREATE PROCEDURE spGetUserDetails(UserId BIGINT, EventId BIGINT)
+BEGIN
+  SELECT u.Id AS User_Id, u.FirstName, u.LastName, u.User_Address, u.PhoneNumber, u.UserEmail, u.GenderId, IFNULL(gm.Gender, '') AS Gender,
+    IFNULL(rm.Id, 0) AS Role_Id, IFNULL(rm.RoleName, '') AS RoleName, u.DOB, u.Adult_Status, u.UpdatedOn AS UpdateOn
+  FROM UserEvents ue JOIN UserMaster u ON u.Id = ue.Guest_Id
+  LEFT JOIN GenderMaster gm ON gm.Id = u.GenderId
+  LEFT JOIN RoleMaster rm ON rm.Id = (SELECT r.Role_Id FROM UserRole r
+    WHERE r.Event_Id = ue.Event_Id AND r.User_Id IN (ue.Id, ue.Guest_Id) AND r.Valid_Entry = 1 ORDER BY r.Id DESC LIMIT 1)
+  WHERE ue.Guest_Id = UserId AND ue.Guest_Type = 1 AND ue.Event_Id = EventId AND ue.Valid_Entry = 1;
+END //
+
+-- GuestDBHelper.GetUserDetailsById, GuestDBWeb.GetUserDetailsById: a user's account and personal details
+CREATE PROCEDURE spGetUserDetailsById(UserId BIGINT)
+BEGIN
+  SELECT u.Id, u.FirstName, u.LastName, u.PhoneNumber, u.Dialing_Code, u.UserEmail, u.Adult_Status, u.UserImage, u.HashKey AS Password
+  FROM UserMaster u WHERE u.Id = UserId AND u.Valid_Entry = 1;
+END //
+
+-- GuestDBHelper.GetUserDetailsNew (GetUserEventDetails): a user's name, phone and email
+CREATE PROCEDURE spGetUserDetailsNew(UserId BIGINT)
+BEGIN
+  SELECT u.Id, u.FirstName, u.LastName, u.PhoneNumber, u.UserEmail, u.Dialing_Code FROM UserMaster u WHERE u.Id = UserId AND u.Valid_Entry = 1;
+END //
+
+-- GuestDBHelper.GetUserEvent (GetGuestDetailsByIdJson): the events a user belongs to
+CREATE PROCEDURE spGetUserEvent(UserId BIGINT)
+BEGIN
+  SELECT ue.Guest_Id AS User_Id, e.Id AS Event_Id, e.Event_Name, e.Event_Date, e.Event_Image
+  FROM UserEvents ue JOIN EventInfo e ON e.Id = ue.Event_Id
+  WHERE ue.Guest_Id = UserId AND ue.Guest_Type = 1 AND ue.Valid_Entry = 1 AND e.Valid_Entry = 1 ORDER BY e.Id;
+END //
+
+-- GuestDBHelper.GetGuestIdAndType: the person (user or non-user) behind a user-events id
+CREATE PROCEDURE spGetUserIdAndType(UserEventsId BIGINT)
+BEGIN
+  SELECT ue.Guest_Id, ue.Guest_Type FROM UserEvents ue WHERE ue.Id = UserEventsId AND ue.Valid_Entry = 1;
+END //
+
+-- GuestDBHelper.GetGuestCompanions: the companions of a user in an event (UserEvents.Parent_Id: the user's id)
+CREATE PROCEDURE spGetGuestCompanions(UserId BIGINT, EventId BIGINT, GuestType BIGINT)
+BEGIN
+  SELECT c.Guest_Id AS User_Id, COALESCE(u.FirstName, n.FirstName, '') AS FirstName, COALESCE(u.LastName, n.LastName, '') AS LastName,
+    c.Guest_Group_Id, IFNULL(g.Group_Name, '') AS Guest_Group, COALESCE(u.Adult_Status, n.Adult_Status, 0) AS Adult_Status
+  FROM UserEvents c
+  LEFT JOIN UserMaster u ON c.Guest_Type = 1 AND u.Id = c.Guest_Id
+  LEFT JOIN OccGuestNonUser n ON c.Guest_Type = 3 AND n.Id = c.Guest_Id
+  LEFT JOIN EventGroupMaster g ON g.Id = c.Guest_Group_Id
+  WHERE c.Parent_Id = UserId AND c.Event_Id = EventId AND c.Valid_Entry = 1 ORDER BY c.Id;
+END //
+
+-- GuestDBHelper.GetCompParentName: the user that a companion comes with
+CREATE PROCEDURE spGetCompParentNameNonUser(UserId BIGINT, EventId BIGINT)
+BEGIN
+  SELECT p.Id AS User_Id, p.FirstName, p.LastName
+  FROM UserEvents ue JOIN UserMaster p ON p.Id = ue.Parent_Id
+  WHERE ue.Guest_Id = UserId AND ue.Event_Id = EventId AND ue.Valid_Entry = 1 ORDER BY ue.Id;
+END //
+
+-- GuestDBHelper.GetUserOccEventTable: a guest's chair and table at an occasion, with the guest's menu and drink (UserId: the id that the guest's chair, menu and drink are stored under)
+CREATE PROCEDURE spGetUserOccEventTable(UserId BIGINT, OccId BIGINT, EventId BIGINT)
+BEGIN
+  SELECT c.Id, t.Id AS Table_Id, t.Table_Name, IFNULL(gm.MenuId, 0) AS MenuId, IFNULL(m.Menu_Type, '') AS Menu_Type,
+    IFNULL(gd.DrinkId, 0) AS DrinkId, IFNULL(d.Drink_Type, '') AS Drink_Type
+  FROM TableChairs c JOIN TableMaster t ON t.Id = c.Table_Id
+  JOIN EventTable et ON et.Id = t.EventTable_Id
+  LEFT JOIN GuestOccMenu gm ON gm.Id = (SELECT MAX(x.Id) FROM GuestOccMenu x WHERE x.User_Id = c.Guest_Id AND x.Valid_Entry = 1)
+  LEFT JOIN MenuMaster m ON m.Id = gm.MenuId
+  LEFT JOIN GuestOccDrink gd ON gd.Id = (SELECT MAX(y.Id) FROM GuestOccDrink y WHERE y.User_Id = c.Guest_Id AND y.Valid_Entry = 1)
+  LEFT JOIN DrinkMaster d ON d.Id = gd.DrinkId
+  WHERE c.Guest_Id = UserId AND et.Occ_Id = OccId AND et.Event_Id = EventId AND c.Valid_Entry = 1 AND t.Valid_Entry = 1 AND et.Valid_Entry = 1;
+END //
+
+-- GuestDBHelper.CheckEventTable: the seating plan of an occasion (its tables' type, number and chairs)
+CREATE PROCEDURE spCheckEventTable(OccId BIGINT, EventId BIGINT)
+BEGIN
+  SELECT et.Id, IFNULL(MAX(t.Table_Type_Id), 0) AS Table_Type_Id, COUNT(t.Id) AS NoOfTables, IFNULL(MAX(t.Chairs_per_Table), 0) AS Chairs_per_Table
+  FROM EventTable et LEFT JOIN TableMaster t ON t.EventTable_Id = et.Id AND t.Valid_Entry = 1
+  WHERE et.Occ_Id = OccId AND et.Event_Id = EventId AND et.Valid_Entry = 1 GROUP BY et.Id;
+END //
+
+-- GuestDBHelper.GetGuestOccassion, GuestDBWeb.GetGuestOccassion (GetEditGuestDetailXML): the occasions a user is invited to (answers stored under the user's id), with venue and image
+CREATE PROCEDURE spGetGuestOccassion(UserId BIGINT, EventId BIGINT)
+BEGIN
+  SELECT og.User_Id, em.Id AS Occ_Id, em.Occ_Name, em.Occ_Date, em.Occ_Time, em.Venue_Id, IFNULL(v.Venue_Name, '') AS Venue_Name,
+    em.Event_Image, og.Id, IFNULL(u.FirstName, '') AS FirstName, IFNULL(u.LastName, '') AS LastName
+  FROM OccGuestMaster og JOIN EventMaster em ON em.Id = og.Occ_Id
+  LEFT JOIN VenueMaster v ON v.Id = em.Venue_Id
+  LEFT JOIN UserMaster u ON u.Id = og.User_Id
+  WHERE og.User_Id = UserId AND em.Event_Id = EventId AND og.Guest_Status <> 5 AND og.Valid_Entry = 1 AND em.Valid_Entry = 1 ORDER BY em.Id;
+END //
+
+-- GuestDBHelper.GetEventOcc (GetEditGuestDetailXML): the occasions of an event
+CREATE PROCEDURE spGetEventOcc(EventId BIGINT)
+BEGIN
+  SELECT em.Id, em.Occ_Name, em.Occ_Date, em.Occ_Time, em.Event_Image, em.Venue_Id, IFNULL(v.Venue_Name, '') AS Venue_Name
+  FROM EventMaster em LEFT JOIN VenueMaster v ON v.Id = em.Venue_Id WHERE em.Event_Id = EventId AND em.Valid_Entry = 1 ORDER BY em.Id;
+END //
+
+-- GuestDBHelper.GetUserBasicDetails (GetUserBasicDetails, GetUserBasicDetailsXML): a user of the event (Guest_Type 1 or 2), with group, who added the user and when, whether the user signed up, favourite flag and companions allowed
+CREATE PROCEDURE spGetUserBasicDetails(UserId BIGINT, EventId BIGINT, GuestType INT)
+BEGIN
+  SELECT ue.Guest_Id AS User_Id, u.FirstName, u.LastName, ue.Guest_Group_Id, IFNULL(g.Group_Name, '') AS Guest_Group, u.UserEmail,
+    u.PhoneNumber, u.Dialing_Code, u.Adult_Status, IFNULL(c.FirstName, '') AS UFirstName, IFNULL(c.LastName, '') AS ULastName,
+    ue.CreatedOn, u.UserStatus, ue.FavoriteFlag, ue.Companion_Count
+  FROM UserEvents ue JOIN UserMaster u ON u.Id = ue.Guest_Id
+  LEFT JOIN EventGroupMaster g ON g.Id = ue.Guest_Group_Id
+  LEFT JOIN UserMaster c ON c.Id = ue.CreatedBy
+  WHERE ue.Guest_Id = UserId AND ue.Guest_Type = GuestType AND ue.Event_Id = EventId AND ue.Valid_Entry = 1;
+END //
+
+-- GuestDBHelper.GetUserBasicDetails (GetUserBasicDetails): the same for a guest without an account (Guest_Type 3 or 4; UserStatus 0)
+CREATE PROCEDURE spGetNonUserBasicDetails(UserId BIGINT, EventId BIGINT, GuestType INT)
+BEGIN
+  SELECT ue.Guest_Id AS User_Id, n.FirstName, n.LastName, ue.Guest_Group_Id, IFNULL(g.Group_Name, '') AS Guest_Group, n.Email AS UserEmail,
+    n.PhoneNo AS PhoneNumber, n.Dialing_Code, n.Adult_Status, IFNULL(c.FirstName, '') AS UFirstName, IFNULL(c.LastName, '') AS ULastName,
+    ue.CreatedOn, 0 AS UserStatus, ue.FavoriteFlag, ue.Companion_Count
+  FROM UserEvents ue JOIN OccGuestNonUser n ON n.Id = ue.Guest_Id
+  LEFT JOIN EventGroupMaster g ON g.Id = ue.Guest_Group_Id
+  LEFT JOIN UserMaster c ON c.Id = ue.CreatedBy
+  WHERE ue.Guest_Id = UserId AND ue.Guest_Type = GuestType AND ue.Event_Id = EventId AND ue.Valid_Entry = 1;
+END //
+
+-- GuestDBHelper.CheckUserParent (GetUserBasicDetails, GetUserBasicDetailsXML): the user a guest comes with (Parent_Id 0: none), that user's Valid_Entry and guest type (the website sends no GuestType: a user)
+CREATE PROCEDURE spCheckUserParent(UserId BIGINT, EventId BIGINT, GuestType INT)
+BEGIN
+  SELECT ue.Parent_Id, IFNULL(p.Valid_Entry, 0) AS Valid_Entry, IFNULL(p.Guest_Type, 0) AS Guest_Type
+  FROM UserEvents ue
+  LEFT JOIN UserEvents p ON ue.Parent_Id <> 0 AND p.Guest_Id = ue.Parent_Id AND p.Guest_Type = 1 AND p.Event_Id = ue.Event_Id
+  WHERE ue.Guest_Id = UserId AND ue.Guest_Type = IFNULL(GuestType, 1) AND ue.Event_Id = EventId AND ue.Valid_Entry = 1 ORDER BY p.Id;
+END //
+
+-- GuestDBHelper.GetUserName: the name of a user (GuestType 3 or 4: of a guest without an account)
+CREATE PROCEDURE spGetUserName(UserId BIGINT, GuestType INT)
+BEGIN
+  IF GuestType IN (3, 4) THEN
+    SELECT n.FirstName, n.LastName FROM OccGuestNonUser n WHERE n.Id = UserId;
+  ELSE
+    SELECT u.FirstName, u.LastName FROM UserMaster u WHERE u.Id = UserId;
+  END IF;
+END //
+
+-- GuestDBHelper.GetEventGuestDelete: who took a user out of the event (UpdatedBy of the no longer valid row) and when
+CREATE PROCEDURE spGetEventGuestDelete(UserId BIGINT, EventId BIGINT)
+BEGIN
+  SELECT u.FirstName, u.LastName, ue.UpdatedOn FROM UserEvents ue JOIN UserMaster u ON u.Id = ue.UpdatedBy
+  WHERE ue.Guest_Id = UserId AND ue.Guest_Type = 1 AND ue.Event_Id = EventId AND ue.Valid_Entry <> 1 ORDER BY ue.Id;
+END //
+
+-- GuestDBHelper.GetUserAllOccOrderWise (GetUserBasicDetails): a guest's answers (stored under the user-events id), dated occasions first by date
+CREATE PROCEDURE spGetUserAllOccOrderWise(UserId BIGINT, EventId BIGINT, GuestType INT)
+BEGIN
+  SELECT og.Id, og.Occ_Id, em.Occ_Name, og.Guest_Status, og.Comp_Count
+  FROM UserEvents ue JOIN OccGuestMaster og ON og.User_Id = ue.Id JOIN EventMaster em ON em.Id = og.Occ_Id
+  WHERE ue.Guest_Id = UserId AND ue.Guest_Type = GuestType AND ue.Event_Id = EventId
+    AND ue.Valid_Entry = 1 AND og.Valid_Entry = 1 AND em.Valid_Entry = 1
+  ORDER BY em.Occ_Date = '1900-01-01', em.Occ_Date, em.Reorder, em.Id;
+END //
+
+-- GuestDBHelper.GetEventMenuUserAttend (GetUserBasicDetails): the menus a guest may choose, once attending an occasion of the event
+CREATE PROCEDURE GetEventMenuUserAttend(EventId BIGINT, UserId BIGINT, GuestType INT)
+BEGIN
+  SELECT m.Id AS MenuId, m.Menu_Type FROM MenuMaster m
+  WHERE m.Valid_Entry = 1 AND EXISTS (SELECT 1 FROM UserEvents ue JOIN OccGuestMaster og ON og.User_Id = ue.Id JOIN EventMaster em ON em.Id = og.Occ_Id
+    WHERE ue.Guest_Id = UserId AND ue.Guest_Type = GuestType AND ue.Event_Id = EventId AND og.Guest_Status = 1
+      AND ue.Valid_Entry = 1 AND og.Valid_Entry = 1 AND em.Valid_Entry = 1)
+  ORDER BY m.Id;
+END //
+
+-- GuestDBHelper.GetEventDrinkUserAttend (GetUserBasicDetails): the drinks a guest may choose, once attending an occasion of the event
+CREATE PROCEDURE spGetEventDrinkUserAttend(EventId BIGINT, UserId BIGINT, GuestType INT)
+BEGIN
+  SELECT d.Id AS DrinkId, d.Drink_Type FROM DrinkMaster d
+  WHERE d.Valid_Entry = 1 AND EXISTS (SELECT 1 FROM UserEvents ue JOIN OccGuestMaster og ON og.User_Id = ue.Id JOIN EventMaster em ON em.Id = og.Occ_Id
+    WHERE ue.Guest_Id = UserId AND ue.Guest_Type = GuestType AND ue.Event_Id = EventId AND og.Guest_Status = 1
+      AND ue.Valid_Entry = 1 AND og.Valid_Entry = 1 AND em.Valid_Entry = 1)
+  ORDER BY d.Id;
+END //
+
+-- GuestDBHelper.GetUserEventMenu (GetUserBasicDetails): the menu a guest chose
+CREATE PROCEDURE spGetUserEventMenu(EventId BIGINT, UserId BIGINT, GuestType INT)
+BEGIN
+  SELECT gm.MenuId, m.Menu_Type FROM UserEvents ue JOIN GuestOccMenu gm ON gm.User_Id = ue.Id JOIN MenuMaster m ON m.Id = gm.MenuId
+  WHERE ue.Guest_Id = UserId AND ue.Guest_Type = GuestType AND ue.Event_Id = EventId AND ue.Valid_Entry = 1 AND gm.Valid_Entry = 1;
+END //
+
+-- GuestDBHelper.GetUserEventDrink (GetUserBasicDetails): the drink a guest chose
+CREATE PROCEDURE spGetUserEventDrink(EventId BIGINT, UserId BIGINT, GuestType INT)
+BEGIN
+  SELECT gd.DrinkId, d.Drink_Type FROM UserEvents ue JOIN GuestOccDrink gd ON gd.User_Id = ue.Id JOIN DrinkMaster d ON d.Id = gd.DrinkId
+  WHERE ue.Guest_Id = UserId AND ue.Guest_Type = GuestType AND ue.Event_Id = EventId AND ue.Valid_Entry = 1 AND gd.Valid_Entry = 1;
+END //
+
+-- GuestDBHelper.GetGuestOccList (GetUserBasicDetails): a guest's occasions of an event with the answers
+CREATE PROCEDURE GetGuestOccList(UserId BIGINT, EventId BIGINT)
+BEGIN
+  SELECT og.Occ_Id, em.Occ_Name, og.Guest_Status FROM OccGuestMaster og JOIN EventMaster em ON em.Id = og.Occ_Id
+  WHERE og.User_Id = UserId AND em.Event_Id = EventId AND og.Valid_Entry = 1 AND em.Valid_Entry = 1 ORDER BY em.Id;
+END //
+
+-- GuestDBHelper.GetLockFlag: whether an occasion's answers and choices are locked
+CREATE PROCEDURE spGetLockFlag(OccId BIGINT)
+BEGIN
+  SELECT em.Lock_Flag FROM EventMaster em WHERE em.Id = OccId;
+END //
+
+-- GuestDBHelper.GetUserRole (GuestXMLWeb.GetUserBasicDetailsXML): a user's highest role (0: none)
+CREATE PROCEDURE spGetUserRole(UserId BIGINT)
+BEGIN
+  SELECT IFNULL(MIN(r.Role_Id), 0) FROM UserRole r WHERE r.User_Id = UserId AND r.Valid_Entry = 1;
+END //
+
+-- GuestDBHelper.GetUserCreatedName: the users who added people to an event (UserEvents.CreatedBy)
+CREATE PROCEDURE spGetUserCreatedName(EventId BIGINT)
+BEGIN
+  SELECT DISTINCT ue.CreatedBy, u.FirstName, u.LastName FROM UserEvents ue JOIN UserMaster u ON u.Id = ue.CreatedBy
+  WHERE ue.Event_Id = EventId AND ue.Valid_Entry = 1 ORDER BY ue.CreatedBy;
+END //
+
+-- GuestDBHelper.GetEventGroupMaster: an event's guest groups
+CREATE PROCEDURE spGetEventGroupMaster(EventId BIGINT)
+BEGIN
+  SELECT eg.Id, eg.Group_Name, eg.GroupMaster_Id FROM EventGroupMaster eg WHERE eg.Event_Id = EventId AND eg.Valid_Entry = 1 ORDER BY eg.Id;
+END //
+
+-- GuestDBHelper.GetGroupIdByEventGroupId: the master group an event's group was made from
+CREATE PROCEDURE spGetGroupIdByEventGroupId(EventGroupId BIGINT)
+BEGIN
+  SELECT eg.GroupMaster_Id FROM EventGroupMaster eg WHERE eg.Id = EventGroupId;
+END //
+
+-- GuestDBHelper.GetUserGroupAccess (GetEventUserGroupRemCount, GuestXMLWeb.GetUserBasicDetailsXML): the groups of an event a co-planner may add guests to, with the number allowed
+CREATE PROCEDURE spGetUserGroupAccess(UserId BIGINT, EventId BIGINT)
+BEGIN
+  SELECT eg.Id AS id, eg.Group_Name AS Guest_Group, a.AllowedCount FROM UserGroupAccess a JOIN EventGroupMaster eg ON eg.Id = a.Group_Id
+  WHERE a.User_Id = UserId AND eg.Event_Id = EventId AND a.Access = 1 AND a.Valid_Entry = 1 AND eg.Valid_Entry = 1 ORDER BY eg.Id;
+END //
+
+-- GuestDBHelper.GetGuestGroupName (GetGuestGroupDetails): the group of a person of the event
+CREATE PROCEDURE spGetGuestGroupNameByEvent(GuestId BIGINT, GuestType INT, EventId BIGINT)
+BEGIN
+  SELECT ue.Guest_Group_Id, IFNULL(eg.Group_Name, '') AS Group_Name FROM UserEvents ue LEFT JOIN EventGroupMaster eg ON eg.Id = ue.Guest_Group_Id
+  WHERE ue.Guest_Id = GuestId AND ue.Guest_Type = GuestType AND ue.Event_Id = EventId AND ue.Valid_Entry = 1;
+END //
+
+-- GuestDBHelper.GetGuestEmail (GetGuestEmail): names, phones and emails of the event's people (GuestIds: user-events ids, comma-separated)
+CREATE PROCEDURE spGetGuestEmail(GuestIds VARCHAR(1000), EventId BIGINT)
+BEGIN
+  SELECT ue.Id AS User_Id, COALESCE(u.FirstName, n.FirstName, '') AS FirstName, COALESCE(u.LastName, n.LastName, '') AS LastName,
+    COALESCE(u.PhoneNumber, n.PhoneNo, '') AS PhoneNumber, COALESCE(u.UserEmail, n.Email, '') AS UserEmail,
+    COALESCE(u.Dialing_Code, n.Dialing_Code, '') AS Dialing_Code
+  FROM UserEvents ue
+  LEFT JOIN UserMaster u ON ue.Guest_Type = 1 AND u.Id = ue.Guest_Id
+  LEFT JOIN OccGuestNonUser n ON ue.Guest_Type = 3 AND n.Id = ue.Guest_Id
+  WHERE FIND_IN_SET(ue.Id, GuestIds) AND ue.Event_Id = EventId AND ue.Valid_Entry = 1 ORDER BY ue.Id;
+END //
+
+-- GuestDBHelper.GetEventGuestTotal (GetUserEventDetails): the people of an event
+CREATE PROCEDURE spGetEventGuestTotal(EventId BIGINT)
+BEGIN
+  SELECT ue.Id AS User_Id FROM UserEvents ue WHERE ue.Event_Id = EventId AND ue.Valid_Entry = 1 ORDER BY ue.Id;
+END //
+
+-- GuestDBHelper.GetTopEventDate (GetUserEventDetails): the first date of an event's occasions (1900-01-01: none dated)
+CREATE PROCEDURE spGetTopEventDate(EventId BIGINT)
+BEGIN
+  SELECT IFNULL(MIN(em.Occ_Date), CAST('1900-01-01' AS DATE)) FROM EventMaster em
+  WHERE em.Event_Id = EventId AND em.Occ_Date > '1900-01-01' AND em.Valid_Entry = 1;
+END //
+
 DELIMITER ;

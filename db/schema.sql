@@ -135,6 +135,8 @@ CREATE TABLE EventGroupMaster (
 -- Guest_Id: UserMaster.Id when Guest_Type = 1 (a user), OccGuestNonUser.Id when Guest_Type = 3 (a non-user);
 -- UserType_Id: 1 the event's host, 2 or 5 the groom, 3 or 6 the bride, other numbers guests;
 -- Guest_Group_Id: EventGroupMaster.Id; Parent_Id: the guest a companion comes with; Companion_Count: companions allowed.
+-- Its ids start at 1000001, apart from UserMaster's: UserRole, OccGuestMaster, TableChairs, GuestOccMenu/Drink and
+-- UserNotification keep a person under the user-events id (the app) or the user id (the website).
 CREATE TABLE UserEvents (
   Id BIGINT AUTO_INCREMENT PRIMARY KEY,
   Event_Id BIGINT NOT NULL,
@@ -151,7 +153,7 @@ CREATE TABLE UserEvents (
   UpdatedBy BIGINT NOT NULL DEFAULT 0,
   UpdatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
   Valid_Entry TINYINT NOT NULL DEFAULT 1
-);
+) AUTO_INCREMENT = 1000001;
 
 -- A guest's details as one event knows them (the website's guest form)
 CREATE TABLE EventGuest (
@@ -173,6 +175,19 @@ CREATE TABLE EventGuest (
   Valid_Entry TINYINT NOT NULL DEFAULT 1
 );
 
+-- The groups of an event that a co-planner (User_Id: UserEvents.Id) may add guests to (Access 1), and how many
+-- people (guests with their companions) AllowedCount lets that co-planner add to the group (Group_Id: EventGroupMaster.Id)
+CREATE TABLE UserGroupAccess (
+  Id BIGINT AUTO_INCREMENT PRIMARY KEY,
+  User_Id BIGINT NOT NULL,
+  Group_Id BIGINT NOT NULL,
+  Access INT NOT NULL DEFAULT 1,
+  AllowedCount INT NOT NULL DEFAULT 0,
+  CreatedBy BIGINT NOT NULL DEFAULT 0,
+  CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+  Valid_Entry TINYINT NOT NULL DEFAULT 1
+);
+
 -- Roles in an event (the code compares them: 1, 2 and 3 see all guests, 4 only its groups)
 CREATE TABLE RoleMaster (
   Id INT AUTO_INCREMENT PRIMARY KEY,
@@ -180,6 +195,14 @@ CREATE TABLE RoleMaster (
   Valid_Entry TINYINT NOT NULL DEFAULT 1
 );
 INSERT INTO RoleMaster (RoleName) VALUES ('Super admin'), ('Planner admin'), ('Client'), ('Guest');
+
+-- Types of the event's people (UserEvents.UserType_Id): 1 host, 2 groom, 3 bride, 4 guest
+CREATE TABLE GuestTypeMaster (
+  Id INT AUTO_INCREMENT PRIMARY KEY,
+  Guest_Type VARCHAR(50) NOT NULL,
+  Valid_Entry TINYINT NOT NULL DEFAULT 1
+);
+INSERT INTO GuestTypeMaster (Guest_Type) VALUES ('Host'), ('Groom'), ('Bride'), ('Guest');
 
 -- A person's role in an event (User_Id: the UserEvents.Id the app sends; the website sends UserMaster.Id)
 CREATE TABLE UserRole (
@@ -205,7 +228,8 @@ CREATE TABLE VenueMaster (
 );
 
 -- The occasions of an event (mehendi, wedding, reception...): date (1900-01-01: not known yet; Reorder then numbers
--- the undated ones), venue, and the image shown for it (Default_Image_Id: the DefaultOccImage it was copied from)
+-- the undated ones), venue, and the image shown for it (Default_Image_Id: the DefaultOccImage it was copied from);
+-- Lock_Flag 1: the guests' answers and choices for it are locked
 CREATE TABLE EventMaster (
   Id BIGINT AUTO_INCREMENT PRIMARY KEY,
   Event_Id BIGINT NOT NULL,
@@ -218,6 +242,7 @@ CREATE TABLE EventMaster (
   Reorder TINYINT NOT NULL DEFAULT 0,
   Event_Image VARCHAR(200) NOT NULL DEFAULT '',
   Default_Image_Id INT NOT NULL DEFAULT 0,
+  Lock_Flag INT NOT NULL DEFAULT 0,
   CreatedBy BIGINT NOT NULL DEFAULT 0,
   CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
   UpdatedBy BIGINT NOT NULL DEFAULT 0,

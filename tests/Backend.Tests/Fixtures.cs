@@ -10,8 +10,8 @@ using Xunit;
 
 namespace Backend.Tests
 {
-    // Shared setup: a registered user, the default occasion images, and a couple's event made through the start
-    // (GuestXMLJson.EventEntryPoint), so that each test works on rows of its own.
+    // Shared setup: a registered user, the default occasion images, a couple's event made through the start
+    // (GuestXMLJson.EventEntryPoint) and its guests (GuestXMLJson.AddGuestDetails), so that each test works on rows of its own.
     static class Fixtures
     {
         static int ocSeq;
@@ -109,6 +109,31 @@ namespace Backend.Tests
             e.OccIds = Db.Rows("SELECT Id FROM EventMaster WHERE Event_Id = " + e.EventId + " ORDER BY Id").Rows.Cast<DataRow>()
                 .Select(r => Convert.ToInt32(r["Id"])).ToList();
             return e;
+        }
+
+        // The event's group made from a master group (GroupMaster: 1 Hosts, 2 Couple, 3 Family, 4 Friends, 5 Colleagues)
+        public static int GroupId(CoupleEvent vEvent, int vMasterGroupId)
+        {
+            return Convert.ToInt32(Db.Scalar("SELECT Id FROM EventGroupMaster WHERE GroupMaster_Id = " + vMasterGroupId + " AND Event_Id = " + vEvent.EventId));
+        }
+
+        // The request of AddGuestDetails: the user who made the event adds a guest without an account to its Friends group
+        // (guest type 4, role 4, one companion allowed)
+        public static NameValueCollection GuestRequest(CoupleEvent vEvent, string vFirstName, string vPhone, string vEmail = "")
+        {
+            return new NameValueCollection {
+                { "vEventId", vEvent.EventId.ToString() }, { "vLUserId", vEvent.UserId.ToString() }, { "vGroupId", GroupId(vEvent, 4).ToString() },
+                { "vGuestTypeId", "4" }, { "vFirstName", vFirstName }, { "vLastName", "Shah" }, { "vContactNo", vPhone }, { "vEmail", vEmail },
+                { "vRole", "4" }, { "vCompCount", "1" }, { "vAdultStatus", "2" }, { "vDialingCode", "+91" }, { "vFavFlag", "0" } };
+        }
+
+        // A guest added to the event through the start (GuestXMLJson.AddGuestDetails); returns the guest's UserEvents.Id
+        public static int NewGuest(CoupleEvent vEvent, string vFirstName = "Ravi", string vEmail = "")
+        {
+            string body;
+            Assert.Equal(200, Program.Dispatch("/GuestXMLJson/AddGuestDetails", GuestRequest(vEvent, vFirstName, NewPhone(), vEmail), out body));
+            Assert.StartsWith("{\"success\":\"1\"", body);
+            return Convert.ToInt32(body.Split('"')[7]);
         }
     }
 }

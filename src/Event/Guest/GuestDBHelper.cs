@@ -114,6 +114,9 @@ namespace Guest
                 uGuestIdList.Columns.Add("UpdatedOn");//15
                 uGuestIdList.Columns.Add("GuestImage");//16
                 uGuestIdList.Columns.Add("DiallingCode");//17
+                uGuestIdList.Columns.Add("Address");//18
+                uGuestIdList.Columns.Add("GenderId");//19
+                uGuestIdList.Columns.Add("Gender");//20
 
                 String cStoredProcedure = "spGetGuestDetailsById";
                 SqlParameter[] osqlParameter = new SqlParameter[2];
@@ -127,7 +130,7 @@ namespace Guest
                 while (pResult.Read())
                 {
 
-                    uGuestIdList.Rows.Add(pResult["User_Id"], pResult["FirstName"], pResult["LastName"], pResult["PhoneNumber"], pResult["UserEmail"], pResult["Guest_Group_Id"], pResult["Guest_Group"], pResult["Invitation_Status"], pResult["UserStatus"], pResult["UserType_Id"], pResult["Guest_Type"], pResult["Role_Id"], pResult["RoleName"], Convert.ToDateTime(pResult["DOB"]).ToString("dd-MM-yyyy"), pResult["Adult_Status"], Convert.ToDateTime(pResult["UpdateOn"]).ToString("dd-MM-yyyy HH:mm:ss"), pResult["UserImage"], pResult["Dialing_Code"]);
+                    uGuestIdList.Rows.Add(pResult["User_Id"], pResult["FirstName"], pResult["LastName"], pResult["PhoneNumber"], pResult["UserEmail"], pResult["Guest_Group_Id"], pResult["Guest_Group"], pResult["Invitation_Status"], pResult["UserStatus"], pResult["UserType_Id"], pResult["Guest_Type"], pResult["Role_Id"], pResult["RoleName"], Convert.ToDateTime(pResult["DOB"]).ToString("dd-MM-yyyy"), pResult["Adult_Status"], Convert.ToDateTime(pResult["UpdateOn"]).ToString("dd-MM-yyyy HH:mm:ss"), pResult["UserImage"], pResult["Dialing_Code"], pResult["User_Address"], pResult["GenderId"], pResult["Gender"]);
                 }
 
                 pResult.Close();

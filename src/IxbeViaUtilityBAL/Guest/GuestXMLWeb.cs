@@ -19,7 +19,7 @@ namespace Guest
             {
                 ClearErrors();
 
-                DataTable dt = ocGuest.GetUserBasicDetails(vUserId, vEventId, 0);
+                DataTable dt = ocGuest.GetUserBasicDetails(vUserId, vEventId, 1);
 
                 if (dt == null)
                 {

@@ -631,7 +631,7 @@ namespace Guest
             try
             {
                 ClearErrors();
-                DataTable dt = null;
+                DataTable dt = ocGuest.GetUserBasicDetails(vUserId, vEventId, 1);
                 if (dt == null)
                 {
                     throw new Exception(ocGuest.ErrorLog);

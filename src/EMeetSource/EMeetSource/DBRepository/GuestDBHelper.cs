@@ -440,6 +440,7 @@ namespace Guest
                 dataTable.Columns.Add("CreatedOn");
                 dataTable.Columns.Add("SignupStatus");
                 dataTable.Columns.Add("FavoriteFlag");
+                dataTable.Columns.Add("CompCount");
                 string Query = ""; 
                 if(vGuestType ==1 || vGuestType ==2)
                 Query = "spGetUserBasicDetails";
@@ -459,7 +460,7 @@ namespace Guest
                 {
                     dataTable.Rows.Add(reader["User_Id"], reader["FirstName"], reader["LastName"], reader["Guest_Group_Id"]
                         , reader["Guest_Group"], reader["UserEmail"], reader["PhoneNumber"], reader["Dialing_Code"], reader["Adult_Status"]
-                        , reader["UFirstName"] + " " + reader["ULastName"], Convert.ToDateTime(reader["CreatedOn"]).ToString("dd-MM-yyyy HH:mm:ss"), reader["UserStatus"], reader["FavoriteFlag"]);
+                        , reader["UFirstName"] + " " + reader["ULastName"], Convert.ToDateTime(reader["CreatedOn"]).ToString("dd-MM-yyyy HH:mm:ss"), reader["UserStatus"], reader["FavoriteFlag"], reader["Companion_Count"]);
                 }
                 reader.Close();
                 return dataTable;

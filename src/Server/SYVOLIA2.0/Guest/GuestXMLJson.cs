@@ -446,7 +446,7 @@ namespace Guest
 
                     // Get Guest Id & Guest type
 
-                    DataTable dtGuestIdAndType = ocGuest.GetGuestIdAndType(UserId);
+                    DataTable dtGuestIdAndType = ocGuest.GetGuestIdAndType(ocGuest.GetUserEventsIdForRole(UserId, vEventId));
 
                     if (dtGuestIdAndType == null)
                     {
