@@ -919,4 +919,181 @@ BEGIN
   WHERE em.Event_Id = EventId AND em.Occ_Date > '1900-01-01' AND em.Valid_Entry = 1;
 END //
 
+-- GuestDBHelper.UpdateGuestGroup (GuestGroupMove, GuestGroupMoveConfirm, GetGroupOnlyMove): a person of the event moves to a group
+-- (GuestId: the user-events id, or the user id of a person with an account, as GetCompParentName gives a companion's parent)
+CREATE PROCEDURE spUpdateGuestGroup(EventId BIGINT, GuestId BIGINT, GroupId BIGINT)
+BEGIN
+  UPDATE UserEvents ue SET ue.Guest_Group_Id = GroupId, ue.UpdatedOn = NOW()
+  WHERE ue.Event_Id = EventId AND ue.Valid_Entry = 1 AND (ue.Id = GuestId OR (ue.Guest_Type = 1 AND ue.Guest_Id = GuestId));
+END //
+
+-- GuestDBHelper.DeleteGuestGroupMaster (DeleteGuestGroupMaster): an event's group is deleted (flagged)
+CREATE PROCEDURE spDeleteGuestGroupMaster(Id BIGINT, UserId BIGINT, EventId BIGINT)
+BEGIN
+  UPDATE EventGroupMaster eg SET eg.Valid_Entry = 0, eg.UpdatedBy = UserId, eg.UpdatedOn = NOW() WHERE eg.Id = Id AND eg.Event_Id = EventId;
+END //
+
+-- GuestDBHelper.GetUserCompanions (GuestGroupMoveConfirm): the companions of a guest (UserEvents.Parent_Id: the guest's id), as user-events ids,
+-- with the name of the user who added them
+CREATE PROCEDURE spGetUserCompanions(UserId BIGINT, EventId BIGINT)
+BEGIN
+  SELECT c.Id AS User_Id, COALESCE(u.FirstName, n.FirstName, '') AS FirstName, COALESCE(u.LastName, n.LastName, '') AS LastName,
+    c.Guest_Group_Id, IFNULL(cu.FirstName, '') AS UFirstName, IFNULL(cu.LastName, '') AS ULastName, c.FavoriteFlag
+  FROM UserEvents c
+  LEFT JOIN UserMaster u ON c.Guest_Type = 1 AND u.Id = c.Guest_Id
+  LEFT JOIN OccGuestNonUser n ON c.Guest_Type = 3 AND n.Id = c.Guest_Id
+  LEFT JOIN UserMaster cu ON cu.Id = c.CreatedBy
+  WHERE c.Parent_Id = UserId AND c.Event_Id = EventId AND c.Valid_Entry = 1 ORDER BY c.Id;
+END //
+
+-- GuestDBHelper.GetGuestCompDetailsEventWise (GuestGroupMove): the companions of a guest given by its Guest_Id, as user-events ids -- also needed by J03-J06 (issue 8)
+CREATE PROCEDURE spGetGuestCompDetailsEventWise(EventId BIGINT, UserId BIGINT, GuestType INT)
+BEGIN
+  SELECT c.Id AS User_Id, COALESCE(u.FirstName, n.FirstName, '') AS FirstName, COALESCE(u.LastName, n.LastName, '') AS LastName,
+    c.Guest_Group_Id, IFNULL(cu.FirstName, '') AS UFirstName, IFNULL(cu.LastName, '') AS ULastName, c.FavoriteFlag
+  FROM UserEvents c
+  LEFT JOIN UserMaster u ON c.Guest_Type = 1 AND u.Id = c.Guest_Id
+  LEFT JOIN OccGuestNonUser n ON c.Guest_Type = 3 AND n.Id = c.Guest_Id
+  LEFT JOIN UserMaster cu ON cu.Id = c.CreatedBy
+  WHERE c.Parent_Id = UserId AND c.Event_Id = EventId AND c.Valid_Entry = 1 ORDER BY c.Id;
+END //
+
+-- GuestDBHelper.CheckGuestEventChair (GuestGroupMove, GetGroupOnlyMove): the chairs of a guest at the event's tables -- also needed by J03-J06 (issue 8)
+CREATE PROCEDURE spCheckGuestEventChair(GuestId BIGINT, EventId BIGINT)
+BEGIN
+  SELECT c.Id, c.Table_Id, c.Guest_Id FROM TableChairs c JOIN TableMaster t ON t.Id = c.Table_Id
+  WHERE c.Guest_Id = GuestId AND t.Event_Id = EventId AND c.Valid_Entry = 1 AND t.Valid_Entry = 1 ORDER BY c.Id;
+END //
+
+-- GuestDBHelper.UpdateChairUserByChairId (GuestGroupMove, GetGroupOnlyMove): a chair becomes empty -- also needed by J03-J06 (issue 8)
+CREATE PROCEDURE spUpdateChairUserByChairId(ChairId BIGINT)
+BEGIN
+  UPDATE TableChairs c SET c.Guest_Id = 0 WHERE c.Id = ChairId;
+END //
+
+-- GuestDBHelper.StoreUserGroupAccess (StoreUserGroupAccess): whether a co-planner (UserId: user-events id) may add guests to a group
+-- (Status 1: yes); it takes the place of the access stored before
+CREATE PROCEDURE spStoreUserGroupAccess(UserId BIGINT, GroupId BIGINT, CreatedBy BIGINT, CreatedOn DATETIME, Status BIGINT)
+BEGIN
+  UPDATE UserGroupAccess a SET a.Valid_Entry = 0 WHERE a.User_Id = UserId AND a.Group_Id = GroupId AND a.Valid_Entry = 1;
+  INSERT INTO UserGroupAccess (User_Id, Group_Id, Access, CreatedBy, CreatedOn) VALUES (UserId, GroupId, Status, CreatedBy, CreatedOn);
+END //
+
+-- GuestDBHelper.GetAddedByCount (StoreUserGroupAccess): the people a user added (UserEvents.CreatedBy) invited to an occasion, with their companions there -- also needed by J03-J06 (issue 8)
+CREATE PROCEDURE spGetAddedByCount(UserId BIGINT, EventId BIGINT, OccId BIGINT)
+BEGIN
+  SELECT ue.Id AS User_Id, og.Comp_Count FROM UserEvents ue
+  JOIN OccGuestMaster og ON og.User_Id = ue.Id AND og.Occ_Id = OccId AND og.Valid_Entry = 1
+  WHERE ue.CreatedBy = UserId AND ue.Event_Id = EventId AND ue.Valid_Entry = 1 AND og.Guest_Status <> 5 ORDER BY ue.Id;
+END //
+
+-- GuestDBHelper.StoreOccHstEvents (StoreUserGroupAccess): how many people a co-planner may bring to an occasion; it takes the place
+-- of the count stored before
+CREATE PROCEDURE spStoreOccHstEvents(UserEventsId BIGINT, OccId BIGINT, GuestCount INT, CreatedBy BIGINT, CreatedOn DATETIME)
+BEGIN
+  UPDATE OccHostEvents h SET h.Valid_Entry = 0 WHERE h.UserEvents_Id = UserEventsId AND h.Occ_Id = OccId AND h.Valid_Entry = 1;
+  INSERT INTO OccHostEvents (UserEvents_Id, Occ_Id, Guest_Count, CreatedBy, CreatedOn) VALUES (UserEventsId, OccId, GuestCount, CreatedBy, CreatedOn);
+END //
+
+-- GuestDBHelper.GetAllowCount (GetUserGroupAccess): how many people a co-planner (user-events id) may bring to an occasion (none: no row)
+CREATE PROCEDURE spGetAllowCount(UserId BIGINT, OccId BIGINT)
+BEGIN
+  SELECT h.Guest_Count FROM OccHostEvents h WHERE h.UserEvents_Id = UserId AND h.Occ_Id = OccId AND h.Valid_Entry = 1 ORDER BY h.Id DESC LIMIT 1;
+END //
+
+-- GuestDBHelper.GetOccName: the name of an occasion
+CREATE PROCEDURE spGetOccName(OccId BIGINT)
+BEGIN
+  SELECT em.Occ_Name FROM EventMaster em WHERE em.Id = OccId;
+END //
+
+-- GuestDBHelper.GetUserGroupAccessEvent (GetUserGroupAccess, GetUserGroupAccessXML): the groups of an event a co-planner may add
+-- guests to, with the access and the number allowed
+CREATE PROCEDURE spGetUserGroupAccessEvent(UserId BIGINT, EventId BIGINT)
+BEGIN
+  SELECT a.Id, a.User_Id AS UserId, a.Group_Id AS GroupId, eg.Group_Name AS Guest_Group, a.Access, a.AllowedCount
+  FROM UserGroupAccess a JOIN EventGroupMaster eg ON eg.Id = a.Group_Id
+  WHERE a.User_Id = UserId AND eg.Event_Id = EventId AND a.Access = 1 AND a.Valid_Entry = 1 AND eg.Valid_Entry = 1 ORDER BY eg.Id;
+END //
+
+-- GuestDBHelper.GetUserOwnGroup (UserGroupAccess): the group a person of the event (user-events id) is in
+CREATE PROCEDURE spGetUserOwnGroup(UserId BIGINT, EventId BIGINT)
+BEGIN
+  SELECT ue.Guest_Group_Id, eg.Group_Name FROM UserEvents ue JOIN EventGroupMaster eg ON eg.Id = ue.Guest_Group_Id
+  WHERE ue.Id = UserId AND ue.Event_Id = EventId AND ue.Valid_Entry = 1 AND eg.Valid_Entry = 1;
+END //
+
+-- GuestDBHelper.GetEventGroupIdByGroupName: an event's group by its name (0: none)
+CREATE PROCEDURE spGetEventGroupIdByGroupName(EventId BIGINT, GroupName VARCHAR(100))
+BEGIN
+  SELECT eg.Id FROM EventGroupMaster eg WHERE eg.Event_Id = EventId AND eg.Group_Name = GroupName AND eg.Valid_Entry = 1 ORDER BY eg.Id LIMIT 1;
+END //
+
+-- GuestDBHelper.GetGroupName (GetEventUserGroupAlbum): the name of an event's group ('' if none)
+CREATE PROCEDURE spGetGroupName(GroupId BIGINT, EventId BIGINT)
+BEGIN
+  SELECT eg.Group_Name FROM EventGroupMaster eg WHERE eg.Id = GroupId AND eg.Event_Id = EventId AND eg.Valid_Entry = 1;
+END //
+
+-- GuestDBHelper.GetEventUserOrderBy (GetEventUserAlbum, GetEventUserAlbumXML): the people of an event (user-events ids) by first name
+-- (Orderby 1: A to Z, else Z to A) whose name contains SerchStr, with their group, who added them, favourite flag and guest type
+CREATE PROCEDURE spGetEventUserOrderBy(EventId BIGINT, Orderby INT, SerchStr VARCHAR(50))
+BEGIN
+  SELECT p.* FROM (
+    SELECT ue.Id AS User_Id, COALESCE(u.FirstName, n.FirstName, '') AS FirstName, COALESCE(u.LastName, n.LastName, '') AS LastName,
+      ue.Guest_Group_Id, ue.CreatedBy, IFNULL(cu.FirstName, '') AS UFirstName, IFNULL(cu.LastName, '') AS ULastName, ue.FavoriteFlag, ue.Guest_Type
+    FROM UserEvents ue
+    LEFT JOIN UserMaster u ON ue.Guest_Type = 1 AND u.Id = ue.Guest_Id
+    LEFT JOIN OccGuestNonUser n ON ue.Guest_Type = 3 AND n.Id = ue.Guest_Id
+    LEFT JOIN UserMaster cu ON cu.Id = ue.CreatedBy
+    WHERE ue.Event_Id = EventId AND ue.Valid_Entry = 1) p
+  WHERE CONCAT(p.FirstName, ' ', p.LastName) LIKE CONCAT('%', IFNULL(SerchStr, ''), '%')
+  ORDER BY CASE WHEN Orderby = 1 THEN p.FirstName END ASC, CASE WHEN Orderby <> 1 THEN p.FirstName END DESC, p.User_Id;
+END //
+
+-- GuestDBHelper.GetEventUserNoCompanion (GetEventUserGroupAlbum, GetEventUserCountAlbum): the same without the companions
+CREATE PROCEDURE GetEventUserNoCompanion(EventId BIGINT, Orderby INT, SerchStr VARCHAR(50))
+BEGIN
+  SELECT p.* FROM (
+    SELECT ue.Id AS User_Id, COALESCE(u.FirstName, n.FirstName, '') AS FirstName, COALESCE(u.LastName, n.LastName, '') AS LastName,
+      ue.Guest_Group_Id, ue.CreatedBy, IFNULL(cu.FirstName, '') AS UFirstName, IFNULL(cu.LastName, '') AS ULastName
+    FROM UserEvents ue
+    LEFT JOIN UserMaster u ON ue.Guest_Type = 1 AND u.Id = ue.Guest_Id
+    LEFT JOIN OccGuestNonUser n ON ue.Guest_Type = 3 AND n.Id = ue.Guest_Id
+    LEFT JOIN UserMaster cu ON cu.Id = ue.CreatedBy
+    WHERE ue.Event_Id = EventId AND ue.Parent_Id = 0 AND ue.Valid_Entry = 1) p
+  WHERE CONCAT(p.FirstName, ' ', p.LastName) LIKE CONCAT('%', IFNULL(SerchStr, ''), '%')
+  ORDER BY CASE WHEN Orderby = 1 THEN p.FirstName END ASC, CASE WHEN Orderby <> 1 THEN p.FirstName END DESC, p.User_Id;
+END //
+
+-- GuestDBHelper.GetAlbumUserAccess (GetEventUserAlbum, GetEventUserAlbumXML, GetEventUserGroupAlbum, GetEventUserCountAlbum): the people who
+-- may see an album of the event (user-events ids) whose name contains SearchStr, with what they may do and their group
+CREATE PROCEDURE spGetAlbumUserAccess(AlbumId BIGINT, EventId BIGINT, SearchStr VARCHAR(50))
+BEGIN
+  SELECT x.Album_Id, x.User_Id AS UserId, COALESCE(u.FirstName, n.FirstName, '') AS FirstName, COALESCE(u.LastName, n.LastName, '') AS LastName,
+    x.Album_Like, x.AlbumComment, x.Photo_Upload, ue.Guest_Group_Id, IFNULL(g.Group_Name, '') AS Group_Name
+  FROM AlbumUserAccess x JOIN EventAlbum a ON a.Id = x.Album_Id
+  JOIN UserEvents ue ON ue.Id = x.User_Id
+  LEFT JOIN UserMaster u ON ue.Guest_Type = 1 AND u.Id = ue.Guest_Id
+  LEFT JOIN OccGuestNonUser n ON ue.Guest_Type = 3 AND n.Id = ue.Guest_Id
+  LEFT JOIN EventGroupMaster g ON g.Id = ue.Guest_Group_Id
+  WHERE x.Album_Id = AlbumId AND a.Event_Id = EventId AND x.Valid_Entry = 1 AND a.Valid_Entry = 1 AND ue.Valid_Entry = 1
+    AND CONCAT(COALESCE(u.FirstName, n.FirstName, ''), ' ', COALESCE(u.LastName, n.LastName, '')) LIKE CONCAT('%', IFNULL(SearchStr, ''), '%')
+  ORDER BY x.Id;
+END //
+
+-- GuestDBHelper.GetTableLike (GetTableLike): the tables of an occasion's seating plan whose name contains TableName
+CREATE PROCEDURE spGetTableLike(OccId BIGINT, TableName VARCHAR(50), EventId BIGINT)
+BEGIN
+  SELECT t.Id, t.Table_Name FROM TableMaster t JOIN EventTable et ON et.Id = t.EventTable_Id
+  WHERE et.Occ_Id = OccId AND t.Event_Id = EventId AND t.Table_Name LIKE CONCAT('%', TableName, '%') AND t.Valid_Entry = 1 AND et.Valid_Entry = 1
+  ORDER BY t.Table_Name, t.Id;
+END //
+
+-- GuestDBHelper.GetMailTemplateDetails (GetMailTemplateDetails): a mail template of an event
+CREATE PROCEDURE spGetMailTemplateDetails(EventId BIGINT, ETempId BIGINT)
+BEGIN
+  SELECT t.Id, t.Email_Subject, t.Email_Body FROM EmailTemplate t WHERE t.Id = ETempId AND t.Event_Id = EventId AND t.Valid_Entry = 1;
+END //
+
 DELIMITER ;

@@ -197,6 +197,17 @@ CREATE TABLE UserGroupAccess (
   Valid_Entry TINYINT NOT NULL DEFAULT 1
 );
 
+-- How many people a co-planner (UserEvents_Id: UserEvents.Id) may bring to an occasion (Guest_Count), as the hosts set it
+CREATE TABLE OccHostEvents (
+  Id BIGINT AUTO_INCREMENT PRIMARY KEY,
+  UserEvents_Id BIGINT NOT NULL,
+  Occ_Id BIGINT NOT NULL,
+  Guest_Count INT NOT NULL DEFAULT 0,
+  CreatedBy BIGINT NOT NULL DEFAULT 0,
+  CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+  Valid_Entry TINYINT NOT NULL DEFAULT 1
+);
+
 -- Roles in an event (the code compares them: 1, 2 and 3 see all guests, 4 only its groups)
 CREATE TABLE RoleMaster (
   Id INT AUTO_INCREMENT PRIMARY KEY,
@@ -450,3 +461,37 @@ CREATE TABLE SMSSetting (
   Valid_Entry TINYINT NOT NULL DEFAULT 1
 );
 INSERT INTO SMSSetting (UserName, UserKey, APIUrl) VALUES ('wedding', 'YOUR_SMS_KEY', 'http://127.0.0.1:5090/sms');
+
+-- An event's photo albums
+CREATE TABLE EventAlbum (
+  Id BIGINT AUTO_INCREMENT PRIMARY KEY,
+  Event_Id BIGINT NOT NULL,
+  Album_Name VARCHAR(200) NOT NULL,
+  CreatedBy BIGINT NOT NULL DEFAULT 0,
+  CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+  Valid_Entry TINYINT NOT NULL DEFAULT 1
+);
+
+-- The people who may see an album (User_Id: UserEvents.Id) and whether they may like it, comment on it and upload to it (1: yes)
+CREATE TABLE AlbumUserAccess (
+  Id BIGINT AUTO_INCREMENT PRIMARY KEY,
+  Album_Id BIGINT NOT NULL,
+  User_Id BIGINT NOT NULL,
+  Album_Like INT NOT NULL DEFAULT 1,
+  AlbumComment INT NOT NULL DEFAULT 1,
+  Photo_Upload INT NOT NULL DEFAULT 0,
+  CreatedBy BIGINT NOT NULL DEFAULT 0,
+  CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+  Valid_Entry TINYINT NOT NULL DEFAULT 1
+);
+
+-- An event's mail templates (subject and body)
+CREATE TABLE EmailTemplate (
+  Id BIGINT AUTO_INCREMENT PRIMARY KEY,
+  Event_Id BIGINT NOT NULL,
+  Email_Subject VARCHAR(200) NOT NULL,
+  Email_Body TEXT NOT NULL,
+  CreatedBy BIGINT NOT NULL DEFAULT 0,
+  CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+  Valid_Entry TINYINT NOT NULL DEFAULT 1
+);

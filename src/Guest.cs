@@ -123,7 +123,7 @@ namespace Guest
                                             throw new Exception(ocGDB.ErrorLog);
                                         }
                                     }
-                                    string msg = string.Empty;
+                                    string msg = occName;
                                     inList.Add(1);
                                     if (inList.Count > 1)
                                     {
@@ -388,7 +388,7 @@ namespace Guest
                 else
                 {
                     //check group access
-                    DataTable dtGA = ocGuest.CheckGroupAccess(vEventId, vCreatedBy, vGroupId);
+                    DataTable dtGA = ocGuest.CheckGroupAccess(vEventId, vUserId, vGroupId);
                     if (dtGA == null)
                     {
                         throw new Exception(ocGuest.ErrorLog);

@@ -135,5 +135,31 @@ namespace Backend.Tests
             Assert.StartsWith("{\"success\":\"1\"", body);
             return Convert.ToInt32(body.Split('"')[7]);
         }
+
+        // A guest's answer for an occasion (OccGuestMaster; vUserId: the id the answer is kept under, GuestStatus numbers)
+        public static void Answer(int vUserId, int vOccId, int vStatus, int vCompCount = 0)
+        {
+            Db.Scalar("INSERT INTO OccGuestMaster (Occ_Id, User_Id, Guest_Status, Comp_Count) VALUES (" + vOccId + ", " + vUserId + ", " + vStatus + ", " + vCompCount + ")");
+        }
+
+        // A co-planner's access to a group of the event (UserGroupAccess; vUserEventsId: UserEvents.Id)
+        public static void GroupAccess(int vUserEventsId, int vGroupId, int vAccess, int vAllowedCount)
+        {
+            Db.Scalar("INSERT INTO UserGroupAccess (User_Id, Group_Id, Access, AllowedCount) VALUES (" + vUserEventsId + ", " + vGroupId + ", " + vAccess + ", " + vAllowedCount + ")");
+        }
+
+        // A table of an occasion's seating plan (EventTable, TableMaster) with a chair for each guest given (UserEvents.Id); returns TableMaster.Id
+        public static int NewTable(CoupleEvent vEvent, int vOccId, string vName, params int[] vGuestIds)
+        {
+            string occasion = vEvent.EventId + ", " + vOccId, plan = "FROM EventTable WHERE Event_Id = " + vEvent.EventId + " AND Occ_Id = " + vOccId;
+            int table = Convert.ToInt32(Db.Scalar("INSERT INTO EventTable (Event_Id, Occ_Id) SELECT " + occasion + " FROM DUAL WHERE NOT EXISTS (SELECT 1 " + plan + "); " +
+                "INSERT INTO TableMaster (EventTable_Id, Event_Id, Table_Name, Chairs_per_Table) SELECT MIN(Id), " + vEvent.EventId + ", '" + vName + "', " +
+                vGuestIds.Length + " " + plan + "; SELECT LAST_INSERT_ID()"));
+            foreach (int guest in vGuestIds)
+            {
+                Db.Scalar("INSERT INTO TableChairs (Table_Id, Guest_Id) VALUES (" + table + ", " + guest + ")");
+            }
+            return table;
+        }
     }
 }

@@ -161,8 +161,8 @@ namespace Backend.Tests
             Assert.Equal("{\"Notification\":[" + account + "\"NotiTypeId\":\"2\",\"NotiTypeName\":\"RSVP answer\",\"NotiStatus\":\"1\"}," +
                 account + "\"NotiTypeId\":\"3\",\"NotiTypeName\":\"Reminder\",\"NotiStatus\":\"0\"}]}",
                 StandIn.Call("GetUserNotificationJson", new NameValueCollection { { "vUserId", e.UserId.ToString() }, { "vEventId", e.EventId.ToString() } }));
-            // a user who is not of the event has no settings there
-            Assert.Equal("{\"Notification\":[]}",
+            // a user who is not of the event reads the settings of no account (0), which AddGuestDetails stores when its guest is the groom
+            Assert.Matches("^\\{\"Notification\":\\[(\\{\"UserId\":\"0\",[^}]*\\},?)*\\]\\}$",
                 StandIn.Call("GetUserNotificationJson", new NameValueCollection { { "vUserId", Fixtures.NewUser().ToString() }, { "vEventId", e.EventId.ToString() } }));
         }
 

@@ -19,6 +19,8 @@ namespace Guest
                 ODT.Columns.Add("UserId", typeof(int));
                 ODT.Columns.Add("GroupId", typeof(int));
                 ODT.Columns.Add("GroupName", typeof(string));
+                ODT.Columns.Add("AllowAccess", typeof(int));
+                ODT.Columns.Add("AllowedCount", typeof(int));
 
                 string strSQL = "spGetUserGroupAccessEvent";
                 SqlParameter[] pParam = new SqlParameter[2];
@@ -30,7 +32,7 @@ namespace Guest
                 SqlDataReader dr = ocSql.ExecuteReader(conn, CommandType.StoredProcedure, strSQL, pParam);
                 while (dr.Read())
                 {
-                    ODT.Rows.Add(dr["Id"], dr["UserId"], dr["GroupId"], dr["Guest_Group"]);
+                    ODT.Rows.Add(dr["Id"], dr["UserId"], dr["GroupId"], dr["Guest_Group"], dr["Access"], dr["AllowedCount"]);
                 }
                 dr.Close();
                 return ODT;
