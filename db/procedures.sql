@@ -688,16 +688,22 @@ BEGIN
   SELECT ue.Guest_Id, ue.Guest_Type FROM UserEvents ue WHERE ue.Id = UserEventsId AND ue.Valid_Entry = 1;
 END //
 
--- GuestDBHelper.GetGuestCompanions: the companions of a user in an event (UserEvents.Parent_Id: the user's id)
+-- GuestDBHelper.GetGuestCompanions: the companions of a guest in an event: those with UserEvents.Parent_Id the guest's user id
+-- (the website's) and those UserCompMaster links to the guest (UserId, GuestType: the app's), with gender for the XML readers
 CREATE PROCEDURE spGetGuestCompanions(UserId BIGINT, EventId BIGINT, GuestType BIGINT)
 BEGIN
   SELECT c.Guest_Id AS User_Id, COALESCE(u.FirstName, n.FirstName, '') AS FirstName, COALESCE(u.LastName, n.LastName, '') AS LastName,
-    c.Guest_Group_Id, IFNULL(g.Group_Name, '') AS Guest_Group, COALESCE(u.Adult_Status, n.Adult_Status, 0) AS Adult_Status
+    c.Guest_Group_Id, IFNULL(g.Group_Name, '') AS Guest_Group, COALESCE(u.Adult_Status, n.Adult_Status, 0) AS Adult_Status,
+    IFNULL(u.GenderId, 0) AS GenderId, IFNULL(gm.Gender, '') AS Gender
   FROM UserEvents c
-  LEFT JOIN UserMaster u ON c.Guest_Type = 1 AND u.Id = c.Guest_Id
-  LEFT JOIN OccGuestNonUser n ON c.Guest_Type = 3 AND n.Id = c.Guest_Id
+  LEFT JOIN UserMaster u ON c.Guest_Type IN (1, 2) AND u.Id = c.Guest_Id
+  LEFT JOIN OccGuestNonUser n ON c.Guest_Type IN (3, 4) AND n.Id = c.Guest_Id
   LEFT JOIN EventGroupMaster g ON g.Id = c.Guest_Group_Id
-  WHERE c.Parent_Id = UserId AND c.Event_Id = EventId AND c.Valid_Entry = 1 ORDER BY c.Id;
+  LEFT JOIN GenderMaster gm ON gm.Id = u.GenderId
+  WHERE c.Event_Id = EventId AND c.Valid_Entry = 1
+    AND (c.Parent_Id = UserId OR EXISTS (SELECT 1 FROM UserCompMaster m WHERE m.User_Id = UserId AND m.Guest_Type = GuestType
+      AND m.Comp_Id = c.Guest_Id AND m.Comp_Type = c.Guest_Type AND m.Valid_Entry = 1))
+  ORDER BY c.Id;
 END //
 
 -- GuestDBHelper.GetCompParentName: the user that a companion comes with
@@ -917,6 +923,416 @@ CREATE PROCEDURE spGetTopEventDate(EventId BIGINT)
 BEGIN
   SELECT IFNULL(MIN(em.Occ_Date), CAST('1900-01-01' AS DATE)) FROM EventMaster em
   WHERE em.Event_Id = EventId AND em.Occ_Date > '1900-01-01' AND em.Valid_Entry = 1;
+END //
+
+-- J03 to J06: companions, import, edit and delete guests
+
+-- GuestDBHelper.StoreUserCompMaster (AddCompanion, AddHostCompanion): a companion of a guest or host (UserId/GuestType) joins it
+CREATE PROCEDURE spStoreUserCompMaster(UserId BIGINT, CompId BIGINT, GuestType INT, CompType INT, CBY BIGINT, CreatedOn DATETIME)
+BEGIN
+  INSERT INTO UserCompMaster (User_Id, Guest_Type, Comp_Id, Comp_Type, CreatedBy, CreatedOn) VALUES (UserId, GuestType, CompId, CompType, CBY, CreatedOn);
+END //
+
+-- GuestDBHelper.GetParentId (AddCompanion, AddOrUpdateCompOcc, DeleteGuest, DeleteBulkGuest): a guest's answer for an occasion
+-- (UserId/GuestType: the guest's Guest_Id/Guest_Type), the Id its companions' answers hang on (0: not invited)
+CREATE PROCEDURE spGetParentId(UserId BIGINT, EventId BIGINT, OccId BIGINT, GuestType INT)
+BEGIN
+  SELECT og.Id FROM UserEvents ue JOIN OccGuestMaster og ON og.User_Id = ue.Id
+  WHERE ue.Guest_Id = UserId AND ue.Guest_Type = GuestType AND ue.Event_Id = EventId AND og.Occ_Id = OccId
+    AND ue.Valid_Entry = 1 AND og.Valid_Entry = 1
+  ORDER BY og.Id DESC LIMIT 1;
+END //
+
+-- GuestDBHelper.GetCompUserEventsId (AddOrUpdateCompOcc, GetCompOccDetails): a companion's user-events id in an event
+CREATE PROCEDURE spGetCompUserEventsId(GuestId BIGINT, GuestType INT, EventId BIGINT)
+BEGIN
+  SELECT ue.Id FROM UserEvents ue
+  WHERE ue.Guest_Id = GuestId AND ue.Guest_Type = GuestType AND ue.Event_Id = EventId AND ue.Valid_Entry = 1 ORDER BY ue.Id DESC LIMIT 1;
+END //
+
+-- GuestDBHelper.GetCompDetails (GetCompDetails): a companion (CompType 1/2: a user, 3/4: a non-user, UserStatus 0)
+CREATE PROCEDURE spGetComDetails(CompId BIGINT, CompType INT)
+BEGIN
+  IF CompType IN (3, 4) THEN
+    SELECT n.Id AS CompId, CompType AS CompType, n.FirstName, n.LastName, n.Dialing_Code, n.Email, n.PhoneNo, 0 AS UserStatus, n.Adult_Status
+    FROM OccGuestNonUser n WHERE n.Id = CompId AND n.Valid_Entry = 1;
+  ELSE
+    SELECT u.Id AS CompId, CompType AS CompType, u.FirstName, u.LastName, u.Dialing_Code, u.UserEmail AS Email, u.PhoneNumber AS PhoneNo,
+      u.UserStatus, u.Adult_Status
+    FROM UserMaster u WHERE u.Id = CompId AND u.Valid_Entry = 1;
+  END IF;
+END //
+
+-- GuestDBHelper.GetGuestAllCompDetails (GetHostCompDetails, GetGuestAllCompDetails): the companions of a guest or host
+CREATE PROCEDURE spGetGuestCompDetails(GuestId BIGINT, GuestType INT)
+BEGIN
+  SELECT m.Comp_Id AS CompId, m.Comp_Type AS CompType, COALESCE(u.FirstName, n.FirstName, '') AS FirstName,
+    COALESCE(u.LastName, n.LastName, '') AS LastName, COALESCE(u.Dialing_Code, n.Dialing_Code, '') AS Dialing_Code,
+    COALESCE(u.UserEmail, n.Email, '') AS Email, COALESCE(u.PhoneNumber, n.PhoneNo, '') AS PhoneNo,
+    COALESCE(u.Adult_Status, n.Adult_Status, 0) AS Adult_Status
+  FROM UserCompMaster m
+  LEFT JOIN UserMaster u ON m.Comp_Type IN (1, 2) AND u.Id = m.Comp_Id
+  LEFT JOIN OccGuestNonUser n ON m.Comp_Type IN (3, 4) AND n.Id = m.Comp_Id
+  WHERE m.User_Id = GuestId AND m.Guest_Type = GuestType AND m.Valid_Entry = 1 ORDER BY m.Id;
+END //
+
+-- GuestDBHelper.GetGuestCompOccWise (GetCompOccDetails, GetGuestOccWiseCompList): the companions whose answers for an occasion
+-- hang on a guest's (GuestId: the guest's user-events id); UserId: the companion's user-events id
+CREATE PROCEDURE spGetGuestCompOccWise(GuestId BIGINT, OccId BIGINT)
+BEGIN
+  SELECT c.User_Id AS UserId, COALESCE(u.FirstName, n.FirstName, '') AS FirstName, COALESCE(u.LastName, n.LastName, '') AS LastName,
+    cu.Guest_Type AS CompType, c.Guest_Status AS GuestStatus
+  FROM OccGuestMaster p JOIN OccGuestMaster c ON c.Parent_Id = p.Id AND c.Occ_Id = p.Occ_Id
+  JOIN UserEvents cu ON cu.Id = c.User_Id
+  LEFT JOIN UserMaster u ON cu.Guest_Type IN (1, 2) AND u.Id = cu.Guest_Id
+  LEFT JOIN OccGuestNonUser n ON cu.Guest_Type IN (3, 4) AND n.Id = cu.Guest_Id
+  WHERE p.User_Id = GuestId AND p.Occ_Id = OccId AND p.Valid_Entry = 1 AND c.Valid_Entry = 1 AND cu.Valid_Entry = 1
+  ORDER BY c.Id;
+END //
+
+-- GuestDBHelper.GetCompOccDetaills (GetCompOccDetails): a companion's answer for an occasion, hanging on a guest's (user-events ids)
+CREATE PROCEDURE spGetCompOccDetaills(ParentId BIGINT, CompId BIGINT, OccId BIGINT)
+BEGIN
+  SELECT c.Occ_Id, c.User_Id, c.Guest_Status FROM OccGuestMaster c JOIN OccGuestMaster p ON p.Id = c.Parent_Id
+  WHERE p.User_Id = ParentId AND c.User_Id = CompId AND c.Occ_Id = OccId AND c.Valid_Entry = 1 ORDER BY c.Id;
+END //
+
+-- GuestDBHelper.UpdateGuestCompCountOccWise (UpdateGuestCompCountOccWise): how many companions a guest (user-events id) may bring to an occasion
+CREATE PROCEDURE spUpdateGuetsCount(GuestId BIGINT, OccId BIGINT, CompCount BIGINT)
+BEGIN
+  UPDATE OccGuestMaster og SET og.Comp_Count = CompCount, og.UpdatedOn = NOW()
+  WHERE og.User_Id = GuestId AND og.Occ_Id = OccId AND og.Valid_Entry = 1;
+END //
+
+-- GuestDBHelper.GetAddedByCount (GetGuestOccWiseCompList): the guests a user (UserMaster.Id) added who are invited to an occasion
+-- (not their companions), with the companions each may bring to it
+CREATE PROCEDURE spGetAddedByCount(UserId BIGINT, EventId BIGINT, OccId BIGINT)
+BEGIN
+  SELECT ue.Id AS User_Id, og.Comp_Count FROM UserEvents ue JOIN OccGuestMaster og ON og.User_Id = ue.Id
+  WHERE ue.CreatedBy = UserId AND ue.Event_Id = EventId AND og.Occ_Id = OccId AND og.Parent_Id = 0 AND og.Guest_Status <> 5
+    AND ue.Valid_Entry = 1 AND og.Valid_Entry = 1
+  ORDER BY ue.Id;
+END //
+
+-- GuestDBHelper.GetGuestAllowedCountByOccId (GetGuestOccWiseCompList): how many companions a person (user-events id) may bring to an occasion
+CREATE PROCEDURE spGetGuestAllowedCountByOccId(UserId BIGINT, OccId BIGINT)
+BEGIN
+  SELECT og.Comp_Count FROM OccGuestMaster og WHERE og.User_Id = UserId AND og.Occ_Id = OccId AND og.Valid_Entry = 1 ORDER BY og.Id DESC LIMIT 1;
+END //
+
+-- GuestDBHelper.GetUserDialingCode (ImportContactUser, ImportCompContactUser, ImportHostComp): a user's dialing code
+CREATE PROCEDURE spGetUserDialingCode(UserId BIGINT)
+BEGIN
+  SELECT u.Dialing_Code FROM UserMaster u WHERE u.Id = UserId AND u.Valid_Entry = 1;
+END //
+
+-- GuestDBHelper.UpdateNonUserDetails (AddHostCompanion, UpdateEventGuestDetails): a non-user's name, phone and adult status
+CREATE PROCEDURE spUpdateNonGuestdetails(UserId BIGINT, FirstName VARCHAR(100), LastName VARCHAR(100), DialCode VARCHAR(10), MobileNo VARCHAR(50),
+  UpdatedBy BIGINT, UpdatedOn DATETIME, AdultStatus INT)
+BEGIN
+  UPDATE OccGuestNonUser n SET n.FirstName = FirstName, n.LastName = LastName, n.Dialing_Code = DialCode, n.PhoneNo = MobileNo,
+    n.UpdatedBy = UpdatedBy, n.UpdatedOn = UpdatedOn, n.Adult_Status = AdultStatus
+  WHERE n.Id = UserId;
+END //
+
+-- GuestDBHelper.UpdateNonUserEmail (AddHostCompanion, UpdateEventGuestDetails): a non-user's email address
+CREATE PROCEDURE spUpdateNonUserEmail(UserId BIGINT, Email VARCHAR(100))
+BEGIN
+  UPDATE OccGuestNonUser n SET n.Email = Email WHERE n.Id = UserId;
+END //
+
+-- GuestDBHelper.UpdateGuestDetails (UpdateGuestDetails, AddHostCompanion, UpdateEventGuestDetails): a user's personal details,
+-- and the companions the user may bring to the event (none changed when EventId is 0)
+CREATE PROCEDURE spUpdateGuestDetails(UserId BIGINT, FirstName VARCHAR(100), LastName VARCHAR(100), Address VARCHAR(200), Gender INT,
+  InvitationStatus INT, DOB DATETIME, UpdatedBy BIGINT, UpdatedOn DATETIME, AdultStatus INT, CompCount INT, EventId BIGINT)
+BEGIN
+  UPDATE UserMaster u SET u.FirstName = FirstName, u.LastName = LastName, u.User_Address = Address, u.GenderId = Gender,
+    u.Invitation_Status = InvitationStatus, u.DOB = DOB, u.UpdatedBy = UpdatedBy, u.UpdatedOn = UpdatedOn, u.Adult_Status = AdultStatus
+  WHERE u.Id = UserId;
+  UPDATE UserEvents ue SET ue.Companion_Count = CompCount
+  WHERE ue.Guest_Id = UserId AND ue.Guest_Type IN (1, 2) AND ue.Event_Id = EventId AND ue.Valid_Entry = 1;
+END //
+
+-- GuestDBHelper.UpdateGuestMaster (UpdateGuestDetails): a user's phone number and email address
+CREATE PROCEDURE spUpdateGuestMaster(UserId BIGINT, ContactNo VARCHAR(50), Email VARCHAR(100))
+BEGIN
+  UPDATE UserMaster u SET u.PhoneNumber = ContactNo, u.UserEmail = Email WHERE u.Id = UserId;
+END //
+
+-- GuestDBHelper.UpdateEventGuest (UpdateEventGuest): a user's details as the event knows them (EventGuest), invitation status
+-- and the companions the user may bring to the event
+CREATE PROCEDURE UpdateEventGuest(UserId BIGINT, EventId BIGINT, FirstName VARCHAR(100), LastName VARCHAR(100), UserAddress VARCHAR(200),
+  GenderId INT, AdultStatus INT, UpdatedBy BIGINT, UpdatedOn DATETIME, InvitationStatus INT, DialingCode VARCHAR(10), CompCount INT)
+BEGIN
+  UPDATE EventGuest eg SET eg.FirstName = FirstName, eg.LastName = LastName, eg.User_Address = UserAddress, eg.GenderId = GenderId,
+    eg.Adult_Status = AdultStatus, eg.Dialing_Code = DialingCode, eg.UpdatedBy = UpdatedBy, eg.UpdatedOn = UpdatedOn
+  WHERE eg.User_Id = UserId AND eg.Event_Id = EventId AND eg.Valid_Entry = 1;
+  UPDATE UserMaster u SET u.Invitation_Status = InvitationStatus WHERE u.Id = UserId;
+  UPDATE UserEvents ue SET ue.Companion_Count = CompCount
+  WHERE ue.Guest_Id = UserId AND ue.Guest_Type = 1 AND ue.Event_Id = EventId AND ue.Valid_Entry = 1;
+END //
+
+-- GuestDBHelper.UpdateUserEmail (UpdateEventGuest, UpdateUserDetails): a user's email address
+CREATE PROCEDURE spUpdateUserEmail(UserId BIGINT, Email VARCHAR(100))
+BEGIN
+  UPDATE UserMaster u SET u.UserEmail = Email WHERE u.Id = UserId;
+END //
+
+-- GuestDBHelper.UpdateUserChair (UpdateGuestDetails, UpdateEventGuest, DeleteGuest): who sits on a chair (UserId 0: nobody)
+CREATE PROCEDURE spUpdateUserChair(TableId BIGINT, ChairId BIGINT, UserId BIGINT, CreatdBy BIGINT, CreatedOn DATETIME)
+BEGIN
+  UPDATE TableChairs c SET c.Guest_Id = UserId, c.CreatedBy = CreatdBy, c.CreatedOn = CreatedOn WHERE c.Id = ChairId AND c.Table_Id = TableId;
+END //
+
+-- GuestDBHelper.ChangeGuestOccMenuStatus (UpdateGuestDetails, UpdateEventGuest, DeleteGuest): a guest's menu choices whose Valid_Entry
+-- is vStatus (the callers send 1: the current ones) are no longer valid
+CREATE PROCEDURE spChangeGuestOccMenuStatus(GuestId BIGINT, vStatus TINYINT)
+BEGIN
+  UPDATE GuestOccMenu m SET m.Valid_Entry = 0 WHERE m.User_Id = GuestId AND m.Valid_Entry = vStatus;
+END //
+
+-- GuestDBHelper.ChengeGuestOccDrinkStatus (UpdateGuestDetails, UpdateEventGuest, DeleteGuest): the same for the drink choices
+CREATE PROCEDURE spChengeGuestOccDrinkStatus(GuestId BIGINT, vStatus TINYINT)
+BEGIN
+  UPDATE GuestOccDrink d SET d.Valid_Entry = 0 WHERE d.User_Id = GuestId AND d.Valid_Entry = vStatus;
+END //
+
+-- GuestDBHelper.UpdateGuestOccInvalid (UpdateGuestDetails, UpdateEventGuest, DeleteGuest): a guest's answer for an occasion is no longer valid
+CREATE PROCEDURE spUpdateGuestOccInvalid(GuestId BIGINT, OccId BIGINT)
+BEGIN
+  UPDATE OccGuestMaster og SET og.Valid_Entry = 0, og.UpdatedOn = NOW() WHERE og.User_Id = GuestId AND og.Occ_Id = OccId AND og.Valid_Entry = 1;
+END //
+
+-- GuestDBHelper.CheckGuestOcc (UpdateGuestDetails, UpdateEventGuest): a guest's answer for an occasion
+CREATE PROCEDURE spCheckGuestOcc(GuestId BIGINT, OccId BIGINT)
+BEGIN
+  SELECT og.Id FROM OccGuestMaster og WHERE og.User_Id = GuestId AND og.Occ_Id = OccId AND og.Valid_Entry = 1 ORDER BY og.Id;
+END //
+
+-- GuestDBHelper.GetGuestCompanionsOccWise (UpdateGuestDetails, UpdateEventGuest): the companions of a user (UserEvents.Parent_Id) with
+-- their answers for an occasion (stored under their user ids), group, gender and chair (ChairNo: its place at its table)
+CREATE PROCEDURE spGetGuestCompanionsOccWise(GuestId BIGINT, EventId BIGINT, OccId BIGINT)
+BEGIN
+  SELECT c.Guest_Id AS User_Id, COALESCE(u.FirstName, n.FirstName, '') AS FirstName, COALESCE(u.LastName, n.LastName, '') AS LastName,
+    IFNULL(u.GenderId, 0) AS GenderId, IFNULL(gm.Gender, '') AS Gender, c.Guest_Group_Id, IFNULL(g.Group_Name, '') AS Guest_Group,
+    og.Guest_Status, COALESCE(u.Adult_Status, n.Adult_Status, 0) AS Adult_Status,
+    IFNULL((SELECT COUNT(*) FROM TableChairs x WHERE x.Table_Id = ch.Table_Id AND x.Id <= ch.Id), 0) AS ChairNo,
+    IFNULL(t.Table_Name, '') AS Table_Name, IFNULL(ch.Id, 0) AS ChairId
+  FROM UserEvents c JOIN OccGuestMaster og ON og.User_Id = c.Guest_Id AND og.Occ_Id = OccId AND og.Valid_Entry = 1
+  LEFT JOIN UserMaster u ON c.Guest_Type IN (1, 2) AND u.Id = c.Guest_Id
+  LEFT JOIN OccGuestNonUser n ON c.Guest_Type IN (3, 4) AND n.Id = c.Guest_Id
+  LEFT JOIN GenderMaster gm ON gm.Id = u.GenderId
+  LEFT JOIN EventGroupMaster g ON g.Id = c.Guest_Group_Id
+  LEFT JOIN TableChairs ch ON ch.Id = (SELECT MAX(y.Id) FROM TableChairs y JOIN TableMaster yt ON yt.Id = y.Table_Id
+    JOIN EventTable ye ON ye.Id = yt.EventTable_Id WHERE y.Guest_Id = c.Guest_Id AND ye.Occ_Id = OccId AND y.Valid_Entry = 1)
+  LEFT JOIN TableMaster t ON t.Id = ch.Table_Id
+  WHERE c.Parent_Id = GuestId AND c.Event_Id = EventId AND c.Valid_Entry = 1 ORDER BY c.Id;
+END //
+
+-- GuestDBHelper.GuestCurrEmail (UpdateEventGuestDetails): a guest's email address (UserType 1/2: a user, 3/4: a non-user)
+CREATE PROCEDURE spGetGuestCurrEmail(UserId BIGINT, UserType INT)
+BEGIN
+  IF UserType IN (3, 4) THEN
+    SELECT n.Email FROM OccGuestNonUser n WHERE n.Id = UserId AND n.Valid_Entry = 1;
+  ELSE
+    SELECT u.UserEmail FROM UserMaster u WHERE u.Id = UserId AND u.Valid_Entry = 1;
+  END IF;
+END //
+
+-- GuestDBHelper.CheckEmailOtherUser (UpdateEventGuestDetails): the other users with an email address
+CREATE PROCEDURE spCheckEmailOtherUser(UserId BIGINT, Email VARCHAR(100))
+BEGIN
+  SELECT u.Id FROM UserMaster u WHERE u.UserEmail = Email AND u.Id <> UserId AND u.Valid_Entry = 1 ORDER BY u.Id;
+END //
+
+-- GuestDBHelper.GetUserAdultStatus, GetUserAdultStatus_New (UpdateEventGuestDetails): the adult status of a user of the event
+CREATE PROCEDURE spGetUserAdultStatus(UserId BIGINT, EventId BIGINT)
+BEGIN
+  SELECT u.Adult_Status FROM UserEvents ue JOIN UserMaster u ON u.Id = ue.Guest_Id
+  WHERE ue.Guest_Id = UserId AND ue.Guest_Type IN (1, 2) AND ue.Event_Id = EventId AND ue.Valid_Entry = 1 ORDER BY ue.Id LIMIT 1;
+END //
+
+-- GuestDBHelper.GetUserAdultStatus (UpdateEventGuestDetails): the adult status of a non-user of the event
+CREATE PROCEDURE spGetNonUserAdultStatus(UserId BIGINT, EventId BIGINT)
+BEGIN
+  SELECT n.Adult_Status FROM UserEvents ue JOIN OccGuestNonUser n ON n.Id = ue.Guest_Id
+  WHERE ue.Guest_Id = UserId AND ue.Guest_Type IN (3, 4) AND ue.Event_Id = EventId AND ue.Valid_Entry = 1 ORDER BY ue.Id LIMIT 1;
+END //
+
+-- GuestDBHelper.GuestMenuInvalid (UpdateEventGuestDetails): a guest (user-events id) has no menu choice any more (MenuId: the one the app shows)
+CREATE PROCEDURE spGuestMenuInvalid(GuestId BIGINT, MenuId BIGINT)
+BEGIN
+  UPDATE GuestOccMenu m SET m.Valid_Entry = 0 WHERE m.User_Id = GuestId AND m.Valid_Entry = 1;
+END //
+
+-- GuestDBHelper.GuestDrinkInvalid (UpdateEventGuestDetails): a guest (user-events id) has no drink choice any more
+CREATE PROCEDURE spGuestDrinkInvalid(GuestId BIGINT, DrinkId BIGINT)
+BEGIN
+  UPDATE GuestOccDrink d SET d.Valid_Entry = 0 WHERE d.User_Id = GuestId AND d.Valid_Entry = 1;
+END //
+
+-- GuestDBHelper.UpdateGuestMenu (UpdateEventGuestDetails): a guest's (user-events id) menu choice
+CREATE PROCEDURE spUpdateGuestMenu(UserEventsId BIGINT, MenuId INT)
+BEGIN
+  IF EXISTS (SELECT 1 FROM GuestOccMenu m WHERE m.User_Id = UserEventsId AND m.Valid_Entry = 1) THEN
+    UPDATE GuestOccMenu m SET m.MenuId = MenuId WHERE m.User_Id = UserEventsId AND m.Valid_Entry = 1;
+  ELSE
+    INSERT INTO GuestOccMenu (User_Id, MenuId) VALUES (UserEventsId, MenuId);
+  END IF;
+END //
+
+-- GuestDBHelper.UpdateGuestDrink (UpdateEventGuestDetails): a guest's (user-events id) drink choice
+CREATE PROCEDURE spUpdateGuestDrink(UserEventsId BIGINT, DrinkId INT)
+BEGIN
+  IF EXISTS (SELECT 1 FROM GuestOccDrink d WHERE d.User_Id = UserEventsId AND d.Valid_Entry = 1) THEN
+    UPDATE GuestOccDrink d SET d.DrinkId = DrinkId WHERE d.User_Id = UserEventsId AND d.Valid_Entry = 1;
+  ELSE
+    INSERT INTO GuestOccDrink (User_Id, DrinkId) VALUES (UserEventsId, DrinkId);
+  END IF;
+END //
+
+-- GuestDBHelper.UpdateUserEventGroup (UpdateEventGuestDetails): the group of a person of the event
+CREATE PROCEDURE spUpdateUserEventGroup(UserId BIGINT, EventId BIGINT, GroupId INT, GuestType INT)
+BEGIN
+  UPDATE UserEvents ue SET ue.Guest_Group_Id = GroupId, ue.UpdatedOn = NOW()
+  WHERE ue.Guest_Id = UserId AND ue.Guest_Type = GuestType AND ue.Event_Id = EventId AND ue.Valid_Entry = 1;
+END //
+
+-- GuestDBHelper.GetGuestCompDetailsEventWise (UpdateEventGuestDetails): a guest's companions (UserCompMaster) in the event;
+-- User_Id: their user-events ids; UFirstName/ULastName: who added them
+CREATE PROCEDURE spGetGuestCompDetailsEventWise(EventId BIGINT, UserId BIGINT, GuestType INT)
+BEGIN
+  SELECT c.Id AS User_Id, COALESCE(u.FirstName, n.FirstName, '') AS FirstName, COALESCE(u.LastName, n.LastName, '') AS LastName,
+    c.Guest_Group_Id, IFNULL(a.FirstName, '') AS UFirstName, IFNULL(a.LastName, '') AS ULastName, c.FavoriteFlag
+  FROM UserCompMaster m JOIN UserEvents c ON c.Guest_Id = m.Comp_Id AND c.Guest_Type = m.Comp_Type
+  LEFT JOIN UserMaster u ON c.Guest_Type IN (1, 2) AND u.Id = c.Guest_Id
+  LEFT JOIN OccGuestNonUser n ON c.Guest_Type IN (3, 4) AND n.Id = c.Guest_Id
+  LEFT JOIN UserMaster a ON a.Id = c.CreatedBy
+  WHERE m.User_Id = UserId AND m.Guest_Type = GuestType AND c.Event_Id = EventId AND m.Valid_Entry = 1 AND c.Valid_Entry = 1
+  ORDER BY c.Id;
+END //
+
+-- GuestDBHelper.UpdateUserDetailsFLA (UpdateUserDetails): a user's name and adult status
+CREATE PROCEDURE spUpdateUserDetailsFLA(UserId BIGINT, FirstName VARCHAR(100), LastName VARCHAR(100), AdultStatus INT)
+BEGIN
+  UPDATE UserMaster u SET u.FirstName = FirstName, u.LastName = LastName, u.Adult_Status = AdultStatus, u.UpdatedOn = NOW() WHERE u.Id = UserId;
+END //
+
+-- GuestDBHelper.UpdateUserMobile (UpdateUserDetails): a user's phone number
+CREATE PROCEDURE spUpdateUserMobile(UserId BIGINT, Mobile VARCHAR(50), DialingCode VARCHAR(10))
+BEGIN
+  UPDATE UserMaster u SET u.PhoneNumber = Mobile, u.Dialing_Code = DialingCode, u.UpdatedOn = NOW() WHERE u.Id = UserId;
+END //
+
+-- GuestDBHelper.UpdateFavGuestFlag (UpdateFavGuestFlag): whether a person of the event (user-events id) is a favourite
+CREATE PROCEDURE spUpdaetFavGuestFlag(GuestId BIGINT, Status INT, EventId BIGINT)
+BEGIN
+  UPDATE UserEvents ue SET ue.FavoriteFlag = Status WHERE ue.Id = GuestId AND ue.Event_Id = EventId AND ue.Valid_Entry = 1;
+END //
+
+-- GuestDBHelper.GetCurrCodeSymbol (CheckBrideGroomDetails): the event's currency (Country_Code: its code, read as CurrencyCode)
+CREATE PROCEDURE spGetCurrCodeSymbol(EventId BIGINT)
+BEGIN
+  SELECT c.Id AS Country_Id, c.Currency_Code AS Country_Code, c.Currency_Symbol FROM EventInfo e JOIN CountryMaster c ON c.Id = e.Currency_Id
+  WHERE e.Id = EventId;
+END //
+
+-- GuestDBHelper.GetGuestByMnoEventId (CheckBrideGroomDetails): the event's people with a phone number (User_Id: user-events id)
+CREATE PROCEDURE spGetGuestByMnoEventId(EventId BIGINT, MobileNo VARCHAR(50))
+BEGIN
+  SELECT ue.Id AS User_Id, COALESCE(u.FirstName, n.FirstName, '') AS FirstName, COALESCE(u.LastName, n.LastName, '') AS LastName,
+    IFNULL(u.User_Address, '') AS User_Address, COALESCE(u.PhoneNumber, n.PhoneNo, '') AS PhoneNumber, COALESCE(u.UserEmail, n.Email, '') AS UserEmail,
+    COALESCE(u.Adult_Status, n.Adult_Status, 0) AS Adult_Status, COALESCE(u.Dialing_Code, n.Dialing_Code, '') AS Dialing_Code
+  FROM UserEvents ue
+  LEFT JOIN UserMaster u ON ue.Guest_Type IN (1, 2) AND u.Id = ue.Guest_Id
+  LEFT JOIN OccGuestNonUser n ON ue.Guest_Type IN (3, 4) AND n.Id = ue.Guest_Id
+  WHERE ue.Event_Id = EventId AND ue.Valid_Entry = 1 AND MobileNo <> '' AND COALESCE(u.PhoneNumber, n.PhoneNo) = MobileNo ORDER BY ue.Id;
+END //
+
+-- GuestDBHelper.GetGroomDetails (CheckBrideGroomDetails): the event's groom (UserType_Id 2 or 5; User_Id: user-events id)
+CREATE PROCEDURE spGetGroomDetails(EventId BIGINT)
+BEGIN
+  SELECT ue.Id AS User_Id, COALESCE(u.FirstName, n.FirstName, '') AS FirstName, COALESCE(u.LastName, n.LastName, '') AS LastName,
+    IFNULL(u.User_Address, '') AS User_Address, COALESCE(u.PhoneNumber, n.PhoneNo, '') AS PhoneNumber, COALESCE(u.UserEmail, n.Email, '') AS UserEmail,
+    COALESCE(u.Adult_Status, n.Adult_Status, 0) AS Adult_Status, COALESCE(u.Dialing_Code, n.Dialing_Code, '') AS Dialing_Code
+  FROM UserEvents ue
+  LEFT JOIN UserMaster u ON ue.Guest_Type IN (1, 2) AND u.Id = ue.Guest_Id
+  LEFT JOIN OccGuestNonUser n ON ue.Guest_Type IN (3, 4) AND n.Id = ue.Guest_Id
+  WHERE ue.Event_Id = EventId AND ue.UserType_Id IN (2, 5) AND ue.Valid_Entry = 1 ORDER BY ue.Id;
+END //
+
+-- GuestDBHelper.GetBrideDetails (CheckBrideGroomDetails): the event's bride (UserType_Id 3 or 6; User_Id: user-events id)
+CREATE PROCEDURE spGetBrideDetails(EventId BIGINT)
+BEGIN
+  SELECT ue.Id AS User_Id, COALESCE(u.FirstName, n.FirstName, '') AS FirstName, COALESCE(u.LastName, n.LastName, '') AS LastName,
+    IFNULL(u.User_Address, '') AS User_Address, COALESCE(u.PhoneNumber, n.PhoneNo, '') AS PhoneNumber, COALESCE(u.UserEmail, n.Email, '') AS UserEmail,
+    COALESCE(u.Adult_Status, n.Adult_Status, 0) AS Adult_Status, COALESCE(u.Dialing_Code, n.Dialing_Code, '') AS Dialing_Code
+  FROM UserEvents ue
+  LEFT JOIN UserMaster u ON ue.Guest_Type IN (1, 2) AND u.Id = ue.Guest_Id
+  LEFT JOIN OccGuestNonUser n ON ue.Guest_Type IN (3, 4) AND n.Id = ue.Guest_Id
+  WHERE ue.Event_Id = EventId AND ue.UserType_Id IN (3, 6) AND ue.Valid_Entry = 1 ORDER BY ue.Id;
+END //
+
+-- GuestDBHelper.DeleteGuest (DeleteGuest): a guest's answer for an occasion (ParentId: the answer it hangs on, 0: none) is no longer valid
+CREATE PROCEDURE spDeteleGuest(GuestId BIGINT, OccId BIGINT, ParentId BIGINT, UpdateBy BIGINT, UpdateOn DATETIME)
+BEGIN
+  UPDATE OccGuestMaster og SET og.Valid_Entry = 0, og.UpdatedBy = UpdateBy, og.UpdatedOn = UpdateOn
+  WHERE og.User_Id = GuestId AND og.Occ_Id = OccId AND og.Parent_Id = ParentId AND og.Valid_Entry = 1;
+END //
+
+-- GuestDBHelper.GetCompOccList (DeleteGuest): the answers a guest (user-events id) still has for the event's occasions
+CREATE PROCEDURE spGetCompOccList(CompId BIGINT, EventId BIGINT)
+BEGIN
+  SELECT og.Id, og.Occ_Id, og.User_Id FROM OccGuestMaster og JOIN EventMaster em ON em.Id = og.Occ_Id
+  WHERE og.User_Id = CompId AND em.Event_Id = EventId AND og.Valid_Entry = 1 AND em.Valid_Entry = 1 ORDER BY og.Id;
+END //
+
+-- GuestDBHelper.InValidUserEventsTable (DeleteGuest, DeleteBulkGuest): a person (user-events id) leaves the event
+CREATE PROCEDURE spInValidUserEventsTable(GuestId BIGINT, EventId BIGINT, UpdatedBy BIGINT, UpdatedOn DATETIME)
+BEGIN
+  UPDATE UserEvents ue SET ue.Valid_Entry = 0, ue.UpdatedBy = UpdatedBy, ue.UpdatedOn = UpdatedOn WHERE ue.Id = GuestId AND ue.Event_Id = EventId;
+END //
+
+-- GuestDBHelper.GetUserTypeId (DeleteBulkGuest): the type of a person of the event (UserType_Id; user-events id)
+CREATE PROCEDURE spGetUserUserTypeId(UserId BIGINT)
+BEGIN
+  SELECT ue.UserType_Id FROM UserEvents ue WHERE ue.Id = UserId AND ue.Valid_Entry = 1;
+END //
+
+-- GuestDBHelper.InValidOccGuestMaster (DeleteBulkGuest): a guest's (user-events id) answer for an occasion is no longer valid
+-- (UserId: who removed it); the answers that hung on it (ParentId: its Id) become their companions' own
+CREATE PROCEDURE spInValidOccGuestMaster(GuestId BIGINT, OccId BIGINT, ParentId BIGINT, UserId BIGINT, UpdatedOn DATETIME)
+BEGIN
+  UPDATE OccGuestMaster og SET og.Valid_Entry = 0, og.UpdatedBy = UserId, og.UpdatedOn = UpdatedOn
+  WHERE og.User_Id = GuestId AND og.Occ_Id = OccId AND og.Valid_Entry = 1;
+  UPDATE OccGuestMaster og SET og.Parent_Id = 0, og.UpdatedBy = UserId, og.UpdatedOn = UpdatedOn
+  WHERE ParentId <> 0 AND og.Parent_Id = ParentId AND og.Valid_Entry = 1;
+END //
+
+-- GuestDBHelper.GetGstCompListInUserEvents (DeleteBulkGuest): a guest's companions (UserCompMaster) in the event (Id: user-events id)
+CREATE PROCEDURE spGetGstCompListInUserEvents(GuestId BIGINT, GuestType INT, EventId BIGINT)
+BEGIN
+  SELECT c.Id, c.Guest_Id, c.Guest_Type FROM UserCompMaster m JOIN UserEvents c ON c.Guest_Id = m.Comp_Id AND c.Guest_Type = m.Comp_Type
+  WHERE m.User_Id = GuestId AND m.Guest_Type = GuestType AND c.Event_Id = EventId AND m.Valid_Entry = 1 AND c.Valid_Entry = 1 ORDER BY c.Id;
+END //
+
+-- GuestDBHelper.UpdateCompGstType (DeleteBulkGuest): a companion (user-events id) of OldType becomes a guest of NewType
+CREATE PROCEDURE spUpdateCompGstType(Id BIGINT, OldType INT, NewType INT)
+BEGIN
+  UPDATE UserEvents ue SET ue.Guest_Type = NewType, ue.UpdatedOn = NOW() WHERE ue.Id = Id AND ue.Guest_Type = OldType;
+END //
+
+-- GuestDBHelper.CheckGuestEventChair (DeleteBulkGuest): the chairs a person (user-events id) has at the event's tables
+CREATE PROCEDURE spCheckGuestEventChair(GuestId BIGINT, EventId BIGINT)
+BEGIN
+  SELECT c.Id, c.Table_Id, c.Guest_Id FROM TableChairs c JOIN TableMaster t ON t.Id = c.Table_Id
+  WHERE c.Guest_Id = GuestId AND t.Event_Id = EventId AND c.Valid_Entry = 1 AND t.Valid_Entry = 1 ORDER BY c.Id;
+END //
+
+-- GuestDBHelper.UpdateChairUserByChairId (DeleteBulkGuest): a chair becomes empty
+CREATE PROCEDURE spUpdateChairUserByChairId(ChairId BIGINT)
+BEGIN
+  UPDATE TableChairs c SET c.Guest_Id = 0 WHERE c.Id = ChairId;
 END //
 
 DELIMITER ;

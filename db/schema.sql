@@ -142,6 +142,7 @@ CREATE TABLE EventGroupMaster (
 
 -- The people of an event (its "accounts": Id is the user-events id that roles, answers and notifications refer to).
 -- Guest_Id: UserMaster.Id when Guest_Type = 1 (a user), OccGuestNonUser.Id when Guest_Type = 3 (a non-user);
+-- a companion added in the app has Guest_Type 2 (a user) or 4 (a non-user), and its answers hang on its guest's (OccGuestMaster.Parent_Id);
 -- UserType_Id: 1 the event's host, 2 or 5 the groom, 3 or 6 the bride, other numbers guests;
 -- Guest_Group_Id: EventGroupMaster.Id; Parent_Id: the guest a companion comes with; Companion_Count: companions allowed.
 -- Its ids start at 1000001, apart from UserMaster's: UserRole, OccGuestMaster, TableChairs, GuestOccMenu/Drink and
@@ -163,6 +164,19 @@ CREATE TABLE UserEvents (
   UpdatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
   Valid_Entry TINYINT NOT NULL DEFAULT 1
 ) AUTO_INCREMENT = 1000001;
+
+-- Who comes with whom (the app's companions; not tied to an event): User_Id/Guest_Type the guest or host (1/2: UserMaster.Id,
+-- 3/4: OccGuestNonUser.Id), Comp_Id/Comp_Type the companion likewise; a host's own companions have Guest_Type 1
+CREATE TABLE UserCompMaster (
+  Id BIGINT AUTO_INCREMENT PRIMARY KEY,
+  User_Id BIGINT NOT NULL,
+  Guest_Type INT NOT NULL DEFAULT 1,
+  Comp_Id BIGINT NOT NULL,
+  Comp_Type INT NOT NULL DEFAULT 4,
+  CreatedBy BIGINT NOT NULL DEFAULT 0,
+  CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+  Valid_Entry TINYINT NOT NULL DEFAULT 1
+);
 
 -- A guest's details as one event knows them (the website's guest form)
 CREATE TABLE EventGuest (
@@ -273,6 +287,7 @@ INSERT INTO DefaultOccImage (Image_Name, Category_Id, Category_Type) VALUES
   ('engagement.jpg', 2, 2), ('ring.jpg', 2, 2);
 
 -- A guest's answer for an occasion (User_Id: UserEvents.Id; Guest_Status as in GuestStatus.cs), companions and table
+-- (Comp_Count: companions the guest may bring to it; Parent_Id: a companion's, the Id of its guest's answer)
 CREATE TABLE OccGuestMaster (
   Id BIGINT AUTO_INCREMENT PRIMARY KEY,
   Occ_Id BIGINT NOT NULL,

@@ -134,7 +134,7 @@ namespace Guest
                                         dic.Add("AddToGuestLists", "0");
                                         dic.Add("Removetoguestlists", "0");
                                         dic.Add("GuestFlag", "1");
-                                        DataTable dtTable = ocGuest.GetUserOccEventTable(lGuestId, vEventId, lOccId);
+                                        DataTable dtTable = ocGuest.GetUserOccEventTable(cUserId, vEventId, lOccId);
                                         if (dtTable == null)
                                         {
                                             throw new Exception(ocGuest.ErrorLog);
@@ -315,7 +315,7 @@ namespace Guest
                 Boolean retValue = ocGuest.UpdateGuestCompCountOccWise(vGuestId, vOccId, vCompCount);
                 if (!retValue)
                 {
-                    throw new Exception(ocGDB.ErrorLog);
+                    throw new Exception(ocGuest.ErrorLog);
                 }
                 Dictionary<String, String> retError = new Dictionary<String, String>();
                 retError.Add("success", "1");

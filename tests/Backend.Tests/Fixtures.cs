@@ -135,5 +135,35 @@ namespace Backend.Tests
             Assert.StartsWith("{\"success\":\"1\"", body);
             return Convert.ToInt32(body.Split('"')[7]);
         }
+
+        // A person's answer for an occasion (OccGuestMaster, under the user-events id) as the answering jobs store it: the status
+        // (GuestStatus) and how many companions it may bring; returns its Id (the Parent_Id of its companions' answers)
+        public static int Invite(int vUserEventsId, int vOccId, int vStatus = 0, int vCompCount = 0)
+        {
+            return Convert.ToInt32(Db.Scalar("INSERT INTO OccGuestMaster (Occ_Id, User_Id, Guest_Status, Comp_Count) VALUES (" + vOccId + ", " +
+                vUserEventsId + ", " + vStatus + ", " + vCompCount + "); SELECT LAST_INSERT_ID()"));
+        }
+
+        // The request of AddCompanion: the user who made the event adds a companion without an account (type 4, role 4, Friends
+        // group, vegan menu 3 and beer 3) to the guest vParentId (a user-events id), for the occasions vOccIds ("occId_status|...")
+        public static NameValueCollection CompanionRequest(CoupleEvent vEvent, int vParentId, string vFirstName, string vPhone, string vOccIds, string vEmail = "")
+        {
+            NameValueCollection values = GuestRequest(vEvent, vFirstName, vPhone, vEmail);
+            values.Remove("vCompCount");
+            values.Add("vParentId", vParentId.ToString());
+            values.Add("vOccIds", vOccIds);
+            values.Add("vFoodPref", "3");
+            values.Add("vDrinkPref", "3");
+            return values;
+        }
+
+        // A companion of vParentId added through the start (GuestXMLJson.AddCompanion); returns its UserEvents.Id
+        public static int NewCompanion(CoupleEvent vEvent, int vParentId, string vFirstName = "Tara", string vOccIds = "")
+        {
+            string body;
+            Assert.Equal(200, Program.Dispatch("/GuestXMLJson/AddCompanion", CompanionRequest(vEvent, vParentId, vFirstName, NewPhone(), vOccIds), out body));
+            Assert.StartsWith("{\"success\":\"1\"", body);
+            return Convert.ToInt32(body.Split('"')[7]);
+        }
     }
 }

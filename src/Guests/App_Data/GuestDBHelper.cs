@@ -153,6 +153,8 @@ namespace Guest
                 dtTmp.Columns.Add("GroupId");
                 dtTmp.Columns.Add("GroupName");
                 dtTmp.Columns.Add("AdultStatus");
+                dtTmp.Columns.Add("GenderId");
+                dtTmp.Columns.Add("Gender");
                 
                 string cStoredProc = "spGetGuestCompanions";
 
@@ -174,7 +176,7 @@ namespace Guest
                 while (dr.Read())
                 {
                     dtTmp.Rows.Add(dr["User_Id"], dr["FirstName"], dr["LastName"], dr["Guest_Group_Id"],
-                                   dr["Guest_Group"],dr["Adult_Status"]);
+                                   dr["Guest_Group"],dr["Adult_Status"], dr["GenderId"], dr["Gender"]);
                 }
                 dr.Close();
 

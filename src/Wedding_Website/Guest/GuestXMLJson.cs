@@ -43,7 +43,7 @@ namespace Guest
                 {
                     throw new Exception(ocGuest.ErrorLog);
                 }
-                int iCompCount = ocGuest.GetGuestCompCount(cUserEventsId, vEventId);
+                int iCompCount = ocGuest.GetGuestCompCount(vGuestId, vEventId);
                 if (iCompCount == 0)
                 {
                     if (ocGuest.ErrorFlag == true)
