@@ -233,10 +233,10 @@ namespace Backend.Tests
             int ravi = Fixtures.NewGuest(e, "Ravi"), meera = Fixtures.NewGuest(e, "Meera");
             Func<string, string> flag = ids => Issue11.Json("GetGuestMovePopUpFlag", new NameValueCollection {
                 { "vGuestIds", ids }, { "vEventId", e.EventId.ToString() }, { "vUserId", e.AccountId.ToString() } });
-            Fixtures.Answer(meera, e.OccIds[0], 3);
-            Fixtures.Answer(meera, e.OccIds[1], 5);
+            Fixtures.Invite(meera, e.OccIds[0], 3);
+            Fixtures.Invite(meera, e.OccIds[1], 5);
             Assert.Equal("{\"success\":\"1\",\"Flag\":\"0\"}", flag(meera + "_" + ravi));
-            Fixtures.Answer(ravi, e.OccIds[1], 0);
+            Fixtures.Invite(ravi, e.OccIds[1], 0);
             Assert.Equal("{\"success\":\"1\",\"Flag\":\"1\"}", flag(meera + "_" + ravi));
             Assert.Equal("{\"success\":\"0\",\"data\":\"GetGuestMovePopUpFlag :Input string was not in a correct format.\"}", flag("Ravi"));
         }
@@ -311,7 +311,7 @@ namespace Backend.Tests
             // the co-planner added Ravi, who comes to the wedding with a companion: two people
             NameValueCollection request = Fixtures.GuestRequest(e, "Ravi", Fixtures.NewPhone());
             request["vLUserId"] = AddGuestTests.Text("SELECT Guest_Id FROM UserEvents WHERE Id = " + planner);
-            Fixtures.Answer(Convert.ToInt32(AddGuestTests.Call("/GuestXMLJson/AddGuestDetails", request).Split('"')[7]), e.OccIds[0], 1, 1);
+            Fixtures.Invite(Convert.ToInt32(AddGuestTests.Call("/GuestXMLJson/AddGuestDetails", request).Split('"')[7]), e.OccIds[0], 1, 1);
             Assert.Equal("{\"success\":\"1\",\"data\":\"Wedding\"}",
                 Issue11.Json("StoreUserGroupAccess", StoreRequest(e, planner, family + "_1", e.OccIds[0] + "_1|" + e.OccIds[1] + "_1")));
             Assert.Equal(e.OccIds[1] + ":1", Counts(planner));
@@ -324,8 +324,8 @@ namespace Backend.Tests
             Fixtures.CoupleEvent e = Fixtures.NewEvent();
             int planner = Planner(e);
             Db.Scalar("INSERT INTO OccHostEvents (UserEvents_Id, Occ_Id, Guest_Count) VALUES (" + planner + ", " + e.OccIds[0] + ", 3)");
-            Fixtures.Answer(planner, e.OccIds[0], 1);
-            Fixtures.Answer(planner, e.OccIds[1], 5);
+            Fixtures.Invite(planner, e.OccIds[0], 1);
+            Fixtures.Invite(planner, e.OccIds[1], 5);
             Assert.Equal("{\"Groups\":[{\"GroupId\":\"" + Fixtures.GroupId(e, 3) + "\",\"GroupName\":\"Family\",\"GMasterId\":\"3\"}]," +
                 "\"Occasion\":[{\"OccId\":\"" + e.OccIds[0] + "\",\"OccName\":\"Wedding\",\"AllowCount\":\"3\"}]}", Issue11.Json("GetUserGroupAccess", Ids(e, planner)));
         }
