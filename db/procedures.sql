@@ -1198,17 +1198,19 @@ BEGIN
   WHERE ue.Guest_Id = UserId AND ue.Guest_Type = GuestType AND ue.Event_Id = EventId AND ue.Valid_Entry = 1;
 END //
 
--- GuestDBHelper.GetGuestCompDetailsEventWise (UpdateEventGuestDetails): a guest's companions (UserCompMaster) in the event;
--- User_Id: their user-events ids; UFirstName/ULastName: who added them
+-- GuestDBHelper.GetGuestCompDetailsEventWise (UpdateEventGuestDetails, GuestGroupMove): a guest's companions in the event, those
+-- of the app (UserCompMaster) and those of the website (UserEvents.Parent_Id); User_Id: their user-events ids; UFirstName/ULastName: who added them
 CREATE PROCEDURE spGetGuestCompDetailsEventWise(EventId BIGINT, UserId BIGINT, GuestType INT)
 BEGIN
   SELECT c.Id AS User_Id, COALESCE(u.FirstName, n.FirstName, '') AS FirstName, COALESCE(u.LastName, n.LastName, '') AS LastName,
     c.Guest_Group_Id, IFNULL(a.FirstName, '') AS UFirstName, IFNULL(a.LastName, '') AS ULastName, c.FavoriteFlag
-  FROM UserCompMaster m JOIN UserEvents c ON c.Guest_Id = m.Comp_Id AND c.Guest_Type = m.Comp_Type
+  FROM UserEvents c
   LEFT JOIN UserMaster u ON c.Guest_Type IN (1, 2) AND u.Id = c.Guest_Id
   LEFT JOIN OccGuestNonUser n ON c.Guest_Type IN (3, 4) AND n.Id = c.Guest_Id
   LEFT JOIN UserMaster a ON a.Id = c.CreatedBy
-  WHERE m.User_Id = UserId AND m.Guest_Type = GuestType AND c.Event_Id = EventId AND m.Valid_Entry = 1 AND c.Valid_Entry = 1
+  WHERE c.Event_Id = EventId AND c.Valid_Entry = 1
+    AND (c.Parent_Id = UserId OR EXISTS (SELECT 1 FROM UserCompMaster m WHERE m.User_Id = UserId AND m.Guest_Type = GuestType
+      AND m.Comp_Id = c.Guest_Id AND m.Comp_Type = c.Guest_Type AND m.Valid_Entry = 1))
   ORDER BY c.Id;
 END //
 
