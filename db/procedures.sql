@@ -56,7 +56,7 @@ BEGIN
   INSERT INTO EventYearMonthDays (Event_Id, Year, Month, Days, CreatedBy, CreatedOn) VALUES (EventId, Year, Month, Days, CreatedBy, CreatedOn);
 END //
 
--- GuestDBHelper.GetGuestGroup (EventEntryPoint, EventEntryPointWeb): the group master
+-- GuestDBHelper.GetGuestGroup (EventEntryPoint, EventEntryPointWeb, MasterXML): the group master
 CREATE PROCEDURE spGetGuestGroup()
 BEGIN
   SELECT g.Id, g.Guest_Group FROM GroupMaster g WHERE g.Valid_Entry = 1 ORDER BY g.Id;
@@ -255,11 +255,12 @@ BEGIN
   WHERE ue.Guest_Id = GuestId AND ue.Guest_Type = 1 AND ue.Event_Id = EventId AND ue.Valid_Entry = 1;
 END //
 
--- GuestDBHelper.GetGuestCompCount, GetGuestCompCount_New: how many companions a user may bring (the callers send the event id as OccId)
+-- GuestDBHelper.GetGuestCompCount, GetGuestCompCount_New: how many companions a user (UserMaster.Id, or the guest lists' user-events id)
+-- may bring (the callers send the event id as OccId)
 CREATE PROCEDURE spGetGuestCompCount(UserId BIGINT, OccId BIGINT)
 BEGIN
   SELECT ue.Companion_Count FROM UserEvents ue
-  WHERE ue.Guest_Id = UserId AND ue.Guest_Type = 1 AND ue.Event_Id = OccId AND ue.Valid_Entry = 1 ORDER BY ue.Id LIMIT 1;
+  WHERE (ue.Guest_Id = UserId AND ue.Guest_Type = 1 OR ue.Id = UserId) AND ue.Event_Id = OccId AND ue.Valid_Entry = 1 ORDER BY ue.Id LIMIT 1;
 END //
 
 -- GuestDBHelper.StoreUserCompanion (GuestWeb.StoreGuestData): a user comes to the event as another's companion
@@ -706,12 +707,12 @@ BEGIN
   ORDER BY c.Id;
 END //
 
--- GuestDBHelper.GetCompParentName: the user that a companion comes with
+-- GuestDBHelper.GetCompParentName: the user that a companion (UserMaster.Id, or the lists' user-events id) comes with
 CREATE PROCEDURE spGetCompParentNameNonUser(UserId BIGINT, EventId BIGINT)
 BEGIN
   SELECT p.Id AS User_Id, p.FirstName, p.LastName
   FROM UserEvents ue JOIN UserMaster p ON p.Id = ue.Parent_Id
-  WHERE ue.Guest_Id = UserId AND ue.Event_Id = EventId AND ue.Valid_Entry = 1 ORDER BY ue.Id;
+  WHERE (ue.Guest_Id = UserId OR ue.Id = UserId) AND ue.Event_Id = EventId AND ue.Valid_Entry = 1 ORDER BY ue.Id;
 END //
 
 -- GuestDBHelper.GetUserOccEventTable: a guest's chair and table at an occasion, with the guest's menu and drink (UserId: the id that the guest's chair, menu and drink are stored under)
@@ -1426,8 +1427,8 @@ BEGIN
     SELECT ue.Id AS User_Id, COALESCE(u.FirstName, n.FirstName, '') AS FirstName, COALESCE(u.LastName, n.LastName, '') AS LastName,
       ue.Guest_Group_Id, ue.CreatedBy, IFNULL(cu.FirstName, '') AS UFirstName, IFNULL(cu.LastName, '') AS ULastName, ue.FavoriteFlag, ue.Guest_Type
     FROM UserEvents ue
-    LEFT JOIN UserMaster u ON ue.Guest_Type = 1 AND u.Id = ue.Guest_Id
-    LEFT JOIN OccGuestNonUser n ON ue.Guest_Type = 3 AND n.Id = ue.Guest_Id
+    LEFT JOIN UserMaster u ON ue.Guest_Type IN (1, 2) AND u.Id = ue.Guest_Id
+    LEFT JOIN OccGuestNonUser n ON ue.Guest_Type IN (3, 4) AND n.Id = ue.Guest_Id
     LEFT JOIN UserMaster cu ON cu.Id = ue.CreatedBy
     WHERE ue.Event_Id = EventId AND ue.Valid_Entry = 1) p
   WHERE CONCAT(p.FirstName, ' ', p.LastName) LIKE CONCAT('%', IFNULL(SerchStr, ''), '%')
@@ -1444,7 +1445,7 @@ BEGIN
     LEFT JOIN UserMaster u ON ue.Guest_Type = 1 AND u.Id = ue.Guest_Id
     LEFT JOIN OccGuestNonUser n ON ue.Guest_Type = 3 AND n.Id = ue.Guest_Id
     LEFT JOIN UserMaster cu ON cu.Id = ue.CreatedBy
-    WHERE ue.Event_Id = EventId AND ue.Parent_Id = 0 AND ue.Valid_Entry = 1) p
+    WHERE ue.Event_Id = EventId AND ue.Parent_Id = 0 AND ue.Guest_Type IN (1, 3) AND ue.Valid_Entry = 1) p
   WHERE CONCAT(p.FirstName, ' ', p.LastName) LIKE CONCAT('%', IFNULL(SerchStr, ''), '%')
   ORDER BY CASE WHEN Orderby = 1 THEN p.FirstName END ASC, CASE WHEN Orderby <> 1 THEN p.FirstName END DESC, p.User_Id;
 END //
@@ -1477,6 +1478,362 @@ END //
 CREATE PROCEDURE spGetMailTemplateDetails(EventId BIGINT, ETempId BIGINT)
 BEGIN
   SELECT t.Id, t.Email_Subject, t.Email_Body FROM EmailTemplate t WHERE t.Id = ETempId AND t.Event_Id = EventId AND t.Valid_Entry = 1;
+END //
+
+-- J08 to J10: guest lists, attendance reports, RSVP schedules. The event's people are UserEvents rows (User_Id: the user-events id);
+-- their names come from UserMaster (Guest_Type 1, 2) or OccGuestNonUser (3, 4); the who-added name from UserMaster (CreatedBy).
+
+-- GuestDBHelper.GetMenuMaster (MasterJson, MasterXML): the menus
+CREATE PROCEDURE spGetMenuMaster()
+BEGIN
+  SELECT m.Id, m.Menu_Type FROM MenuMaster m WHERE m.Valid_Entry = 1 ORDER BY m.Id;
+END //
+
+-- GuestDBHelper.GetRelationMaster (MasterJson, MasterXML): the relations
+CREATE PROCEDURE spGetRelationMaster()
+BEGIN
+  SELECT r.Id, r.Relation_Name FROM RelationMaster r WHERE r.Valid_Entry = 1 ORDER BY r.Id;
+END //
+
+-- GuestDBHelper.GetGenderMaster (MasterJson, MasterXML): the genders
+CREATE PROCEDURE spGetGenderMaster()
+BEGIN
+  SELECT g.Id, g.Gender FROM GenderMaster g WHERE g.Valid_Entry = 1 ORDER BY g.Id;
+END //
+
+-- GuestDBHelper.GetEventMaster (MasterXML): an event's occasions with their venue
+CREATE PROCEDURE spGetEventMaster(EventId BIGINT)
+BEGIN
+  SELECT em.Id, em.Venue_Id, IFNULL(v.Venue_Name, '') AS Venue_Name, em.Occ_Name, em.Occ_Date, em.Occ_Time,
+    IFNULL(em.Discription, '') AS Discription, em.Event_Image
+  FROM EventMaster em LEFT JOIN VenueMaster v ON v.Id = em.Venue_Id
+  WHERE em.Event_Id = EventId AND em.Valid_Entry = 1 ORDER BY em.Id;
+END //
+
+-- GuestDBHelper.GetGuestData (GetGuestListJson): the event's people with their contact details and companions allowed
+CREATE PROCEDURE spGetGuestData(EventId BIGINT)
+BEGIN
+  SELECT ue.Id AS User_Id, COALESCE(u.FirstName, n.FirstName, '') AS FirstName, COALESCE(u.LastName, n.LastName, '') AS LastName,
+    IFNULL(u.User_Address, '') AS User_Address, COALESCE(u.PhoneNumber, n.PhoneNo, '') AS PhoneNumber, COALESCE(u.UserEmail, n.Email, '') AS UserEmail,
+    IFNULL(u.Invitation_Status, 0) AS Invitation_Status, IFNULL(u.UserStatus, 0) AS UserStatus, ue.Companion_Count AS CompCount,
+    IFNULL(u.UserImage, '') AS UserImage, ue.Guest_Type
+  FROM UserEvents ue
+  LEFT JOIN UserMaster u ON ue.Guest_Type IN (1, 2) AND u.Id = ue.Guest_Id
+  LEFT JOIN OccGuestNonUser n ON ue.Guest_Type IN (3, 4) AND n.Id = ue.Guest_Id
+  WHERE ue.Event_Id = EventId AND ue.Valid_Entry = 1 ORDER BY ue.Id;
+END //
+
+-- GuestDBHelper.GetEventUser (GetGuestOccListJson): the event's people whose name contains SearchStr
+CREATE PROCEDURE spGetEventUser(EventId BIGINT, SearchStr VARCHAR(50))
+BEGIN
+  SELECT p.* FROM (
+    SELECT ue.Id AS User_Id, COALESCE(u.FirstName, n.FirstName, '') AS FirstName, COALESCE(u.LastName, n.LastName, '') AS LastName
+    FROM UserEvents ue
+    LEFT JOIN UserMaster u ON ue.Guest_Type IN (1, 2) AND u.Id = ue.Guest_Id
+    LEFT JOIN OccGuestNonUser n ON ue.Guest_Type IN (3, 4) AND n.Id = ue.Guest_Id
+    WHERE ue.Event_Id = EventId AND ue.Valid_Entry = 1) p
+  WHERE CONCAT(p.FirstName, ' ', p.LastName) LIKE CONCAT('%', IFNULL(SearchStr, ''), '%')
+  ORDER BY p.FirstName, p.User_Id;
+END //
+
+-- GuestDBHelper.GetUserAllOneOcc (the guest lists): a person's answers (UserId: user-events id) for the occasions OccId lists ("12" or "12,13")
+CREATE PROCEDURE spGetUserAllOneOcc(UserId BIGINT, EventId BIGINT, OccId VARCHAR(50))
+BEGIN
+  SELECT og.Id, og.Occ_Id, em.Occ_Name, og.Guest_Status, ue.Guest_Type
+  FROM OccGuestMaster og JOIN EventMaster em ON em.Id = og.Occ_Id JOIN UserEvents ue ON ue.Id = og.User_Id
+  WHERE og.User_Id = UserId AND em.Event_Id = EventId AND FIND_IN_SET(og.Occ_Id, REPLACE(OccId, ' ', '')) > 0
+    AND og.Valid_Entry = 1 AND em.Valid_Entry = 1
+  ORDER BY em.Id;
+END //
+
+-- GuestDBHelper.GetEventUserAddLUser (the guest lists of a co-planner): the guests (not companions) that the user UserId (UserMaster.Id, or
+-- the user-events id that some callers send) added, whose name contains SerchStr, A to Z (Orderby 1) or Z to A
+CREATE PROCEDURE spGetEventUserAddLUser(EventId BIGINT, Orderby INT, SerchStr VARCHAR(50), UserId BIGINT)
+BEGIN
+  SELECT p.* FROM (
+    SELECT ue.Id AS User_Id, COALESCE(u.FirstName, n.FirstName, '') AS FirstName, COALESCE(u.LastName, n.LastName, '') AS LastName,
+      ue.Guest_Group_Id, IFNULL(cu.FirstName, '') AS UFirstName, IFNULL(cu.LastName, '') AS ULastName, ue.FavoriteFlag, ue.Guest_Type
+    FROM UserEvents ue
+    LEFT JOIN UserMaster u ON ue.Guest_Type = 1 AND u.Id = ue.Guest_Id
+    LEFT JOIN OccGuestNonUser n ON ue.Guest_Type = 3 AND n.Id = ue.Guest_Id
+    LEFT JOIN UserMaster cu ON cu.Id = ue.CreatedBy
+    WHERE ue.Event_Id = EventId AND ue.CreatedBy IN (UserId, IFNULL((SELECT me.Guest_Id FROM UserEvents me WHERE me.Id = UserId AND me.Guest_Type = 1), 0)) AND ue.Guest_Type IN (1, 3) AND ue.Parent_Id = 0 AND ue.Valid_Entry = 1) p
+  WHERE CONCAT(p.FirstName, ' ', p.LastName) LIKE CONCAT('%', IFNULL(SerchStr, ''), '%')
+  ORDER BY CASE WHEN Orderby = 1 THEN p.FirstName END ASC, CASE WHEN Orderby <> 1 THEN p.FirstName END DESC, p.User_Id;
+END //
+
+-- GuestDBHelper.GetUserCompanionsSearch (GetGuestOccListFilterSearchXML of a co-planner): the companions that the user
+-- UserId (UserMaster.Id or user-events id) added, whose name contains SearchStr
+CREATE PROCEDURE spGetUserCompanionsSearch(EventId BIGINT, OrderBy TINYINT, SearchStr VARCHAR(50), UserId BIGINT)
+BEGIN
+  SELECT p.* FROM (
+    SELECT c.Id AS User_Id, COALESCE(u.FirstName, n.FirstName, '') AS FirstName, COALESCE(u.LastName, n.LastName, '') AS LastName,
+      c.Guest_Group_Id, IFNULL(cu.FirstName, '') AS UFirstName, IFNULL(cu.LastName, '') AS ULastName
+    FROM UserEvents c
+    LEFT JOIN UserMaster u ON c.Guest_Type IN (1, 2) AND u.Id = c.Guest_Id
+    LEFT JOIN OccGuestNonUser n ON c.Guest_Type IN (3, 4) AND n.Id = c.Guest_Id
+    LEFT JOIN UserMaster cu ON cu.Id = c.CreatedBy
+    WHERE c.Event_Id = EventId AND c.CreatedBy IN (UserId, IFNULL((SELECT me.Guest_Id FROM UserEvents me WHERE me.Id = UserId AND me.Guest_Type = 1), 0)) AND (c.Parent_Id <> 0 OR c.Guest_Type IN (2, 4)) AND c.Valid_Entry = 1) p
+  WHERE CONCAT(p.FirstName, ' ', p.LastName) LIKE CONCAT('%', IFNULL(SearchStr, ''), '%')
+  ORDER BY CASE WHEN OrderBy = 1 THEN p.FirstName END ASC, CASE WHEN OrderBy <> 1 THEN p.FirstName END DESC, p.User_Id;
+END //
+
+-- GuestDBHelper.GetEventUserOrderBy_RSVP (GetGuestOccListFilter, RSVP lists of a co-planner): the event's people that the user UserId
+-- (UserMaster.Id or user-events id) added, as spGetEventUserOrderBy
+CREATE PROCEDURE spGetEventUserOrderBy_RSVP(EventId BIGINT, Orderby INT, SerchStr VARCHAR(50), UserId BIGINT)
+BEGIN
+  SELECT p.* FROM (
+    SELECT ue.Id AS User_Id, COALESCE(u.FirstName, n.FirstName, '') AS FirstName, COALESCE(u.LastName, n.LastName, '') AS LastName,
+      ue.Guest_Group_Id, ue.CreatedBy, IFNULL(cu.FirstName, '') AS UFirstName, IFNULL(cu.LastName, '') AS ULastName, ue.FavoriteFlag, ue.Guest_Type
+    FROM UserEvents ue
+    LEFT JOIN UserMaster u ON ue.Guest_Type IN (1, 2) AND u.Id = ue.Guest_Id
+    LEFT JOIN OccGuestNonUser n ON ue.Guest_Type IN (3, 4) AND n.Id = ue.Guest_Id
+    LEFT JOIN UserMaster cu ON cu.Id = ue.CreatedBy
+    WHERE ue.Event_Id = EventId AND ue.CreatedBy IN (UserId, IFNULL((SELECT me.Guest_Id FROM UserEvents me WHERE me.Id = UserId AND me.Guest_Type = 1), 0)) AND ue.Valid_Entry = 1) p
+  WHERE CONCAT(p.FirstName, ' ', p.LastName) LIKE CONCAT('%', IFNULL(SerchStr, ''), '%')
+  ORDER BY CASE WHEN Orderby = 1 THEN p.FirstName END ASC, CASE WHEN Orderby <> 1 THEN p.FirstName END DESC, p.User_Id;
+END //
+
+-- GuestDBHelper.GetEventUserOrderBy_RSVPForHost (RSVP lists of the host): all the event's people, as spGetEventUserOrderBy
+CREATE PROCEDURE spGetEventUserOrderBy_RSVPForHost(EventId BIGINT, Orderby INT, SerchStr VARCHAR(50))
+BEGIN
+  SELECT p.* FROM (
+    SELECT ue.Id AS User_Id, COALESCE(u.FirstName, n.FirstName, '') AS FirstName, COALESCE(u.LastName, n.LastName, '') AS LastName,
+      ue.Guest_Group_Id, ue.CreatedBy, IFNULL(cu.FirstName, '') AS UFirstName, IFNULL(cu.LastName, '') AS ULastName, ue.FavoriteFlag, ue.Guest_Type
+    FROM UserEvents ue
+    LEFT JOIN UserMaster u ON ue.Guest_Type IN (1, 2) AND u.Id = ue.Guest_Id
+    LEFT JOIN OccGuestNonUser n ON ue.Guest_Type IN (3, 4) AND n.Id = ue.Guest_Id
+    LEFT JOIN UserMaster cu ON cu.Id = ue.CreatedBy
+    WHERE ue.Event_Id = EventId AND ue.Valid_Entry = 1) p
+  WHERE CONCAT(p.FirstName, ' ', p.LastName) LIKE CONCAT('%', IFNULL(SerchStr, ''), '%')
+  ORDER BY CASE WHEN Orderby = 1 THEN p.FirstName END ASC, CASE WHEN Orderby <> 1 THEN p.FirstName END DESC, p.User_Id;
+END //
+
+-- GuestDBHelper.CheckEventGuestDelete (the guest lists): a companion's guest (UserId: UserMaster.Id, or a user-events id) while it is
+-- still in the event, with when it was last changed (no row: the guest was deleted)
+CREATE PROCEDURE spCheckEventGuestDelete(UserId BIGINT, EventId BIGINT)
+BEGIN
+  SELECT COALESCE(u.FirstName, n.FirstName, '') AS FirstName, COALESCE(u.LastName, n.LastName, '') AS LastName, ue.UpdatedOn
+  FROM UserEvents ue
+  LEFT JOIN UserMaster u ON ue.Guest_Type IN (1, 2) AND u.Id = ue.Guest_Id
+  LEFT JOIN OccGuestNonUser n ON ue.Guest_Type IN (3, 4) AND n.Id = ue.Guest_Id
+  WHERE (ue.Id = UserId OR (ue.Guest_Id = UserId AND ue.Guest_Type = 1)) AND ue.Event_Id = EventId AND ue.Valid_Entry = 1
+  ORDER BY ue.Id LIMIT 1;
+END //
+
+-- GuestDBHelper.GetGroupUserOccStatus (group counts of the lists and reports): the answers at an occasion of the people of a group
+CREATE PROCEDURE spGetGroupUserOccStatus(GroupId BIGINT, EventId BIGINT, OccId BIGINT, UserId BIGINT)
+BEGIN
+  SELECT og.User_Id, og.Guest_Status, ue.Guest_Type
+  FROM OccGuestMaster og JOIN UserEvents ue ON ue.Id = og.User_Id
+  WHERE ue.Guest_Group_Id = GroupId AND ue.Event_Id = EventId AND og.Occ_Id = OccId AND og.Valid_Entry = 1 AND ue.Valid_Entry = 1
+  ORDER BY og.User_Id;
+END //
+
+-- GuestDBHelper.GetGroupUserNotInviteOcc (group counts): the people of a group with no answer at an occasion (not invited to it)
+CREATE PROCEDURE spGetGroupUserNotInviteOcc(GroupId BIGINT, EventId BIGINT, OccId BIGINT, UserId BIGINT)
+BEGIN
+  SELECT ue.Id AS User_Id FROM UserEvents ue
+  WHERE ue.Guest_Group_Id = GroupId AND ue.Event_Id = EventId AND ue.Valid_Entry = 1
+    AND NOT EXISTS (SELECT 1 FROM OccGuestMaster og WHERE og.User_Id = ue.Id AND og.Occ_Id = OccId AND og.Valid_Entry = 1)
+  ORDER BY ue.Id;
+END //
+
+-- GuestDBHelper.GetAllGuest (GetAllUserCountXML, GetAllUserXML): the people attending an occasion, with who added them
+CREATE PROCEDURE spGetAllGuest(OccId BIGINT, EventId BIGINT)
+BEGIN
+  SELECT ue.Id AS User_Id, COALESCE(u.FirstName, n.FirstName, '') AS FirstName, COALESCE(u.LastName, n.LastName, '') AS LastName,
+    COALESCE(u.Adult_Status, n.Adult_Status, 0) AS Adult_Status, IFNULL(u.GenderId, 0) AS GenderId, IFNULL(g.Gender, '') AS Gender,
+    ue.CreatedBy, IFNULL(cu.FirstName, '') AS CFirstName, IFNULL(cu.LastName, '') AS CLastName
+  FROM OccGuestMaster og JOIN UserEvents ue ON ue.Id = og.User_Id
+  LEFT JOIN UserMaster u ON ue.Guest_Type IN (1, 2) AND u.Id = ue.Guest_Id
+  LEFT JOIN OccGuestNonUser n ON ue.Guest_Type IN (3, 4) AND n.Id = ue.Guest_Id
+  LEFT JOIN GenderMaster g ON g.Id = u.GenderId
+  LEFT JOIN UserMaster cu ON cu.Id = ue.CreatedBy
+  WHERE og.Occ_Id = OccId AND ue.Event_Id = EventId AND og.Guest_Status = 1 AND og.Valid_Entry = 1 AND ue.Valid_Entry = 1
+  ORDER BY ue.Id;
+END //
+
+-- GuestDBHelper.GetAllGuestUserWise (GetAllUserCount of the hosts, who see every guest; UserId: their user-events id): as spGetAllGuest
+CREATE PROCEDURE GetAllGuestUserWise(OccId BIGINT, EventId BIGINT, UserId BIGINT)
+BEGIN
+  CALL spGetAllGuest(OccId, EventId);
+END //
+
+-- GuestDBHelper.GetAllGuestUserWise_New (GetAllUserCount of a co-planner): the people attending an occasion that the co-planner
+-- (UserId: user-events id) added
+CREATE PROCEDURE spGetAllGuestUserWise_New(OccId BIGINT, EventId BIGINT, UserId BIGINT)
+BEGIN
+  SELECT ue.Id AS User_Id, COALESCE(u.FirstName, n.FirstName, '') AS FirstName, COALESCE(u.LastName, n.LastName, '') AS LastName,
+    COALESCE(u.Adult_Status, n.Adult_Status, 0) AS Adult_Status, ue.CreatedBy, IFNULL(cu.FirstName, '') AS CFirstName, IFNULL(cu.LastName, '') AS CLastName
+  FROM OccGuestMaster og JOIN UserEvents ue ON ue.Id = og.User_Id
+  JOIN UserEvents me ON me.Id = UserId AND me.Guest_Type = 1
+  LEFT JOIN UserMaster u ON ue.Guest_Type IN (1, 2) AND u.Id = ue.Guest_Id
+  LEFT JOIN OccGuestNonUser n ON ue.Guest_Type IN (3, 4) AND n.Id = ue.Guest_Id
+  LEFT JOIN UserMaster cu ON cu.Id = ue.CreatedBy
+  WHERE og.Occ_Id = OccId AND ue.Event_Id = EventId AND ue.CreatedBy = me.Guest_Id AND og.Guest_Status = 1
+    AND og.Valid_Entry = 1 AND ue.Valid_Entry = 1
+  ORDER BY ue.Id;
+END //
+
+-- GuestDBHelper.GetChairAllocatUser (GetAllUserCountXML, GetAllUserXML): the people seated at an occasion's tables
+CREATE PROCEDURE spGetChairAllocatUser(OccId BIGINT, EventId BIGINT)
+BEGIN
+  SELECT c.Guest_Id, COALESCE(u.Adult_Status, n.Adult_Status, 0) AS Adult_Status
+  FROM TableChairs c JOIN TableMaster t ON t.Id = c.Table_Id JOIN EventTable et ON et.Id = t.EventTable_Id
+  JOIN UserEvents ue ON ue.Id = c.Guest_Id
+  LEFT JOIN UserMaster u ON ue.Guest_Type IN (1, 2) AND u.Id = ue.Guest_Id
+  LEFT JOIN OccGuestNonUser n ON ue.Guest_Type IN (3, 4) AND n.Id = ue.Guest_Id
+  WHERE et.Occ_Id = OccId AND et.Event_Id = EventId AND c.Valid_Entry = 1 AND t.Valid_Entry = 1 AND et.Valid_Entry = 1 AND ue.Valid_Entry = 1
+  ORDER BY c.Id;
+END //
+
+-- GuestDBHelper.GetChairAllocatUserUserWise (GetAllUserCount of the hosts): as spGetChairAllocatUser
+CREATE PROCEDURE spGetChairAllocatUserUserWise(OccId BIGINT, EventId BIGINT, UserId BIGINT)
+BEGIN
+  CALL spGetChairAllocatUser(OccId, EventId);
+END //
+
+-- GuestDBHelper.GetChairAllocatUserUserWise__New (GetAllUserCount of a co-planner): the seated people that the co-planner
+-- (UserId: user-events id) added
+CREATE PROCEDURE spGetChairAllocatUserUserWise_New(OccId BIGINT, EventId BIGINT, UserId BIGINT)
+BEGIN
+  SELECT c.Guest_Id, COALESCE(u.Adult_Status, n.Adult_Status, 0) AS Adult_Status
+  FROM TableChairs c JOIN TableMaster t ON t.Id = c.Table_Id JOIN EventTable et ON et.Id = t.EventTable_Id
+  JOIN UserEvents ue ON ue.Id = c.Guest_Id
+  JOIN UserEvents me ON me.Id = UserId AND me.Guest_Type = 1
+  LEFT JOIN UserMaster u ON ue.Guest_Type IN (1, 2) AND u.Id = ue.Guest_Id
+  LEFT JOIN OccGuestNonUser n ON ue.Guest_Type IN (3, 4) AND n.Id = ue.Guest_Id
+  WHERE et.Occ_Id = OccId AND et.Event_Id = EventId AND ue.CreatedBy = me.Guest_Id
+    AND c.Valid_Entry = 1 AND t.Valid_Entry = 1 AND et.Valid_Entry = 1 AND ue.Valid_Entry = 1
+  ORDER BY c.Id;
+END //
+
+-- GuestDBHelper.GetEmptyChairList (GetAllUserCountXML): the empty chairs of an occasion's tables
+CREATE PROCEDURE spGetEmptyChairList(OccId BIGINT, EventId BIGINT)
+BEGIN
+  SELECT c.Id, c.Table_Id
+  FROM TableChairs c JOIN TableMaster t ON t.Id = c.Table_Id JOIN EventTable et ON et.Id = t.EventTable_Id
+  WHERE et.Occ_Id = OccId AND et.Event_Id = EventId AND c.Guest_Id = 0 AND c.Valid_Entry = 1 AND t.Valid_Entry = 1 AND et.Valid_Entry = 1
+  ORDER BY c.Id;
+END //
+
+-- GuestDBHelper.GetEmptyChairListUserWise (GetAllUserCount): as spGetEmptyChairList
+CREATE PROCEDURE spGetEmptyChairListUserWise(OccId BIGINT, EventId BIGINT, UserId BIGINT)
+BEGIN
+  CALL spGetEmptyChairList(OccId, EventId);
+END //
+
+-- GuestDBHelper.GetOccDate (GetAllUserCount, GetAllUserCountXML): an occasion's date
+CREATE PROCEDURE spGetOccDate(OccId BIGINT)
+BEGIN
+  SELECT em.Occ_Date FROM EventMaster em WHERE em.Id = OccId;
+END //
+
+-- GuestDBHelper.GetGuestOccMenuDrink (GetAllUserXML): a person's menu choices (GuestId: user-events id)
+CREATE PROCEDURE spGetGuestOccMenuDrink(GuestId BIGINT)
+BEGIN
+  SELECT gm.Id, gm.User_Id, gm.MenuId, IFNULL(m.Menu_Type, '') AS Menu_Type
+  FROM GuestOccMenu gm LEFT JOIN MenuMaster m ON m.Id = gm.MenuId
+  WHERE gm.User_Id = GuestId AND gm.Valid_Entry = 1 ORDER BY gm.Id;
+END //
+
+-- GuestDBHelper.GetGuestOccDrink (GetAllUserXML): a person's drink choices (GuestId: user-events id)
+CREATE PROCEDURE spGetGuestOccDrink(GuestId BIGINT)
+BEGIN
+  SELECT gd.Id, gd.User_Id, gd.DrinkId, IFNULL(d.Drink_Type, '') AS Drink_Type
+  FROM GuestOccDrink gd LEFT JOIN DrinkMaster d ON d.Id = gd.DrinkId
+  WHERE gd.User_Id = GuestId AND gd.Valid_Entry = 1 ORDER BY gd.Id;
+END //
+
+-- GuestDBHelper.GetEmailTemplate (the attendance reports): an event's mail templates
+CREATE PROCEDURE spGetEmailTemplate(EventId BIGINT)
+BEGIN
+  SELECT t.Event_Id, t.Email_Subject, t.Email_Body, t.Id FROM EmailTemplate t WHERE t.Event_Id = EventId AND t.Valid_Entry = 1 ORDER BY t.Id;
+END //
+
+-- GuestDBHelper.GetOccwiseGuest (the attendance reports): the answers (Guest_Id: user-events id) at the occasions OccIds lists ("12,13")
+CREATE PROCEDURE spGetOccwiseGuest(EventId BIGINT, OccIds VARCHAR(100))
+BEGIN
+  SELECT og.User_Id AS Guest_Id, og.Occ_Id, em.Occ_Name, og.Guest_Status, em.Occ_Date
+  FROM OccGuestMaster og JOIN EventMaster em ON em.Id = og.Occ_Id
+  WHERE em.Event_Id = EventId AND FIND_IN_SET(og.Occ_Id, REPLACE(OccIds, ' ', '')) > 0 AND og.Valid_Entry = 1 AND em.Valid_Entry = 1
+  ORDER BY og.Id;
+END //
+
+-- GuestDBHelper.GetOccEventHeadTable (GetEventUserGroupRemCountNew): the head tables (TableTypeMaster 3) of an occasion's seating plan
+CREATE PROCEDURE spGetOccEventHeadTable(EventId BIGINT, OccId BIGINT)
+BEGIN
+  SELECT t.Id, t.EventTable_Id, t.Table_Name, t.Table_Type_Id, tt.Table_Type, t.Chairs_per_Table
+  FROM TableMaster t JOIN EventTable et ON et.Id = t.EventTable_Id JOIN TableTypeMaster tt ON tt.Id = t.Table_Type_Id
+  WHERE et.Event_Id = EventId AND et.Occ_Id = OccId AND t.Table_Type_Id = 3 AND t.Valid_Entry = 1 AND et.Valid_Entry = 1
+  ORDER BY t.Id;
+END //
+
+-- GuestDBHelper.GetOccTableDetails (GetEventUserGroupRemCountNew): the chairs of a table and who sits on them (Guest_Id 0: empty)
+CREATE PROCEDURE spGetOccTableDetails(TableId BIGINT, OccId BIGINT, EventId BIGINT)
+BEGIN
+  SELECT c.Table_Id, c.Guest_Id, COALESCE(u.FirstName, n.FirstName, '') AS FirstName, COALESCE(u.LastName, n.LastName, '') AS LastName,
+    COALESCE(u.Adult_Status, n.Adult_Status, 0) AS Adult_Status
+  FROM TableChairs c JOIN TableMaster t ON t.Id = c.Table_Id JOIN EventTable et ON et.Id = t.EventTable_Id
+  LEFT JOIN UserEvents ue ON ue.Id = c.Guest_Id
+  LEFT JOIN UserMaster u ON ue.Guest_Type IN (1, 2) AND u.Id = ue.Guest_Id
+  LEFT JOIN OccGuestNonUser n ON ue.Guest_Type IN (3, 4) AND n.Id = ue.Guest_Id
+  WHERE c.Table_Id = TableId AND et.Occ_Id = OccId AND et.Event_Id = EventId AND c.Valid_Entry = 1
+  ORDER BY c.Id;
+END //
+
+-- GuestDBHelper.GetUserWithCompCountAddByUserGroupIdNoComp_New (GetEventUserGroupRemCountNew): the guests of a group that the user
+-- UserId (UserMaster.Id) added who are invited to an occasion (not companions), with the companions each may bring to it
+CREATE PROCEDURE spGetUserWithCompCountAddByUserGroupIdNoComp_New(UserId BIGINT, EventId BIGINT, GroupId BIGINT, OccId BIGINT)
+BEGIN
+  SELECT ue.Id AS User_Id, COALESCE(u.FirstName, n.FirstName, '') AS FirstName, COALESCE(u.LastName, n.LastName, '') AS LastName,
+    og.Comp_Count AS Companion_Count
+  FROM UserEvents ue JOIN OccGuestMaster og ON og.User_Id = ue.Id
+  LEFT JOIN UserMaster u ON ue.Guest_Type = 1 AND u.Id = ue.Guest_Id
+  LEFT JOIN OccGuestNonUser n ON ue.Guest_Type = 3 AND n.Id = ue.Guest_Id
+  WHERE ue.CreatedBy = UserId AND ue.Event_Id = EventId AND ue.Guest_Group_Id = GroupId AND og.Occ_Id = OccId AND og.Parent_Id = 0
+    AND og.Guest_Status <> 5 AND ue.Guest_Type IN (1, 3) AND ue.Valid_Entry = 1 AND og.Valid_Entry = 1
+  ORDER BY ue.Id;
+END //
+
+-- GuestDBHelper.GetRSVPSchGuest (the RSVP lists): the guests (user-events ids) an event's RSVP schedule sends to
+CREATE PROCEDURE spGetRSVPSchGuest(RSVPSchId BIGINT, EventId BIGINT)
+BEGIN
+  SELECT sg.Guest_Id FROM RSVPSchGuest sg JOIN RSVPSchedule s ON s.Id = sg.RSVPSch_Id
+  WHERE s.Id = RSVPSchId AND s.Event_Id = EventId AND sg.Valid_Entry = 1 AND s.Valid_Entry = 1 ORDER BY sg.Id;
+END //
+
+-- GuestDBHelper.GetGuestByRSVPSchId (GetGuestList): the guests of an RSVP schedule with their group and who added them
+CREATE PROCEDURE spGetGuestByIdRSVPSchId(RSVPSchId BIGINT)
+BEGIN
+  SELECT ue.Id AS GuestId, COALESCE(u.FirstName, n.FirstName, '') AS FirstName, COALESCE(u.LastName, n.LastName, '') AS LastName,
+    ue.Guest_Group_Id, IFNULL(cu.FirstName, '') AS CFirstName, IFNULL(cu.LastName, '') AS CLastName
+  FROM RSVPSchGuest sg JOIN RSVPSchedule s ON s.Id = sg.RSVPSch_Id JOIN UserEvents ue ON ue.Id = sg.Guest_Id AND ue.Event_Id = s.Event_Id
+  LEFT JOIN UserMaster u ON ue.Guest_Type IN (1, 2) AND u.Id = ue.Guest_Id
+  LEFT JOIN OccGuestNonUser n ON ue.Guest_Type IN (3, 4) AND n.Id = ue.Guest_Id
+  LEFT JOIN UserMaster cu ON cu.Id = ue.CreatedBy
+  WHERE s.Id = RSVPSchId AND sg.Valid_Entry = 1 AND s.Valid_Entry = 1 AND ue.Valid_Entry = 1
+  ORDER BY sg.Id;
+END //
+
+-- GuestDBHelper.GetGstListByEventId (GetGuestListForManually): the event's people with their group and who added them
+CREATE PROCEDURE spGetGstListByEventId(EventId BIGINT)
+BEGIN
+  SELECT ue.Id AS UserId, COALESCE(u.FirstName, n.FirstName, '') AS FirstName, COALESCE(u.LastName, n.LastName, '') AS LastName,
+    IFNULL(cu.FirstName, '') AS CFirstName, IFNULL(cu.LastName, '') AS CLastName, ue.Guest_Group_Id AS Guest_group_id
+  FROM UserEvents ue
+  LEFT JOIN UserMaster u ON ue.Guest_Type IN (1, 2) AND u.Id = ue.Guest_Id
+  LEFT JOIN OccGuestNonUser n ON ue.Guest_Type IN (3, 4) AND n.Id = ue.Guest_Id
+  LEFT JOIN UserMaster cu ON cu.Id = ue.CreatedBy
+  WHERE ue.Event_Id = EventId AND ue.Valid_Entry = 1 ORDER BY ue.Id;
+END //
+
+-- GuestDBHelper.GetSentTimeByTempIdAndGuestID (GetGuestList): when a schedule's (TemplateId) messages of a type went to a guest
+CREATE PROCEDURE spGetSentTime(TemplateId BIGINT, GuestId BIGINT, SchType BIGINT)
+BEGIN
+  SELECT st.Id, st.CreatedOn AS COn FROM RSVPSentTime st
+  WHERE st.Template_Id = TemplateId AND st.Guest_Id = GuestId AND st.Sch_Type = SchType ORDER BY st.Id;
 END //
 
 DELIMITER ;

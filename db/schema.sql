@@ -67,6 +67,14 @@ CREATE TABLE OccGuestNonUser (
   Valid_Entry TINYINT NOT NULL DEFAULT 1
 );
 
+-- How a guest is related to the couple (UserEvents.Relation_Id)
+CREATE TABLE RelationMaster (
+  Id INT AUTO_INCREMENT PRIMARY KEY,
+  Relation_Name VARCHAR(50) NOT NULL,
+  Valid_Entry TINYINT NOT NULL DEFAULT 1
+);
+INSERT INTO RelationMaster (Relation_Name) VALUES ('Family'), ('Relative'), ('Friend'), ('Colleague'), ('Neighbour');
+
 -- Genders
 CREATE TABLE GenderMaster (
   Id INT AUTO_INCREMENT PRIMARY KEY,
@@ -509,4 +517,32 @@ CREATE TABLE EmailTemplate (
   CreatedBy BIGINT NOT NULL DEFAULT 0,
   CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
   Valid_Entry TINYINT NOT NULL DEFAULT 1
+);
+
+-- An event's RSVP schedules (when invitations or reminders go out; Sch_Type as the caller numbers them)
+CREATE TABLE RSVPSchedule (
+  Id BIGINT AUTO_INCREMENT PRIMARY KEY,
+  Event_Id BIGINT NOT NULL,
+  Sch_Type INT NOT NULL DEFAULT 0,
+  Sch_Date DATETIME NOT NULL DEFAULT '1900-01-01 00:00:00',
+  CreatedBy BIGINT NOT NULL DEFAULT 0,
+  CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+  Valid_Entry TINYINT NOT NULL DEFAULT 1
+);
+
+-- The guests a schedule sends to (Guest_Id: UserEvents.Id)
+CREATE TABLE RSVPSchGuest (
+  Id BIGINT AUTO_INCREMENT PRIMARY KEY,
+  RSVPSch_Id BIGINT NOT NULL,
+  Guest_Id BIGINT NOT NULL,
+  Valid_Entry TINYINT NOT NULL DEFAULT 1
+);
+
+-- When a schedule's message went to a guest (Template_Id: the schedule, as GetGuestList sends it; Guest_Id: UserEvents.Id)
+CREATE TABLE RSVPSentTime (
+  Id BIGINT AUTO_INCREMENT PRIMARY KEY,
+  Template_Id BIGINT NOT NULL,
+  Guest_Id BIGINT NOT NULL,
+  Sch_Type INT NOT NULL DEFAULT 0,
+  CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
 );

@@ -875,7 +875,7 @@ namespace Guest
                             TableD.AppendChild(GuestId);
 
                             XmlElement OccId = doc.CreateElement("OccId");
-                            OccId.InnerText= Convert.ToString(drMenu["OccId"]);
+                            OccId.InnerText= Convert.ToString(vOccId);
                             TableD.AppendChild(OccId);
 
                             XmlElement MenuId = doc.CreateElement("MenuId");
@@ -911,7 +911,7 @@ namespace Guest
                             TableDr.AppendChild(GuestId);
 
                             XmlElement OccId = doc.CreateElement("OccId");
-                            OccId.InnerText = Convert.ToString(drDrink["OccId"]);
+                            OccId.InnerText = Convert.ToString(vOccId);
                             TableDr.AppendChild(OccId);
 
                             XmlElement DrinkId = doc.CreateElement("DrinkId");

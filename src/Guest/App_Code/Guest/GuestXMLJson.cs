@@ -789,7 +789,7 @@ namespace Guest
                             xGuestId.InnerText = Convert.ToString(GMenu["GuestId"]);
                             xMenuDetail.AppendChild(xGuestId);
                             XmlElement xOccId = xmlDoc.CreateElement("OccId");
-                            xOccId.InnerText = Convert.ToString(GMenu["OccId"]);
+                            xOccId.InnerText = Convert.ToString(vOccId);
                             xMenuDetail.AppendChild(xOccId);
                             XmlElement xMenuId = xmlDoc.CreateElement("MenuId");
                             xMenuId.InnerText = Convert.ToString(GMenu["MenuId"]);
@@ -819,7 +819,7 @@ namespace Guest
                             xGuestId.InnerText = Convert.ToString(GDrink["GuestId"]);
                             xDrinkDetail.AppendChild(xGuestId);
                             XmlElement xOccId = xmlDoc.CreateElement("OccId");
-                            xOccId.InnerText = Convert.ToString(GDrink["OccId"]);
+                            xOccId.InnerText = Convert.ToString(vOccId);
                             xDrinkDetail.AppendChild(xOccId);
                             XmlElement xMenuId = xmlDoc.CreateElement("DrinkId");
                             xMenuId.InnerText = Convert.ToString(GDrink["DrinkId"]);

@@ -96,6 +96,8 @@ namespace Guest
                 otable.Columns.Add("AdultStatus");
                 otable.Columns.Add("CreatedBy");
                 otable.Columns.Add("CreatedName");
+                otable.Columns.Add("GenderId");
+                otable.Columns.Add("Gender");
 
                 String lcStoreProc = "spGetAllGuest";
                 SqlParameter[] parameters = new SqlParameter[2];
@@ -108,7 +110,7 @@ namespace Guest
                 SqlDataReader dr = ocSql.ExecuteReader(oconn, CommandType.StoredProcedure, lcStoreProc, parameters);
                 while (dr.Read())
                 {
-                    otable.Rows.Add(dr["User_Id"], dr["FirstName"], dr["LastName"], dr["Adult_Status"], dr["CreatedBy"], dr["CFirstName"] + " " + dr["CLastName"]);
+                    otable.Rows.Add(dr["User_Id"], dr["FirstName"], dr["LastName"], dr["Adult_Status"], dr["CreatedBy"], dr["CFirstName"] + " " + dr["CLastName"], dr["GenderId"], dr["Gender"]);
                 }
                 dr.Close();
                 return otable;
