@@ -154,6 +154,25 @@ namespace Backend.Tests
         }
 
         [Fact]
+        public void GetGuestOccListFilterListsACoPlannersOwnGuests()
+        {
+            GuestLists g = new GuestLists();
+            int planner = Convert.ToInt32(AddGuestTests.Call("/GuestXMLJson/StoreGuestDetails",
+                AddGuestTests.DetailsRequest(g.E, g.E.AccountId, g.Friends, "Priya", Fixtures.NewPhone())).Split('"')[7]);
+            int account = Issue11.Account(g.E, planner);
+            Db.Scalar("INSERT INTO UserRole (User_Id, Role_Id, Event_Id) VALUES (" + account + ", 4, " + g.Ev + ")");
+            Fixtures.GroupAccess(account, g.Friends, 1, 5);
+            NameValueCollection request = Fixtures.GuestRequest(g.E, "Kiran", Fixtures.NewPhone());
+            request.Set("vLUserId", planner.ToString());
+            int kiran = Convert.ToInt32(AddGuestTests.Call("/GuestXMLJson/AddGuestDetails", request).Split('"')[7]);
+            Fixtures.Invite(kiran, g.Wed, 0);
+            string body = GuestLists.Json("GetGuestOccListFilter", "vEventId", g.Ev, "vOrderBy", 1, "vFOccId", g.Wed, "vFAttend", 0, "vLUserId", planner);
+            Assert.Contains("\"UserId\":\"" + kiran + "\",\"UserName\":\"Kiran Shah\"", body);
+            Assert.Contains("\"FavoriteFlag\":\"0\"", body);
+            Assert.Equal("", g.Ids(body));
+        }
+
+        [Fact]
         public void GetGuestOccListFilterXmlWritesTheGroupsAndTheirCounts()
         {
             GuestLists g = new GuestLists();

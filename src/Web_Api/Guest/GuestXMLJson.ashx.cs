@@ -43,6 +43,7 @@ namespace Guest
                         dtGuest.Columns.Add("LastName");
                         dtGuest.Columns.Add("GuestGroupId",typeof(int));
                         dtGuest.Columns.Add("CreatedName");
+                        dtGuest.Columns.Add("FavoriteFlag");
                         DataTable dtEventUsers = ocGuest.GetEventUserAddLUser(vEventId, vOrderBy,vGroupIds, vLUserId);
                         if (dtEventUsers == null)
                         {
@@ -55,7 +56,7 @@ namespace Guest
                             string UserLastName = Convert.ToString(dr["LastName"]);
                             int vGroupId = Convert.ToInt32(dr["GuestGroupId"]);
                             string vGroupName = Convert.ToString(dr["CreatedName"]);
-                            dtGuest.Rows.Add(GuestId, UserFirstName, UserLastName, vGroupId, vGroupName);
+                            dtGuest.Rows.Add(GuestId, UserFirstName, UserLastName, vGroupId, vGroupName, dr["FavoriteFlag"]);
                             DataTable dtGestCompanions = ocGuest.GetUserCompanions(vEventId, GuestId);
                             if (dtGestCompanions == null)
                             {
@@ -68,7 +69,7 @@ namespace Guest
                                 string CompLastName = Convert.ToString(dr1["LastName"]);
                                 int CompGroupId = Convert.ToInt32(dr1["GuestGroupId"]);
                                 string CompName = Convert.ToString(dr1["CreatedName"]);
-                                dtGuest.Rows.Add(CompId, CompFirstName, CompLastName, CompGroupId, CompName);
+                                dtGuest.Rows.Add(CompId, CompFirstName, CompLastName, CompGroupId, CompName, dr1["FavoriteFlag"]);
                             }
                         }
                 }
