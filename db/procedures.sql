@@ -814,38 +814,38 @@ BEGIN
   ORDER BY em.Occ_Date = '1900-01-01', em.Occ_Date, em.Reorder, em.Id;
 END //
 
--- GuestDBHelper.GetEventMenuUserAttend (GetUserBasicDetails): the menus a guest may choose, once attending an occasion of the event
+-- GuestDBHelper.GetEventMenuUserAttend (GetUserBasicDetails, GetGuestMenuDrinkJsonXML): the menus a guest may choose, once attending an occasion of the event (GuestType 0: a user)
 CREATE PROCEDURE GetEventMenuUserAttend(EventId BIGINT, UserId BIGINT, GuestType INT)
 BEGIN
   SELECT m.Id AS MenuId, m.Menu_Type FROM MenuMaster m
   WHERE m.Valid_Entry = 1 AND EXISTS (SELECT 1 FROM UserEvents ue JOIN OccGuestMaster og ON og.User_Id = ue.Id JOIN EventMaster em ON em.Id = og.Occ_Id
-    WHERE ue.Guest_Id = UserId AND ue.Guest_Type = GuestType AND ue.Event_Id = EventId AND og.Guest_Status = 1
+    WHERE ue.Guest_Id = UserId AND ue.Guest_Type = IF(GuestType = 0, 1, GuestType) AND ue.Event_Id = EventId AND og.Guest_Status = 1
       AND ue.Valid_Entry = 1 AND og.Valid_Entry = 1 AND em.Valid_Entry = 1)
   ORDER BY m.Id;
 END //
 
--- GuestDBHelper.GetEventDrinkUserAttend (GetUserBasicDetails): the drinks a guest may choose, once attending an occasion of the event
+-- GuestDBHelper.GetEventDrinkUserAttend (GetUserBasicDetails, GetGuestMenuDrinkJsonXML): the drinks a guest may choose, once attending an occasion of the event (GuestType 0: a user)
 CREATE PROCEDURE spGetEventDrinkUserAttend(EventId BIGINT, UserId BIGINT, GuestType INT)
 BEGIN
   SELECT d.Id AS DrinkId, d.Drink_Type FROM DrinkMaster d
   WHERE d.Valid_Entry = 1 AND EXISTS (SELECT 1 FROM UserEvents ue JOIN OccGuestMaster og ON og.User_Id = ue.Id JOIN EventMaster em ON em.Id = og.Occ_Id
-    WHERE ue.Guest_Id = UserId AND ue.Guest_Type = GuestType AND ue.Event_Id = EventId AND og.Guest_Status = 1
+    WHERE ue.Guest_Id = UserId AND ue.Guest_Type = IF(GuestType = 0, 1, GuestType) AND ue.Event_Id = EventId AND og.Guest_Status = 1
       AND ue.Valid_Entry = 1 AND og.Valid_Entry = 1 AND em.Valid_Entry = 1)
   ORDER BY d.Id;
 END //
 
--- GuestDBHelper.GetUserEventMenu (GetUserBasicDetails): the menu a guest chose
+-- GuestDBHelper.GetUserEventMenu (GetUserBasicDetails, GetGuestMenuDrinkJsonXML): the menu a guest chose (GuestType 0, the website's: a user)
 CREATE PROCEDURE spGetUserEventMenu(EventId BIGINT, UserId BIGINT, GuestType INT)
 BEGIN
   SELECT gm.MenuId, m.Menu_Type FROM UserEvents ue JOIN GuestOccMenu gm ON gm.User_Id = ue.Id JOIN MenuMaster m ON m.Id = gm.MenuId
-  WHERE ue.Guest_Id = UserId AND ue.Guest_Type = GuestType AND ue.Event_Id = EventId AND ue.Valid_Entry = 1 AND gm.Valid_Entry = 1;
+  WHERE ue.Guest_Id = UserId AND ue.Guest_Type = IF(GuestType = 0, 1, GuestType) AND ue.Event_Id = EventId AND ue.Valid_Entry = 1 AND gm.Valid_Entry = 1;
 END //
 
--- GuestDBHelper.GetUserEventDrink (GetUserBasicDetails): the drink a guest chose
+-- GuestDBHelper.GetUserEventDrink (GetUserBasicDetails, GetGuestMenuDrinkJsonXML): the drink a guest chose (GuestType 0: a user)
 CREATE PROCEDURE spGetUserEventDrink(EventId BIGINT, UserId BIGINT, GuestType INT)
 BEGIN
   SELECT gd.DrinkId, d.Drink_Type FROM UserEvents ue JOIN GuestOccDrink gd ON gd.User_Id = ue.Id JOIN DrinkMaster d ON d.Id = gd.DrinkId
-  WHERE ue.Guest_Id = UserId AND ue.Guest_Type = GuestType AND ue.Event_Id = EventId AND ue.Valid_Entry = 1 AND gd.Valid_Entry = 1;
+  WHERE ue.Guest_Id = UserId AND ue.Guest_Type = IF(GuestType = 0, 1, GuestType) AND ue.Event_Id = EventId AND ue.Valid_Entry = 1 AND gd.Valid_Entry = 1;
 END //
 
 -- GuestDBHelper.GetGuestOccList (GetUserBasicDetails): a guest's occasions of an event with the answers
@@ -1477,6 +1477,332 @@ END //
 CREATE PROCEDURE spGetMailTemplateDetails(EventId BIGINT, ETempId BIGINT)
 BEGIN
   SELECT t.Id, t.Email_Subject, t.Email_Body FROM EmailTemplate t WHERE t.Id = ETempId AND t.Event_Id = EventId AND t.Valid_Entry = 1;
+END //
+
+-- J11 to J13: a guest's occasions and answer; menu and drink choices, counts and locking
+
+-- GuestDBHelper.GetGuestOccassionOrderWise (GetGuestOccassion): the occasions a user (UserMaster.Id) is invited to, with the answers
+-- stored under the user's user-events id (not those "not invited"), dated ones first by date; Id: the answer's
+CREATE PROCEDURE spGetGuestOccassionOrderWise(UserId BIGINT, EventId BIGINT)
+BEGIN
+  SELECT ue.Guest_Id AS User_Id, em.Id AS Occ_Id, em.Occ_Name, em.Occ_Date, em.Occ_Time, em.Venue_Id, IFNULL(v.Venue_Name, '') AS Venue_Name,
+    em.Event_Image, og.Id, u.FirstName, u.LastName, IFNULL(v.Venue_Address, '') AS Venue_Address
+  FROM UserEvents ue JOIN UserMaster u ON u.Id = ue.Guest_Id
+  JOIN OccGuestMaster og ON og.User_Id = ue.Id JOIN EventMaster em ON em.Id = og.Occ_Id
+  LEFT JOIN VenueMaster v ON v.Id = em.Venue_Id
+  WHERE ue.Guest_Id = UserId AND ue.Guest_Type = 1 AND ue.Event_Id = EventId AND em.Event_Id = EventId AND og.Guest_Status <> 5
+    AND ue.Valid_Entry = 1 AND og.Valid_Entry = 1 AND em.Valid_Entry = 1
+  ORDER BY em.Occ_Date = '1900-01-01', em.Occ_Date, em.Reorder, em.Id;
+END //
+
+-- GuestDBHelper.GetEventOccOrderWise (GetUserWithAllOccassion, GetGuestMenuDrinkJson, GetUserMenuDrinkOccDetails...): the occasions
+-- of an event, dated ones first by date
+CREATE PROCEDURE spGetEventOccOrderWise(EventId BIGINT)
+BEGIN
+  SELECT em.Id, em.Occ_Name, em.Occ_Date, em.Occ_Time, em.Event_Image, em.Venue_Id, IFNULL(v.Venue_Name, '') AS Venue_Name
+  FROM EventMaster em LEFT JOIN VenueMaster v ON v.Id = em.Venue_Id
+  WHERE em.Event_Id = EventId AND em.Valid_Entry = 1
+  ORDER BY em.Occ_Date = '1900-01-01', em.Occ_Date, em.Reorder, em.Id;
+END //
+
+-- GuestDBHelper.GetEventOccOrderWise_New (GetUserWithAllOccassion, GetGuestMenuDrinkJson): the same, only those a person of the
+-- event (UserId: user-events id) is invited to
+CREATE PROCEDURE spGetEventOccOrderWise_New(EventId BIGINT, UserId BIGINT)
+BEGIN
+  SELECT em.Id, em.Occ_Name, em.Occ_Date, em.Occ_Time, em.Event_Image, em.Venue_Id, IFNULL(v.Venue_Name, '') AS Venue_Name
+  FROM EventMaster em LEFT JOIN VenueMaster v ON v.Id = em.Venue_Id
+  WHERE em.Event_Id = EventId AND em.Valid_Entry = 1
+    AND EXISTS (SELECT 1 FROM OccGuestMaster og WHERE og.Occ_Id = em.Id AND og.User_Id = UserId AND og.Guest_Status <> 5 AND og.Valid_Entry = 1)
+  ORDER BY em.Occ_Date = '1900-01-01', em.Occ_Date, em.Reorder, em.Id;
+END //
+
+-- GuestDBHelper.GetOccAllDetails (GetGuestOccAllDetails, GetGuestOccAllDetailsXML): an occasion of an event with its venue
+CREATE PROCEDURE spGetOccAllDetails(OccId BIGINT, EventId BIGINT)
+BEGIN
+  SELECT em.Id, em.Occ_Name, em.Occ_Date, em.Occ_Time, em.Venue_Id, IFNULL(v.Venue_Name, '') AS Venue_Name, em.Event_Image
+  FROM EventMaster em LEFT JOIN VenueMaster v ON v.Id = em.Venue_Id
+  WHERE em.Id = OccId AND em.Event_Id = EventId AND em.Valid_Entry = 1;
+END //
+
+-- GuestDBHelper.GetOccDeatils (UpdateGuestStatusUserId): an occasion and its event
+CREATE PROCEDURE spGetOccDetails(OccId BIGINT)
+BEGIN
+  SELECT em.Id, em.Occ_Name, em.Occ_Date, em.Occ_Time, em.Event_Id FROM EventMaster em WHERE em.Id = OccId AND em.Valid_Entry = 1;
+END //
+
+-- GuestDBHelper.GetOccMenu (GetGuestOccAllDetails, GetOccMenuDrinkUserCountNew...): the menus offered at an occasion
+CREATE PROCEDURE spGetOccMenu(OccId BIGINT)
+BEGIN
+  SELECT om.Id, om.Occasion_Id, om.MenuId, m.Menu_Type, om.IsDefault FROM OccMenu om JOIN MenuMaster m ON m.Id = om.MenuId
+  WHERE om.Occasion_Id = OccId AND om.Valid_Entry = 1 ORDER BY om.Id;
+END //
+
+-- GuestDBHelper.GetOccDrink (GetGuestOccAllDetails, GetOccMenuDrinkUserCountNew...): the drinks offered at an occasion
+CREATE PROCEDURE spGetOccDrink(OccId BIGINT)
+BEGIN
+  SELECT od.Id, od.Occasion_Id, od.DrinkId, d.Drink_Type, od.IsDefault FROM OccDrink od JOIN DrinkMaster d ON d.Id = od.DrinkId
+  WHERE od.Occasion_Id = OccId AND od.Valid_Entry = 1 ORDER BY od.Id;
+END //
+
+-- GuestDBHelper.GetMenuForLockFlag (GetRemainingGuestListForMenuDrink): the menus offered at an occasion
+CREATE PROCEDURE spGetMenuForLockFlag(OccId BIGINT)
+BEGIN
+  SELECT om.Occasion_Id, om.MenuId FROM OccMenu om WHERE om.Occasion_Id = OccId AND om.Valid_Entry = 1 ORDER BY om.Id;
+END //
+
+-- GuestDBHelper.GetDrinkForLockFlag (GetRemainingGuestListForMenuDrink): the drinks offered at an occasion
+CREATE PROCEDURE spGetDrinkForLockFlag(OccId BIGINT)
+BEGIN
+  SELECT od.Occasion_Id, od.DrinkId FROM OccDrink od WHERE od.Occasion_Id = OccId AND od.Valid_Entry = 1 ORDER BY od.Id;
+END //
+
+-- GuestDBHelper.GetOccDressCodeMan (GetGuestOccAllDetails...): an occasion's dress codes for men
+CREATE PROCEDURE spGetOccDressCodeMan(OccId BIGINT)
+BEGIN
+  SELECT od.Id, od.Occasion_Id, od.DressCode_Id AS ManDressCode_Id, dc.Dress_Code FROM OccDressCode od JOIN DressCodeMaster dc ON dc.Id = od.DressCode_Id
+  WHERE od.Occasion_Id = OccId AND dc.GenderId = 1 AND od.Valid_Entry = 1 ORDER BY od.Id;
+END //
+
+-- GuestDBHelper.GetOccDressCodeWoman (GetGuestOccAllDetails...): an occasion's dress codes for women
+CREATE PROCEDURE GetOccDressCodeWoman(OccId BIGINT)
+BEGIN
+  SELECT od.Id, od.Occasion_Id, od.DressCode_Id AS WomanDressCode_Id, dc.Dress_Code FROM OccDressCode od JOIN DressCodeMaster dc ON dc.Id = od.DressCode_Id
+  WHERE od.Occasion_Id = OccId AND dc.GenderId = 2 AND od.Valid_Entry = 1 ORDER BY od.Id;
+END //
+
+-- GuestDBHelper.GetGuestOccMenuDrink (GetGuestOccMenuDrink, GetGuestOccAllDetails...): a guest's menu choices -- also needed by J08-J10 (issue 9)
+CREATE PROCEDURE spGetGuestOccMenuDrink(GuestId BIGINT)
+BEGIN
+  SELECT gm.Id, gm.User_Id, gm.MenuId, IFNULL(m.Menu_Type, '') AS Menu_Type FROM GuestOccMenu gm LEFT JOIN MenuMaster m ON m.Id = gm.MenuId
+  WHERE gm.User_Id = GuestId AND gm.Valid_Entry = 1 ORDER BY gm.Id;
+END //
+
+-- GuestDBHelper.GetGuestOccDrink (GetGuestOccDrink, GetGuestOccAllDetails...): a guest's drink choices -- also needed by J08-J10 (issue 9)
+CREATE PROCEDURE spGetGuestOccDrink(GuestId BIGINT)
+BEGIN
+  SELECT gd.Id, gd.User_Id, gd.DrinkId, IFNULL(d.Drink_Type, '') AS Drink_Type FROM GuestOccDrink gd LEFT JOIN DrinkMaster d ON d.Id = gd.DrinkId
+  WHERE gd.User_Id = GuestId AND gd.Valid_Entry = 1 ORDER BY gd.Id;
+END //
+
+-- GuestDBHelper.GetMenuMaster (GetOccMenuDrinkUserCount, GetUserMenuDrinkOccDetails...): the menus -- also needed by J08-J10 (issue 9)
+CREATE PROCEDURE spGetMenuMaster()
+BEGIN
+  SELECT m.Id, m.Menu_Type FROM MenuMaster m WHERE m.Valid_Entry = 1 ORDER BY m.Id;
+END //
+
+-- GuestDBHelper.GetDrinkMaster (GetOccMenuDrinkUserCount, GetUserMenuDrinkOccDetailsXML): the drinks
+CREATE PROCEDURE spGetDrinkMaster()
+BEGIN
+  SELECT d.Id, d.Drink_Type FROM DrinkMaster d WHERE d.Valid_Entry = 1 ORDER BY d.Id;
+END //
+
+-- GuestDBHelper.GetEventUserName (UpdateGuestStatusUserId): the name of a person of the event (UserId: user-events id)
+CREATE PROCEDURE spGetEventUserName(UserId BIGINT, EventId BIGINT)
+BEGIN
+  SELECT ue.Id AS User_Id, COALESCE(u.FirstName, n.FirstName, '') AS FirstName, COALESCE(u.LastName, n.LastName, '') AS LastName
+  FROM UserEvents ue
+  LEFT JOIN UserMaster u ON ue.Guest_Type IN (1, 2) AND u.Id = ue.Guest_Id
+  LEFT JOIN OccGuestNonUser n ON ue.Guest_Type IN (3, 4) AND n.Id = ue.Guest_Id
+  WHERE ue.Id = UserId AND ue.Event_Id = EventId AND ue.Valid_Entry = 1;
+END //
+
+-- GuestDBHelper.UpdateGuestStatusUserId (UpdateGuestStatusUserId): a guest's (user-events id) answer for an occasion
+CREATE PROCEDURE spUpdateGuestStatusUserId(UserId BIGINT, OccId BIGINT, GuestStatus TINYINT)
+BEGIN
+  UPDATE OccGuestMaster og SET og.Guest_Status = GuestStatus, og.UpdatedOn = NOW()
+  WHERE og.User_Id = UserId AND og.Occ_Id = OccId AND og.Valid_Entry = 1;
+END //
+
+-- GuestDBHelper.CheckGuestEventOccChair (UpdateGuestStatusUserId): the chairs a guest (user-events id) has at an occasion's tables
+CREATE PROCEDURE spCheckGuestEventOccChair(GuestId BIGINT, EventId BIGINT, OccId BIGINT)
+BEGIN
+  SELECT c.Id, c.Table_Id, c.Guest_Id FROM TableChairs c JOIN TableMaster t ON t.Id = c.Table_Id JOIN EventTable et ON et.Id = t.EventTable_Id
+  WHERE c.Guest_Id = GuestId AND et.Event_Id = EventId AND et.Occ_Id = OccId AND c.Valid_Entry = 1 AND t.Valid_Entry = 1 AND et.Valid_Entry = 1;
+END //
+
+-- GuestDBHelper.CheckUserAttNotAttNoti (UpdateGuestStatusUserId): whether a person (user-events id) has the notification of the
+-- guests' answers (NotificationMaster 2, 'RSVP answer') on (1)
+CREATE PROCEDURE spCheckUserAttNotAttNoti(UserId BIGINT)
+BEGIN
+  SELECT un.NotiStatus FROM UserNotification un WHERE un.User_Id = UserId AND un.NotiType_Id = 2 AND un.Valid_Entry = 1 ORDER BY un.Id DESC LIMIT 1;
+END //
+
+-- GuestDBHelper.GetEventInfoByEventId (JsonForSendNotification): an event's name, date and image
+CREATE PROCEDURE spGetEventInfoByEventId(EventId BIGINT)
+BEGIN
+  SELECT e.Event_Name, e.Event_Date, e.Event_Image FROM EventInfo e WHERE e.Id = EventId AND e.Valid_Entry = 1;
+END //
+
+-- GuestDBHelper.GetIdByUserIdAndType (GetGuestMenuDrinkJson, GetGuestMenuDrinkForMyPrefJson): the user-events id of a person
+-- (UserId/GuestType: Guest_Id/Guest_Type) in an event
+CREATE PROCEDURE spGetIdByUserIdAndType(UserId BIGINT, GuestType INT, EventId INT)
+BEGIN
+  SELECT ue.Id FROM UserEvents ue
+  WHERE ue.Guest_Id = UserId AND ue.Guest_Type = GuestType AND ue.Event_Id = EventId AND ue.Valid_Entry = 1 ORDER BY ue.Id DESC LIMIT 1;
+END //
+
+-- GuestDBHelper.GetCreatedByRoleId (GetGuestMenuDrinkJson): who added a person of the event (UserId: user-events id): the role,
+-- user-events id (Id) and user id (Guest_Id) of that user in the event
+CREATE PROCEDURE spGetCreatedByRoleId(UserId BIGINT, EventId BIGINT)
+BEGIN
+  SELECT IFNULL((SELECT r.Role_Id FROM UserRole r WHERE r.User_Id = c.Id AND r.Event_Id = c.Event_Id AND r.Valid_Entry = 1 ORDER BY r.Id DESC LIMIT 1), 0) AS Role_Id,
+    c.Id, c.Guest_Id
+  FROM UserEvents ue JOIN UserEvents c ON c.Guest_Id = ue.CreatedBy AND c.Guest_Type = 1 AND c.Event_Id = ue.Event_Id AND c.Valid_Entry = 1
+  WHERE ue.Id = UserId AND ue.Event_Id = EventId AND ue.Valid_Entry = 1;
+END //
+
+-- GuestDBHelper.GetAllParentCompListOccWise (StoreUserMenuDrinkOccDetails): the companions whose answers for an occasion hang on
+-- a guest's answer (ParentId: its Id); Id: the companion's user-events id
+CREATE PROCEDURE spGetAllParentCompOccWise(ParentId BIGINT, OccId BIGINT)
+BEGIN
+  SELECT ue.Id, ue.Guest_Id, ue.Guest_Type FROM OccGuestMaster og JOIN UserEvents ue ON ue.Id = og.User_Id
+  WHERE og.Parent_Id = ParentId AND og.Occ_Id = OccId AND og.Valid_Entry = 1 AND ue.Valid_Entry = 1 ORDER BY og.Id;
+END //
+
+-- GuestDBHelper.InvalidOccHostEvent (StoreUserMenuDrinkOccDetails): a co-planner (user-events id) may bring nobody to an occasion any more
+CREATE PROCEDURE spInvalidOccHostEvents(UserEventdId BIGINT, OccId BIGINT, UpdatedBy BIGINT, UpdatedOn DATETIME)
+BEGIN
+  UPDATE OccHostEvents h SET h.Valid_Entry = 0 WHERE h.UserEvents_Id = UserEventdId AND h.Occ_Id = OccId AND h.Valid_Entry = 1;
+END //
+
+-- GuestDBHelper.GetGuestGroup(UserId, EventId) (GetUserMenuDrinkOccDetails, GetUserMenuDrinkOccDetailsXML, GetGuestMenuDrinkJsonXML): the group of a
+-- person of the event (UserId: user-events id, or UserMaster.Id of a user) and the name of who added the person
+CREATE PROCEDURE spGetGuestGroupByUser(UserId BIGINT, EventId BIGINT)
+BEGIN
+  SELECT IFNULL(g.Group_Name, '') AS Group_Name, TRIM(CONCAT(IFNULL(c.FirstName, ''), ' ', IFNULL(c.LastName, ''))) AS CreatedBy
+  FROM UserEvents ue LEFT JOIN EventGroupMaster g ON g.Id = ue.Guest_Group_Id LEFT JOIN UserMaster c ON c.Id = ue.CreatedBy
+  WHERE (ue.Id = UserId OR (ue.Guest_Id = UserId AND ue.Guest_Type = 1)) AND ue.Event_Id = EventId AND ue.Valid_Entry = 1;
+END //
+
+-- GuestDBHelper.GetOccwiseGuestMenu (GetOccMenuDrinkUserCount, GetOccMenuDrinkUserCountXML): the people attending an occasion
+-- (answers under user-events ids) with the menu each chose (0: none)
+CREATE PROCEDURE spGetOccwiseGuestMenu(OccId BIGINT, EventId BIGINT)
+BEGIN
+  SELECT ue.Id AS User_Id, COALESCE(u.FirstName, n.FirstName, '') AS FirstName, COALESCE(u.LastName, n.LastName, '') AS LastName,
+    IFNULL(gm.MenuId, 0) AS MenuId, IFNULL(m.Menu_Type, '') AS Menu_Type
+  FROM OccGuestMaster og JOIN UserEvents ue ON ue.Id = og.User_Id
+  LEFT JOIN UserMaster u ON ue.Guest_Type IN (1, 2) AND u.Id = ue.Guest_Id
+  LEFT JOIN OccGuestNonUser n ON ue.Guest_Type IN (3, 4) AND n.Id = ue.Guest_Id
+  LEFT JOIN GuestOccMenu gm ON gm.Id = (SELECT MAX(x.Id) FROM GuestOccMenu x WHERE x.User_Id = ue.Id AND x.Valid_Entry = 1)
+  LEFT JOIN MenuMaster m ON m.Id = gm.MenuId
+  WHERE og.Occ_Id = OccId AND ue.Event_Id = EventId AND og.Guest_Status = 1 AND og.Valid_Entry = 1 AND ue.Valid_Entry = 1 ORDER BY ue.Id;
+END //
+
+-- GuestDBHelper.GetOccwiseGuestDrink (GetOccMenuDrinkUserCount, GetOccMenuDrinkUserCountXML): the same with the drink each chose
+CREATE PROCEDURE spGetOccwiseGuestDrink(OccId BIGINT, EventId BIGINT)
+BEGIN
+  SELECT ue.Id AS User_Id, COALESCE(u.FirstName, n.FirstName, '') AS FirstName, COALESCE(u.LastName, n.LastName, '') AS LastName,
+    IFNULL(gd.DrinkId, 0) AS DrinkId, IFNULL(d.Drink_Type, '') AS Drink_Type
+  FROM OccGuestMaster og JOIN UserEvents ue ON ue.Id = og.User_Id
+  LEFT JOIN UserMaster u ON ue.Guest_Type IN (1, 2) AND u.Id = ue.Guest_Id
+  LEFT JOIN OccGuestNonUser n ON ue.Guest_Type IN (3, 4) AND n.Id = ue.Guest_Id
+  LEFT JOIN GuestOccDrink gd ON gd.Id = (SELECT MAX(y.Id) FROM GuestOccDrink y WHERE y.User_Id = ue.Id AND y.Valid_Entry = 1)
+  LEFT JOIN DrinkMaster d ON d.Id = gd.DrinkId
+  WHERE og.Occ_Id = OccId AND ue.Event_Id = EventId AND og.Guest_Status = 1 AND og.Valid_Entry = 1 AND ue.Valid_Entry = 1 ORDER BY ue.Id;
+END //
+
+-- GuestDBHelper.GetOccAttendUserMenu (GetOccMenuDrinkUserCountNew, GetOccMenuDrinkUserCountNewXML): the people attending an occasion
+-- (Guest_Id: user-events id) with the menu each chose (0: none)
+CREATE PROCEDURE spGetOccAttendUserMenu(OccId BIGINT, EventId BIGINT)
+BEGIN
+  SELECT ue.Id AS Guest_Id, COALESCE(u.FirstName, n.FirstName, '') AS FirstName, COALESCE(u.LastName, n.LastName, '') AS LastName,
+    og.Occ_Id, IFNULL(gm.MenuId, 0) AS MenuId, IFNULL(m.Menu_Type, '') AS Menu_Type
+  FROM OccGuestMaster og JOIN UserEvents ue ON ue.Id = og.User_Id
+  LEFT JOIN UserMaster u ON ue.Guest_Type IN (1, 2) AND u.Id = ue.Guest_Id
+  LEFT JOIN OccGuestNonUser n ON ue.Guest_Type IN (3, 4) AND n.Id = ue.Guest_Id
+  LEFT JOIN GuestOccMenu gm ON gm.Id = (SELECT MAX(x.Id) FROM GuestOccMenu x WHERE x.User_Id = ue.Id AND x.Valid_Entry = 1)
+  LEFT JOIN MenuMaster m ON m.Id = gm.MenuId
+  WHERE og.Occ_Id = OccId AND ue.Event_Id = EventId AND og.Guest_Status = 1 AND og.Valid_Entry = 1 AND ue.Valid_Entry = 1 ORDER BY ue.Id;
+END //
+
+-- GuestDBHelper.GetOccAttendUserDrink (GetOccMenuDrinkUserCountNew, GetOccMenuDrinkUserCountNewXML): the same with the drink each chose
+CREATE PROCEDURE spGetOccAttendUserDrink(OccId BIGINT, EventId BIGINT)
+BEGIN
+  SELECT ue.Id AS Guest_Id, COALESCE(u.FirstName, n.FirstName, '') AS FirstName, COALESCE(u.LastName, n.LastName, '') AS LastName,
+    og.Occ_Id, IFNULL(gd.DrinkId, 0) AS DrinkId, IFNULL(d.Drink_Type, '') AS Drink_Type
+  FROM OccGuestMaster og JOIN UserEvents ue ON ue.Id = og.User_Id
+  LEFT JOIN UserMaster u ON ue.Guest_Type IN (1, 2) AND u.Id = ue.Guest_Id
+  LEFT JOIN OccGuestNonUser n ON ue.Guest_Type IN (3, 4) AND n.Id = ue.Guest_Id
+  LEFT JOIN GuestOccDrink gd ON gd.Id = (SELECT MAX(y.Id) FROM GuestOccDrink y WHERE y.User_Id = ue.Id AND y.Valid_Entry = 1)
+  LEFT JOIN DrinkMaster d ON d.Id = gd.DrinkId
+  WHERE og.Occ_Id = OccId AND ue.Event_Id = EventId AND og.Guest_Status = 1 AND og.Valid_Entry = 1 AND ue.Valid_Entry = 1 ORDER BY ue.Id;
+END //
+
+-- GuestDBHelper.GetOccAttendUser (GetOccMenuDrinkUserCountNewXML): the people attending an occasion (Guest_Id: user-events id)
+CREATE PROCEDURE spGetOccAttendUser(OccId BIGINT, EventId BIGINT)
+BEGIN
+  SELECT ue.Id AS Guest_Id, COALESCE(u.FirstName, n.FirstName, '') AS FirstName, COALESCE(u.LastName, n.LastName, '') AS LastName, og.Occ_Id
+  FROM OccGuestMaster og JOIN UserEvents ue ON ue.Id = og.User_Id
+  LEFT JOIN UserMaster u ON ue.Guest_Type IN (1, 2) AND u.Id = ue.Guest_Id
+  LEFT JOIN OccGuestNonUser n ON ue.Guest_Type IN (3, 4) AND n.Id = ue.Guest_Id
+  WHERE og.Occ_Id = OccId AND ue.Event_Id = EventId AND og.Guest_Status = 1 AND og.Valid_Entry = 1 AND ue.Valid_Entry = 1 ORDER BY ue.Id;
+END //
+
+-- GuestDBHelper.GetOccAttendUserForDrink (GetOccMenuDrinkUserCountNewXML): the people attending an occasion, counted for its drink
+CREATE PROCEDURE GetOccAttendUserForDrink(OccId BIGINT, EventId BIGINT)
+BEGIN
+  SELECT ue.Id AS Guest_Id, COALESCE(u.FirstName, n.FirstName, '') AS FirstName, COALESCE(u.LastName, n.LastName, '') AS LastName, og.Occ_Id
+  FROM OccGuestMaster og JOIN UserEvents ue ON ue.Id = og.User_Id
+  LEFT JOIN UserMaster u ON ue.Guest_Type IN (1, 2) AND u.Id = ue.Guest_Id
+  LEFT JOIN OccGuestNonUser n ON ue.Guest_Type IN (3, 4) AND n.Id = ue.Guest_Id
+  WHERE og.Occ_Id = OccId AND ue.Event_Id = EventId AND og.Guest_Status = 1 AND og.Valid_Entry = 1 AND ue.Valid_Entry = 1 ORDER BY ue.Id;
+END //
+
+-- GuestDBHelper.GetRemainigGuestInMenu (GetRemainingGuestListForMenuDrink): the people attending an occasion who have chosen no menu
+-- (UserId: Guest_Id, as GetCompParentName takes it), with who added them and their group
+CREATE PROCEDURE spGetRemainigGuestInMenu(OccId BIGINT, EventId BIGINT)
+BEGIN
+  SELECT ue.Guest_Id AS UserId, IFNULL(gm.MenuId, 0) AS MenuId, COALESCE(u.FirstName, n.FirstName, '') AS FirstName,
+    COALESCE(u.LastName, n.LastName, '') AS LastName, ue.CreatedBy AS createdBy, IFNULL(c.FirstName, '') AS CFirstName,
+    IFNULL(c.LastName, '') AS CLastName, ue.Guest_Group_Id
+  FROM OccGuestMaster og JOIN UserEvents ue ON ue.Id = og.User_Id
+  LEFT JOIN UserMaster u ON ue.Guest_Type IN (1, 2) AND u.Id = ue.Guest_Id
+  LEFT JOIN OccGuestNonUser n ON ue.Guest_Type IN (3, 4) AND n.Id = ue.Guest_Id
+  LEFT JOIN UserMaster c ON c.Id = ue.CreatedBy
+  LEFT JOIN GuestOccMenu gm ON gm.Id = (SELECT MAX(x.Id) FROM GuestOccMenu x WHERE x.User_Id = ue.Id AND x.Valid_Entry = 1)
+  WHERE og.Occ_Id = OccId AND ue.Event_Id = EventId AND og.Guest_Status = 1 AND og.Valid_Entry = 1 AND ue.Valid_Entry = 1
+    AND IFNULL(gm.MenuId, 0) = 0
+  ORDER BY ue.Id;
+END //
+
+-- GuestDBHelper.GetRemainigGuestInDrink (GetRemainingGuestListForMenuDrink): the same for the drink
+CREATE PROCEDURE spGetRemainigGuestInDrink(OccId BIGINT, EventId BIGINT)
+BEGIN
+  SELECT ue.Guest_Id AS UserId, IFNULL(gd.DrinkId, 0) AS DrinkId, COALESCE(u.FirstName, n.FirstName, '') AS FirstName,
+    COALESCE(u.LastName, n.LastName, '') AS LastName, ue.CreatedBy AS createdBy, IFNULL(c.FirstName, '') AS CFirstName,
+    IFNULL(c.LastName, '') AS CLastName, ue.Guest_Group_Id
+  FROM OccGuestMaster og JOIN UserEvents ue ON ue.Id = og.User_Id
+  LEFT JOIN UserMaster u ON ue.Guest_Type IN (1, 2) AND u.Id = ue.Guest_Id
+  LEFT JOIN OccGuestNonUser n ON ue.Guest_Type IN (3, 4) AND n.Id = ue.Guest_Id
+  LEFT JOIN UserMaster c ON c.Id = ue.CreatedBy
+  LEFT JOIN GuestOccDrink gd ON gd.Id = (SELECT MAX(y.Id) FROM GuestOccDrink y WHERE y.User_Id = ue.Id AND y.Valid_Entry = 1)
+  WHERE og.Occ_Id = OccId AND ue.Event_Id = EventId AND og.Guest_Status = 1 AND og.Valid_Entry = 1 AND ue.Valid_Entry = 1
+    AND IFNULL(gd.DrinkId, 0) = 0
+  ORDER BY ue.Id;
+END //
+
+-- GuestDBHelper.GetGuestWithMenu (CheckLockMenuDrink): the people attending an occasion (user-events ids) with the menu each chose (0: none)
+CREATE PROCEDURE spGetGuestWithMenu(OccId BIGINT, EventId BIGINT)
+BEGIN
+  SELECT ue.Id AS UserId, IFNULL(gm.MenuId, 0) AS MenuId
+  FROM OccGuestMaster og JOIN UserEvents ue ON ue.Id = og.User_Id
+  LEFT JOIN GuestOccMenu gm ON gm.Id = (SELECT MAX(x.Id) FROM GuestOccMenu x WHERE x.User_Id = ue.Id AND x.Valid_Entry = 1)
+  WHERE og.Occ_Id = OccId AND ue.Event_Id = EventId AND og.Guest_Status = 1 AND og.Valid_Entry = 1 AND ue.Valid_Entry = 1 ORDER BY ue.Id;
+END //
+
+-- GuestDBHelper.GetGuestWithDrink (CheckLockMenuDrink): the same with the drink each chose
+CREATE PROCEDURE spGetGuestWithDrink(OccId BIGINT, EventId BIGINT)
+BEGIN
+  SELECT ue.Id AS UserId, IFNULL(gd.DrinkId, 0) AS DrinkId
+  FROM OccGuestMaster og JOIN UserEvents ue ON ue.Id = og.User_Id
+  LEFT JOIN GuestOccDrink gd ON gd.Id = (SELECT MAX(y.Id) FROM GuestOccDrink y WHERE y.User_Id = ue.Id AND y.Valid_Entry = 1)
+  WHERE og.Occ_Id = OccId AND ue.Event_Id = EventId AND og.Guest_Status = 1 AND og.Valid_Entry = 1 AND ue.Valid_Entry = 1 ORDER BY ue.Id;
+END //
+
+-- GuestDBHelper.StoreLockOcc (LockMenuDrink): an occasion's answers and choices are locked (LockFlag 1) from FromDate (ToDate: 2100)
+CREATE PROCEDURE spStoreLockOcc(OccId BIGINT, LockFlag INT, FromDate DATETIME, ToDate DATETIME, CBy BIGINT, COn DATETIME)
+BEGIN
+  UPDATE EventMaster em SET em.Lock_Flag = LockFlag, em.UpdatedBy = CBy, em.UpdatedOn = COn WHERE em.Id = OccId;
 END //
 
 DELIMITER ;

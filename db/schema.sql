@@ -322,6 +322,41 @@ CREATE TABLE MenuMaster (
 );
 INSERT INTO MenuMaster (Menu_Type) VALUES ('Vegetarian'), ('Non-vegetarian'), ('Vegan');
 
+-- The menus offered at an occasion (Occasion_Id: EventMaster.Id; IsDefault 1: the one a guest without a choice gets)
+CREATE TABLE OccMenu (
+  Id BIGINT AUTO_INCREMENT PRIMARY KEY,
+  Occasion_Id BIGINT NOT NULL,
+  MenuId INT NOT NULL,
+  IsDefault INT NOT NULL DEFAULT 0,
+  Valid_Entry TINYINT NOT NULL DEFAULT 1
+);
+
+-- The drinks offered at an occasion (as OccMenu)
+CREATE TABLE OccDrink (
+  Id BIGINT AUTO_INCREMENT PRIMARY KEY,
+  Occasion_Id BIGINT NOT NULL,
+  DrinkId INT NOT NULL,
+  IsDefault INT NOT NULL DEFAULT 0,
+  Valid_Entry TINYINT NOT NULL DEFAULT 1
+);
+
+-- Dress codes (GenderId 1: for men, 2: for women)
+CREATE TABLE DressCodeMaster (
+  Id INT AUTO_INCREMENT PRIMARY KEY,
+  Dress_Code VARCHAR(100) NOT NULL,
+  GenderId INT NOT NULL,
+  Valid_Entry TINYINT NOT NULL DEFAULT 1
+);
+INSERT INTO DressCodeMaster (Dress_Code, GenderId) VALUES ('Suit', 1), ('Sherwani', 1), ('Kurta', 1), ('Saree', 2), ('Lehenga', 2), ('Gown', 2);
+
+-- The dress codes of an occasion (Occasion_Id: EventMaster.Id)
+CREATE TABLE OccDressCode (
+  Id BIGINT AUTO_INCREMENT PRIMARY KEY,
+  Occasion_Id BIGINT NOT NULL,
+  DressCode_Id INT NOT NULL,
+  Valid_Entry TINYINT NOT NULL DEFAULT 1
+);
+
 -- A guest's menu choice (User_Id: UserEvents.Id; MenuId 0: not chosen yet)
 CREATE TABLE GuestOccMenu (
   Id BIGINT AUTO_INCREMENT PRIMARY KEY,

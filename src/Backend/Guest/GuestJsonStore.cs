@@ -289,8 +289,8 @@ namespace Guest
                                     DataTable dtchildguest = ocGuest.GetAllParentCompListOccWise(ParentId, OccId);
                                     if (dtchildguest == null)
                                     {
-                                        if (ocGDB.ErrorFlag)
-                                            throw new Exception(ocGDB.ErrorLog);
+                                        if (ocGuest.ErrorFlag)
+                                            throw new Exception(ocGuest.ErrorLog);
                                     }
                                     foreach (DataRow dr in dtchildguest.Rows)
                                     {

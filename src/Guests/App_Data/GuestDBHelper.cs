@@ -697,6 +697,7 @@ namespace Guest
                 dtTmp.Columns.Add("GuestId");
                 dtTmp.Columns.Add("MenuId");
                 dtTmp.Columns.Add("MenuType");
+                dtTmp.Columns.Add("OccId");
                 
                 string cStoredProc = "spGetGuestOccMenuDrink";
 
@@ -802,6 +803,7 @@ namespace Guest
                 dtTmp.Columns.Add("GuestId");
                 dtTmp.Columns.Add("DrinkId");
                 dtTmp.Columns.Add("DrinkType");
+                dtTmp.Columns.Add("OccId");
                 
                 string cStoredProc = "spGetGuestOccDrink";
 

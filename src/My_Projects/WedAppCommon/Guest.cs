@@ -335,7 +335,7 @@ namespace Guest
                 
                 
 
-                int vAdultStatus = 0;
+                int vAdultStatus = ocGuest.GetUserAdultStatus_New(vUserId, vEventId);
                 if (vAdultStatus == 0)
                 {
                     if (ocGuest.ErrorFlag)

@@ -693,7 +693,7 @@ namespace Guest
                     drr.Add("OccName", Convert.ToString(dr["OccName"]));
                     drr.Add("OccDate", Convert.ToString(dr["OccDate"]));
 
-                    DateTime occDate = Convert.ToDateTime(dr["OccDate"]);
+                    DateTime occDate = DateTime.ParseExact(Convert.ToString(dr["OccDate"]), "dd-MM-yyyy", System.Globalization.CultureInfo.InvariantCulture);
                     string humanisedDate = HumanisedDate(occDate);
                     drr.Add("NewOccDate", humanisedDate);
 

@@ -334,9 +334,11 @@ namespace Guest
                 XmlDocument xdoc = new XmlDocument();
                 XmlDeclaration xdec = xdoc.CreateXmlDeclaration("1.0", "utf-8", null);
                 xdoc.AppendChild(xdec);
+                XmlElement xRoot = xdoc.CreateElement("UserDetails");
+                xdoc.AppendChild(xRoot);
                 //CreateTag: Menus
                 XmlElement xRootMenus = xdoc.CreateElement("Menus");
-                xdoc.AppendChild(xRootMenus);
+                xRoot.AppendChild(xRootMenus);
 
                 if (dt_EventMenu.Rows.Count > 0)
                 {
@@ -458,7 +460,7 @@ namespace Guest
                 //**** Drink Info***
                 //CreateTag: Drinks
                 XmlElement xRootDrinks = xdoc.CreateElement("Drinks");
-                xdoc.AppendChild(xRootDrinks);
+                xRoot.AppendChild(xRootDrinks);
 
                 if (dt_EventDrink.Rows.Count > 0)
                 {
@@ -585,7 +587,7 @@ namespace Guest
                     throw new Exception(ocGuest.ErrorLog);
                 }
                 //Occ Selected Event Table With OccId
-                DataTable dt_OccTable = null;
+                DataTable dt_OccTable = ocGuest.GetUserAllOcc(vGuestId, vEventId);
 
                 if (dt_OccTable == null)
                 {
@@ -595,7 +597,7 @@ namespace Guest
                 int genoAllOccNotinvite = 1;
 
                 XmlElement xRootOccList = xdoc.CreateElement("OccList");
-                xdoc.AppendChild(xRootOccList);
+                xRoot.AppendChild(xRootOccList);
 
                 foreach (DataRow dr in dt_OccId.Rows)
                 {
@@ -755,7 +757,7 @@ namespace Guest
 
                 }
 
-                int AdultStatus = 0;
+                int AdultStatus = ocGuest.GetUserAdultStatus_New(vGuestId, vEventId);
                 if (AdultStatus == 0)
                 {
                     if (ocGuest.ErrorFlag)
@@ -765,7 +767,7 @@ namespace Guest
                 }
 
                 //Get EventGroup Name And EventGroup Created By
-                DataTable dt_GroupDetails = null;
+                DataTable dt_GroupDetails = ocGuest.GetGuestGroup(vGuestId, vEventId);
                 if (dt_GroupDetails == null)
                 {
                     throw new Exception(ocGuest.ErrorLog);
@@ -780,24 +782,24 @@ namespace Guest
 
                 XmlElement xAdStatus = xdoc.CreateElement("AdultStatus");
                 xAdStatus.InnerText = Convert.ToString(AdultStatus);
-                xdoc.AppendChild(xAdStatus);
+                xRoot.AppendChild(xAdStatus);
                 XmlElement xGroupName = xdoc.CreateElement("GroupName");
                 xGroupName.InnerText = GroupName;
-                xdoc.AppendChild(xGroupName);
+                xRoot.AppendChild(xGroupName);
                 XmlElement xGroupCBy = xdoc.CreateElement("CreatedBy");
                 xGroupCBy.InnerText = GroupCBY;
-                xdoc.AppendChild(xGroupCBy);
+                xRoot.AppendChild(xGroupCBy);
                 if (genoAllOccNotinvite == 1)
                 {
                     XmlElement xNotinviteAllOcc = xdoc.CreateElement("NotinviteAllOcc");
                     xNotinviteAllOcc.InnerText = "1";
-                    xdoc.AppendChild(xNotinviteAllOcc);
+                    xRoot.AppendChild(xNotinviteAllOcc);
                 }
                 else
                 {
                     XmlElement xNotinviteAllOcc = xdoc.CreateElement("NotinviteAllOcc");
                     xNotinviteAllOcc.InnerText = "0";
-                    xdoc.AppendChild(xNotinviteAllOcc);
+                    xRoot.AppendChild(xNotinviteAllOcc);
                 }
 
                 xdoc.Save(vFilePath);

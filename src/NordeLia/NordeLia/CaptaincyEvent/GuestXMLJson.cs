@@ -484,13 +484,13 @@ namespace Guest
                         vGuestTypeGlob = Convert.ToInt32(DR["GuestType"]);
                     }
                 }
-                DataTable DTMenu = ocGuest.GetGuestOccMenuDrink(vGuestIdGlob);
+                DataTable DTMenu = ocGuest.GetGuestOccMenuDrink(vEUserId);
                 if (DTMenu == null)
                 {
                     throw new Exception(ocGuest.ErrorLog);
                 }
 
-                DataTable DTDrink = ocGuest.GetGuestOccDrink(vGuestIdGlob, vEventId);
+                DataTable DTDrink = ocGuest.GetGuestOccDrink(vEUserId, vEventId);
                 if (DTDrink == null)
                 {
                     throw new Exception(ocGuest.ErrorLog);
@@ -618,7 +618,7 @@ namespace Guest
                             OccasionDetail.Add("NotAttending", "0");
 
 
-                            DataTable DTTable = ocGuest.GetUserOccEventTable(vGuestIdGlob, vEventId, vOccId);
+                            DataTable DTTable = ocGuest.GetUserOccEventTable(vEUserId, vEventId, vOccId);
                             if (DTTable == null)
                             {
                                 throw new Exception(ocGuest.ErrorLog);
@@ -713,7 +713,7 @@ namespace Guest
                 }
 
 
-                DataTable lstGuestList = null;
+                DataTable lstGuestList = ocGuest.GetGuestGroup(vEUserId, vEventId);
                 if (lstGuestList == null) { throw new Exception(ocGuest.ErrorLog); }
 
                 string GroupName = string.Empty;

@@ -1,0 +1,298 @@
+using System;
+using System.Collections.Specialized;
+using System.Configuration;
+using System.IO;
+using System.Linq;
+using System.Xml.Linq;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+namespace Backend.Tests
+{
+    // Shared setup of issue 10 (J11 to J13)
+    static class Issue10
+    {
+        public const string Done = "{\"success\":\"1\",\"data\":\"\"}";
+
+        // A couple's event with an undated mehendi and a wedding on 21 May 2027 at Lake Hall; the wedding offers menus 1 and 2
+        // (2 the default) and drinks 3 and 4, and a dress code for men (Suit) and women (Saree). Ravi (a guest without account in
+        // Friends, added by the event's maker) is invited to the wedding only, attends it and sits at table Rose.
+        public class Scene
+        {
+            public Fixtures.CoupleEvent E;
+            public int Mehendi, Wedding, Ravi, RaviAnswer, Table;
+        }
+
+        public static Scene NewScene()
+        {
+            Scene s = new Scene();
+            s.E = Fixtures.NewEvent(Fixtures.OccList(Fixtures.Occasion("Mehendi", "1900-01-01"), Fixtures.Occasion("Wedding", "2027-05-21", 1, "Lake Hall", "2 Lake Road")));
+            s.Mehendi = s.E.OccIds[0];
+            s.Wedding = s.E.OccIds[1];
+            s.Ravi = Fixtures.NewGuest(s.E, "Ravi", "ravi" + Fixtures.NewPhone() + "@mail.test");
+            s.RaviAnswer = Fixtures.Invite(s.Ravi, s.Wedding, 1, 1);
+            s.Table = Fixtures.NewTable(s.E, s.Wedding, "Rose", s.Ravi);
+            Db.Scalar("INSERT INTO OccMenu (Occasion_Id, MenuId, IsDefault) VALUES (" + s.Wedding + ", 1, 0), (" + s.Wedding + ", 2, 1); " +
+                "INSERT INTO OccDrink (Occasion_Id, DrinkId) VALUES (" + s.Wedding + ", 3), (" + s.Wedding + ", 4); " +
+                "INSERT INTO OccDressCode (Occasion_Id, DressCode_Id) VALUES (" + s.Wedding + ", 1), (" + s.Wedding + ", 4)");
+            return s;
+        }
+
+        // A menu and drink choice stored under vId (0: none)
+        public static void Choose(int vId, int vMenuId, int vDrinkId)
+        {
+            Db.Scalar("INSERT INTO GuestOccMenu (User_Id, MenuId) VALUES (" + vId + ", " + vMenuId + "); INSERT INTO GuestOccDrink (User_Id, DrinkId) VALUES (" + vId + ", " + vDrinkId + ")");
+        }
+
+        public static string Json(string vMethod, params object[] vNamesValues)
+        {
+            return AddGuestTests.Call("/GuestXMLJson/" + vMethod, Values(vNamesValues));
+        }
+
+        public static string Web(string vMethod, params object[] vNamesValues)
+        {
+            return AddGuestTests.Call("/GuestXMLWeb/" + vMethod, Values(vNamesValues));
+        }
+
+        static NameValueCollection Values(object[] vNamesValues)
+        {
+            NameValueCollection values = new NameValueCollection();
+            for (int i = 0; i < vNamesValues.Length; i += 2)
+            {
+                values.Add((string)vNamesValues[i], Convert.ToString(vNamesValues[i + 1]));
+            }
+            return values;
+        }
+
+        public static string Text(string vSql)
+        {
+            return AddGuestTests.Text(vSql);
+        }
+
+        // The XML file that vWrite writes at a path of its own (it must answer "true"), read back
+        public static XElement Xml(Func<string, string> vWrite)
+        {
+            string path = Path.Combine(Path.GetTempPath(), "j11-" + Guid.NewGuid().ToString("N") + ".xml");
+            Assert.Equal("true", vWrite(path));
+            XElement root = XElement.Load(path);
+            File.Delete(path);
+            return root;
+        }
+
+        // An element's children as "name=value|..." (a child with children of its own as "name=")
+        public static string Flat(XElement vParent)
+        {
+            return string.Join("|", vParent.Elements().Select(x => x.Name.LocalName + "=" + (x.HasElements ? "" : x.Value.Trim())));
+        }
+
+        // The link of an occasion's image
+        public static string Image(int vOccId)
+        {
+            return ConfigurationManager.AppSettings["BaseURL"] + "Eventimage//" + vOccId + "//" + Text("SELECT Event_Image FROM EventMaster WHERE Id = " + vOccId);
+        }
+
+        // A person's answers as "occasion:status,..." (valid ones, oldest first)
+        public static string Answers(object vUserId)
+        {
+            return Text("SELECT GROUP_CONCAT(CONCAT(Occ_Id, ':', Guest_Status) ORDER BY Id) FROM OccGuestMaster WHERE Valid_Entry = 1 AND User_Id = " + vUserId);
+        }
+
+        // A JSON answer's values at the paths given (path#: how many), as "value|..."
+        public static string Pick(string vJson, params string[] vPaths)
+        {
+            JToken json = JToken.Parse(vJson);
+            return string.Join("|", vPaths.Select(p => p.EndsWith("#") ? json.SelectToken(p.TrimEnd('#')).Count().ToString() : (string)json.SelectToken(p)));
+        }
+
+        // Anil, a guest with an account (StoreGuestData, answers and role under his user id), invited to both occasions, with his
+        // companion Tara (StoreGuestDetails), who attends the wedding and chose menu 1 and drink 4 (under her user id); returns their user ids
+        public static int[] AnilAndTara(Scene vScene)
+        {
+            int[] users = Issue11.ParentAndCompanion(vScene.E);
+            Db.Scalar("UPDATE OccGuestMaster SET Guest_Status = 1 WHERE Occ_Id = " + vScene.Wedding + " AND User_Id = " + users[1]);
+            Choose(users[1], 1, 4);
+            return users;
+        }
+
+        // A guest with an account added in the app (StoreGuestDetails) to Friends; returns its user id
+        public static int AppUser(Fixtures.CoupleEvent vEvent, string vFirstName)
+        {
+            return Convert.ToInt32(AddGuestTests.Call("/GuestXMLJson/StoreGuestDetails",
+                AddGuestTests.DetailsRequest(vEvent, vEvent.AccountId, Fixtures.GroupId(vEvent, 4), vFirstName, Fixtures.NewPhone())).Split('"')[7]);
+        }
+    }
+
+    // J11: a guest's occasions with their details, and the guest's answer (which notifies the couple)
+    public class GuestOccasionTests
+    {
+        [Fact]
+        public void GetGuestOccassionListsTheUsersOccasionsDatedFirstWithTheAnswers()
+        {
+            Issue10.Scene s = Issue10.NewScene();
+            Db.Scalar("UPDATE OccGuestMaster SET Guest_Status = 3 WHERE Occ_Id = " + s.Mehendi + " AND User_Id = " + s.E.AccountId);
+            Func<int, string, string, string, int, string> occ = (id, name, date, humanised, status) =>
+                "{\"UserId\":\"" + s.E.UserId + "\",\"UserName\":\"Asha Rao\",\"OccId\":\"" + id + "\",\"OccName\":\"" + name + "\",\"OccDate\":\"" + date +
+                "\",\"NewOccDate\":\"" + humanised + "\",\"OccTime\":\"00:00\",\"VenueId\":\"" + Issue10.Text("SELECT Venue_Id FROM EventMaster WHERE Id = " + id) +
+                "\",\"VenueName\":\"" + (id == s.Wedding ? "Lake Hall" : "") + "\",\"Venue_Address\":\"" + (id == s.Wedding ? "2 Lake Road" : "") +
+                "\",\"ImageURL\":\"" + Issue10.Image(id) + "\",\"GuestStatus\":\"" + status + "\",\"OccTableId\":\"" +
+                Issue10.Text("SELECT Id FROM OccGuestMaster WHERE Occ_Id = " + id + " AND User_Id = " + s.E.AccountId) + "\"}";
+            Assert.Equal("{\"GuestOcc\":[" + occ(s.Wedding, "Wedding", "21-05-2027", " 21st May 2027", 1) + "," + occ(s.Mehendi, "Mehendi", "01-01-1900", " 1st January 1900", 3) + "]}",
+                Issue10.Json("GetGuestOccassion", "vUserId", s.E.UserId, "vEventId", s.E.EventId));
+        }
+        [Fact]
+        public void GetGuestOccassionXMLWritesTheOccasionsOfTheAnswersStoredUnderTheUserId()
+        {
+            Issue10.Scene s = Issue10.NewScene();
+            int anil = Issue10.AnilAndTara(s)[0];
+            Db.Scalar("UPDATE OccGuestMaster SET Guest_Status = 2 WHERE Occ_Id = " + s.Wedding + " AND User_Id = " + anil);
+            XElement root = Issue10.Xml(path => Issue10.Json("GetGuestOccassionXML", "vUserId", anil, "vEventId", s.E.EventId, "vFilePath", path));
+            Assert.Equal(new[] {
+                    "UserId=" + anil + "|UserName=Anil Mehta|OccId=" + s.Mehendi + "|OccName=Mehendi|OccDate=01-01-1900|OccTime=00:00|VenueId=0|VenueName=|ImageURL=" +
+                    Issue10.Image(s.Mehendi) + "|GuestStatus=0|OccTableId=" + Issue10.Text("SELECT Id FROM OccGuestMaster WHERE Occ_Id = " + s.Mehendi + " AND User_Id = " + anil),
+                    "UserId=" + anil + "|UserName=Anil Mehta|OccId=" + s.Wedding + "|OccName=Wedding|OccDate=21-05-2027|OccTime=00:00|VenueId=" +
+                    Issue10.Text("SELECT Venue_Id FROM EventMaster WHERE Id = " + s.Wedding) + "|VenueName=Lake Hall|ImageURL=" + Issue10.Image(s.Wedding) +
+                    "|GuestStatus=2|OccTableId=" + Issue10.Text("SELECT Id FROM OccGuestMaster WHERE Occ_Id = " + s.Wedding + " AND User_Id = " + anil) },
+                root.Elements("GuestDetails").Select(Issue10.Flat).ToArray());
+        }
+
+        [Fact]
+        public void GetGuestOccAllDetailsGivesTheOccasionWithOffersDressCodesTableChoicesAndCompanions()
+        {
+            Issue10.Scene s = Issue10.NewScene();
+            int anil = Issue10.AnilAndTara(s)[0], account = Issue11.Account(s.E, anil);
+            Issue10.Choose(account, 2, 3);
+            Fixtures.NewTable(s.E, s.Wedding, "Lily", account);
+            string json = Issue10.Json("GetGuestOccAllDetails", "vUserId", anil, "vEventId", s.E.EventId, "vOccId", s.Wedding);
+            Assert.Equal(anil + "|Wedding|2027-05-21| 21st May 2027|Lake Hall|2|1|1|Non-vegetarian|Beer|Suit|Saree|Lily|Tara|Family|1|Vegetarian||Wine",
+                Issue10.Pick(json, "GuestOcc[0].UserId", "GuestOcc[0].OccName", "GuestOcc[0].OccDate", "GuestOcc[0].NewOccDate", "GuestOcc[0].VenueName",
+                    "GuestOcc[0].AdultStatus", "GuestOcc[0].OccMenu", "GuestOcc[0].OccDrink", "GuestOcc[0].GuestMenu[0].MenuType", "GuestOcc[0].GuestDrink[0].DrinkType",
+                    "GuestOcc[0].Man[0].DressCode", "GuestOcc[0].Woman[0].DressCode", "GuestOcc[0].TableName", "GuestOcc[0].Companions[0].FirstName",
+                    "GuestOcc[0].Companions[0].GroupName", "GuestOcc[0].Companions[0].GuestStatus", "GuestOcc[0].Companions[0].CompGuestMenu[0].MenuType",
+                    "GuestOcc[0].Companions[0].CompGuestMenu[0].OccId", "GuestOcc[0].Companions[0].CompGuestDrink[0].DrinkType"));
+            // an occasion that offers nothing
+            Assert.Equal("0|0|0|0|", Issue10.Pick(Issue10.Json("GetGuestOccAllDetails", "vUserId", anil, "vEventId", s.E.EventId, "vOccId", s.Mehendi),
+                "GuestOcc[0].OccMenu", "GuestOcc[0].OccDrink", "GuestOcc[0].Man#", "GuestOcc[0].Woman#", "GuestOcc[0].TableId"));
+        }
+
+        [Fact]
+        public void GetGuestOccAllDetailsXMLWritesTheSameWithTheChoicesAndChairUnderTheUserId()
+        {
+            Issue10.Scene s = Issue10.NewScene();
+            int anil = Issue10.AnilAndTara(s)[0];
+            Issue10.Choose(anil, 2, 3);
+            int table = Fixtures.NewTable(s.E, s.Wedding, "Lily", anil);
+            XElement guest = Issue10.Xml(path => Issue10.Json("GetGuestOccAllDetailsXML", "vUserId", anil, "vEventId", s.E.EventId, "vOccId", s.Wedding, "vFilePath", path)).Element("Guest");
+            Assert.Equal("UserId=" + anil + "|OccId=" + s.Wedding + "|OccName=Wedding|OccDate=2027-05-21|OccTime=00:00|VenueId=" + Issue10.Text("SELECT Venue_Id FROM EventMaster WHERE Id = " + s.Wedding) +
+                "|VenueName=Lake Hall|ImageURL=" + Issue10.Image(s.Wedding) + "|OccMenu=1|OccDrink=1|GuestMenu=|GuestDrink=|Man=|Woman=|TableId=" + table + "|TableName=Lily|Companions=", Issue10.Flat(guest));
+            string menu = Issue10.Text("SELECT MAX(Id) FROM GuestOccMenu WHERE User_Id = " + anil), drink = Issue10.Text("SELECT MAX(Id) FROM GuestOccDrink WHERE User_Id = " + anil);
+            Assert.Equal("GuestOccId=" + menu + "|GuestId=" + anil + "|OccId=|MenuId=2|MenuType=Non-vegetarian", Issue10.Flat(guest.Element("GuestMenu").Elements().Single()));
+            Assert.Equal("GuestOccId=" + drink + "|GuestId=" + anil + "|OccId=|DrinkId=3|DrinkType=Beer", Issue10.Flat(guest.Element("GuestDrink").Elements().Single()));
+            XElement tara = guest.Element("Companions").Elements().Single();
+            Assert.Equal("Suit|Saree|Tara|1|Vegetarian|Wine", string.Join("|", guest.Element("Man").Descendants("DressCode").Single().Value, guest.Element("Woman").Descendants("DressCode").Single().Value, tara.Element("FirstName").Value,
+                tara.Element("GuestStatus").Value, tara.Element("CompGuestMenu").Descendants("MenuType").Single().Value, tara.Element("CompGuestDrink").Descendants("DrinkType").Single().Value));
+        }
+
+        [Fact]
+        public void GetGuestOccAllDetailsByUserIdXMLWritesTheGuestAndEachOccasionOfTheAnswers()
+        {
+            Issue10.Scene s = Issue10.NewScene();
+            int anil = Issue10.AnilAndTara(s)[0];
+            XElement root = Issue10.Xml(path => Issue10.Json("GetGuestOccAllDetailsByUserIdXML", "vUserId", anil, "vEventId", s.E.EventId, "vFilePath", path));
+            XElement guest = root.Element("Guest").Element("GuestDetails");
+            Assert.Equal("Anil|Mehta|Family|Guest|2|1", string.Join("|", new[] { "FirstName", "LastName", "GuestGroup", "RoleName", "CompanionCount", "RemCompanionCount" }.Select(x => guest.Element(x).Value)));
+            Assert.Equal(new[] { "Mehendi|0|0|Tara", "Wedding|1|1|Tara" }, root.Element("GuestOcc").Elements("GuestOccDetail")
+                .Select(x => string.Join("|", x.Element("OccName").Value, x.Element("OccMenu").Value, x.Element("Man").Elements().Count(),
+                    string.Join(",", x.Element("Companions").Elements().Select(c => c.Element("FirstName").Value)))).ToArray());
+        }
+
+        [Fact]
+        public void GetGuestAllOccDetailsGivesEachOccasionOfTheAnswersWithDressCodesAndCompanions()
+        {
+            Issue10.Scene s = Issue10.NewScene();
+            int anil = Issue10.AnilAndTara(s)[0];
+            string json = Issue10.Json("GetGuestAllOccDetails", "vUserId", anil, "vEventId", s.E.EventId);
+            Assert.Equal(s.Mehendi + "|0|0|Tara|0|" + s.Wedding + "|Suit|Saree|Tara|1|Vegetarian|Wine", Issue10.Pick(json,
+                "GuestOcc[0].OccId", "GuestOcc[0].Man#", "GuestOcc[0].GuestMenu#", "GuestOcc[0].Companions[0].FirstName", "GuestOcc[0].Companions[0].GuestStatus",
+                "GuestOcc[1].OccId", "GuestOcc[1].Man[0].DressCode", "GuestOcc[1].Woman[0].DressCode", "GuestOcc[1].Companions[0].FirstName",
+                "GuestOcc[1].Companions[0].GuestStatus", "GuestOcc[1].Companions[0].CompGuestMenu[0].MenuType", "GuestOcc[1].Companions[0].CompGuestDrink[0].DrinkType"));
+        }
+
+        [Fact]
+        public void GetUserWithAllOccassionGivesAHostAllOccasionsAndAGuestOnlyThoseItIsInvitedTo()
+        {
+            Issue10.Scene s = Issue10.NewScene();
+            Db.Scalar("UPDATE OccGuestMaster SET Guest_Status = 2 WHERE Occ_Id = " + s.Mehendi + " AND User_Id = " + s.E.AccountId);
+            string json = Issue10.Json("GetUserWithAllOccassion", "vUserId", s.E.UserId, "vEventId", s.E.EventId);
+            Assert.Equal(s.E.UserId + "|Asha Rao|" + s.Wedding + "|Wedding|21-05-2027| 21st May 2027|Lake Hall|" + Issue10.Image(s.Wedding) + "|1|" + s.Mehendi + "|Mehendi|2|2",
+                Issue10.Pick(json, "GuestOcc[0].UserId", "GuestOcc[0].UserName", "GuestOcc[0].OccId", "GuestOcc[0].OccName", "GuestOcc[0].OccDate", "GuestOcc[0].NewOccDate",
+                    "GuestOcc[0].VenueName", "GuestOcc[0].ImageURL", "GuestOcc[0].GuestStatus", "GuestOcc[1].OccId", "GuestOcc[1].OccName", "GuestOcc[1].GuestStatus", "GuestOcc#"));
+            // a guest (role 4 on the user's account in the event) sees only the occasions it is invited to
+            int priya = Issue10.AppUser(s.E, "Priya"), account = Issue11.Account(s.E, priya);
+            Db.Scalar("INSERT INTO UserRole (User_Id, Role_Id, Event_Id) VALUES (" + account + ", 4, " + s.E.EventId + ")");
+            Fixtures.Invite(account, s.Mehendi, 3);
+            Assert.Equal("Priya Iyer|" + s.Mehendi + "|3|1", Issue10.Pick(Issue10.Json("GetUserWithAllOccassion", "vUserId", priya, "vEventId", s.E.EventId),
+                "GuestOcc[0].UserName", "GuestOcc[0].OccId", "GuestOcc[0].GuestStatus", "GuestOcc#"));
+        }
+
+        // The groom signs up (his account takes his place in the event) and his app has a device token; Priya, a guest with an
+        // account, is invited to the wedding; returns { Priya's user id, her account in the event }
+        static int[] GroomWithDeviceAndPriya(Issue10.Scene vScene, string vDevice)
+        {
+            int groom = Fixtures.NewUser("Raj", "Kumar");
+            Db.Scalar("UPDATE UserEvents SET Guest_Type = 1, Guest_Id = " + groom + " WHERE Id = " + vScene.E.GroomId +
+                "; INSERT INTO UserToken (User_Id, User_Token) VALUES (" + groom + ", '" + vDevice + "')");
+            int priya = Issue10.AppUser(vScene.E, "Priya"), account = Issue11.Account(vScene.E, priya);
+            Fixtures.Invite(account, vScene.Wedding, 0);
+            return new[] { priya, account };
+        }
+
+        static string Answer(Issue10.Scene vScene, int vUserId, object vStatus)
+        {
+            return Issue10.Json("UpdateGuestStatusUserId", "vUserId", vUserId, "vOccId", vScene.Wedding, "vGuestSatus", vStatus, "vPath", StandIn.RunFolder);
+        }
+
+        [Fact]
+        public void UpdateGuestStatusUserIdStoresTheAnswerAndPushesItToTheCouplesDevice()
+        {
+            Issue10.Scene s = Issue10.NewScene();
+            string device = StandIn.NewDevice();
+            int[] priya = GroomWithDeviceAndPriya(s, device);
+            Assert.Equal(Issue10.Done, Answer(s, priya[0], 1));
+            Assert.Equal(s.Wedding + ":1", Issue10.Answers(priya[1]));
+            JObject sent = StandIn.Received(device).Single();
+            Assert.Equal("Attending / Not Attending|Priya Iyer Has Replied To Your Invite.", sent["message"]["notification"]["title"] + "|" + sent["message"]["notification"]["body"]);
+            JToken data = sent["message"]["data"];
+            Assert.Equal(new[] { s.E.EventId.ToString(), "Occasion", "Raj weds Simran", "1", s.E.GroomId.ToString(), "INR", "₹", "2027-05-21 00:00:00", "0" },
+                new[] { "EventId", "Module", "EventName", "RoleId", "UserId", "CurrencyCode", "Symbol", "EventDate", "OccId" }.Select(x => (string)data[x]).ToArray());
+        }
+
+        [Fact]
+        public void UpdateGuestStatusUserIdFreesTheChairOfAGuestNotAttendingAndPushesOnlyToThoseWhoWantIt()
+        {
+            Issue10.Scene s = Issue10.NewScene();
+            string device = StandIn.NewDevice();
+            int[] priya = GroomWithDeviceAndPriya(s, device);
+            int table = Fixtures.NewTable(s.E, s.Wedding, "Lily", priya[1]);
+            Db.Scalar("UPDATE UserNotification SET NotiStatus = 0 WHERE NotiType_Id = 2 AND User_Id = " + s.E.GroomId);
+            Assert.Equal(Issue10.Done, Answer(s, priya[0], 2));
+            Assert.Equal(s.Wedding + ":2", Issue10.Answers(priya[1]));
+            Assert.Equal("0", Issue10.Text("SELECT GROUP_CONCAT(Guest_Id) FROM TableChairs WHERE Table_Id = " + table));
+            Assert.Empty(StandIn.Received(device));
+        }
+
+        [Fact]
+        public void UpdateGuestStatusUserIdAnswersTheCodesMessageForABadStatusAndAFailedPush()
+        {
+            Issue10.Scene s = Issue10.NewScene();
+            string device = StandIn.NewDevice();
+            int[] priya = GroomWithDeviceAndPriya(s, device);
+            Assert.Equal("{\"success\":\"0\",\"data\":\"UpdateGuestStatusUserId :DB_UpdateGuestStatusUserId :Failed to convert parameter value from a Int32 to a Byte.\"}", Answer(s, priya[0], 300));
+            Assert.Equal(s.Wedding + ":0", Issue10.Answers(priya[1]));
+            // the push fails after the answer is stored
+            string answer = StandIn.WithSetting("FcmSendUrl", "http://127.0.0.1:1/v1/projects/your-firebase-project/messages:send", () => Answer(s, priya[0], 1));
+            Assert.StartsWith("{\"success\":\"0\",\"data\":\"UpdateGuestStatusUserId :SendNotification :", answer);
+            Assert.Equal(s.Wedding + ":1", Issue10.Answers(priya[1]));
+            Assert.Empty(StandIn.Received(device));
+        }
+    }
+}
