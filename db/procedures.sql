@@ -778,12 +778,15 @@ BEGIN
   WHERE ue.Guest_Id = UserId AND ue.Guest_Type = GuestType AND ue.Event_Id = EventId AND ue.Valid_Entry = 1;
 END //
 
--- GuestDBHelper.CheckUserParent (GetUserBasicDetails, GetUserBasicDetailsXML): the user a guest comes with (Parent_Id 0: none), that user's Valid_Entry and guest type (the website sends no GuestType: a user)
+-- GuestDBHelper.CheckUserParent (GetUserBasicDetails, GetUserBasicDetailsXML, GetGuestMenuDrinkJson, StoreUserMenuDrinkOccDetails): the user a guest comes with (Parent_Id 0: none), that user's Valid_Entry and guest type (the website sends no GuestType: a user);
+-- an app companion (UserCompMaster) comes with its guest of the event (Parent_Id: the guest's Guest_Id)
 CREATE PROCEDURE spCheckUserParent(UserId BIGINT, EventId BIGINT, GuestType INT)
 BEGIN
-  SELECT ue.Parent_Id, IFNULL(p.Valid_Entry, 0) AS Valid_Entry, IFNULL(p.Guest_Type, 0) AS Guest_Type
+  SELECT IFNULL(m.User_Id, ue.Parent_Id) AS Parent_Id, IFNULL(p.Valid_Entry, IF(m.Id IS NULL, 0, 1)) AS Valid_Entry, IFNULL(p.Guest_Type, IFNULL(m.Guest_Type, 0)) AS Guest_Type
   FROM UserEvents ue
   LEFT JOIN UserEvents p ON ue.Parent_Id <> 0 AND p.Guest_Id = ue.Parent_Id AND p.Guest_Type = 1 AND p.Event_Id = ue.Event_Id
+  LEFT JOIN UserCompMaster m ON ue.Parent_Id = 0 AND m.Comp_Id = ue.Guest_Id AND m.Comp_Type = ue.Guest_Type AND m.Valid_Entry = 1
+    AND EXISTS (SELECT 1 FROM UserEvents x WHERE x.Guest_Id = m.User_Id AND x.Guest_Type = m.Guest_Type AND x.Event_Id = ue.Event_Id AND x.Valid_Entry = 1)
   WHERE ue.Guest_Id = UserId AND ue.Guest_Type = IFNULL(GuestType, 1) AND ue.Event_Id = EventId AND ue.Valid_Entry = 1 ORDER BY p.Id;
 END //
 
@@ -1198,17 +1201,20 @@ BEGIN
   WHERE ue.Guest_Id = UserId AND ue.Guest_Type = GuestType AND ue.Event_Id = EventId AND ue.Valid_Entry = 1;
 END //
 
--- GuestDBHelper.GetGuestCompDetailsEventWise (UpdateEventGuestDetails): a guest's companions (UserCompMaster) in the event;
+-- GuestDBHelper.GetGuestCompDetailsEventWise (UpdateEventGuestDetails, GuestGroupMove): a guest's companions in the event: those UserCompMaster
+-- links to the guest (the app's) and, of a user, those whose UserEvents.Parent_Id is the user (the website's);
 -- User_Id: their user-events ids; UFirstName/ULastName: who added them
 CREATE PROCEDURE spGetGuestCompDetailsEventWise(EventId BIGINT, UserId BIGINT, GuestType INT)
 BEGIN
   SELECT c.Id AS User_Id, COALESCE(u.FirstName, n.FirstName, '') AS FirstName, COALESCE(u.LastName, n.LastName, '') AS LastName,
     c.Guest_Group_Id, IFNULL(a.FirstName, '') AS UFirstName, IFNULL(a.LastName, '') AS ULastName, c.FavoriteFlag
-  FROM UserCompMaster m JOIN UserEvents c ON c.Guest_Id = m.Comp_Id AND c.Guest_Type = m.Comp_Type
+  FROM UserEvents c
   LEFT JOIN UserMaster u ON c.Guest_Type IN (1, 2) AND u.Id = c.Guest_Id
   LEFT JOIN OccGuestNonUser n ON c.Guest_Type IN (3, 4) AND n.Id = c.Guest_Id
   LEFT JOIN UserMaster a ON a.Id = c.CreatedBy
-  WHERE m.User_Id = UserId AND m.Guest_Type = GuestType AND c.Event_Id = EventId AND m.Valid_Entry = 1 AND c.Valid_Entry = 1
+  WHERE c.Event_Id = EventId AND c.Valid_Entry = 1
+    AND ((GuestType = 1 AND c.Parent_Id = UserId) OR EXISTS (SELECT 1 FROM UserCompMaster m WHERE m.User_Id = UserId AND m.Guest_Type = GuestType
+      AND m.Comp_Id = c.Guest_Id AND m.Comp_Type = c.Guest_Type AND m.Valid_Entry = 1))
   ORDER BY c.Id;
 END //
 

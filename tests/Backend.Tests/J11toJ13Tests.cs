@@ -38,10 +38,11 @@ namespace Backend.Tests
             return s;
         }
 
-        // A menu and drink choice stored under vId (0: none)
+        // A menu and drink choice stored under vId (0: none) in place of the earlier ones
         public static void Choose(int vId, int vMenuId, int vDrinkId)
         {
-            Db.Scalar("INSERT INTO GuestOccMenu (User_Id, MenuId) VALUES (" + vId + ", " + vMenuId + "); INSERT INTO GuestOccDrink (User_Id, DrinkId) VALUES (" + vId + ", " + vDrinkId + ")");
+            Db.Scalar("UPDATE GuestOccMenu SET Valid_Entry = 0 WHERE User_Id = " + vId + "; UPDATE GuestOccDrink SET Valid_Entry = 0 WHERE User_Id = " + vId +
+                "; INSERT INTO GuestOccMenu (User_Id, MenuId) VALUES (" + vId + ", " + vMenuId + "); INSERT INTO GuestOccDrink (User_Id, DrinkId) VALUES (" + vId + ", " + vDrinkId + ")");
         }
 
         public static string Json(string vMethod, params object[] vNamesValues)
@@ -112,6 +113,13 @@ namespace Backend.Tests
             Db.Scalar("UPDATE OccGuestMaster SET Guest_Status = 1 WHERE Occ_Id = " + vScene.Wedding + " AND User_Id = " + users[1]);
             Choose(users[1], 1, 4);
             return users;
+        }
+
+        // The valid choices stored under vId as "menus/drinks"
+        public static string Choices(int vId)
+        {
+            return Text("SELECT CONCAT(IFNULL((SELECT GROUP_CONCAT(MenuId ORDER BY Id) FROM GuestOccMenu WHERE Valid_Entry = 1 AND User_Id = " + vId + "), ''), '/', " +
+                "IFNULL((SELECT GROUP_CONCAT(DrinkId ORDER BY Id) FROM GuestOccDrink WHERE Valid_Entry = 1 AND User_Id = " + vId + "), ''))");
         }
 
         // A guest with an account added in the app (StoreGuestDetails) to Friends; returns its user id
@@ -293,6 +301,338 @@ namespace Backend.Tests
             Assert.StartsWith("{\"success\":\"0\",\"data\":\"UpdateGuestStatusUserId :SendNotification :", answer);
             Assert.Equal(s.Wedding + ":1", Issue10.Answers(priya[1]));
             Assert.Empty(StandIn.Received(device));
+        }
+    }
+
+    // J12: menu and drink choices per guest and occasion
+    public class MenuDrinkChoiceTests
+    {
+        static string Occ(int vOccId, string vName, string vFlags, string vTable)
+        {
+            string[] f = vFlags.Split(',');
+            return "{\"OccId\":\"" + vOccId + "\",\"OccName\":\"" + vName + "\",\"NotInvite\":\"" + f[0] + "\",\"Waiting\":\"" + f[1] + "\",\"Attending\":\"" + f[2] +
+                "\",\"NotAttending\":\"" + f[3] + "\"," + (vTable == null ? "\"TableName\":\"\",\"AddToGuestLists\":\"" + f[4] + "\",\"Removetoguestlists\":\"" + f[5] + "\"}"
+                : "\"AddToGuestLists\":\"" + f[4] + "\",\"Removetoguestlists\":\"" + f[5] + "\",\"TableName\":\"" + vTable + "\"}");
+        }
+
+        [Fact]
+        public void GetGuestMenuDrinkJsonGivesTheHostTheGuestsOccasionsAndDetails()
+        {
+            Issue10.Scene s = Issue10.NewScene();
+            Assert.Equal("{\"OccList\":[" + Occ(s.Wedding, "Wedding", "0,0,1,0,0,0", "Rose") + "," + Occ(s.Mehendi, "Mehendi", "0,0,0,0,1,0", null) + "],\"AdultStatus\":2," +
+                "\"GroupName\":\"Friends\",\"CreatedBy\":\"Asha Rao\",\"GroupId\":" + Fixtures.GroupId(s.E, 4) + ",\"CompId\":" + Issue10.Text("SELECT Guest_Id FROM UserEvents WHERE Id = " + s.Ravi) +
+                ",\"GuestType\":3,\"ParentId\":0,\"NotinviteAllOcc\":\"0\"}",
+                Issue10.Json("GetGuestMenuDrinkJson", "vUserId", s.Ravi, "vEventId", s.E.EventId, "vLUserId", s.E.UserId, "vRoleId", 1));
+        }
+
+        [Fact]
+        public void GetGuestMenuDrinkJsonGivesACompanionTheOccasionsOfItsGuestWithTheCompanionsLeft()
+        {
+            Issue10.Scene s = Issue10.NewScene();
+            int tara = Fixtures.NewCompanion(s.E, s.Ravi, "Tara", s.Wedding + "_1");
+            Assert.Equal(s.Wedding + "|1|0|1|1|1|4|" + s.Ravi + "|0", Issue10.Pick(Issue10.Json("GetGuestMenuDrinkJson", "vUserId", tara, "vEventId", s.E.EventId, "vLUserId", s.E.UserId, "vRoleId", 1),
+                "OccList[0].OccId", "OccList[0].AllowedCount", "OccList[0].AddedCount", "OccList[0].RemainingCount", "OccList[0].Attending", "OccList#", "GuestType", "ParentId", "NotinviteAllOcc"));
+        }
+
+        [Fact]
+        public void GetGuestMenuDrinkForMyPrefJsonGivesTheUsersChoicesOccasionsAndLock()
+        {
+            Issue10.Scene s = Issue10.NewScene();
+            Issue10.Choose(s.E.AccountId, 2, 3);
+            Func<string> prefs = () => Issue10.Json("GetGuestMenuDrinkForMyPrefJson", "vUserId", s.E.AccountId, "vEventId", s.E.EventId, "vLUserId", s.E.UserId, "vRoleId", 1);
+            string[] paths = { "Menu[1].MenuType", "Menu[1].SelectedFlag", "Menu#", "Drink[2].DrinkType", "Drink[2].SelectedFlag", "OccList[0].OccName", "OccList[0].Attending",
+                "OccList#", "GroupName", "LockFlag" };
+            Assert.Equal("Non-vegetarian|1|3|Beer|1|Wedding|1|2|Hosts|0", Issue10.Pick(prefs(), paths));
+            Db.Scalar("UPDATE EventMaster SET Lock_Flag = 1 WHERE Id = " + s.Mehendi);
+            Assert.EndsWith("|1", Issue10.Pick(prefs(), paths));
+        }
+
+        [Fact]
+        public void GetGuestMenuDrinkJsonXMLWritesTheWebsiteGuestsChoicesAndOccasions()
+        {
+            Issue10.Scene s = Issue10.NewScene();
+            int anil = Issue10.AnilAndTara(s)[0], account = Issue11.Account(s.E, anil);
+            Issue10.Choose(account, 1, 5);
+            Fixtures.Invite(account, s.Wedding, 1);
+            Db.Scalar("UPDATE OccGuestMaster SET Guest_Status = 2 WHERE Occ_Id = " + s.Wedding + " AND User_Id = " + anil);
+            XElement root = Issue10.Xml(path => Issue10.Web("GetGuestMenuDrinkJsonXML", "vGuestId", anil, "vEventId", s.E.EventId, "vFilePath", path));
+            Assert.Equal("Menus=|Drinks=|OccList=|AdultStatus=2|GroupName=Family|CreatedBy=|NotinviteAllOcc=0", Issue10.Flat(root));
+            Assert.Equal("1,2,3,0:1000", string.Join(",", root.Element("Menus").Elements().Select(m => m.Element("MenuId").Value)) + ":" +
+                string.Concat(root.Element("Menus").Elements().Select(m => m.Element("SelectedFlag").Value)));
+            Assert.Equal("Whisky", root.Element("Drinks").Elements().Single(d => d.Element("SelectedFlag").Value == "1").Element("DrinkType").Value);
+            Assert.Equal(new[] { "OccId=" + s.Wedding + "|OccName=Wedding|NotInvite=0|Waiting=0|Attending=0|NotAttending=1|TableName=",
+                "OccId=" + s.Mehendi + "|OccName=Mehendi|NotInvite=0|Waiting=1|Attending=0|NotAttending=0|TableName=" }, root.Element("OccList").Elements().Select(Issue10.Flat).ToArray());
+        }
+
+        static string Store(Issue10.Scene vScene, object vUserId, string vOccIds, int vCreatedBy, int vMenuId = 0, int vDrinkId = 0)
+        {
+            return Issue10.Json("StoreUserMenuDrinkOccDetails", "vUserId", vUserId, "vEventId", vScene.E.EventId, "vMenuId", vMenuId, "vDrinkId", vDrinkId,
+                "OccIds", vOccIds, "vCreatedBy", vCreatedBy);
+        }
+
+        [Fact]
+        public void StoreUserMenuDrinkOccDetailsInvitesTheGuestToAnOccasionAndMailsTheInvitation()
+        {
+            Issue10.Scene s = Issue10.NewScene();
+            string email = Issue10.Text("SELECT n.Email FROM UserEvents ue JOIN OccGuestNonUser n ON n.Id = ue.Guest_Id WHERE ue.Id = " + s.Ravi);
+            Assert.Equal(Issue10.Done, Store(s, s.Ravi, s.Mehendi + "_0", s.E.UserId));
+            Assert.Equal(s.Wedding + ":1," + s.Mehendi + ":0", Issue10.Answers(s.Ravi));
+            Assert.Equal("0,0/0,0", Issue10.Choices(s.Ravi));
+            string log = File.ReadAllText(StandIn.RunFolder + "smtp.log");
+            string mail = log.Substring(log.IndexOf("To: " + email));
+            Assert.Contains("Subject: Invitation", mail.Substring(0, mail.IndexOf("END MESSAGE")));
+            Assert.Contains("Simran Kaur weds Raj Kumar.  <br> Please click on the below link", mail.Substring(0, mail.IndexOf("END MESSAGE")));
+        }
+
+        [Fact]
+        public void StoreUserMenuDrinkOccDetailsRemovesAGuestWithItsCompanionsAndStoresTheUsersOwnChoice()
+        {
+            Issue10.Scene s = Issue10.NewScene();
+            int tara = Fixtures.NewCompanion(s.E, s.Ravi, "Tara", s.Wedding + "_1");
+            Issue10.Choose(s.Ravi, 2, 3);
+            Assert.Equal(Issue10.Done, Store(s, s.Ravi, s.Wedding + "_6", s.E.UserId));
+            Assert.Equal(s.Wedding + ":6", Issue10.Answers(s.Ravi));
+            Assert.Equal(s.Wedding + ":1," + s.Wedding + ":6", Issue10.Answers(tara));
+            Assert.Equal("/", Issue10.Choices(s.Ravi));
+            Assert.Equal("0", Issue10.Text("SELECT Guest_Id FROM TableChairs WHERE Table_Id = " + s.Table));
+            // the user's own choice (vUserId is the user) is stored on the user's account in the event
+            Assert.Equal(Issue10.Done, Store(s, s.E.UserId, "", s.E.UserId, 2, 4));
+            Assert.Equal("2/4", Issue10.Choices(s.E.AccountId));
+        }
+
+        [Fact]
+        public void StoreUserMenuDrinkOccDetailsLetsACoPlannerInviteOnlyAsManyAsAllowed()
+        {
+            Issue10.Scene s = Issue10.NewScene();
+            int priya = Issue10.AppUser(s.E, "Priya"), account = Issue11.Account(s.E, priya);
+            Db.Scalar("INSERT INTO UserRole (User_Id, Role_Id, Event_Id) VALUES (" + account + ", 4, " + s.E.EventId + ")");
+            // Priya may bring nobody to the mehendi; the wedding, where Ravi is already invited, does not count
+            Assert.Equal("{\"success\":\"2\",\"data\":\"You can not add guest Mehendi\"}", Store(s, s.Ravi, s.Wedding + "_0|" + s.Mehendi + "_0", priya));
+            Assert.Equal(s.Wedding + ":1," + s.Wedding + ":0", Issue10.Answers(s.Ravi));
+            Fixtures.Invite(account, s.Mehendi, 1, 1);
+            Assert.Equal(Issue10.Done, Store(s, s.Ravi, s.Mehendi + "_0", priya));
+            Assert.Equal(s.Wedding + ":1," + s.Wedding + ":0," + s.Mehendi + ":0", Issue10.Answers(s.Ravi));
+            Assert.Equal("{\"success\":\"0\",\"data\":\"StoreUserMenuDrinkOccDetails :Input string was not in a correct format.\"}", Store(s, s.Ravi, "Mehendi_0", priya));
+        }
+
+        [Fact]
+        public void GetUserMenuDrinkOccDetailsGivesTheGuestsChoicesOccasionsAndMasters()
+        {
+            Issue10.Scene s = Issue10.NewScene();
+            Issue10.Choose(s.Ravi, 2, 3);
+            string json = Issue10.Json("GetUserMenuDrinkOccDetails", "vEUserId", s.Ravi, "vEventId", s.E.EventId);
+            Assert.Equal("2|Non-vegetarian|3|Beer|Wedding|1|Rose|Mehendi|1|3|5|2|Friends|Asha Rao|0", Issue10.Pick(json, "Menu[0].MenuId", "Menu[0].MenuType", "Drink[0].DrinkId",
+                "Drink[0].DrinkType", "OccList[0].OccName", "OccList[0].Attending", "OccList[0].TableName", "OccList[1].OccName", "OccList[1].NotInvite", "MenuMaster#", "DrinkMaster#",
+                "AdultStatus", "GroupName", "CreatedBy", "NotinviteAllOcc"));
+            Db.Scalar("UPDATE GuestOccMenu SET Valid_Entry = 0 WHERE User_Id = " + s.Ravi + "; UPDATE GuestOccDrink SET Valid_Entry = 0 WHERE User_Id = " + s.Ravi);
+            Assert.Equal("0|Not Selected|Not Selected", Issue10.Pick(Issue10.Json("GetUserMenuDrinkOccDetails", "vEUserId", s.Ravi, "vEventId", s.E.EventId), "Menu[0].MenuId", "Menu[0].MenuType", "Drink[0].DrinkType"));
+        }
+
+        [Fact]
+        public void GetUserMenuDrinkOccDetailsXMLWritesTheWebsiteGuestsChoicesOccasionsAndMasters()
+        {
+            Issue10.Scene s = Issue10.NewScene();
+            int anil = Issue10.AnilAndTara(s)[0];
+            Issue10.Choose(anil, 2, 4);
+            XElement root = Issue10.Xml(path => Issue10.Json("GetUserMenuDrinkOccDetailsXML", "vUserId", anil, "vEventId", s.E.EventId, "pfilepath", path));
+            Assert.Equal("MenuDetail=|DrinkDetail=|OccList=|Menus=|Drinks=|AdultStatus=2", Issue10.Flat(root));
+            Assert.Equal("MenuId=2|MenuType=Non-vegetarian;DrinkId=4|DrinkType=Wine;Mehendi,Wedding;3;5", string.Join(";", Issue10.Flat(root.Element("MenuDetail").Element("Menu")),
+                Issue10.Flat(root.Element("DrinkDetail").Element("Drink")), string.Join(",", root.Element("OccList").Elements().Select(o => o.Element("OccName").Value)),
+                root.Element("Menus").Elements().Count(), root.Element("Drinks").Elements().Count()));
+        }
+
+        [Fact]
+        public void GuestXMLWebGetUserMenuDrinkOccDetailsXMLWritesTheSameWithGroupAndAddedBy()
+        {
+            Issue10.Scene s = Issue10.NewScene();
+            int anil = Issue10.AnilAndTara(s)[0];
+            Issue10.Choose(anil, 2, 4);
+            Db.Scalar("UPDATE OccGuestMaster SET Guest_Status = 1 WHERE Occ_Id = " + s.Wedding + " AND User_Id = " + anil);
+            Fixtures.NewTable(s.E, s.Wedding, "Lily", anil);
+            XElement root = Issue10.Xml(path => Issue10.Web("GetUserMenuDrinkOccDetailsXML", "vUserId", anil, "vEventId", s.E.EventId, "pfilepath", path));
+            Assert.Equal("MenuDetail=|DrinkDetail=|OccList=|Menus=|Drinks=|AdultStatus=2|GroupName=Family|AddedBy=|NotinviteAllOcc=0", Issue10.Flat(root));
+            Assert.Equal("OccId=" + s.Wedding + "|OccName=Wedding|NotInvite=0|Waiting=0|Attending=1|NotAttending=0|TableName=Lily", Issue10.Flat(root.Element("OccList").Elements().Last()));
+            Assert.Equal("Non-vegetarian|Wine", root.Element("MenuDetail").Descendants("MenuType").Single().Value + "|" + root.Element("DrinkDetail").Descendants("DrinkType").Single().Value);
+        }
+
+        [Fact]
+        public void StoreGuestOccMenuDrinkReplacesTheChoiceAndGetGuestOccMenuDrinkReadsIt()
+        {
+            Issue10.Scene s = Issue10.NewScene();
+            Assert.Equal(Issue10.Done, Issue10.Json("StoreGuestOccMenuDrink", "vGuestId", s.Ravi, "vOccId", s.Wedding, "vMenuId", 1));
+            Assert.Equal(Issue10.Done, Issue10.Json("StoreGuestOccMenuDrink", "vGuestId", s.Ravi, "vOccId", s.Wedding, "vMenuId", 2));
+            Assert.Equal("2/0", Issue10.Choices(s.Ravi));
+            Assert.Equal("{\"Guests\":[{\"GuestOccId\":\"" + Issue10.Text("SELECT MAX(Id) FROM GuestOccMenu WHERE User_Id = " + s.Ravi) + "\",\"GuestId\":\"" + s.Ravi +
+                "\",\"OccId\":\"\",\"MenuId\":\"2\",\"MenuType\":\"Non-vegetarian\"}]}", Issue10.Json("GetGuestOccMenuDrink", "vGuestId", s.Ravi, "vOccId", s.Wedding));
+            // menu 0: no choice any more
+            Assert.Equal(Issue10.Done, Issue10.Json("StoreGuestOccMenuDrink", "vGuestId", s.Ravi, "vOccId", s.Wedding, "vMenuId", 0));
+            Assert.Equal("{\"Guests\":[]}", Issue10.Json("GetGuestOccMenuDrink", "vGuestId", s.Ravi, "vOccId", s.Wedding));
+        }
+
+        [Fact]
+        public void StoreGuestOccDrinkReplacesTheChoiceAndGetGuestOccDrinkReadsIt()
+        {
+            Issue10.Scene s = Issue10.NewScene();
+            Assert.Equal(Issue10.Done, Issue10.Json("StoreGuestOccDrink", "vGuestId", s.Ravi, "vOccId", s.Wedding, "vDrinkId", 4));
+            Assert.Equal("0/4", Issue10.Choices(s.Ravi));
+            Assert.Equal("{\"Guests\":[{\"GuestOccId\":\"" + Issue10.Text("SELECT MAX(Id) FROM GuestOccDrink WHERE User_Id = " + s.Ravi) + "\",\"GuestId\":\"" + s.Ravi +
+                "\",\"OccId\":\"\",\"DrinkId\":\"4\",\"DrinkType\":\"Wine\"}]}", Issue10.Json("GetGuestOccDrink", "vGuestId", s.Ravi, "vOccId", s.Wedding));
+            Assert.Equal(Issue10.Done, Issue10.Json("StoreGuestOccDrink", "vGuestId", s.Ravi, "vOccId", s.Wedding, "vDrinkId", 0));
+            Assert.Equal("0/", Issue10.Choices(s.Ravi));
+        }
+
+        [Fact]
+        public void GuestMenuInvalidAndGuestDrinkInvalidLeaveTheGuestWithoutChoice()
+        {
+            Issue10.Scene s = Issue10.NewScene();
+            Issue10.Choose(s.Ravi, 2, 3);
+            Assert.Equal(Issue10.Done, Issue10.Json("GuestMenuInvalid", "vGuestId", s.Ravi, "vOccId", s.Wedding, "vMenuId", 2));
+            Assert.Equal("/3", Issue10.Choices(s.Ravi));
+            Assert.Equal(Issue10.Done, Issue10.Json("GuestDrinkInvalid", "vGuestId", s.Ravi, "vOccId", s.Wedding, "vDrinkId", 3));
+            Assert.Equal("/", Issue10.Choices(s.Ravi));
+        }
+
+        [Fact]
+        public void GetGuestDrinkMenuOccListForCompGivesTheGuestsChoicesAndTheOccasionsWithRoomForACompanion()
+        {
+            Issue10.Scene s = Issue10.NewScene();
+            Issue10.Choose(s.Ravi, 2, 3);
+            string[] paths = { "GroupId", "GroupName", "Menu[?(@.SelectedFlag=='1')].MenuType", "Drink[?(@.SelectedFlag=='1')].DrinkType", "Occasion#", "Occasion[0].OccId",
+                "Occasion[0].Attending", "Occasion[0].TableName" };
+            Func<string> occasions = () => Issue10.Json("GetGuestDrinkMenuOccListForComp", "vGuestId", s.Ravi, "vEventId", s.E.EventId);
+            Assert.Equal(Fixtures.GroupId(s.E, 4) + "|Friends|Non-vegetarian|Beer|1|" + s.Wedding + "|1|Rose", Issue10.Pick(occasions(), paths));
+            // with his one companion, the wedding has no room left
+            Fixtures.NewCompanion(s.E, s.Ravi, "Tara", s.Wedding + "_1");
+            Assert.Equal("0", Issue10.Pick(occasions(), "Occasion#"));
+        }
+
+        [Fact]
+        public void GetRemainingGuestListForMenuDrinkListsTheCoPlannersAttendingGuestsWithoutChoice()
+        {
+            Issue10.Scene s = Issue10.NewScene();
+            int planner = Issue11.Account(s.E, Issue10.AppUser(s.E, "Priya"));
+            Fixtures.GroupAccess(planner, Fixtures.GroupId(s.E, 4), 1, 5);
+            Fixtures.GroupAccess(planner, Fixtures.GroupId(s.E, 2), 1, 5);
+            Func<int, string> remaining = occ => Issue10.Json("GetRemainingGuestListForMenuDrink", "vUserId", Issue10.Text("SELECT Guest_Id FROM UserEvents WHERE Id = " + planner),
+                "vEventId", s.E.EventId, "vOccId", occ);
+            string ravi = "{\"GuestList\":[{\"GuestId\":\"" + Issue10.Text("SELECT Guest_Id FROM UserEvents WHERE Id = " + s.Ravi) + "\",\"GuestName\":\"Ravi Shah\",\"CreatedBy\":\"Asha Rao\"," +
+                "\"ParentId\":\"0\",\"ParentName\":\"\",\"GroupId\":\"" + Fixtures.GroupId(s.E, 4) + "\",\"GroupName\":\"Friends\"}]}";
+            // the couple (attending, without choice) are not listed
+            Assert.Equal(ravi, remaining(s.Wedding));
+            Issue10.Choose(s.Ravi, 2, 0);
+            Assert.Equal(ravi, remaining(s.Wedding));
+            Issue10.Choose(s.Ravi, 2, 3);
+            Assert.Equal("{\"GuestList\":[]}", remaining(s.Wedding));
+            Assert.Equal("{\"success\":\"1\",\"data\":\"No menu and drink selected\"}", remaining(s.Mehendi));
+        }
+
+        [Fact]
+        public void ProcessGuestMenuAndDrinkTakeAJsonArrayAndAnswerWhetherEveryoneChose()
+        {
+            Assert.Equal("true", Issue10.Json("ProcessGuestMenu", "tblGstMenu", "[{\"UserId\":1000001,\"MenuId\":2},{\"UserId\":1000002,\"MenuId\":1}]"));
+            Assert.Equal("false", Issue10.Json("ProcessGuestMenu", "tblGstMenu", "[{\"UserId\":1000001,\"MenuId\":2},{\"UserId\":1000002,\"MenuId\":0}]"));
+            Assert.Equal("true", Issue10.Json("ProcessGuestDrink", "tblGstDrink", "[]"));
+            Assert.Equal("false", Issue10.Json("ProcessGuestDrink", "tblGstDrink", "[{\"UserId\":1000001,\"DrinkId\":0}]"));
+            // a row without the column: false, and the error is logged
+            string errors = StandIn.ErrorLog();
+            Assert.Equal("false", Issue10.Json("ProcessGuestDrink", "tblGstDrink", "[{\"UserId\":1000001}]"));
+            Assert.Contains("ProcessGuestDrinkProcessGuestDrinkColumn 'DrinkId' does not belong to table", StandIn.ErrorLog().Substring(errors.Length));
+            string body;
+            Assert.Equal(400, Guest.Program.Dispatch("/GuestXMLJson/ProcessGuestMenu", new NameValueCollection { { "tblGstMenu", "{\"MenuId\":1}" } }, out body));
+        }
+    }
+
+    // J13: the menu and drink counts of an occasion, and locking the choices
+    public class MenuDrinkCountTests
+    {
+        // At the wedding attend the event's maker (no choice), the groom (menu 1, drink 4), the bride (menu 2, no drink) and Ravi (menu 1, drink 3)
+        static Issue10.Scene Chosen()
+        {
+            Issue10.Scene s = Issue10.NewScene();
+            Issue10.Choose(s.Ravi, 1, 3);
+            Issue10.Choose(s.E.GroomId, 1, 4);
+            Issue10.Choose(s.E.BrideId, 2, 0);
+            return s;
+        }
+
+        static string Counts(JToken vList, string vId, string vName)
+        {
+            return string.Join(",", vList.Select(x => x[vId] + ":" + x[vName] + ":" + x["UserCount"]));
+        }
+
+        static string Counts(XElement vList, string vId, string vName, string vCount = "UserCount")
+        {
+            return string.Join(",", vList.Elements().Select(x => x.Element(vId).Value + ":" + x.Element(vName).Value + ":" + x.Element(vCount).Value));
+        }
+
+        [Fact]
+        public void GetOccMenuDrinkUserCountCountsTheAttendingGuestsOfEachMenuAndDrink()
+        {
+            Issue10.Scene s = Chosen();
+            JObject counts = JObject.Parse(Issue10.Json("GetOccMenuDrinkUserCount", "vOccId", s.Wedding, "vEventId", s.E.EventId));
+            Assert.Equal("1:Vegetarian:2,2:Non-vegetarian:1,3:Vegan:0", Counts(counts["Menu"], "MenuId", "MenuName"));
+            Assert.Equal("1:Soft drinks:0,2:Juice:0,3:Beer:1,4:Wine:1,5:Whisky:0", Counts(counts["Drink"], "DrinkId", "DrinkName"));
+            // a guest who does not attend is not counted
+            Db.Scalar("UPDATE OccGuestMaster SET Guest_Status = 2 WHERE User_Id = " + s.Ravi);
+            Assert.StartsWith("{\"Menu\":[{\"MenuId\":\"1\",\"MenuName\":\"Vegetarian\",\"UserCount\":\"1\"}", Issue10.Json("GetOccMenuDrinkUserCount", "vOccId", s.Wedding, "vEventId", s.E.EventId));
+        }
+
+        [Fact]
+        public void GetOccMenuDrinkUserCountNewCountsTheOccasionsOffersWithTheDefaultForThoseWithoutOwnChoice()
+        {
+            Issue10.Scene s = Chosen();
+            JObject counts = JObject.Parse(Issue10.Json("GetOccMenuDrinkUserCountNew", "vOccId", s.Wedding, "vEventId", s.E.EventId));
+            // menu 2 is the wedding's default: it counts the guests who chose neither menu 1 nor nothing
+            Assert.Equal("1:Vegetarian:2,2:Non-vegetarian:1,0:No preference selected:1", Counts(counts["Menu"], "MenuId", "MenuName"));
+            // the wedding's drinks have no default: every drink, and those without choice
+            Assert.Equal("1:Soft drinks:0,2:Juice:0,3:Beer:1,4:Wine:1,5:Whisky:0,0:No preference selected:2", Counts(counts["Drink"], "DrinkId", "DrinkName"));
+            // an occasion that offers nothing counts nothing
+            Assert.Equal("{\"Menu\":[],\"Drink\":[]}", Issue10.Json("GetOccMenuDrinkUserCountNew", "vOccId", s.Mehendi, "vEventId", s.E.EventId));
+        }
+
+        [Fact]
+        public void GetOccMenuDrinkUserCountXMLWritesTheCounts()
+        {
+            Issue10.Scene s = Chosen();
+            XElement root = Issue10.Xml(path => Issue10.Web("GetOccMenuDrinkUserCountXML", "vOccId", s.Wedding, "vEventId", s.E.EventId, "vFilePath", path));
+            Assert.Equal("1:Vegetarian:2,2:Non-vegetarian:1,3:Vegan:0", Counts(root.Element("Menus"), "MenuId", "MenuName"));
+            Assert.Equal("1:Soft drinks:0,2:Juice:0,3:Beer:1,4:Wine:1,5:Whisky:0", Counts(root.Element("Drinks"), "DrinkId", "DrinkName", "xUserCount"));
+        }
+
+        [Fact]
+        public void GetOccMenuDrinkUserCountNewXMLWritesTheCountsOfTheOccasionsOffers()
+        {
+            Issue10.Scene s = Chosen();
+            // the maker's menu 3, which the wedding does not offer, counts with its first menu
+            Issue10.Choose(s.E.AccountId, 3, 0);
+            XElement root = Issue10.Xml(path => Issue10.Web("GetOccMenuDrinkUserCountNewXML", "vOccId", s.Wedding, "vEventId", s.E.EventId, "vFilePath", path));
+            Assert.Equal("Menus=|Drinks=", Issue10.Flat(root));
+            Assert.Equal("1:Vegetarian:3,2:Non-vegetarian:1", Counts(root.Element("Menus"), "MenuId", "MenuName"));
+            Assert.Equal("3:Beer:1,4:Wine:1", Counts(root.Element("Drinks"), "DrinkId", "DrinkName"));
+        }
+
+        [Fact]
+        public void LockMenuDrinkLocksTheOccasionAndGetLockFlagReadsIt()
+        {
+            Issue10.Scene s = Issue10.NewScene();
+            Assert.Equal("{\"success\":\"1\",\"data\":\"0\"}", Issue10.Json("GetLockFlag", "vOccId", s.Wedding));
+            Assert.Equal(Issue10.Done, Issue10.Json("LockMenuDrink", "vOccId", s.Wedding, "vCreatedBy", s.E.UserId));
+            Assert.Equal("1|" + s.E.UserId, Issue10.Text("SELECT CONCAT_WS('|', Lock_Flag, UpdatedBy) FROM EventMaster WHERE Id = " + s.Wedding));
+            Assert.Equal("{\"success\":\"1\",\"data\":\"1\"}", Issue10.Json("GetLockFlag", "vOccId", s.Wedding));
+            Assert.Equal("{\"success\":\"1\",\"data\":\"0\"}", Issue10.Json("GetLockFlag", "vOccId", s.Mehendi));
+        }
+
+        [Fact]
+        public void CheckLockMenuDrinkFlagsAnOccasionWhileAnAttendingGuestHasNoMenuOrDrink()
+        {
+            Issue10.Scene s = Chosen();
+            Func<string> check = () => Issue10.Json("CheckLockMenuDrink", "vEventId", s.E.EventId, "vOccId", s.Wedding, "vUserId", s.E.UserId);
+            const string flagged = "{\"success\":\"1\",\"Flag\":\"1\"}";
+            Assert.Equal(flagged, check());
+            Issue10.Choose(s.E.AccountId, 2, 3);
+            Assert.Equal(flagged, check());
+            Issue10.Choose(s.E.BrideId, 2, 3);
+            Assert.Equal("{\"success\":\"1\",\"Flag\":\"0\"}", check());
         }
     }
 }
