@@ -903,15 +903,15 @@ BEGIN
   WHERE ue.Guest_Id = GuestId AND ue.Guest_Type = GuestType AND ue.Event_Id = EventId AND ue.Valid_Entry = 1;
 END //
 
--- GuestDBHelper.GetGuestEmail (GetGuestEmail): names, phones and emails of the event's people (GuestIds: user-events ids, comma-separated)
+-- GuestDBHelper.GetGuestEmail (GetGuestEmail, StoreUserMenuDrinkOccDetails): names, phones and emails of the event's people, companions too (GuestIds: user-events ids, comma-separated)
 CREATE PROCEDURE spGetGuestEmail(GuestIds VARCHAR(1000), EventId BIGINT)
 BEGIN
   SELECT ue.Id AS User_Id, COALESCE(u.FirstName, n.FirstName, '') AS FirstName, COALESCE(u.LastName, n.LastName, '') AS LastName,
     COALESCE(u.PhoneNumber, n.PhoneNo, '') AS PhoneNumber, COALESCE(u.UserEmail, n.Email, '') AS UserEmail,
     COALESCE(u.Dialing_Code, n.Dialing_Code, '') AS Dialing_Code
   FROM UserEvents ue
-  LEFT JOIN UserMaster u ON ue.Guest_Type = 1 AND u.Id = ue.Guest_Id
-  LEFT JOIN OccGuestNonUser n ON ue.Guest_Type = 3 AND n.Id = ue.Guest_Id
+  LEFT JOIN UserMaster u ON ue.Guest_Type IN (1, 2) AND u.Id = ue.Guest_Id
+  LEFT JOIN OccGuestNonUser n ON ue.Guest_Type IN (3, 4) AND n.Id = ue.Guest_Id
   WHERE FIND_IN_SET(ue.Id, GuestIds) AND ue.Event_Id = EventId AND ue.Valid_Entry = 1 ORDER BY ue.Id;
 END //
 

@@ -20,7 +20,7 @@ namespace Backend.Tests
         public class Scene
         {
             public Fixtures.CoupleEvent E;
-            public int Mehendi, Wedding, Ravi, RaviAnswer, Table;
+            public int Mehendi, Wedding, Ravi, Table;
         }
 
         public static Scene NewScene()
@@ -30,7 +30,7 @@ namespace Backend.Tests
             s.Mehendi = s.E.OccIds[0];
             s.Wedding = s.E.OccIds[1];
             s.Ravi = Fixtures.NewGuest(s.E, "Ravi", "ravi" + Fixtures.NewPhone() + "@mail.test");
-            s.RaviAnswer = Fixtures.Invite(s.Ravi, s.Wedding, 1, 1);
+            Fixtures.Invite(s.Ravi, s.Wedding, 1, 1);
             s.Table = Fixtures.NewTable(s.E, s.Wedding, "Rose", s.Ravi);
             Db.Scalar("INSERT INTO OccMenu (Occasion_Id, MenuId, IsDefault) VALUES (" + s.Wedding + ", 1, 0), (" + s.Wedding + ", 2, 1); " +
                 "INSERT INTO OccDrink (Occasion_Id, DrinkId) VALUES (" + s.Wedding + ", 3), (" + s.Wedding + ", 4); " +
@@ -147,6 +147,7 @@ namespace Backend.Tests
             Assert.Equal("{\"GuestOcc\":[" + occ(s.Wedding, "Wedding", "21-05-2027", " 21st May 2027", 1) + "," + occ(s.Mehendi, "Mehendi", "01-01-1900", " 1st January 1900", 3) + "]}",
                 Issue10.Json("GetGuestOccassion", "vUserId", s.E.UserId, "vEventId", s.E.EventId));
         }
+
         [Fact]
         public void GetGuestOccassionXMLWritesTheOccasionsOfTheAnswersStoredUnderTheUserId()
         {
@@ -242,12 +243,13 @@ namespace Backend.Tests
                 "GuestOcc[0].UserName", "GuestOcc[0].OccId", "GuestOcc[0].GuestStatus", "GuestOcc#"));
         }
 
-        // The groom signs up (his account takes his place in the event) and his app has a device token; Priya, a guest with an
-        // account, is invited to the wedding; returns { Priya's user id, her account in the event }
+        // The couple sign up (their accounts take their places in the event) and the groom's app has a device token; Priya, a guest
+        // with an account, is invited to the wedding; returns { Priya's user id, her account in the event }
         static int[] GroomWithDeviceAndPriya(Issue10.Scene vScene, string vDevice)
         {
-            int groom = Fixtures.NewUser("Raj", "Kumar");
+            int groom = Fixtures.NewUser("Raj", "Kumar"), bride = Fixtures.NewUser("Simran", "Kaur");
             Db.Scalar("UPDATE UserEvents SET Guest_Type = 1, Guest_Id = " + groom + " WHERE Id = " + vScene.E.GroomId +
+                "; UPDATE UserEvents SET Guest_Type = 1, Guest_Id = " + bride + " WHERE Id = " + vScene.E.BrideId +
                 "; INSERT INTO UserToken (User_Id, User_Token) VALUES (" + groom + ", '" + vDevice + "')");
             int priya = Issue10.AppUser(vScene.E, "Priya"), account = Issue11.Account(vScene.E, priya);
             Fixtures.Invite(account, vScene.Wedding, 0);
@@ -382,6 +384,13 @@ namespace Backend.Tests
             string mail = log.Substring(log.IndexOf("To: " + email));
             Assert.Contains("Subject: Invitation", mail.Substring(0, mail.IndexOf("END MESSAGE")));
             Assert.Contains("Simran Kaur weds Raj Kumar.  <br> Please click on the below link", mail.Substring(0, mail.IndexOf("END MESSAGE")));
+            // his companion's answer hangs on his, and she is mailed too
+            email = "tara" + Fixtures.NewPhone() + "@mail.test";
+            int tara = Convert.ToInt32(AddGuestTests.Call("/GuestXMLJson/AddCompanion", Fixtures.CompanionRequest(s.E, s.Ravi, "Tara", Fixtures.NewPhone(), "", email)).Split('"')[7]);
+            Assert.Equal(Issue10.Done, Store(s, tara, s.Mehendi + "_0", s.E.UserId));
+            Assert.Equal(Issue10.Text("SELECT MAX(Id) FROM OccGuestMaster WHERE Occ_Id = " + s.Mehendi + " AND User_Id = " + s.Ravi),
+                Issue10.Text("SELECT Parent_Id FROM OccGuestMaster WHERE Occ_Id = " + s.Mehendi + " AND User_Id = " + tara));
+            Assert.Contains("To: " + email, File.ReadAllText(StandIn.RunFolder + "smtp.log"));
         }
 
         [Fact]
