@@ -1201,9 +1201,8 @@ BEGIN
   WHERE ue.Guest_Id = UserId AND ue.Guest_Type = GuestType AND ue.Event_Id = EventId AND ue.Valid_Entry = 1;
 END //
 
--- GuestDBHelper.GetGuestCompDetailsEventWise (UpdateEventGuestDetails, GuestGroupMove): a guest's companions in the event: those UserCompMaster
--- links to the guest (the app's) and, of a user, those whose UserEvents.Parent_Id is the user (the website's);
--- User_Id: their user-events ids; UFirstName/ULastName: who added them
+-- GuestDBHelper.GetGuestCompDetailsEventWise (UpdateEventGuestDetails, GuestGroupMove): a guest's companions in the event, those
+-- of the app (UserCompMaster) and those of the website (UserEvents.Parent_Id); User_Id: their user-events ids; UFirstName/ULastName: who added them
 CREATE PROCEDURE spGetGuestCompDetailsEventWise(EventId BIGINT, UserId BIGINT, GuestType INT)
 BEGIN
   SELECT c.Id AS User_Id, COALESCE(u.FirstName, n.FirstName, '') AS FirstName, COALESCE(u.LastName, n.LastName, '') AS LastName,
@@ -1213,7 +1212,7 @@ BEGIN
   LEFT JOIN OccGuestNonUser n ON c.Guest_Type IN (3, 4) AND n.Id = c.Guest_Id
   LEFT JOIN UserMaster a ON a.Id = c.CreatedBy
   WHERE c.Event_Id = EventId AND c.Valid_Entry = 1
-    AND ((GuestType = 1 AND c.Parent_Id = UserId) OR EXISTS (SELECT 1 FROM UserCompMaster m WHERE m.User_Id = UserId AND m.Guest_Type = GuestType
+    AND (c.Parent_Id = UserId OR EXISTS (SELECT 1 FROM UserCompMaster m WHERE m.User_Id = UserId AND m.Guest_Type = GuestType
       AND m.Comp_Id = c.Guest_Id AND m.Comp_Type = c.Guest_Type AND m.Valid_Entry = 1))
   ORDER BY c.Id;
 END //

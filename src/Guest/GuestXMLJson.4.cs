@@ -113,7 +113,7 @@ namespace Guest
                         gmrow= new Dictionary<string, string>();
                         gmrow.Add("GuestOccId", Convert.ToString(drgm["GuestOccId"]));
                         gmrow.Add("GuestId", Convert.ToString(drgm["GuestId"]));
-                        gmrow.Add("OccId", Convert.ToString(drgm["OccId"]));
+                        gmrow.Add("OccId", Convert.ToString(vOccId));
                         gmrow.Add("MenuId", Convert.ToString(drgm["MenuId"]));
                         gmrow.Add("MenuType", Convert.ToString(drgm["MenuType"]));
                         gm.Add(gmrow);
@@ -137,7 +137,7 @@ namespace Guest
                         gdrow = new Dictionary<string, string>();
                         gdrow.Add("GuestOccId", Convert.ToString(drgm["GuestOccId"]));
                         gdrow.Add("GuestId", Convert.ToString(drgm["GuestId"]));
-                        gdrow.Add("OccId", Convert.ToString(drgm["OccId"]));
+                        gdrow.Add("OccId", Convert.ToString(vOccId));
                         gdrow.Add("DrinkId", Convert.ToString(drgm["DrinkId"]));
                         gdrow.Add("DrinkType", Convert.ToString(drgm["DrinkType"]));
                         gd.Add(gdrow);
@@ -256,7 +256,7 @@ namespace Guest
                             gmrow1 = new Dictionary<string, string>();
                             gmrow1.Add("GuestOccId", Convert.ToString(drgm["GuestOccId"]));
                             gmrow1.Add("GuestId", Convert.ToString(drgm["GuestId"]));
-                            gmrow1.Add("OccId", Convert.ToString(drgm["OccId"]));
+                            gmrow1.Add("OccId", Convert.ToString(vOccId));
                             gmrow1.Add("MenuId", Convert.ToString(drgm["MenuId"]));
                             gmrow1.Add("MenuType", Convert.ToString(drgm["MenuType"]));
                             gm1.Add(gmrow1);
@@ -280,7 +280,7 @@ namespace Guest
                             gdrow1 = new Dictionary<string, string>();
                             gdrow1.Add("GuestOccId", Convert.ToString(drgm["GuestOccId"]));
                             gdrow1.Add("GuestId", Convert.ToString(drgm["GuestId"]));
-                            gdrow1.Add("OccId", Convert.ToString(drgm["OccId"]));
+                            gdrow1.Add("OccId", Convert.ToString(vOccId));
                             gdrow1.Add("DrinkId", Convert.ToString(drgm["DrinkId"]));
                             gdrow1.Add("DrinkType", Convert.ToString(drgm["DrinkType"]));
                             gd1.Add(gdrow1);
@@ -440,7 +440,7 @@ namespace Guest
                         MenuDetails.AppendChild(GuestId);
 
                         XmlElement OccId1 = xmlDoc.CreateElement("OccId");
-                        OccId1.InnerText = Convert.ToString(drgm["OccId"]);
+                        OccId1.InnerText = Convert.ToString(vOccId);
                         MenuDetails.AppendChild(OccId1);
 
                         XmlElement MenuId = xmlDoc.CreateElement("MenuId");
@@ -475,7 +475,7 @@ namespace Guest
                         DrinkDetails.AppendChild(GuestId);
 
                         XmlElement OccId1 = xmlDoc.CreateElement("OccId");
-                        OccId1.InnerText = Convert.ToString(drgd["OccId"]);
+                        OccId1.InnerText = Convert.ToString(vOccId);
                         DrinkDetails.AppendChild(OccId1);
 
                         XmlElement DrinkId = xmlDoc.CreateElement("DrinkId");
@@ -667,7 +667,7 @@ namespace Guest
                             CMenuDetails.AppendChild(GuestId);
 
                             XmlElement OccId1 = xmlDoc.CreateElement("OccId");
-                            OccId1.InnerText = Convert.ToString(drgm["OccId"]);
+                            OccId1.InnerText = Convert.ToString(vOccId);
                             CMenuDetails.AppendChild(OccId1);
 
                             XmlElement MenuId = xmlDoc.CreateElement("MenuId");
@@ -702,7 +702,7 @@ namespace Guest
                             CDrinkDetails.AppendChild(GuestId);
 
                             XmlElement OccId1 = xmlDoc.CreateElement("OccId");
-                            OccId1.InnerText = Convert.ToString(drgd["OccId"]);
+                            OccId1.InnerText = Convert.ToString(vOccId);
                             CDrinkDetails.AppendChild(OccId1);
 
                             XmlElement DrinkId = xmlDoc.CreateElement("DrinkId");

@@ -172,7 +172,7 @@ namespace Backend.Tests
             Issue10.Choose(account, 2, 3);
             Fixtures.NewTable(s.E, s.Wedding, "Lily", account);
             string json = Issue10.Json("GetGuestOccAllDetails", "vUserId", anil, "vEventId", s.E.EventId, "vOccId", s.Wedding);
-            Assert.Equal(anil + "|Wedding|2027-05-21| 21st May 2027|Lake Hall|2|1|1|Non-vegetarian|Beer|Suit|Saree|Lily|Tara|Family|1|Vegetarian||Wine",
+            Assert.Equal(anil + "|Wedding|2027-05-21| 21st May 2027|Lake Hall|2|1|1|Non-vegetarian|Beer|Suit|Saree|Lily|Tara|Family|1|Vegetarian|" + s.Wedding + "|Wine",
                 Issue10.Pick(json, "GuestOcc[0].UserId", "GuestOcc[0].OccName", "GuestOcc[0].OccDate", "GuestOcc[0].NewOccDate", "GuestOcc[0].VenueName",
                     "GuestOcc[0].AdultStatus", "GuestOcc[0].OccMenu", "GuestOcc[0].OccDrink", "GuestOcc[0].GuestMenu[0].MenuType", "GuestOcc[0].GuestDrink[0].DrinkType",
                     "GuestOcc[0].Man[0].DressCode", "GuestOcc[0].Woman[0].DressCode", "GuestOcc[0].TableName", "GuestOcc[0].Companions[0].FirstName",
@@ -194,8 +194,8 @@ namespace Backend.Tests
             Assert.Equal("UserId=" + anil + "|OccId=" + s.Wedding + "|OccName=Wedding|OccDate=2027-05-21|OccTime=00:00|VenueId=" + Issue10.Text("SELECT Venue_Id FROM EventMaster WHERE Id = " + s.Wedding) +
                 "|VenueName=Lake Hall|ImageURL=" + Issue10.Image(s.Wedding) + "|OccMenu=1|OccDrink=1|GuestMenu=|GuestDrink=|Man=|Woman=|TableId=" + table + "|TableName=Lily|Companions=", Issue10.Flat(guest));
             string menu = Issue10.Text("SELECT MAX(Id) FROM GuestOccMenu WHERE User_Id = " + anil), drink = Issue10.Text("SELECT MAX(Id) FROM GuestOccDrink WHERE User_Id = " + anil);
-            Assert.Equal("GuestOccId=" + menu + "|GuestId=" + anil + "|OccId=|MenuId=2|MenuType=Non-vegetarian", Issue10.Flat(guest.Element("GuestMenu").Elements().Single()));
-            Assert.Equal("GuestOccId=" + drink + "|GuestId=" + anil + "|OccId=|DrinkId=3|DrinkType=Beer", Issue10.Flat(guest.Element("GuestDrink").Elements().Single()));
+            Assert.Equal("GuestOccId=" + menu + "|GuestId=" + anil + "|OccId=" + s.Wedding + "|MenuId=2|MenuType=Non-vegetarian", Issue10.Flat(guest.Element("GuestMenu").Elements().Single()));
+            Assert.Equal("GuestOccId=" + drink + "|GuestId=" + anil + "|OccId=" + s.Wedding + "|DrinkId=3|DrinkType=Beer", Issue10.Flat(guest.Element("GuestDrink").Elements().Single()));
             XElement tara = guest.Element("Companions").Elements().Single();
             Assert.Equal("Suit|Saree|Tara|1|Vegetarian|Wine", string.Join("|", guest.Element("Man").Descendants("DressCode").Single().Value, guest.Element("Woman").Descendants("DressCode").Single().Value, tara.Element("FirstName").Value,
                 tara.Element("GuestStatus").Value, tara.Element("CompGuestMenu").Descendants("MenuType").Single().Value, tara.Element("CompGuestDrink").Descendants("DrinkType").Single().Value));
@@ -472,7 +472,7 @@ namespace Backend.Tests
             Assert.Equal(Issue10.Done, Issue10.Json("StoreGuestOccMenuDrink", "vGuestId", s.Ravi, "vOccId", s.Wedding, "vMenuId", 2));
             Assert.Equal("2/0", Issue10.Choices(s.Ravi));
             Assert.Equal("{\"Guests\":[{\"GuestOccId\":\"" + Issue10.Text("SELECT MAX(Id) FROM GuestOccMenu WHERE User_Id = " + s.Ravi) + "\",\"GuestId\":\"" + s.Ravi +
-                "\",\"OccId\":\"\",\"MenuId\":\"2\",\"MenuType\":\"Non-vegetarian\"}]}", Issue10.Json("GetGuestOccMenuDrink", "vGuestId", s.Ravi, "vOccId", s.Wedding));
+                "\",\"OccId\":\"" + s.Wedding + "\",\"MenuId\":\"2\",\"MenuType\":\"Non-vegetarian\"}]}", Issue10.Json("GetGuestOccMenuDrink", "vGuestId", s.Ravi, "vOccId", s.Wedding));
             // menu 0: no choice any more
             Assert.Equal(Issue10.Done, Issue10.Json("StoreGuestOccMenuDrink", "vGuestId", s.Ravi, "vOccId", s.Wedding, "vMenuId", 0));
             Assert.Equal("{\"Guests\":[]}", Issue10.Json("GetGuestOccMenuDrink", "vGuestId", s.Ravi, "vOccId", s.Wedding));
@@ -485,7 +485,7 @@ namespace Backend.Tests
             Assert.Equal(Issue10.Done, Issue10.Json("StoreGuestOccDrink", "vGuestId", s.Ravi, "vOccId", s.Wedding, "vDrinkId", 4));
             Assert.Equal("0/4", Issue10.Choices(s.Ravi));
             Assert.Equal("{\"Guests\":[{\"GuestOccId\":\"" + Issue10.Text("SELECT MAX(Id) FROM GuestOccDrink WHERE User_Id = " + s.Ravi) + "\",\"GuestId\":\"" + s.Ravi +
-                "\",\"OccId\":\"\",\"DrinkId\":\"4\",\"DrinkType\":\"Wine\"}]}", Issue10.Json("GetGuestOccDrink", "vGuestId", s.Ravi, "vOccId", s.Wedding));
+                "\",\"OccId\":\"" + s.Wedding + "\",\"DrinkId\":\"4\",\"DrinkType\":\"Wine\"}]}", Issue10.Json("GetGuestOccDrink", "vGuestId", s.Ravi, "vOccId", s.Wedding));
             Assert.Equal(Issue10.Done, Issue10.Json("StoreGuestOccDrink", "vGuestId", s.Ravi, "vOccId", s.Wedding, "vDrinkId", 0));
             Assert.Equal("0/", Issue10.Choices(s.Ravi));
         }

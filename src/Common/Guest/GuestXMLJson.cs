@@ -631,7 +631,7 @@ namespace Guest
 
                     dic.Add("GuestOccId", Convert.ToString(row["GuestOccId"]));
                     dic.Add("GuestId", Convert.ToString(row["GuestId"]));
-                    dic.Add("OccId", Convert.ToString(row["OccId"]));
+                    dic.Add("OccId", Convert.ToString(vOccId));
                     dic.Add("MenuId", Convert.ToString(row["MenuId"]));
                     dic.Add("MenuType", Convert.ToString(row["MenuType"]));
 
@@ -715,7 +715,7 @@ namespace Guest
 
                     dic.Add("GuestOccId", Convert.ToString(row["GuestOccId"]));
                     dic.Add("GuestId", Convert.ToString(row["GuestId"]));
-                    dic.Add("OccId", Convert.ToString(row["OccId"]));
+                    dic.Add("OccId", Convert.ToString(vOccId));
                     dic.Add("DrinkId", Convert.ToString(row["DrinkId"]));
                     dic.Add("DrinkType", Convert.ToString(row["DrinkType"]));
 

@@ -323,7 +323,7 @@ namespace Guest
                             objGuestId.InnerText = Convert.ToString(rowMenu["GuestId"]);
                             objMenuDetails.AppendChild(objGuestId);
                             System.Xml.XmlElement objMenuOccId = objDoc.CreateElement("OccId");
-                            objMenuOccId.InnerText = Convert.ToString(rowMenu["OccId"]);
+                            objMenuOccId.InnerText = Convert.ToString(pOccId);
                             objMenuDetails.AppendChild(objMenuOccId);
                             System.Xml.XmlElement objMenuId = objDoc.CreateElement("MenuId");
                             objMenuId.InnerText = Convert.ToString(rowMenu["MenuId"]);
@@ -352,7 +352,7 @@ namespace Guest
                             objGuestId.InnerText = Convert.ToString(rowDrink["GuestId"]);
                             objDrinkDetails.AppendChild(objGuestId);
                             System.Xml.XmlElement objDrinkOccId = objDoc.CreateElement("OccId");
-                            objDrinkOccId.InnerText = Convert.ToString(rowDrink["OccId"]);
+                            objDrinkOccId.InnerText = Convert.ToString(pOccId);
                             objDrinkDetails.AppendChild(objDrinkOccId);
                             System.Xml.XmlElement objDrinkId = objDoc.CreateElement("DrinkId");
                             objDrinkId.InnerText = Convert.ToString(rowDrink["DrinkId"]);
@@ -528,7 +528,7 @@ namespace Guest
                                 objGuestId.InnerText = Convert.ToString(rowMenu["GuestId"]);
                                 objMenuDetails.AppendChild(objGuestId);
                                 System.Xml.XmlElement objCMenuOccId = objDoc.CreateElement("OccId");
-                                objCMenuOccId.InnerText = Convert.ToString(rowMenu["OccId"]);
+                                objCMenuOccId.InnerText = Convert.ToString(pOccId);
                                 objMenuDetails.AppendChild(objCMenuOccId);
                                 System.Xml.XmlElement objMenuId = objDoc.CreateElement("MenuId");
                                 objMenuId.InnerText = Convert.ToString(rowMenu["MenuId"]);
@@ -557,7 +557,7 @@ namespace Guest
                                 objGuestId.InnerText = Convert.ToString(rowDrink["GuestId"]);
                                 objDrinkDetails.AppendChild(objGuestId);
                                 System.Xml.XmlElement objCDrinkOccId = objDoc.CreateElement("OccId");
-                                objCDrinkOccId.InnerText = Convert.ToString(rowDrink["OccId"]);
+                                objCDrinkOccId.InnerText = Convert.ToString(pOccId);
                                 objDrinkDetails.AppendChild(objCDrinkOccId);
                                 System.Xml.XmlElement objDrinkId = objDoc.CreateElement("DrinkId");
                                 objDrinkId.InnerText = Convert.ToString(rowDrink["DrinkId"]);

@@ -697,7 +697,6 @@ namespace Guest
                 dtTmp.Columns.Add("GuestId");
                 dtTmp.Columns.Add("MenuId");
                 dtTmp.Columns.Add("MenuType");
-                dtTmp.Columns.Add("OccId");
                 
                 string cStoredProc = "spGetGuestOccMenuDrink";
 
@@ -803,7 +802,6 @@ namespace Guest
                 dtTmp.Columns.Add("GuestId");
                 dtTmp.Columns.Add("DrinkId");
                 dtTmp.Columns.Add("DrinkType");
-                dtTmp.Columns.Add("OccId");
                 
                 string cStoredProc = "spGetGuestOccDrink";
 

@@ -595,7 +595,7 @@ namespace Guest
                             Dictionary<string, string> drrMenu1 = new Dictionary<string, string>();
                             drrMenu1.Add("GuestOccId", Convert.ToString(drMenu1["GuestOccId"]));
                             drrMenu1.Add("GuestId", Convert.ToString(drMenu1["GuestId"]));
-                            drrMenu1.Add("OccId", Convert.ToString(drMenu1["OccId"]));
+                            drrMenu1.Add("OccId", Convert.ToString(vOccId));
                             drrMenu1.Add("MenuId", Convert.ToString(drMenu1["MenuId"]));
                             drrMenu1.Add("MenuType", Convert.ToString(drMenu1["MenuType"]));
                             arrMenu1.Add(drrMenu1);
@@ -613,7 +613,7 @@ namespace Guest
                             Dictionary<string, string> drrdr1 = new Dictionary<string, string>();
                             drrdr1.Add("GuestOccId", Convert.ToString(drdr1["GuestOccId"]));
                             drrdr1.Add("GuestId", Convert.ToString(drdr1["GuestId"]));
-                            drrdr1.Add("OccId", Convert.ToString(drdr1["OccId"]));
+                            drrdr1.Add("OccId", Convert.ToString(vOccId));
                             drrdr1.Add("DrinkId", Convert.ToString(drdr1["DrinkId"]));
                             drrdr1.Add("DrinkType", Convert.ToString(drdr1["DrinkType"]));
                             arrdr1.Add(drrdr1);
