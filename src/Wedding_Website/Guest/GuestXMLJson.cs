@@ -595,7 +595,7 @@ namespace Guest
                             Dictionary<string, string> drrMenu1 = new Dictionary<string, string>();
                             drrMenu1.Add("GuestOccId", Convert.ToString(drMenu1["GuestOccId"]));
                             drrMenu1.Add("GuestId", Convert.ToString(drMenu1["GuestId"]));
-                            drrMenu1.Add("OccId", Convert.ToString(drMenu1["OccId"]));
+                            drrMenu1.Add("OccId", Convert.ToString(vOccId));
                             drrMenu1.Add("MenuId", Convert.ToString(drMenu1["MenuId"]));
                             drrMenu1.Add("MenuType", Convert.ToString(drMenu1["MenuType"]));
                             arrMenu1.Add(drrMenu1);
@@ -613,7 +613,7 @@ namespace Guest
                             Dictionary<string, string> drrdr1 = new Dictionary<string, string>();
                             drrdr1.Add("GuestOccId", Convert.ToString(drdr1["GuestOccId"]));
                             drrdr1.Add("GuestId", Convert.ToString(drdr1["GuestId"]));
-                            drrdr1.Add("OccId", Convert.ToString(drdr1["OccId"]));
+                            drrdr1.Add("OccId", Convert.ToString(vOccId));
                             drrdr1.Add("DrinkId", Convert.ToString(drdr1["DrinkId"]));
                             drrdr1.Add("DrinkType", Convert.ToString(drdr1["DrinkType"]));
                             arrdr1.Add(drrdr1);
@@ -693,7 +693,7 @@ namespace Guest
                     drr.Add("OccName", Convert.ToString(dr["OccName"]));
                     drr.Add("OccDate", Convert.ToString(dr["OccDate"]));
 
-                    DateTime occDate = Convert.ToDateTime(dr["OccDate"]);
+                    DateTime occDate = DateTime.ParseExact(Convert.ToString(dr["OccDate"]), "dd-MM-yyyy", System.Globalization.CultureInfo.InvariantCulture);
                     string humanisedDate = HumanisedDate(occDate);
                     drr.Add("NewOccDate", humanisedDate);
 
