@@ -377,9 +377,10 @@ namespace Backend.Tests
         {
             Issue10.Scene s = Issue10.NewScene();
             string email = Issue10.Text("SELECT n.Email FROM UserEvents ue JOIN OccGuestNonUser n ON n.Id = ue.Guest_Id WHERE ue.Id = " + s.Ravi);
-            Assert.Equal(Issue10.Done, Store(s, s.Ravi, s.Mehendi + "_0", s.E.UserId));
+            Assert.Equal(Issue10.Done, Store(s, s.Ravi, s.Mehendi + "_0", s.E.UserId, 2, 4));
             Assert.Equal(s.Wedding + ":1," + s.Mehendi + ":0", Issue10.Answers(s.Ravi));
-            Assert.Equal("0,0/0,0", Issue10.Choices(s.Ravi));
+            // the menu and drink chosen are the guest's
+            Assert.Equal("2,2/4,4", Issue10.Choices(s.Ravi));
             string log = File.ReadAllText(StandIn.RunFolder + "smtp.log");
             string mail = log.Substring(log.IndexOf("To: " + email));
             Assert.Contains("Subject: Invitation", mail.Substring(0, mail.IndexOf("END MESSAGE")));

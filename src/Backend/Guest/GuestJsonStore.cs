@@ -420,7 +420,7 @@ namespace Guest
                 //updating food ref
                 if (vMenuId != 0)
                 {
-                    bool foodpref = ocGuest.UpdateGuestMenu(uID, vMenuId);
+                    bool foodpref = ocGuest.UpdateGuestMenu(vUserId, vMenuId);
                     if (!foodpref)
                     {
                         if (ocGuest.ErrorFlag)
@@ -430,7 +430,7 @@ namespace Guest
                 //updating drink ref
                 if (vDrinkId != 0)
                 {
-                    bool drinkpref = ocGuest.UpdateGuestDrink(uID, vDrinkId);
+                    bool drinkpref = ocGuest.UpdateGuestDrink(vUserId, vDrinkId);
                     if (!drinkpref)
                     {
                         if (ocGuest.ErrorFlag)
