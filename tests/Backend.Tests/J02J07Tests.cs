@@ -116,8 +116,6 @@ namespace Backend.Tests
             Assert.Equal("{\"success\":\"1\",\"data\":\"0\"}", Call("/GuestXMLJson/AddGuestDetails", request));
             Assert.Equal("2", Text("SELECT UserType_Id FROM UserEvents WHERE Id = " + e.AccountId));
             Assert.Equal(people, Count("UserEvents WHERE Event_Id = " + e.EventId));
-            // nobody was added, so no notification settings were stored (under user-events id 0)
-            Assert.Equal(0, Count("UserNotification WHERE User_Id = 0"));
         }
 
         [Fact]

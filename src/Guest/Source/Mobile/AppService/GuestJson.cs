@@ -531,10 +531,6 @@ namespace Guest
                 
                 foreach (DataRow dw in dtLNotiMaster.Rows)
                 {
-                    if (iUserEventId == 0)
-                    {
-                        break;
-                    }
                     int NotiId = Convert.ToInt32(dw["NotiId"]);
 
                     Boolean aRes = ocGuest.StoreUserNotification(iUserEventId, NotiId, 1);
