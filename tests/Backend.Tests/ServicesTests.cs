@@ -98,13 +98,17 @@ namespace Backend.Tests
         [Fact]
         public void SendSMSPostsTheNumberAndTextToTheGatewayOfTheSettings()
         {
-            string number = StandIn.NewNumber(), text = "See you at 8 & bring Zoë";
-            Assert.Equal("true", StandIn.Call("SendSMS", new NameValueCollection { { "vMobileNum", number }, { "vMsg", text } }));
-            JObject sent = StandIn.Received(number).Single();
-            Assert.Equal("sms", (string)sent["service"]);
-            Assert.Equal(text, (string)sent["message"]);
-            Assert.Equal(Db.Scalar("SELECT UserName FROM SMSSetting WHERE Valid_Entry = 1"), (string)sent["username"]);
-            Assert.Contains(number + "  " + text, StandIn.SmsLog());
+            // three in a row: each response is closed, so none waits for one of the two connections a host allows
+            for (int i = 0; i < 3; i++)
+            {
+                string number = StandIn.NewNumber(), text = "See you at 8 & bring Zoë";
+                Assert.Equal("true", StandIn.Call("SendSMS", new NameValueCollection { { "vMobileNum", number }, { "vMsg", text } }));
+                JObject sent = StandIn.Received(number).Single();
+                Assert.Equal("sms", (string)sent["service"]);
+                Assert.Equal(text, (string)sent["message"]);
+                Assert.Equal(Db.Scalar("SELECT UserName FROM SMSSetting WHERE Valid_Entry = 1"), (string)sent["username"]);
+                Assert.Contains(number + "  " + text, StandIn.SmsLog());
+            }
         }
 
         [Fact]

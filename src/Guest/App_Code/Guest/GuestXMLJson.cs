@@ -452,6 +452,7 @@ namespace Guest
                 {
                     WriteSMSLog(vMobileNum + "  " + vMsg);
                 }
+                myResponse.Close();
                 return true;
             }
             catch (Exception e)
