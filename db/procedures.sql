@@ -558,6 +558,14 @@ BEGIN
   SELECT u.Id FROM UserMaster u WHERE u.UserEmail = UserEmail AND u.Valid_Entry = 1 ORDER BY u.Id;
 END //
 
+-- How many people a co-planner (UserEventsId: user-events id) may add to the groups it has access to: the largest count that
+-- StoreUserGroupAccess stored for it at the event's occasions (OccHostEvents), 0 when the hosts set none
+CREATE FUNCTION fnCoPlannerAllowedCount(UserEventsId BIGINT, EventId BIGINT) RETURNS INT READS SQL DATA
+BEGIN
+  RETURN (SELECT COALESCE(MAX(h.Guest_Count), 0) FROM OccHostEvents h JOIN EventMaster em ON em.Id = h.Occ_Id
+          WHERE h.UserEvents_Id = UserEventsId AND em.Event_Id = EventId AND h.Valid_Entry = 1);
+END //
+
 -- GuestDBHelper.StoreEventGuest (StoreGuestDetails, StoreGuestDetailsNew): a guest's details as the event knows them (CreatedBy: who added the guest)
 CREATE PROCEDURE spStoreEventGuest(UserId BIGINT, EventId BIGINT, FirstName VARCHAR(100), LastName VARCHAR(100), UserAddress VARCHAR(200),
   GenderId INT, AdultStatus INT, CreatedBy BIGINT, CreatedOn DATETIME, DialingCode VARCHAR(10), FavFlag INT)
@@ -569,7 +577,7 @@ END //
 -- GuestDBHelper.CheckGroupAccess (StoreGuestDetails, StoreGuestDetailsNew): a co-planner's access to a group of the event
 CREATE PROCEDURE spCheckGroupAccess(EventId BIGINT, UserId BIGINT, GroupId BIGINT)
 BEGIN
-  SELECT a.Id, a.Access, a.AllowedCount FROM UserGroupAccess a JOIN EventGroupMaster eg ON eg.Id = a.Group_Id
+  SELECT a.Id, a.Access, fnCoPlannerAllowedCount(a.User_Id, eg.Event_Id) AS AllowedCount FROM UserGroupAccess a JOIN EventGroupMaster eg ON eg.Id = a.Group_Id
   WHERE a.User_Id = UserId AND a.Group_Id = GroupId AND eg.Event_Id = EventId AND a.Valid_Entry = 1 ORDER BY a.Id;
 END //
 
@@ -893,7 +901,7 @@ END //
 -- GuestDBHelper.GetUserGroupAccess (GetEventUserGroupRemCount, GuestXMLWeb.GetUserBasicDetailsXML): the groups of an event a co-planner may add guests to, with the number allowed
 CREATE PROCEDURE spGetUserGroupAccess(UserId BIGINT, EventId BIGINT)
 BEGIN
-  SELECT eg.Id AS id, eg.Group_Name AS Guest_Group, a.AllowedCount FROM UserGroupAccess a JOIN EventGroupMaster eg ON eg.Id = a.Group_Id
+  SELECT eg.Id AS id, eg.Group_Name AS Guest_Group, fnCoPlannerAllowedCount(a.User_Id, eg.Event_Id) AS AllowedCount FROM UserGroupAccess a JOIN EventGroupMaster eg ON eg.Id = a.Group_Id
   WHERE a.User_Id = UserId AND eg.Event_Id = EventId AND a.Access = 1 AND a.Valid_Entry = 1 AND eg.Valid_Entry = 1 ORDER BY eg.Id;
 END //
 
@@ -1400,7 +1408,7 @@ END //
 -- guests to, with the access and the number allowed
 CREATE PROCEDURE spGetUserGroupAccessEvent(UserId BIGINT, EventId BIGINT)
 BEGIN
-  SELECT a.Id, a.User_Id AS UserId, a.Group_Id AS GroupId, eg.Group_Name AS Guest_Group, a.Access, a.AllowedCount
+  SELECT a.Id, a.User_Id AS UserId, a.Group_Id AS GroupId, eg.Group_Name AS Guest_Group, a.Access, fnCoPlannerAllowedCount(a.User_Id, eg.Event_Id) AS AllowedCount
   FROM UserGroupAccess a JOIN EventGroupMaster eg ON eg.Id = a.Group_Id
   WHERE a.User_Id = UserId AND eg.Event_Id = EventId AND a.Access = 1 AND a.Valid_Entry = 1 AND eg.Valid_Entry = 1 ORDER BY eg.Id;
 END //

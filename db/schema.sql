@@ -206,14 +206,13 @@ CREATE TABLE EventGuest (
   Valid_Entry TINYINT NOT NULL DEFAULT 1
 );
 
--- The groups of an event that a co-planner (User_Id: UserEvents.Id) may add guests to (Access 1), and how many
--- people (guests with their companions) AllowedCount lets that co-planner add to the group (Group_Id: EventGroupMaster.Id)
+-- The groups of an event that a co-planner (User_Id: UserEvents.Id) may add guests to (Access 1; Group_Id: EventGroupMaster.Id);
+-- how many people it may add to them is its count in OccHostEvents
 CREATE TABLE UserGroupAccess (
   Id BIGINT AUTO_INCREMENT PRIMARY KEY,
   User_Id BIGINT NOT NULL,
   Group_Id BIGINT NOT NULL,
   Access INT NOT NULL DEFAULT 1,
-  AllowedCount INT NOT NULL DEFAULT 0,
   CreatedBy BIGINT NOT NULL DEFAULT 0,
   CreatedOn DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
   Valid_Entry TINYINT NOT NULL DEFAULT 1

@@ -136,10 +136,22 @@ namespace Backend.Tests
             return Convert.ToInt32(body.Split('"')[7]);
         }
 
-        // A co-planner's access to a group of the event (UserGroupAccess; vUserEventsId: UserEvents.Id)
-        public static void GroupAccess(int vUserEventsId, int vGroupId, int vAccess, int vAllowedCount)
+        // A co-planner's access to groups of the event ("groupId_access|...") and how many people it may bring to the wedding, as the
+        // hosts give them: through GuestXMLJson.StoreUserGroupAccess (vUserEventsId: the co-planner's UserEvents.Id, of role 4)
+        public static void GroupAccess(CoupleEvent vEvent, int vUserEventsId, string vGroupAcess, int vAllowedCount)
         {
-            Db.Scalar("INSERT INTO UserGroupAccess (User_Id, Group_Id, Access, AllowedCount) VALUES (" + vUserEventsId + ", " + vGroupId + ", " + vAccess + ", " + vAllowedCount + ")");
+            string body;
+            Assert.Equal(200, Program.Dispatch("/GuestXMLJson/StoreUserGroupAccess", new NameValueCollection {
+                { "vUserId", vUserEventsId.ToString() }, { "vEventId", vEvent.EventId.ToString() }, { "vGroupAcess", vGroupAcess },
+                { "vLUserId", vEvent.AccountId.ToString() }, { "vOccList", vEvent.OccIds[0] + "_" + vAllowedCount }, { "vRoleId", "4" } }, out body));
+            Assert.Equal("{\"success\":\"1\",\"data\":\"\"}", body);
+            Assert.NotEqual(0, Convert.ToInt32(Db.Scalar("SELECT COUNT(*) FROM UserGroupAccess WHERE Valid_Entry = 1 AND User_Id = " + vUserEventsId)));
+        }
+
+        // A group that the event's own account sees (no job gives the hosts' account, of role 1, access: a row of UserGroupAccess)
+        public static void HostGroupAccess(int vUserEventsId, int vGroupId)
+        {
+            Db.Scalar("INSERT INTO UserGroupAccess (User_Id, Group_Id) VALUES (" + vUserEventsId + ", " + vGroupId + ")");
         }
 
         // A table of an occasion's seating plan (EventTable, TableMaster) with a chair for each guest given (UserEvents.Id); returns TableMaster.Id

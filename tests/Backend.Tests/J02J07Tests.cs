@@ -191,7 +191,7 @@ namespace Backend.Tests
             Assert.Equal("{\"success\":\"0\",\"data\":\"you can not add Guest with this Group\"}",
                 Call("/GuestXMLJson/StoreGuestDetails", DetailsRequest(e, planner, family, "Meena", Fixtures.NewPhone())));
 
-            Db.Scalar("INSERT INTO UserGroupAccess (User_Id, Group_Id, Access, AllowedCount) VALUES (" + planner + ", " + family + ", 1, 2)");
+            Fixtures.GroupAccess(e, planner, family + "_1", 2);
             string body = Call("/GuestXMLJson/StoreGuestDetails", DetailsRequest(e, planner, family, "Meena", Fixtures.NewPhone()));
             Assert.StartsWith("{\"success\":\"1\"", body);
             Assert.Equal(planner.ToString(), Text("SELECT CreatedBy FROM EventGuest WHERE User_Id = " + body.Split('"')[7] + " AND Event_Id = " + e.EventId));
@@ -224,7 +224,7 @@ namespace Backend.Tests
             const string refused = "{\"success\":\"0\",\"data\":\"you can not add Guest with this Guest\"}";
             Assert.Equal(refused, Call("/GuestXMLJson/StoreGuestDetailsNew", DetailsRequest(e, planner, family, "Meena", Fixtures.NewPhone())));
 
-            Db.Scalar("INSERT INTO UserGroupAccess (User_Id, Group_Id, Access, AllowedCount) VALUES (" + planner + ", " + family + ", 1, 3)");
+            Fixtures.GroupAccess(e, planner, family + "_1", 3);
             string body = Call("/GuestXMLJson/StoreGuestDetailsNew", DetailsRequest(e, planner, family, "Meena", Fixtures.NewPhone()));
             Assert.StartsWith("{\"success\":\"1\"", body);
             // two places taken: one more guest with a companion would need four
@@ -511,7 +511,7 @@ namespace Backend.Tests
             int guest = WebGuest(e);
             int planner = Fixtures.NewGuest(e, "Priya");
             int family = Fixtures.GroupId(e, 3);
-            Db.Scalar("INSERT INTO UserGroupAccess (User_Id, Group_Id, Access, AllowedCount) VALUES (" + planner + ", " + family + ", 1, 3)");
+            Fixtures.GroupAccess(e, planner, family + "_1", 3);
             string body = Call("/GuestXMLJson/StoreGuestDetails", AddGuestTests.DetailsRequest(e, planner, family, "Tara", Fixtures.NewPhone(), "", guest));
             string file = NewFile(), phone = Phone(guest);
             NameValueCollection request = Ids(Convert.ToInt32(body.Split('"')[7]), e, file);

@@ -16,7 +16,7 @@ namespace Backend.Tests
 
         // Ravi and Meera (Friends) and Anil (Family), added by the event's user; answers: Ravi attends the wedding and waits on the
         // mehendi, Meera does not attend the wedding (not invited to the mehendi), Anil waits on the wedding and attends the mehendi.
-        // The user (its user-events id) may add guests to Family and Friends; Ravi sits at the wedding's table "Rose" beside an empty chair.
+        // The user (its user-events id) sees Family and Friends, with no count set; Ravi sits at the wedding's table "Rose" beside an empty chair.
         public GuestLists()
         {
             E = Fixtures.NewEvent();
@@ -27,7 +27,7 @@ namespace Backend.Tests
             Anil = Convert.ToInt32(AddGuestTests.Call("/GuestXMLJson/AddGuestDetails", anil).Split('"')[7]);
             Fixtures.Invite(Ravi, Wed, 1); Fixtures.Invite(Ravi, Meh, 0); Fixtures.Invite(Meera, Wed, 2);
             Fixtures.Invite(Anil, Wed, 0, 2); Fixtures.Invite(Anil, Meh, 1);
-            Fixtures.GroupAccess(E.AccountId, Family, 1, 5); Fixtures.GroupAccess(E.AccountId, Friends, 1, 5);
+            Fixtures.HostGroupAccess(E.AccountId, Family); Fixtures.HostGroupAccess(E.AccountId, Friends);
             Fixtures.NewTable(E, Wed, "Rose", Ravi, 0);
             Ev = E.EventId.ToString(); Occs = Wed + "," + Meh;
         }
@@ -161,7 +161,7 @@ namespace Backend.Tests
                 AddGuestTests.DetailsRequest(g.E, g.E.AccountId, g.Friends, "Priya", Fixtures.NewPhone())).Split('"')[7]);
             int account = Issue11.Account(g.E, planner);
             Db.Scalar("INSERT INTO UserRole (User_Id, Role_Id, Event_Id) VALUES (" + account + ", 4, " + g.Ev + ")");
-            Fixtures.GroupAccess(account, g.Friends, 1, 5);
+            Fixtures.GroupAccess(g.E, account, g.Friends + "_1", 5);
             NameValueCollection request = Fixtures.GuestRequest(g.E, "Kiran", Fixtures.NewPhone());
             request.Set("vLUserId", planner.ToString());
             int kiran = Convert.ToInt32(AddGuestTests.Call("/GuestXMLJson/AddGuestDetails", request).Split('"')[7]);
@@ -366,8 +366,8 @@ namespace Backend.Tests
         public void GetEventUserGroupRemCountGivesTheHostsGroupsWithNothingRemaining()
         {
             GuestLists g = new GuestLists();
-            string expected = "{\"Groups\":[{\"GroupId\":\"" + g.Family + "\",\"GroupName\":\"Family\",\"AllowedCount\":\"5\",\"AddedCount\":\"0\",\"RemainingCount\":\"0\"}," +
-                "{\"GroupId\":\"" + g.Friends + "\",\"GroupName\":\"Friends\",\"AllowedCount\":\"5\",\"AddedCount\":\"0\",\"RemainingCount\":\"0\"}],\"RemainingCount\":\"0\"}";
+            string expected = "{\"Groups\":[{\"GroupId\":\"" + g.Family + "\",\"GroupName\":\"Family\",\"AllowedCount\":\"0\",\"AddedCount\":\"0\",\"RemainingCount\":\"0\"}," +
+                "{\"GroupId\":\"" + g.Friends + "\",\"GroupName\":\"Friends\",\"AllowedCount\":\"0\",\"AddedCount\":\"0\",\"RemainingCount\":\"0\"}],\"RemainingCount\":\"0\"}";
             Assert.Equal(expected, GuestLists.Json("GetEventUserGroupRemCount", "vUserId", g.E.AccountId, "vEventId", g.Ev));
             Assert.Equal(expected, AddGuestTests.Call("/GuestXMLWeb/GetEventUserGroupRemCount", GuestLists.V("vUserId", g.E.AccountId, "vEventId", g.Ev)));
         }
@@ -458,7 +458,7 @@ namespace Backend.Tests
             string body = GuestLists.Json("GetGuestList", "vRSVPSchId", sch, "vUserId", g.E.UserId, "vEventId", g.Ev, "vSchType", 1);
             Assert.Equal("Anil,Ravi", g.Ids(body));
             Assert.Contains("\"GuestId\":\"" + g.Ravi + "\",\"FirstName\":\"Ravi\",\"LastName\":\"Shah\",\"CreatedBy\":\"Asha Rao\",\"ParentId\":\"0\",\"ParentName\":\"\",\"SentTime\":[{\"Time\":\"01-04-2027 10:30 AM\"}]", body);
-            Assert.Contains("\"GroupName\":\"Family\",\"AllowedCount\":\"5\",\"TotalGuest\":\"1\"", body);
+            Assert.Contains("\"GroupName\":\"Family\",\"AllowedCount\":\"0\",\"TotalGuest\":\"1\"", body);
             Assert.Equal("{\"GroupList\":[]}", GuestLists.Json("GetGuestList", "vRSVPSchId", 0, "vUserId", g.E.UserId, "vEventId", g.Ev, "vSchType", 1));
         }
 
@@ -468,7 +468,7 @@ namespace Backend.Tests
             GuestLists g = new GuestLists();
             string body = GuestLists.Json("GetGuestListForManually", "vUserId", g.E.UserId, "vEventId", g.Ev);
             Assert.Equal("Anil,Ravi,Meera", g.Ids(body));
-            Assert.Contains("\"GroupName\":\"Friends\",\"AllowedCount\":\"5\",\"TotalGuest\":\"2\"", body);
+            Assert.Contains("\"GroupName\":\"Friends\",\"AllowedCount\":\"0\",\"TotalGuest\":\"2\"", body);
         }
     }
 }

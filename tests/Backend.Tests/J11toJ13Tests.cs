@@ -521,8 +521,8 @@ namespace Backend.Tests
         {
             Issue10.Scene s = Issue10.NewScene();
             int planner = Issue11.Account(s.E, Issue10.AppUser(s.E, "Priya"));
-            Fixtures.GroupAccess(planner, Fixtures.GroupId(s.E, 4), 1, 5);
-            Fixtures.GroupAccess(planner, Fixtures.GroupId(s.E, 2), 1, 5);
+            Db.Scalar("INSERT INTO UserRole (User_Id, Role_Id, Event_Id) VALUES (" + planner + ", 4, " + s.E.EventId + ")");
+            Fixtures.GroupAccess(s.E, planner, Fixtures.GroupId(s.E, 4) + "_1|" + Fixtures.GroupId(s.E, 2) + "_1", 5);
             Func<int, string> remaining = occ => Issue10.Json("GetRemainingGuestListForMenuDrink", "vUserId", Issue10.Text("SELECT Guest_Id FROM UserEvents WHERE Id = " + planner),
                 "vEventId", s.E.EventId, "vOccId", occ);
             string ravi = "{\"GuestList\":[{\"GuestId\":\"" + Issue10.Text("SELECT Guest_Id FROM UserEvents WHERE Id = " + s.Ravi) + "\",\"GuestName\":\"Ravi Shah\",\"CreatedBy\":\"Asha Rao\"," +

@@ -152,8 +152,10 @@ namespace Backend.Tests
             string body = AddGuestTests.Call("/GuestXMLJson/StoreGuestDetails", AddGuestTests.DetailsRequest(e, e.AccountId, Fixtures.GroupId(e, 4), "Priya", Fixtures.NewPhone()));
             int planner = Convert.ToInt32(body.Split('"')[7]);
             Assert.Equal(Issue11.Refused("User has not group Access"), Issue11.Json("GuestGroupMove", Move(e, ravi.ToString(), family, planner)));
-            // the access is kept under the co-planner's user-events id
-            Fixtures.GroupAccess(Issue11.Account(e, planner), family, 1, 1);
+            // the access is kept under the co-planner's user-events id, where StoreUserGroupAccess finds its role
+            int account = Issue11.Account(e, planner);
+            Db.Scalar("INSERT INTO UserRole (User_Id, Role_Id, Event_Id) VALUES (" + account + ", 4, " + e.EventId + ")");
+            Fixtures.GroupAccess(e, account, family + "_1", 1);
             Assert.Equal(Issue11.Done, Issue11.Json("GuestGroupMove", Move(e, ravi.ToString(), family, planner)));
             Assert.Equal(Issue11.In(family, ravi), Issue11.Groups(ravi));
         }
@@ -175,12 +177,12 @@ namespace Backend.Tests
             Fixtures.CoupleEvent e = Fixtures.NewEvent();
             int planner = Fixtures.NewGuest(e, "Priya"), ravi = Fixtures.NewGuest(e, "Ravi"), meera = Fixtures.NewGuest(e, "Meera"), family = Fixtures.GroupId(e, 3);
             Assert.Equal(Issue11.Refused("User has not group Access"), Issue11.Json("GuestGroupMoveConfirm", Move(e, ravi + "_" + meera, family, planner)));
-            Fixtures.GroupAccess(planner, family, 1, 0);
+            Fixtures.GroupAccess(e, planner, family + "_1", 0);
             Assert.Equal(Issue11.Refused("User has not allowed count"), Issue11.Json("GuestGroupMoveConfirm", Move(e, ravi + "_" + meera, family, planner)));
-            Db.Scalar("UPDATE UserGroupAccess SET AllowedCount = 1 WHERE User_Id = " + planner);
+            Fixtures.GroupAccess(e, planner, family + "_1", 1);
             Assert.Equal(Issue11.Refused("User can not move Guest in this group"), Issue11.Json("GuestGroupMoveConfirm", Move(e, ravi + "_" + meera, family, planner)));
             Assert.Equal(Issue11.In(Fixtures.GroupId(e, 4), ravi, meera), Issue11.Groups(ravi, meera));
-            Db.Scalar("UPDATE UserGroupAccess SET AllowedCount = 2 WHERE User_Id = " + planner);
+            Fixtures.GroupAccess(e, planner, family + "_1", 2);
             Assert.Equal(Issue11.Done, Issue11.Json("GuestGroupMoveConfirm", Move(e, ravi + "_" + meera, family, planner)));
             Assert.Equal(Issue11.In(family, ravi, meera), Issue11.Groups(ravi, meera));
         }
@@ -195,9 +197,9 @@ namespace Backend.Tests
             Assert.Equal(Issue11.In(friends, parent, companion), Issue11.Groups(parent, companion));
             // the guest, its companion and the place of the second companion allowed make three
             int planner = Fixtures.NewGuest(e, "Priya");
-            Fixtures.GroupAccess(planner, colleagues, 1, 2);
+            Fixtures.GroupAccess(e, planner, colleagues + "_1", 2);
             Assert.Equal(Issue11.Refused("User can not move Guest in this group"), Issue11.Json("GuestGroupMoveConfirm", Move(e, users[0].ToString(), colleagues, planner)));
-            Db.Scalar("UPDATE UserGroupAccess SET AllowedCount = 3 WHERE User_Id = " + planner);
+            Fixtures.GroupAccess(e, planner, colleagues + "_1", 3);
             Assert.Equal(Issue11.Done, Issue11.Json("GuestGroupMoveConfirm", Move(e, users[0].ToString(), colleagues, planner)));
             Assert.Equal(Issue11.In(colleagues, parent, companion), Issue11.Groups(parent, companion));
         }
@@ -220,7 +222,7 @@ namespace Backend.Tests
         {
             Fixtures.CoupleEvent e = Fixtures.NewEvent();
             int planner = Fixtures.NewGuest(e, "Priya"), ravi = Fixtures.NewGuest(e, "Ravi"), meera = Fixtures.NewGuest(e, "Meera"), family = Fixtures.GroupId(e, 3);
-            Fixtures.GroupAccess(planner, family, 1, 1);
+            Fixtures.GroupAccess(e, planner, family + "_1", 1);
             Assert.Equal(Issue11.Refused("User can not move Guest in this group"), Issue11.Json("GetGroupOnlyMove", Move(e, ravi + "_" + meera, family, planner)));
             Assert.Equal(Issue11.Done, Issue11.Json("GetGroupOnlyMove", Move(e, ravi.ToString(), family, planner)));
             Assert.Equal(Issue11.In(family, ravi) + "," + Issue11.In(Fixtures.GroupId(e, 4), meera), Issue11.Groups(ravi, meera));
@@ -271,8 +273,7 @@ namespace Backend.Tests
         static int Planner(Fixtures.CoupleEvent vEvent)
         {
             int planner = Fixtures.NewGuest(vEvent, "Priya");
-            Fixtures.GroupAccess(planner, Fixtures.GroupId(vEvent, 3), 1, 4);
-            Fixtures.GroupAccess(planner, Fixtures.GroupId(vEvent, 4), 0, 0);
+            Fixtures.GroupAccess(vEvent, planner, Fixtures.GroupId(vEvent, 3) + "_1|" + Fixtures.GroupId(vEvent, 4) + "_0", 4);
             return planner;
         }
 
@@ -293,10 +294,16 @@ namespace Backend.Tests
             Assert.Equal(e.OccIds[0] + ":3," + e.OccIds[1] + ":0", Counts(planner));
             Assert.Equal(e.AccountId + "|" + e.AccountId, AddGuestTests.Text("SELECT CONCAT_WS('|', (SELECT MAX(CreatedBy) FROM UserGroupAccess WHERE User_Id = " + planner +
                 "), (SELECT MAX(CreatedBy) FROM OccHostEvents WHERE UserEvents_Id = " + planner + "))"));
+            // the groups it may add to allow the largest of its occasions' counts
+            NameValueCollection request = Ids(e, planner);
+            request["pFilepath"] = Issue11.TempFile();
+            Func<string> groups = () => Issue11.Json("GetUserGroupAccessXML", request) + ":" + GroupsOf(request["pFilepath"], "GroupName", "AllowAccess", "AllowCount");
+            Assert.Equal("true:Hosts:0:0,Couple:0:0,Family:1:3,Friends:0:0,Colleagues:0:0", groups());
 
             Assert.Equal(Issue11.Done, Issue11.Json("StoreUserGroupAccess", StoreRequest(e, planner, friends + "_1", e.OccIds[0] + "_1")));
             Assert.Equal(family + ":1," + friends + ":1", Access(planner));
             Assert.Equal(e.OccIds[0] + ":1," + e.OccIds[1] + ":0", Counts(planner));
+            Assert.Equal("true:Hosts:0:0,Couple:0:0,Family:1:1,Friends:1:1,Colleagues:0:0", groups());
         }
 
         [Fact]
@@ -323,11 +330,10 @@ namespace Backend.Tests
         {
             Fixtures.CoupleEvent e = Fixtures.NewEvent();
             int planner = Planner(e);
-            Db.Scalar("INSERT INTO OccHostEvents (UserEvents_Id, Occ_Id, Guest_Count) VALUES (" + planner + ", " + e.OccIds[0] + ", 3)");
             Fixtures.Invite(planner, e.OccIds[0], 1);
             Fixtures.Invite(planner, e.OccIds[1], 5);
             Assert.Equal("{\"Groups\":[{\"GroupId\":\"" + Fixtures.GroupId(e, 3) + "\",\"GroupName\":\"Family\",\"GMasterId\":\"3\"}]," +
-                "\"Occasion\":[{\"OccId\":\"" + e.OccIds[0] + "\",\"OccName\":\"Wedding\",\"AllowCount\":\"3\"}]}", Issue11.Json("GetUserGroupAccess", Ids(e, planner)));
+                "\"Occasion\":[{\"OccId\":\"" + e.OccIds[0] + "\",\"OccName\":\"Wedding\",\"AllowCount\":\"4\"}]}", Issue11.Json("GetUserGroupAccess", Ids(e, planner)));
         }
 
         [Fact]
@@ -366,7 +372,7 @@ namespace Backend.Tests
             int planner = Planner(e), family = Fixtures.GroupId(e, 3), friends = Fixtures.GroupId(e, 4);
             string expected = "{\"Groups\":[{\"GroupId\":\"" + family + "\",\"GroupName\":\"Family\"},{\"GroupId\":\"" + friends + "\",\"GroupName\":\"Friends\"}]}";
             Assert.Equal(expected, Issue11.Json("UserGroupAccess", Ids(e, planner)));
-            Fixtures.GroupAccess(planner, friends, 1, 0);
+            Fixtures.GroupAccess(e, planner, friends + "_1", 0);
             Assert.Equal(expected, Issue11.Json("UserGroupAccess", Ids(e, planner)));
         }
     }
@@ -392,8 +398,8 @@ namespace Backend.Tests
             a.Tara = Fixtures.NewGuest(e, "Tara");
             Db.Scalar("UPDATE UserEvents SET Guest_Group_Id = " + a.Family + " WHERE Id IN (" + a.Ravi + ", " + a.Meera + ", " + a.Tara + "); " +
                 "UPDATE UserEvents SET Parent_Id = (SELECT Guest_Id FROM (SELECT Guest_Id FROM UserEvents WHERE Id = " + a.Meera + ") m) WHERE Id = " + a.Tara);
-            Fixtures.GroupAccess(e.AccountId, a.Couple, 1, 0);
-            Fixtures.GroupAccess(e.AccountId, a.Family, 1, 0);
+            Fixtures.HostGroupAccess(e.AccountId, a.Couple);
+            Fixtures.HostGroupAccess(e.AccountId, a.Family);
             a.Id = Convert.ToInt32(Db.Scalar("INSERT INTO EventAlbum (Event_Id, Album_Name) VALUES (" + e.EventId + ", 'Haldi'); " +
                 "INSERT INTO AlbumUserAccess (Album_Id, User_Id) VALUES (LAST_INSERT_ID(), " + a.Ravi + "); SELECT MAX(Id) FROM EventAlbum"));
             return a;
