@@ -164,12 +164,18 @@ BEGIN
   ORDER BY n.Id DESC LIMIT 1;
 END //
 
--- GuestDBHelper.StoreUserEvents: a person joins an event (registered user or non-user, by Guest_Type)
+-- GuestDBHelper.StoreUserEvents: a person joins an event (registered user or non-user, by Guest_Type); one already in it (AddOrUpdateCompOcc
+-- again) keeps its row, and so its user-events id, with the flag and group sent
 CREATE PROCEDURE spStoreUserEvents(EventId BIGINT, GuestId BIGINT, GuestType INT, FavriteFlag INT, UserTypeId INT, GuestGroupId BIGINT,
   CreatedBy BIGINT, CreatedOn DATETIME)
 BEGIN
-  INSERT INTO UserEvents (Event_Id, Guest_Id, Guest_Type, FavoriteFlag, UserType_Id, Guest_Group_Id, CreatedBy, CreatedOn, UpdatedBy, UpdatedOn)
-  VALUES (EventId, GuestId, GuestType, FavriteFlag, UserTypeId, GuestGroupId, CreatedBy, CreatedOn, CreatedBy, CreatedOn);
+  IF EXISTS (SELECT 1 FROM UserEvents ue WHERE ue.Event_Id = EventId AND ue.Guest_Id = GuestId AND ue.Guest_Type = GuestType AND ue.Valid_Entry = 1) THEN
+    UPDATE UserEvents ue SET ue.FavoriteFlag = FavriteFlag, ue.Guest_Group_Id = GuestGroupId, ue.UpdatedBy = CreatedBy, ue.UpdatedOn = CreatedOn
+    WHERE ue.Event_Id = EventId AND ue.Guest_Id = GuestId AND ue.Guest_Type = GuestType AND ue.Valid_Entry = 1;
+  ELSE
+    INSERT INTO UserEvents (Event_Id, Guest_Id, Guest_Type, FavoriteFlag, UserType_Id, Guest_Group_Id, CreatedBy, CreatedOn, UpdatedBy, UpdatedOn)
+    VALUES (EventId, GuestId, GuestType, FavriteFlag, UserTypeId, GuestGroupId, CreatedBy, CreatedOn, CreatedBy, CreatedOn);
+  END IF;
 END //
 
 -- GuestDBHelper.GetUserEventsId: the user-events id just stored
@@ -306,10 +312,11 @@ BEGIN
   ORDER BY ue.Id;
 END //
 
--- GuestDBWeb.StoreEventGuest (EventEntryPointWeb, GuestWeb.StoreGuestData): a guest's details as the event knows them
+-- GuestDBWeb.StoreEventGuest (EventEntryPointWeb, GuestWeb.StoreGuestData): a guest's details as the event knows them, in place of earlier ones
 CREATE PROCEDURE spStoreEventGuestWeb(UserId BIGINT, EventId BIGINT, FirstName VARCHAR(100), LastName VARCHAR(100), UserAddress VARCHAR(200),
   GenderId INT, AdultStatus INT, CreatedBy BIGINT, CreatedOn DATETIME, DialingCode VARCHAR(10), userdetails TEXT)
 BEGIN
+  UPDATE EventGuest eg SET eg.Valid_Entry = 0 WHERE eg.User_Id = UserId AND eg.Event_Id = EventId AND eg.Valid_Entry = 1;
   INSERT INTO EventGuest (User_Id, Event_Id, FirstName, LastName, User_Address, GenderId, Adult_Status, CreatedBy, CreatedOn, Dialing_Code, User_Details, UpdatedBy, UpdatedOn)
   VALUES (UserId, EventId, FirstName, LastName, UserAddress, GenderId, AdultStatus, CreatedBy, CreatedOn, DialingCode, userdetails, CreatedBy, CreatedOn);
 END //
@@ -432,11 +439,17 @@ BEGIN
   UPDATE EventMaster em SET em.Event_Image = ImageName, em.Default_Image_Id = DefaultId WHERE em.Id = OccId;
 END //
 
--- GuestDBHelper.StoreOccGuestMaster: a guest's answer for an occasion
+-- GuestDBHelper.StoreOccGuestMaster: a guest's answer for an occasion; it takes the place of the answer stored before, in its row
+-- (whose Id its companions' answers hang on), which keeps the companions allowed (CompCount: those of a new answer; the callers send 0)
 CREATE PROCEDURE spStoreOccGuestMaster(OccId BIGINT, UserId BIGINT, GuestStatus INT, CompCount INT, ParentId BIGINT, CreatedBy BIGINT, CreatedOn DATETIME)
 BEGIN
-  INSERT INTO OccGuestMaster (Occ_Id, User_Id, Guest_Status, Comp_Count, Parent_Id, CreatedBy, CreatedOn, UpdatedBy, UpdatedOn)
-  VALUES (OccId, UserId, GuestStatus, CompCount, ParentId, CreatedBy, CreatedOn, CreatedBy, CreatedOn);
+  IF EXISTS (SELECT 1 FROM OccGuestMaster og WHERE og.Occ_Id = OccId AND og.User_Id = UserId AND og.Valid_Entry = 1) THEN
+    UPDATE OccGuestMaster og SET og.Guest_Status = GuestStatus, og.Parent_Id = ParentId, og.UpdatedBy = CreatedBy, og.UpdatedOn = CreatedOn
+    WHERE og.Occ_Id = OccId AND og.User_Id = UserId AND og.Valid_Entry = 1;
+  ELSE
+    INSERT INTO OccGuestMaster (Occ_Id, User_Id, Guest_Status, Comp_Count, Parent_Id, CreatedBy, CreatedOn, UpdatedBy, UpdatedOn)
+    VALUES (OccId, UserId, GuestStatus, CompCount, ParentId, CreatedBy, CreatedOn, CreatedBy, CreatedOn);
+  END IF;
 END //
 
 -- GuestDBHelper.StoreGuestEventAtten (EventEntryPointWeb): a guest attends an occasion (EventId: the occasion)
@@ -448,18 +461,20 @@ END //
 -- GuestDBHelper.StoreGuestEventDefAtten (GuestWeb.StoreGuestData): a guest attends an occasion by default (EventId: the occasion)
 CREATE PROCEDURE spStoreGuestEventDefAtten(EventId BIGINT, GuestId BIGINT, TableId BIGINT)
 BEGIN
-  INSERT INTO OccGuestMaster (Occ_Id, User_Id, Table_Id, Guest_Status) VALUES (EventId, GuestId, TableId, 1);
+  CALL spStoreGuestEventTable(EventId, GuestId, TableId, 1);
 END //
 
 -- GuestDBHelper.StoreGuestEventDefNotAtten (GuestWeb.StoreGuestData): a guest does not attend an occasion by default (EventId: the occasion)
 CREATE PROCEDURE spStoreGuestEventDefNotAtten(EventId BIGINT, GuestId BIGINT, TableId BIGINT)
 BEGIN
-  INSERT INTO OccGuestMaster (Occ_Id, User_Id, Table_Id, Guest_Status) VALUES (EventId, GuestId, TableId, 2);
+  CALL spStoreGuestEventTable(EventId, GuestId, TableId, 2);
 END //
 
--- GuestDBHelper.StoreGuestEventTable (GuestWeb.StoreGuestData): a guest's answer and table for an occasion (EventId: the occasion)
+-- GuestDBHelper.StoreGuestEventTable (GuestWeb.StoreGuestData): a guest's answer and table for an occasion (EventId: the occasion); it takes
+-- the place of the answer stored before (a guest deleted in the app and added again keeps its answers under its user id)
 CREATE PROCEDURE spStoreGuestEventTable(EventId BIGINT, GuestId BIGINT, TableId BIGINT, GuestStatus TINYINT)
 BEGIN
+  UPDATE OccGuestMaster og SET og.Valid_Entry = 0 WHERE og.Occ_Id = EventId AND og.User_Id = GuestId AND og.Valid_Entry = 1;
   INSERT INTO OccGuestMaster (Occ_Id, User_Id, Table_Id, Guest_Status) VALUES (EventId, GuestId, TableId, GuestStatus);
 END //
 
@@ -477,15 +492,17 @@ BEGIN
   WHERE og.User_Id = UserId AND em.Event_Id = EventId AND og.Valid_Entry = 1 AND em.Valid_Entry = 1 ORDER BY em.Id;
 END //
 
--- GuestDBHelper.StoreGuestOccMenuDrink: a guest's menu choice (MenuId 0: none yet)
+-- GuestDBHelper.StoreGuestOccMenuDrink: a guest's menu choice (MenuId 0: none yet); it takes the place of the choice stored before
 CREATE PROCEDURE spStoreGuestOccMenuDrink(GuestId BIGINT, MenuId BIGINT)
 BEGIN
+  UPDATE GuestOccMenu m SET m.Valid_Entry = 0 WHERE m.User_Id = GuestId AND m.Valid_Entry = 1;
   INSERT INTO GuestOccMenu (User_Id, MenuId) VALUES (GuestId, MenuId);
 END //
 
--- GuestDBHelper.StoreGuestOccDrink: a guest's drink choice (DrinkId 0: none yet)
+-- GuestDBHelper.StoreGuestOccDrink: a guest's drink choice (DrinkId 0: none yet); it takes the place of the choice stored before
 CREATE PROCEDURE spStoreGuestOccDrink(GuestId BIGINT, DrinkId BIGINT)
 BEGIN
+  UPDATE GuestOccDrink d SET d.Valid_Entry = 0 WHERE d.User_Id = GuestId AND d.Valid_Entry = 1;
   INSERT INTO GuestOccDrink (User_Id, DrinkId) VALUES (GuestId, DrinkId);
 END //
 
@@ -566,10 +583,12 @@ BEGIN
           WHERE h.UserEvents_Id = UserEventsId AND em.Event_Id = EventId AND h.Valid_Entry = 1);
 END //
 
--- GuestDBHelper.StoreEventGuest (StoreGuestDetails, StoreGuestDetailsNew): a guest's details as the event knows them (CreatedBy: who added the guest)
+-- GuestDBHelper.StoreEventGuest (StoreGuestDetails, StoreGuestDetailsNew): a guest's details as the event knows them (CreatedBy: who added the guest),
+-- in place of those stored before the guest was deleted
 CREATE PROCEDURE spStoreEventGuest(UserId BIGINT, EventId BIGINT, FirstName VARCHAR(100), LastName VARCHAR(100), UserAddress VARCHAR(200),
   GenderId INT, AdultStatus INT, CreatedBy BIGINT, CreatedOn DATETIME, DialingCode VARCHAR(10), FavFlag INT)
 BEGIN
+  UPDATE EventGuest eg SET eg.Valid_Entry = 0 WHERE eg.User_Id = UserId AND eg.Event_Id = EventId AND eg.Valid_Entry = 1;
   INSERT INTO EventGuest (User_Id, Event_Id, FirstName, LastName, User_Address, GenderId, Adult_Status, CreatedBy, CreatedOn, Dialing_Code, FavoriteFlag, UpdatedBy, UpdatedOn)
   VALUES (UserId, EventId, FirstName, LastName, UserAddress, GenderId, AdultStatus, CreatedBy, CreatedOn, DialingCode, FavFlag, CreatedBy, CreatedOn);
 END //
@@ -826,21 +845,25 @@ BEGIN
   ORDER BY em.Occ_Date = '1900-01-01', em.Occ_Date, em.Reorder, em.Id;
 END //
 
--- GuestDBHelper.GetEventMenuUserAttend (GetUserBasicDetails, GetGuestMenuDrinkJsonXML): the menus a guest may choose, once attending an occasion of the event (GuestType 0: a user)
+-- GuestDBHelper.GetEventMenuUserAttend (GetUserBasicDetails, GetGuestMenuDrinkJsonXML): the menus a guest may choose: those offered (OccMenu) at the
+-- occasions of the event it attends (GuestType 0: a user)
 CREATE PROCEDURE GetEventMenuUserAttend(EventId BIGINT, UserId BIGINT, GuestType INT)
 BEGIN
   SELECT m.Id AS MenuId, m.Menu_Type FROM MenuMaster m
   WHERE m.Valid_Entry = 1 AND EXISTS (SELECT 1 FROM UserEvents ue JOIN OccGuestMaster og ON og.User_Id = ue.Id JOIN EventMaster em ON em.Id = og.Occ_Id
+    JOIN OccMenu om ON om.Occasion_Id = em.Id AND om.MenuId = m.Id AND om.Valid_Entry = 1
     WHERE ue.Guest_Id = UserId AND ue.Guest_Type = IF(GuestType = 0, 1, GuestType) AND ue.Event_Id = EventId AND og.Guest_Status = 1
       AND ue.Valid_Entry = 1 AND og.Valid_Entry = 1 AND em.Valid_Entry = 1)
   ORDER BY m.Id;
 END //
 
--- GuestDBHelper.GetEventDrinkUserAttend (GetUserBasicDetails, GetGuestMenuDrinkJsonXML): the drinks a guest may choose, once attending an occasion of the event (GuestType 0: a user)
+-- GuestDBHelper.GetEventDrinkUserAttend (GetUserBasicDetails, GetGuestMenuDrinkJsonXML): the drinks a guest may choose: those offered (OccDrink) at the
+-- occasions of the event it attends (GuestType 0: a user)
 CREATE PROCEDURE spGetEventDrinkUserAttend(EventId BIGINT, UserId BIGINT, GuestType INT)
 BEGIN
   SELECT d.Id AS DrinkId, d.Drink_Type FROM DrinkMaster d
   WHERE d.Valid_Entry = 1 AND EXISTS (SELECT 1 FROM UserEvents ue JOIN OccGuestMaster og ON og.User_Id = ue.Id JOIN EventMaster em ON em.Id = og.Occ_Id
+    JOIN OccDrink od ON od.Occasion_Id = em.Id AND od.DrinkId = d.Id AND od.Valid_Entry = 1
     WHERE ue.Guest_Id = UserId AND ue.Guest_Type = IF(GuestType = 0, 1, GuestType) AND ue.Event_Id = EventId AND og.Guest_Status = 1
       AND ue.Valid_Entry = 1 AND og.Valid_Entry = 1 AND em.Valid_Entry = 1)
   ORDER BY d.Id;
@@ -939,9 +962,11 @@ END //
 
 -- J03 to J06: companions, import, edit and delete guests
 
--- GuestDBHelper.StoreUserCompMaster (AddCompanion, AddHostCompanion): a companion of a guest or host (UserId/GuestType) joins it
+-- GuestDBHelper.StoreUserCompMaster (AddCompanion, AddHostCompanion): a companion of a guest or host (UserId/GuestType) joins it, in place of
+-- the same companion joined before (in another event, or before it was deleted)
 CREATE PROCEDURE spStoreUserCompMaster(UserId BIGINT, CompId BIGINT, GuestType INT, CompType INT, CBY BIGINT, CreatedOn DATETIME)
 BEGIN
+  UPDATE UserCompMaster m SET m.Valid_Entry = 0 WHERE m.User_Id = UserId AND m.Guest_Type = GuestType AND m.Comp_Id = CompId AND m.Valid_Entry = 1;
   INSERT INTO UserCompMaster (User_Id, Guest_Type, Comp_Id, Comp_Type, CreatedBy, CreatedOn) VALUES (UserId, GuestType, CompId, CompType, CBY, CreatedOn);
 END //
 
@@ -1171,16 +1196,16 @@ BEGIN
   WHERE ue.Guest_Id = UserId AND ue.Guest_Type IN (3, 4) AND ue.Event_Id = EventId AND ue.Valid_Entry = 1 ORDER BY ue.Id LIMIT 1;
 END //
 
--- GuestDBHelper.GuestMenuInvalid (UpdateEventGuestDetails): a guest (user-events id) has no menu choice any more (MenuId: the one the app shows)
+-- GuestDBHelper.GuestMenuInvalid (UpdateEventGuestDetails): a guest (user-events id) has not the menu named any more
 CREATE PROCEDURE spGuestMenuInvalid(GuestId BIGINT, MenuId BIGINT)
 BEGIN
-  UPDATE GuestOccMenu m SET m.Valid_Entry = 0 WHERE m.User_Id = GuestId AND m.Valid_Entry = 1;
+  UPDATE GuestOccMenu m SET m.Valid_Entry = 0 WHERE m.User_Id = GuestId AND m.MenuId = MenuId AND m.Valid_Entry = 1;
 END //
 
--- GuestDBHelper.GuestDrinkInvalid (UpdateEventGuestDetails): a guest (user-events id) has no drink choice any more
+-- GuestDBHelper.GuestDrinkInvalid (UpdateEventGuestDetails): a guest (user-events id) has not the drink named any more
 CREATE PROCEDURE spGuestDrinkInvalid(GuestId BIGINT, DrinkId BIGINT)
 BEGIN
-  UPDATE GuestOccDrink d SET d.Valid_Entry = 0 WHERE d.User_Id = GuestId AND d.Valid_Entry = 1;
+  UPDATE GuestOccDrink d SET d.Valid_Entry = 0 WHERE d.User_Id = GuestId AND d.DrinkId = DrinkId AND d.Valid_Entry = 1;
 END //
 
 -- GuestDBHelper.UpdateGuestMenu (UpdateEventGuestDetails): a guest's (user-events id) menu choice

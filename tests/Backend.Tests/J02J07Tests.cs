@@ -479,11 +479,13 @@ namespace Backend.Tests
             Fixtures.CoupleEvent e = Fixtures.NewEvent();
             int guest = Fixtures.NewGuest(e);
             Db.Scalar("INSERT INTO OccGuestMaster (Occ_Id, User_Id, Guest_Status) VALUES (" + e.OccIds[0] + ", " + guest + ", 1); " +
-                      "UPDATE GuestOccMenu SET MenuId = 2 WHERE User_Id = " + guest + "; UPDATE EventMaster SET Lock_Flag = 1 WHERE Id = " + e.OccIds[0]);
+                      "UPDATE GuestOccMenu SET MenuId = 2 WHERE User_Id = " + guest + "; UPDATE EventMaster SET Lock_Flag = 1 WHERE Id = " + e.OccIds[0] + "; " +
+                      "INSERT INTO OccMenu (Occasion_Id, MenuId) VALUES (" + e.OccIds[0] + ", 1), (" + e.OccIds[0] + ", 2), (" + e.OccIds[1] + ", 3); " +
+                      "INSERT INTO OccDrink (Occasion_Id, DrinkId) VALUES (" + e.OccIds[0] + ", 1), (" + e.OccIds[0] + ", 5), (" + e.OccIds[1] + ", 2)");
             string body = Call("/GuestXMLJson/GetUserBasicDetails", new NameValueCollection { { "vGuestId", guest.ToString() }, { "vEventId", e.EventId.ToString() }, { "vLUserId", e.UserId.ToString() } });
-            Assert.Contains("\"Menu\":[{\"MenuId\":\"1\",\"MenuType\":\"Vegetarian\",\"SelectedFlag\":\"0\"},{\"MenuId\":\"2\",\"MenuType\":\"Non-vegetarian\",\"SelectedFlag\":\"1\"}," +
-                "{\"MenuId\":\"3\",\"MenuType\":\"Vegan\",\"SelectedFlag\":\"0\"}],\"Drink\":[{\"DrinkId\":\"1\",\"DrinkType\":\"Soft drinks\",\"SelectedFlag\":\"0\"},", body);
-            Assert.EndsWith("{\"DrinkId\":\"5\",\"DrinkType\":\"Whisky\",\"SelectedFlag\":\"0\"},{\"DrinkId\":\"0\",\"DrinkType\":\"No preference selected\",\"SelectedFlag\":\"1\"}]," +
+            // those offered at the wedding, which the guest attends, not at the mehendi
+            Assert.Contains("\"Menu\":[{\"MenuId\":\"1\",\"MenuType\":\"Vegetarian\",\"SelectedFlag\":\"0\"},{\"MenuId\":\"2\",\"MenuType\":\"Non-vegetarian\",\"SelectedFlag\":\"1\"}]," +
+                "\"Drink\":[{\"DrinkId\":\"1\",\"DrinkType\":\"Soft drinks\",\"SelectedFlag\":\"0\"},{\"DrinkId\":\"5\",\"DrinkType\":\"Whisky\",\"SelectedFlag\":\"0\"},{\"DrinkId\":\"0\",\"DrinkType\":\"No preference selected\",\"SelectedFlag\":\"1\"}]," +
                 "\"LockFlag\":\"1\",\"CompFlag\":\"1\"}}", body);
         }
 

@@ -163,17 +163,21 @@ namespace Backend.Tests
         {
             Fixtures.CoupleEvent e = Fixtures.NewEvent();
             string companion = Call("/GuestXMLJson/AddHostCompanion", J03toJ06.HostCompanionRequest(e.UserId, "Mira", Fixtures.NewPhone())).Split('"')[7];
-            string body = Call("/GuestXMLJson/AddOrUpdateCompOcc", J03toJ06.Values("vGuestId", companion, "vParentId", e.AccountId.ToString(),
-                "OccIds", e.OccIds[0] + "_1|" + e.OccIds[1] + "_2", "vLUserId", e.UserId.ToString(), "vEventId", e.EventId.ToString(), "vCompGuestType", "4", "vRole", "4",
+            Func<string, string> store = occIds => Call("/GuestXMLJson/AddOrUpdateCompOcc", J03toJ06.Values("vGuestId", companion, "vParentId", e.AccountId.ToString(),
+                "OccIds", occIds, "vLUserId", e.UserId.ToString(), "vEventId", e.EventId.ToString(), "vCompGuestType", "4", "vRole", "4",
                 "vFavFlag", "1", "vGroupId", Fixtures.GroupId(e, 1).ToString()));
 
-            Assert.Equal("{\"success\":\"1\",\"data\":\"\"}", body);
+            Assert.Equal("{\"success\":\"1\",\"data\":\"\"}", store(e.OccIds[0] + "_1|" + e.OccIds[1] + "_2"));
             string joined = Text("SELECT Id FROM UserEvents WHERE Guest_Type = 4 AND Guest_Id = " + companion + " AND Event_Id = " + e.EventId);
             Assert.Equal("0|1|" + Fixtures.GroupId(e, 1) + "|" + e.UserId + "|4", Text("SELECT CONCAT_WS('|', ue.UserType_Id, ue.FavoriteFlag, ue.Guest_Group_Id, ue.CreatedBy, r.Role_Id) " +
                 "FROM UserEvents ue JOIN UserRole r ON r.User_Id = ue.Id WHERE ue.Id = " + joined));
             Assert.Equal("0|0", J03toJ06.Choices(joined));
-            Assert.Equal(e.OccIds[0] + ":1:" + Text("SELECT Id FROM OccGuestMaster WHERE User_Id = " + e.AccountId + " AND Occ_Id = " + e.OccIds[0]) + "," +
-                e.OccIds[1] + ":2:" + Text("SELECT Id FROM OccGuestMaster WHERE User_Id = " + e.AccountId + " AND Occ_Id = " + e.OccIds[1]), J03toJ06.Answers(joined));
+            string parentAnswers = Text("SELECT GROUP_CONCAT(Id ORDER BY Occ_Id) FROM OccGuestMaster WHERE User_Id = " + e.AccountId + " AND Occ_Id IN (" + e.OccIds[0] + ", " + e.OccIds[1] + ")");
+            Assert.Equal(e.OccIds[0] + ":1:" + parentAnswers.Split(',')[0] + "," + e.OccIds[1] + ":2:" + parentAnswers.Split(',')[1], J03toJ06.Answers(joined));
+            // updated: the companion keeps its place in the event, with one answer an occasion
+            Assert.Equal("{\"success\":\"1\",\"data\":\"\"}", store(e.OccIds[0] + "_2|" + e.OccIds[1] + "_1"));
+            Assert.Equal(joined, Text("SELECT GROUP_CONCAT(Id) FROM UserEvents WHERE Valid_Entry = 1 AND Guest_Type = 4 AND Guest_Id = " + companion + " AND Event_Id = " + e.EventId));
+            Assert.Equal(e.OccIds[0] + ":2:" + parentAnswers.Split(',')[0] + "," + e.OccIds[1] + ":1:" + parentAnswers.Split(',')[1], J03toJ06.Answers(joined));
         }
 
         [Fact]
@@ -205,6 +209,20 @@ namespace Backend.Tests
         }
 
         [Fact]
+        public void AGuestsCompanionAddedAgainInAnotherEventIsListedOnce()
+        {
+            // the same non-user guest (found by phone) brings the same companion to two events
+            string phone = Fixtures.NewPhone(), taraPhone = Fixtures.NewPhone();
+            string[] lists = new[] { Fixtures.NewEvent(), Fixtures.NewEvent() }.Select(e =>
+            {
+                int parent = Convert.ToInt32(Call("/GuestXMLJson/AddGuestDetails", Fixtures.GuestRequest(e, "Ravi", phone)).Split('"')[7]);
+                Assert.StartsWith("{\"success\":\"1\"", Call("/GuestXMLJson/AddCompanion", Fixtures.CompanionRequest(e, parent, "Tara", taraPhone, "")));
+                return Call("/GuestXMLJson/GetGuestAllCompDetails", J03toJ06.Values("vGuestId", parent.ToString(), "vEventId", e.EventId.ToString()));
+            }).ToArray();
+            Assert.All(lists, list => Assert.Single(list.Split(new[] { "\"FirstName\":\"Tara\"" }, StringSplitOptions.None).Skip(1)));
+        }
+
+        [Fact]
         public void GetGuestAllCompDetailsAnswersTheCompanionsWithTheirChoicesOnceTheyAttend()
         {
             Fixtures.CoupleEvent e = Fixtures.NewEvent();
@@ -212,6 +230,8 @@ namespace Backend.Tests
             Fixtures.Invite(parent, e.OccIds[0], 1, 2);
             int tara = Fixtures.NewCompanion(e, parent, "Tara", e.OccIds[0] + "_1");
             int tina = Fixtures.NewCompanion(e, parent, "Tina", e.OccIds[0] + "_0");
+            Db.Scalar("INSERT INTO OccMenu (Occasion_Id, MenuId) VALUES (" + e.OccIds[0] + ", 1), (" + e.OccIds[0] + ", 2), (" + e.OccIds[0] + ", 3); " +
+                "INSERT INTO OccDrink (Occasion_Id, DrinkId) VALUES (" + e.OccIds[0] + ", 3)");
 
             string body = Call("/GuestXMLJson/GetGuestAllCompDetails", J03toJ06.Values("vGuestId", parent.ToString(), "vEventId", e.EventId.ToString()));
             string none = "{\"MenuId\":\"0\",\"MenuType\":\"No preference selected\",\"SelectedFlag\":\"0\"}";
@@ -219,7 +239,8 @@ namespace Backend.Tests
                 "\"Email\":\"\",\"PhoneNo\":\"" + Text("SELECT PhoneNo FROM OccGuestNonUser WHERE Id = " + J03toJ06.GuestId(tara)) + "\",\"AdultStatus\":\"2\"," +
                 "\"Menus\":[{\"MenuId\":\"1\",\"MenuType\":\"Vegetarian\",\"SelectedFlag\":\"0\"},{\"MenuId\":\"2\",\"MenuType\":\"Non-vegetarian\",\"SelectedFlag\":\"0\"}," +
                 "{\"MenuId\":\"3\",\"MenuType\":\"Vegan\",\"SelectedFlag\":\"1\"}," + none + "],\"Drinks\":[", body);
-            Assert.Contains("{\"DrinkId\":\"3\",\"DrinkType\":\"Beer\",\"SelectedFlag\":\"1\"}", body);
+            // the one drink offered is listed beside no preference, which the app shows as chosen
+            Assert.Contains("\"Drinks\":[{\"DrinkId\":\"3\",\"DrinkType\":\"Beer\",\"SelectedFlag\":\"0\"},{\"DrinkId\":\"0\",\"DrinkType\":\"No preference selected\",\"SelectedFlag\":\"1\"}]", body);
             // a companion who does not attend yet has no choice to make
             Assert.EndsWith("\"FirstName\":\"Tina\",\"LastName\":\"Shah\",\"DialingCode\":\"+91\",\"Email\":\"\",\"PhoneNo\":\"" +
                 Text("SELECT PhoneNo FROM OccGuestNonUser WHERE Id = " + J03toJ06.GuestId(tina)) + "\",\"AdultStatus\":\"2\"," +
@@ -517,11 +538,13 @@ namespace Backend.Tests
                 DetailsRequest(e, guest, 2, "owner" + owner + "@mail.test")));
 
             // a teen has a menu but no drink, a child neither; a locked occasion keeps the menu
+            // (each removes only the choice it names)
+            Call("/GuestXMLJson/UpdateEventGuestDetails", DetailsRequest(e, guest, 2, ""));
             Call("/GuestXMLJson/UpdateEventGuestDetails", DetailsRequest(e, guest, 3, "", 1));
             Assert.Equal("1|", J03toJ06.Choices(guest));
             Call("/GuestXMLJson/UpdateEventGuestDetails", DetailsRequest(e, guest, 2, "", 2, 4, 1));
             Assert.Equal("1|", J03toJ06.Choices(guest));
-            Call("/GuestXMLJson/UpdateEventGuestDetails", DetailsRequest(e, guest, 1, ""));
+            Call("/GuestXMLJson/UpdateEventGuestDetails", DetailsRequest(e, guest, 1, "", 1));
             Assert.Equal("|", J03toJ06.Choices(guest));
 
             // a guest with an account has its account's details changed

@@ -342,9 +342,10 @@ namespace Backend.Tests
             Issue10.Scene s = Issue10.NewScene();
             Issue10.Choose(s.E.AccountId, 2, 3);
             Func<string> prefs = () => Issue10.Json("GetGuestMenuDrinkForMyPrefJson", "vUserId", s.E.AccountId, "vEventId", s.E.EventId, "vLUserId", s.E.UserId, "vRoleId", 1);
-            string[] paths = { "Menu[1].MenuType", "Menu[1].SelectedFlag", "Menu#", "Drink[2].DrinkType", "Drink[2].SelectedFlag", "OccList[0].OccName", "OccList[0].Attending",
+            string[] paths = { "Menu[1].MenuType", "Menu[1].SelectedFlag", "Menu#", "Drink[0].DrinkType", "Drink[0].SelectedFlag", "OccList[0].OccName", "OccList[0].Attending",
                 "OccList#", "GroupName", "LockFlag" };
-            Assert.Equal("Non-vegetarian|1|3|Beer|1|Wedding|1|2|Hosts|0", Issue10.Pick(prefs(), paths));
+            // the menus and drinks offered at the wedding, which the user attends
+            Assert.Equal("Non-vegetarian|1|2|Beer|1|Wedding|1|2|Hosts|0", Issue10.Pick(prefs(), paths));
             Db.Scalar("UPDATE EventMaster SET Lock_Flag = 1 WHERE Id = " + s.Mehendi);
             Assert.EndsWith("|1", Issue10.Pick(prefs(), paths));
         }
@@ -354,14 +355,14 @@ namespace Backend.Tests
         {
             Issue10.Scene s = Issue10.NewScene();
             int anil = Issue10.AnilAndTara(s)[0], account = Issue11.Account(s.E, anil);
-            Issue10.Choose(account, 1, 5);
+            Issue10.Choose(account, 1, 4);
             Fixtures.Invite(account, s.Wedding, 1);
             Db.Scalar("UPDATE OccGuestMaster SET Guest_Status = 2 WHERE Occ_Id = " + s.Wedding + " AND User_Id = " + anil);
             XElement root = Issue10.Xml(path => Issue10.Web("GetGuestMenuDrinkJsonXML", "vGuestId", anil, "vEventId", s.E.EventId, "vFilePath", path));
             Assert.Equal("Menus=|Drinks=|OccList=|AdultStatus=2|GroupName=Family|CreatedBy=|NotinviteAllOcc=0", Issue10.Flat(root));
-            Assert.Equal("1,2,3,0:1000", string.Join(",", root.Element("Menus").Elements().Select(m => m.Element("MenuId").Value)) + ":" +
+            Assert.Equal("1,2,0:100", string.Join(",", root.Element("Menus").Elements().Select(m => m.Element("MenuId").Value)) + ":" +
                 string.Concat(root.Element("Menus").Elements().Select(m => m.Element("SelectedFlag").Value)));
-            Assert.Equal("Whisky", root.Element("Drinks").Elements().Single(d => d.Element("SelectedFlag").Value == "1").Element("DrinkType").Value);
+            Assert.Equal("Wine", root.Element("Drinks").Elements().Single(d => d.Element("SelectedFlag").Value == "1").Element("DrinkType").Value);
             Assert.Equal(new[] { "OccId=" + s.Wedding + "|OccName=Wedding|NotInvite=0|Waiting=0|Attending=0|NotAttending=1|TableName=",
                 "OccId=" + s.Mehendi + "|OccName=Mehendi|NotInvite=0|Waiting=1|Attending=0|NotAttending=0|TableName=" }, root.Element("OccList").Elements().Select(Issue10.Flat).ToArray());
         }
@@ -380,7 +381,7 @@ namespace Backend.Tests
             Assert.Equal(Issue10.Done, Store(s, s.Ravi, s.Mehendi + "_0", s.E.UserId, 2, 4));
             Assert.Equal(s.Wedding + ":1," + s.Mehendi + ":0", Issue10.Answers(s.Ravi));
             // the menu and drink chosen are the guest's
-            Assert.Equal("2,2/4,4", Issue10.Choices(s.Ravi));
+            Assert.Equal("2/4", Issue10.Choices(s.Ravi));
             string log = File.ReadAllText(StandIn.RunFolder + "smtp.log");
             string mail = log.Substring(log.IndexOf("To: " + email));
             Assert.Contains("Subject: Invitation", mail.Substring(0, mail.IndexOf("END MESSAGE")));
@@ -402,7 +403,7 @@ namespace Backend.Tests
             Issue10.Choose(s.Ravi, 2, 3);
             Assert.Equal(Issue10.Done, Store(s, s.Ravi, s.Wedding + "_6", s.E.UserId));
             Assert.Equal(s.Wedding + ":6", Issue10.Answers(s.Ravi));
-            Assert.Equal(s.Wedding + ":1," + s.Wedding + ":6", Issue10.Answers(tara));
+            Assert.Equal(s.Wedding + ":6", Issue10.Answers(tara));
             Assert.Equal("/", Issue10.Choices(s.Ravi));
             Assert.Equal("0", Issue10.Text("SELECT Guest_Id FROM TableChairs WHERE Table_Id = " + s.Table));
             // the user's own choice (vUserId is the user) is stored on the user's account in the event
@@ -418,10 +419,10 @@ namespace Backend.Tests
             Db.Scalar("INSERT INTO UserRole (User_Id, Role_Id, Event_Id) VALUES (" + account + ", 4, " + s.E.EventId + ")");
             // Priya may bring nobody to the mehendi; the wedding, where Ravi is already invited, does not count
             Assert.Equal("{\"success\":\"2\",\"data\":\"You can not add guest Mehendi\"}", Store(s, s.Ravi, s.Wedding + "_0|" + s.Mehendi + "_0", priya));
-            Assert.Equal(s.Wedding + ":1," + s.Wedding + ":0", Issue10.Answers(s.Ravi));
+            Assert.Equal(s.Wedding + ":0", Issue10.Answers(s.Ravi));
             Fixtures.Invite(account, s.Mehendi, 1, 1);
             Assert.Equal(Issue10.Done, Store(s, s.Ravi, s.Mehendi + "_0", priya));
-            Assert.Equal(s.Wedding + ":1," + s.Wedding + ":0," + s.Mehendi + ":0", Issue10.Answers(s.Ravi));
+            Assert.Equal(s.Wedding + ":0," + s.Mehendi + ":0", Issue10.Answers(s.Ravi));
             Assert.Equal("{\"success\":\"0\",\"data\":\"StoreUserMenuDrinkOccDetails :Input string was not in a correct format.\"}", Store(s, s.Ravi, "Mehendi_0", priya));
         }
 
@@ -496,6 +497,10 @@ namespace Backend.Tests
         {
             Issue10.Scene s = Issue10.NewScene();
             Issue10.Choose(s.Ravi, 2, 3);
+            // another menu or drink than the guest's leaves the choice
+            Assert.Equal(Issue10.Done, Issue10.Json("GuestMenuInvalid", "vGuestId", s.Ravi, "vOccId", s.Wedding, "vMenuId", 1));
+            Assert.Equal(Issue10.Done, Issue10.Json("GuestDrinkInvalid", "vGuestId", s.Ravi, "vOccId", s.Wedding, "vDrinkId", 4));
+            Assert.Equal("2/3", Issue10.Choices(s.Ravi));
             Assert.Equal(Issue10.Done, Issue10.Json("GuestMenuInvalid", "vGuestId", s.Ravi, "vOccId", s.Wedding, "vMenuId", 2));
             Assert.Equal("/3", Issue10.Choices(s.Ravi));
             Assert.Equal(Issue10.Done, Issue10.Json("GuestDrinkInvalid", "vGuestId", s.Ravi, "vOccId", s.Wedding, "vDrinkId", 3));
@@ -579,6 +584,10 @@ namespace Backend.Tests
         public void GetOccMenuDrinkUserCountCountsTheAttendingGuestsOfEachMenuAndDrink()
         {
             Issue10.Scene s = Chosen();
+            // Ravi's answer stored again takes the place of the earlier one: he is counted once
+            Assert.Equal(Issue10.Done, Issue10.Json("StoreUserMenuDrinkOccDetails", "vUserId", s.Ravi, "vEventId", s.E.EventId, "vMenuId", 0, "vDrinkId", 0,
+                "OccIds", s.Wedding + "_1", "vCreatedBy", s.E.UserId));
+            Assert.Equal(s.Wedding + ":1", Issue10.Answers(s.Ravi));
             JObject counts = JObject.Parse(Issue10.Json("GetOccMenuDrinkUserCount", "vOccId", s.Wedding, "vEventId", s.E.EventId));
             Assert.Equal("1:Vegetarian:2,2:Non-vegetarian:1,3:Vegan:0", Counts(counts["Menu"], "MenuId", "MenuName"));
             Assert.Equal("1:Soft drinks:0,2:Juice:0,3:Beer:1,4:Wine:1,5:Whisky:0", Counts(counts["Drink"], "DrinkId", "DrinkName"));
