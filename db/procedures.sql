@@ -342,10 +342,12 @@ BEGIN
   INSERT INTO UserRole (User_Id, Role_Id, Event_Id) VALUES (UserId, RoleId, EventId);
 END //
 
--- GuestDBHelper.GetUserEventRole: a person's role in an event (0: none)
+-- GuestDBHelper.GetUserEventRole: a person's role in an event (0: none), kept under the id asked or, for an account, under its user's id (StoreGuestDetails)
 CREATE PROCEDURE spGetUserEventRole(UserId BIGINT, EventId BIGINT)
 BEGIN
-  SELECT r.Role_Id FROM UserRole r WHERE r.User_Id = UserId AND r.Event_Id = EventId AND r.Valid_Entry = 1 ORDER BY r.Id DESC LIMIT 1;
+  SELECT r.Role_Id FROM UserRole r WHERE r.Event_Id = EventId AND r.Valid_Entry = 1 AND (r.User_Id = UserId OR r.User_Id =
+    (SELECT ue.Guest_Id FROM UserEvents ue WHERE ue.Id = UserId AND ue.Event_Id = EventId AND ue.Guest_Type = 1 AND ue.Valid_Entry = 1))
+  ORDER BY r.User_Id = UserId DESC, r.Id DESC LIMIT 1;
 END //
 
 -- GuestDBHelper.CheckUserEventRole (GuestWeb.StoreGuestData): a person's role rows in an event

@@ -160,7 +160,6 @@ namespace Backend.Tests
             int planner = Convert.ToInt32(AddGuestTests.Call("/GuestXMLJson/StoreGuestDetails",
                 AddGuestTests.DetailsRequest(g.E, g.E.AccountId, g.Friends, "Priya", Fixtures.NewPhone())).Split('"')[7]);
             int account = Issue11.Account(g.E, planner);
-            Db.Scalar("INSERT INTO UserRole (User_Id, Role_Id, Event_Id) VALUES (" + account + ", 4, " + g.Ev + ")");
             Fixtures.GroupAccess(g.E, account, g.Friends + "_1", 5);
             NameValueCollection request = Fixtures.GuestRequest(g.E, "Kiran", Fixtures.NewPhone());
             request.Set("vLUserId", planner.ToString());

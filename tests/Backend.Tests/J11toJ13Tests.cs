@@ -235,9 +235,8 @@ namespace Backend.Tests
             Assert.Equal(s.E.UserId + "|Asha Rao|" + s.Wedding + "|Wedding|21-05-2027| 21st May 2027|Lake Hall|" + Issue10.Image(s.Wedding) + "|1|" + s.Mehendi + "|Mehendi|2|2",
                 Issue10.Pick(json, "GuestOcc[0].UserId", "GuestOcc[0].UserName", "GuestOcc[0].OccId", "GuestOcc[0].OccName", "GuestOcc[0].OccDate", "GuestOcc[0].NewOccDate",
                     "GuestOcc[0].VenueName", "GuestOcc[0].ImageURL", "GuestOcc[0].GuestStatus", "GuestOcc[1].OccId", "GuestOcc[1].OccName", "GuestOcc[1].GuestStatus", "GuestOcc#"));
-            // a guest (role 4 on the user's account in the event) sees only the occasions it is invited to
+            // a guest (role 4, which StoreGuestDetails gave her) sees only the occasions it is invited to
             int priya = Issue10.AppUser(s.E, "Priya"), account = Issue11.Account(s.E, priya);
-            Db.Scalar("INSERT INTO UserRole (User_Id, Role_Id, Event_Id) VALUES (" + account + ", 4, " + s.E.EventId + ")");
             Fixtures.Invite(account, s.Mehendi, 3);
             Assert.Equal("Priya Iyer|" + s.Mehendi + "|3|1", Issue10.Pick(Issue10.Json("GetUserWithAllOccassion", "vUserId", priya, "vEventId", s.E.EventId),
                 "GuestOcc[0].UserName", "GuestOcc[0].OccId", "GuestOcc[0].GuestStatus", "GuestOcc#"));
@@ -416,7 +415,6 @@ namespace Backend.Tests
         {
             Issue10.Scene s = Issue10.NewScene();
             int priya = Issue10.AppUser(s.E, "Priya"), account = Issue11.Account(s.E, priya);
-            Db.Scalar("INSERT INTO UserRole (User_Id, Role_Id, Event_Id) VALUES (" + account + ", 4, " + s.E.EventId + ")");
             // Priya may bring nobody to the mehendi; the wedding, where Ravi is already invited, does not count
             Assert.Equal("{\"success\":\"2\",\"data\":\"You can not add guest Mehendi\"}", Store(s, s.Ravi, s.Wedding + "_0|" + s.Mehendi + "_0", priya));
             Assert.Equal(s.Wedding + ":0", Issue10.Answers(s.Ravi));
@@ -526,7 +524,6 @@ namespace Backend.Tests
         {
             Issue10.Scene s = Issue10.NewScene();
             int planner = Issue11.Account(s.E, Issue10.AppUser(s.E, "Priya"));
-            Db.Scalar("INSERT INTO UserRole (User_Id, Role_Id, Event_Id) VALUES (" + planner + ", 4, " + s.E.EventId + ")");
             Fixtures.GroupAccess(s.E, planner, Fixtures.GroupId(s.E, 4) + "_1|" + Fixtures.GroupId(s.E, 2) + "_1", 5);
             Func<int, string> remaining = occ => Issue10.Json("GetRemainingGuestListForMenuDrink", "vUserId", Issue10.Text("SELECT Guest_Id FROM UserEvents WHERE Id = " + planner),
                 "vEventId", s.E.EventId, "vOccId", occ);

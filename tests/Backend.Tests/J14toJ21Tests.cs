@@ -152,9 +152,8 @@ namespace Backend.Tests
             string body = AddGuestTests.Call("/GuestXMLJson/StoreGuestDetails", AddGuestTests.DetailsRequest(e, e.AccountId, Fixtures.GroupId(e, 4), "Priya", Fixtures.NewPhone()));
             int planner = Convert.ToInt32(body.Split('"')[7]);
             Assert.Equal(Issue11.Refused("User has not group Access"), Issue11.Json("GuestGroupMove", Move(e, ravi.ToString(), family, planner)));
-            // the access is kept under the co-planner's user-events id, where StoreUserGroupAccess finds its role
+            // the access is kept under the co-planner's user-events id, where StoreUserGroupAccess finds the role StoreGuestDetails gave it
             int account = Issue11.Account(e, planner);
-            Db.Scalar("INSERT INTO UserRole (User_Id, Role_Id, Event_Id) VALUES (" + account + ", 4, " + e.EventId + ")");
             Fixtures.GroupAccess(e, account, family + "_1", 1);
             Assert.Equal(Issue11.Done, Issue11.Json("GuestGroupMove", Move(e, ravi.ToString(), family, planner)));
             Assert.Equal(Issue11.In(family, ravi), Issue11.Groups(ravi));
