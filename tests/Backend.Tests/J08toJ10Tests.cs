@@ -196,6 +196,7 @@ namespace Backend.Tests
             GuestLists g = new GuestLists();
             XDocument json = GuestLists.Xml("GuestXMLJson", "GetGuestOccListFilterGroupXML", "pfilepath", "vEventId", g.Ev, "vOrderBy", 1, "vFOccId", g.Occs, "vFAttend", 0, "vGroupId", g.Friends);
             Assert.Equal("Ravi", g.Ids(json));
+            Assert.Single(json.Descendants("Users").Elements("User"));
             Assert.Equal(g.E.UserId.ToString(), json.Descendants("AddedbyList").Single().Element("User").Element("UserId").Value);
             XDocument web = GuestLists.Xml("GuestXMLWeb", "GetGuestOccListFilterGroupXML", "pfilepath", "vEventId", g.Ev, "vOrderBy", 1, "vFOccId", g.Wed, "vFAttend", 0, "vGroupId", g.Family, "vLUserId", g.E.AccountId);
             Assert.Equal("Anil", g.Ids(web));

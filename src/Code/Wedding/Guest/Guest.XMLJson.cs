@@ -606,6 +606,11 @@ namespace Guest
                             }
                         }
 
+                        if (User.SelectSingleNode("UserId") == null)
+                        {
+                            Users.RemoveChild(User);
+                        }
+
                         vLoop = vLoop + 1;
                     }
                 }
