@@ -76,7 +76,7 @@ namespace Guest
                             }
                         }
                         //Store Occasion
-                        string[] occ = vOccList.Split('|');
+                        string[] occ = vOccList.Split(new char[] { '|' }, StringSplitOptions.RemoveEmptyEntries);
                         if (occ.Length > 0)
                         {
                             for (int i = 0; i <= occ.Length - 1; i++)
@@ -107,9 +107,9 @@ namespace Guest
                                     Boolean storeEventOccHistory = ocGDB.StoreOccHstEvents(vUserId, Id, Count, vLUserId);
                                     if (storeEventOccHistory == false)
                                     {
-                                        if (ocGuest.ErrorFlag)
+                                        if (ocGDB.ErrorFlag)
                                         {
-                                            throw new Exception(ocGuest.ErrorLog);
+                                            throw new Exception(ocGDB.ErrorLog);
                                         }
                                     }
                                 }
