@@ -69,7 +69,7 @@ namespace Backend.Tests
             File.WriteAllText(folder + "firebase-adminsdk-credentials.json", credentials.ToString());
 
             string device = StandIn.NewDevice(), json = "{\"Message\":\"m\",\"OccId\":\"0\"}", errors = StandIn.ErrorLog();
-            Assert.Equal("true", StandIn.Call("SendNotification", new NameValueCollection { { "vDeviceId", device }, { "vtitle", "t" }, { "vbody", json }, { "vPath", folder } }));
+            Assert.Equal("false", StandIn.Call("SendNotification", new NameValueCollection { { "vDeviceId", device }, { "vtitle", "t" }, { "vbody", json }, { "vPath", folder } }));
             Assert.Empty(StandIn.Received(device));
             Assert.Matches("stream: Error =>  .*invalid_grant.*Invalid JWT Signature", StandIn.ErrorLog().Substring(errors.Length));
             Assert.Contains(device + " t " + json + " {\"error\":{\"code\":401,", StandIn.FcmLog());

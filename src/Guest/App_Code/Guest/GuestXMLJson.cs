@@ -183,6 +183,11 @@ namespace Guest
 
                 WriteFCMLog(vDeviceId + " " + vtitle + " " + vbody + " " + responseContent);
 
+                if (!response.IsSuccessStatusCode)
+                {
+                    throw new Exception("Status " + (int)response.StatusCode + " " + response.StatusCode + " " + responseContent);
+                }
+
                 return true;
             }
             catch (Exception e)
@@ -386,18 +391,27 @@ namespace Guest
             string logDirPath = "C:\\Error_Log";
             string logFilePath = logDirPath + @"\WeddingFCMLog.txt";
 
-            if (File.Exists(logFilePath))
+            try
             {
-                StreamWriter sw = File.AppendText(logFilePath);
-                sw.WriteLine(vFCMLog + " " + DateTime.Now);
-                sw.Close();
-            }
-            else
-            {
+                Directory.CreateDirectory(logDirPath);
+                if (File.Exists(logFilePath))
+                {
+                    using (StreamWriter sw = File.AppendText(logFilePath))
+                    {
+                        sw.WriteLine(vFCMLog + " " + DateTime.Now);
+                    }
+                }
+                else
+                {
 
-                StreamWriter sw = File.CreateText(logFilePath);
-                sw.WriteLine(vFCMLog + " " + DateTime.Now);
-                sw.Close();
+                    using (StreamWriter sw = File.CreateText(logFilePath))
+                    {
+                        sw.WriteLine(vFCMLog + " " + DateTime.Now);
+                    }
+                }
+            }
+            catch (IOException)
+            {
             }
         }
         #endregion
@@ -470,18 +484,27 @@ namespace Guest
             string logDirPath = "C:\\Error_Log";
             string logFilePath = logDirPath + @"\WeddingSMSLog.txt";
 
-            if (File.Exists(logFilePath))
+            try
             {
-                StreamWriter sw = File.AppendText(logFilePath);
-                sw.WriteLine(vFCMLog + " " + DateTime.Now);
-                sw.Close();
-            }
-            else
-            {
+                Directory.CreateDirectory(logDirPath);
+                if (File.Exists(logFilePath))
+                {
+                    using (StreamWriter sw = File.AppendText(logFilePath))
+                    {
+                        sw.WriteLine(vFCMLog + " " + DateTime.Now);
+                    }
+                }
+                else
+                {
 
-                StreamWriter sw = File.CreateText(logFilePath);
-                sw.WriteLine(vFCMLog + " " + DateTime.Now);
-                sw.Close();
+                    using (StreamWriter sw = File.CreateText(logFilePath))
+                    {
+                        sw.WriteLine(vFCMLog + " " + DateTime.Now);
+                    }
+                }
+            }
+            catch (IOException)
+            {
             }
         }
         #endregion
