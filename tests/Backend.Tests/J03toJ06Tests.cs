@@ -239,8 +239,8 @@ namespace Backend.Tests
                 "\"Email\":\"\",\"PhoneNo\":\"" + Text("SELECT PhoneNo FROM OccGuestNonUser WHERE Id = " + J03toJ06.GuestId(tara)) + "\",\"AdultStatus\":\"2\"," +
                 "\"Menus\":[{\"MenuId\":\"1\",\"MenuType\":\"Vegetarian\",\"SelectedFlag\":\"0\"},{\"MenuId\":\"2\",\"MenuType\":\"Non-vegetarian\",\"SelectedFlag\":\"0\"}," +
                 "{\"MenuId\":\"3\",\"MenuType\":\"Vegan\",\"SelectedFlag\":\"1\"}," + none + "],\"Drinks\":[", body);
-            // the one drink offered is listed beside no preference, which the app shows as chosen
-            Assert.Contains("\"Drinks\":[{\"DrinkId\":\"3\",\"DrinkType\":\"Beer\",\"SelectedFlag\":\"0\"},{\"DrinkId\":\"0\",\"DrinkType\":\"No preference selected\",\"SelectedFlag\":\"1\"}]", body);
+            // the one drink offered, which she chose, is listed beside no preference
+            Assert.Contains("\"Drinks\":[{\"DrinkId\":\"3\",\"DrinkType\":\"Beer\",\"SelectedFlag\":\"1\"},{\"DrinkId\":\"0\",\"DrinkType\":\"No preference selected\",\"SelectedFlag\":\"0\"}]", body);
             // a companion who does not attend yet has no choice to make
             Assert.EndsWith("\"FirstName\":\"Tina\",\"LastName\":\"Shah\",\"DialingCode\":\"+91\",\"Email\":\"\",\"PhoneNo\":\"" +
                 Text("SELECT PhoneNo FROM OccGuestNonUser WHERE Id = " + J03toJ06.GuestId(tina)) + "\",\"AdultStatus\":\"2\"," +

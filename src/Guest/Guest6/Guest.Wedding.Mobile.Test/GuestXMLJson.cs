@@ -654,13 +654,13 @@ namespace Guest
 
                                     dictMenus.Add("MenuId", Convert.ToString(drM["MenuId"]));
                                     dictMenus.Add("MenuType", Convert.ToString(drM["MenuType"]));
-                                    dictMenus.Add("SelectedFlag", Convert.ToString(0));
+                                    dictMenus.Add("SelectedFlag", Convert.ToString(dtMenu.Select("MenuId='" + vMenuId + "'").Length != 0 ? 1 : 0));
                                     objDataMenu.Add(dictMenus);
                                 }
                                 Dictionary<string, string> dictMenus1 = new Dictionary<string, string>();
                                 dictMenus1.Add("MenuId", Convert.ToString(0));
                                 dictMenus1.Add("MenuType", Convert.ToString("No preference selected"));
-                                dictMenus1.Add("SelectedFlag", Convert.ToString(1));
+                                dictMenus1.Add("SelectedFlag", Convert.ToString(objDataMenu[0]["SelectedFlag"] == "1" ? 0 : 1));
                                 objDataMenu.Add(dictMenus1);
                             }
 
@@ -731,14 +731,14 @@ namespace Guest
 
                                     dictDrinks.Add("DrinkId", Convert.ToString(drD["DrinkId"]));
                                     dictDrinks.Add("DrinkType", Convert.ToString(drD["DrinkType"]));
-                                    dictDrinks.Add("SelectedFlag", Convert.ToString(0));
+                                    dictDrinks.Add("SelectedFlag", Convert.ToString(dtDrink.Select("DrinkId='" + vDrinkId + "'").Length != 0 ? 1 : 0));
                                     objDataDrink.Add(dictDrinks);
 
                                 }
                                 Dictionary<string, string> dictDrinks1 = new Dictionary<string, string>();
                                 dictDrinks1.Add("DrinkId", Convert.ToString(0));
                                 dictDrinks1.Add("DrinkType", Convert.ToString("No preference selected"));
-                                dictDrinks1.Add("SelectedFlag", Convert.ToString(1));
+                                dictDrinks1.Add("SelectedFlag", Convert.ToString(objDataDrink[0]["SelectedFlag"] == "1" ? 0 : 1));
                                 objDataDrink.Add(dictDrinks1);
 
                             }
