@@ -443,6 +443,7 @@ namespace Guest
                 {
                     if (dtRecMenu.Rows.Count == 1)
                     {
+                        Int32 lMenuSel = 0;
                         foreach (DataRow row in dtRecMenu.Rows)
                         {
                             Int32 lMenuId = Convert.ToInt32(row["MenuId"]);
@@ -450,13 +451,14 @@ namespace Guest
                             dic = new Dictionary<String, String>();
                             dic.Add("MenuId", Convert.ToString(row["MenuId"]));
                             dic.Add("MenuType", Convert.ToString(row["MenuType"]));
-                            dic.Add("SelectedFlag", Convert.ToString(0));
+                            lMenuSel = dtMenu.Select("MenuId='" + lMenuId + "'").Length > 0 ? 1 : 0;
+                            dic.Add("SelectedFlag", Convert.ToString(lMenuSel));
                             DicMenu.Add(dic);
                         }
                         dic = new Dictionary<String, String>();
                         dic.Add("MenuId", Convert.ToString(0));
                         dic.Add("MenuType", Convert.ToString("No preference selected"));
-                        dic.Add("SelectedFlag", Convert.ToString(1));
+                        dic.Add("SelectedFlag", Convert.ToString(1 - lMenuSel));
                         DicMenu.Add(dic);
                     }
                     else
@@ -515,6 +517,7 @@ namespace Guest
                 {
                     if (dtRecDrink.Rows.Count == 1)
                     {
+                        Int32 lDrinkSel = 0;
                         foreach (DataRow row1 in dtRecDrink.Rows)
                         {
                             Int32 lDrinkId = Convert.ToInt32(row1["DrinkId"]);
@@ -522,13 +525,14 @@ namespace Guest
                             dic1 = new Dictionary<String, String>();
                             dic1.Add("DrinkId", Convert.ToString(row1["DrinkId"]));
                             dic1.Add("DrinkType", Convert.ToString(row1["DrinkType"]));
-                            dic1.Add("SelectedFlag", Convert.ToString(0));
+                            lDrinkSel = dtDrink.Select("DrinkId='" + lDrinkId + "'").Length > 0 ? 1 : 0;
+                            dic1.Add("SelectedFlag", Convert.ToString(lDrinkSel));
                             DicDrink.Add(dic1);
                         }
                         dic1 = new Dictionary<String, String>();
                         dic1.Add("DrinkId", Convert.ToString(0));
                         dic1.Add("DrinkType", Convert.ToString("No preference selected"));
-                        dic1.Add("SelectedFlag", Convert.ToString(1));
+                        dic1.Add("SelectedFlag", Convert.ToString(1 - lDrinkSel));
                         DicDrink.Add(dic1);
                     }
                     else
