@@ -232,7 +232,7 @@ namespace Guest
 
                     #region Internation Code Set
 
-                    string vCheckChar = vContact.Substring(0, 2);
+                    string vCheckChar = vContact.Length >= 2 ? vContact.Substring(0, 2) : vContact;
                     if (vCheckChar == "00")
                     {
                         string vNewStr = "+" + vContact.Substring(2);
@@ -240,7 +240,7 @@ namespace Guest
                     }
 
                     string vContactCode = string.Empty;
-                    string vNewCheckChar = vContact.Substring(0, 1);
+                    string vNewCheckChar = vContact.Length >= 1 ? vContact.Substring(0, 1) : vContact;
                     if (vNewCheckChar == "+")
                     {
                         #region Check Special Number
@@ -304,7 +304,7 @@ namespace Guest
                         }
                         else
                         {
-                            vContact = vContact.Remove(0, ix);
+                            vContact = vContact.Remove(0, vContactCode == string.Empty ? 1 : ix);
                         }
                         #endregion Check Special Number
                     }
@@ -324,6 +324,10 @@ namespace Guest
                     if (Convert.ToInt32(vParentId) != 0)
                     {
                         vReturn = AddHostCompanion(vUserId, Convert.ToInt32(vGuestTypeId), vFName, vLName, vContact, vEmail, Convert.ToInt32(vRoleId), Convert.ToInt32(vAdultStatus), vContactCode, 0, 0, 0);
+                    }
+                    else
+                    {
+                        continue;
                     }
                     JsonObject set = JsonConvert.Import<JsonObject>(vReturn);
                     string vSuccess = Convert.ToString(set["success"].ToString());
@@ -434,7 +438,7 @@ namespace Guest
 
                     #region Internation Code Set
 
-                    string vCheckChar = vContact.Substring(0, 2);
+                    string vCheckChar = vContact.Length >= 2 ? vContact.Substring(0, 2) : vContact;
                     if (vCheckChar == "00")
                     {
                         string vNewStr = "+" + vContact.Substring(2);
@@ -442,7 +446,7 @@ namespace Guest
                     }
 
                     string vContactCode = string.Empty;
-                    string vNewCheckChar = vContact.Substring(0, 1);
+                    string vNewCheckChar = vContact.Length >= 1 ? vContact.Substring(0, 1) : vContact;
                     if (vNewCheckChar == "+")
                     {
                         #region Check Special Number
@@ -506,7 +510,7 @@ namespace Guest
                         }
                         else
                         {
-                            vContact = vContact.Remove(0, ix);
+                            vContact = vContact.Remove(0, vContactCode == string.Empty ? 1 : ix);
                         }
                         #endregion Check Special Number
                     }

@@ -429,7 +429,7 @@ namespace Backend.Tests
         }
 
         [Fact]
-        public void ImportHostCompAddsTheContactsAsTheHostsCompanionsAndAnswersAContactWithoutParentWithAnError()
+        public void ImportHostCompAddsTheContactsAsTheHostsCompanionsAndPassesOverAContactWithoutParent()
         {
             Fixtures.CoupleEvent e = Fixtures.NewEvent();
             string a = Fixtures.NewPhone(), b = Fixtures.NewPhone();
@@ -438,8 +438,11 @@ namespace Backend.Tests
             Assert.Equal("Mina:+91:" + a + ":,Lata:+91:" + b + ":lata@mail.test", Text("SELECT GROUP_CONCAT(CONCAT_WS(':', n.FirstName, n.Dialing_Code, n.PhoneNo, n.Email) " +
                 "ORDER BY n.Id) FROM UserCompMaster m JOIN OccGuestNonUser n ON n.Id = m.Comp_Id WHERE m.Guest_Type = 1 AND m.User_Id = " + e.UserId));
 
-            // ImportHostComp adds only contacts that name a parent; for another it has no answer to read
-            Assert.StartsWith("{\"success\":\"0\",\"data\":\"ImportCompContactUser :", Call("/GuestXMLJson/ImportHostComp", Import(e, "", Contact("Joy", Fixtures.NewPhone()))));
+            // ImportHostComp adds only contacts that name a parent and passes over another; a number whose code is not known keeps its digits
+            string joy = Fixtures.NewPhone(), kala = Fixtures.NewPhone();
+            Assert.Equal("{\"success\":\"1\",\"data\":\"\",\"StringData\":\"0\"}",
+                Call("/GuestXMLJson/ImportHostComp", Import(e, "", Contact("Joy", joy), Contact("Kala", "+28" + kala, "", "0", 1))));
+            Assert.Equal("Kala::28" + kala, Text("SELECT GROUP_CONCAT(CONCAT_WS(':', n.FirstName, n.Dialing_Code, n.PhoneNo)) FROM OccGuestNonUser n WHERE n.PhoneNo IN ('" + joy + "', '28" + kala + "')"));
         }
     }
 
