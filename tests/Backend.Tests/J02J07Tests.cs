@@ -113,7 +113,7 @@ namespace Backend.Tests
             int people = Count("UserEvents WHERE Event_Id = " + e.EventId);
             NameValueCollection request = Fixtures.GuestRequest(e, "Asha", Text("SELECT PhoneNumber FROM UserMaster WHERE Id = " + e.UserId));
             request["vGuestTypeId"] = "2";
-            Assert.Equal("{\"success\":\"1\",\"data\":\"0\"}", Call("/GuestXMLJson/AddGuestDetails", request));
+            Assert.Equal("{\"success\":\"1\",\"data\":\"" + e.AccountId + "\"}", Call("/GuestXMLJson/AddGuestDetails", request));
             Assert.Equal("2", Text("SELECT UserType_Id FROM UserEvents WHERE Id = " + e.AccountId));
             Assert.Equal(people, Count("UserEvents WHERE Event_Id = " + e.EventId));
         }

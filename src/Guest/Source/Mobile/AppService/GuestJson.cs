@@ -372,6 +372,11 @@ namespace Guest
                         {
                             throw new Exception(ocGuest.ErrorLog);
                         }
+                        iUserEventId = ocGuest.GetUserEventsIdForRole(vNonGuestUserId, vEventId);
+                        if (iUserEventId == 0 && ocGuest.ErrorFlag)
+                        {
+                            throw new Exception(ocGuest.ErrorLog);
+                        }
                     }
                 }
 
