@@ -516,6 +516,10 @@ namespace Guest
 
 
                                 }
+                                else
+                                {
+                                    continue;
+                                }
                             }
                             else
                             {
