@@ -188,6 +188,9 @@ namespace Backend.Tests
             string body = GuestLists.Json("GetGuestOccListFilterGroup", "vEventId", g.Ev, "vOrderBy", 1, "vFOccId", g.Wed, "vFAttend", 2, "vGroupId", g.Friends, "vLUserId", g.E.UserId);
             Assert.Equal("Meera", g.Ids(body));
             Assert.Contains("\"GroupName\":\"Friends\",\"GroupCount\":\"2\",\"UserId\":\"" + g.Meera + "\"", body);
+            // the group goes with the first guest shown, also when the guests before are not
+            body = GuestLists.Json("GetGuestOccListFilterGroup", "vEventId", g.Ev, "vOrderBy", 1, "vFOccId", g.Wed, "vFAttend", 1, "vGroupId", g.Friends, "vLUserId", g.E.UserId);
+            Assert.Contains("\"GroupName\":\"Friends\",\"GroupCount\":\"2\",\"UserId\":\"" + g.Ravi + "\"", body);
         }
 
         [Fact]

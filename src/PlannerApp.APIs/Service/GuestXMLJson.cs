@@ -712,7 +712,7 @@ namespace Guest
                             Guests.Add(rowGuest);
                         }
 
-                        GroupEle++;
+                        GroupEle = Guests.Count;
                     }
                 }
 
