@@ -46,11 +46,19 @@ namespace Guest
                 }
             }
             string body;
-            vContext.Response.StatusCode = Dispatch(vContext.Request.Url.AbsolutePath, values, out body);
-            byte[] bytes = Encoding.UTF8.GetBytes(body);
-            vContext.Response.ContentType = "text/plain; charset=utf-8";
-            vContext.Response.OutputStream.Write(bytes, 0, bytes.Length);
-            vContext.Response.Close();
+            try
+            {
+                vContext.Response.StatusCode = Dispatch(vContext.Request.Url.AbsolutePath, values, out body);
+                byte[] bytes = Encoding.UTF8.GetBytes(body);
+                vContext.Response.ContentType = "text/plain; charset=utf-8";
+                vContext.Response.OutputStream.Write(bytes, 0, bytes.Length);
+                vContext.Response.Close();
+            }
+            catch (Exception ex)
+            {
+                Console.WriteLine(ex.GetType().Name + ": " + ex.Message);
+                vContext.Response.Abort();
+            }
         }
 
         /// <summary>Calls /{Class}/{Method} with the named values; returns the HTTP status and writes the answer.</summary>
