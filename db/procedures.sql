@@ -938,7 +938,7 @@ BEGIN
 END //
 
 -- GuestDBHelper.GetGuestEmail (GetGuestEmail, StoreUserMenuDrinkOccDetails): names, phones and emails of the event's people, companions too (GuestIds: user-events ids, comma-separated)
-CREATE PROCEDURE spGetGuestEmail(GuestIds VARCHAR(1000), EventId BIGINT)
+CREATE PROCEDURE spGetGuestEmail(GuestIds TEXT, EventId BIGINT)
 BEGIN
   SELECT ue.Id AS User_Id, COALESCE(u.FirstName, n.FirstName, '') AS FirstName, COALESCE(u.LastName, n.LastName, '') AS LastName,
     COALESCE(u.PhoneNumber, n.PhoneNo, '') AS PhoneNumber, COALESCE(u.UserEmail, n.Email, '') AS UserEmail,

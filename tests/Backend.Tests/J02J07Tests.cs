@@ -598,7 +598,7 @@ namespace Backend.Tests
             string host = Text("SELECT PhoneNumber FROM UserMaster WHERE Id = " + e.UserId);
             Assert.Equal("[{\"UserId\":\"" + e.AccountId + "\",\"FirstName\":\"Asha\",\"LastName\":\"Rao\",\"ContactNumber\":\"" + host + "\",\"Email\":\"\",\"DialingCode\":\"+91\"}," +
                 "{\"UserId\":\"" + guest + "\",\"FirstName\":\"Ravi\",\"LastName\":\"Shah\",\"ContactNumber\":\"" + phone + "\",\"Email\":\"ravi" + e.EventId + "@mail.test\"," +
-                "\"DialingCode\":\"+91\"}]", Call("/GuestXMLJson/GetGuestEmail", new NameValueCollection { { "vGuestIds", e.AccountId + "," + guest }, { "vEventId", e.EventId.ToString() } }));
+                "\"DialingCode\":\"+91\"}]", Call("/GuestXMLJson/GetGuestEmail", new NameValueCollection { { "vGuestIds", string.Concat(Enumerable.Repeat("0,", 60)) + e.AccountId + "," + guest }, { "vEventId", e.EventId.ToString() } }));
         }
 
         [Fact]

@@ -267,7 +267,7 @@ namespace Guest
                 ObjConnection = ocSql.OpenDatabaseConnection();               
                 
                 SqlParameter[] param = new SqlParameter[2];
-                param[0] = new SqlParameter("@GuestIds", SqlDbType.NVarChar,100);
+                param[0] = new SqlParameter("@GuestIds", SqlDbType.NVarChar, -1);
                 param[0].Value = vGuestIds;
 
                 param[1] = new SqlParameter("@EventId", SqlDbType.BigInt);
