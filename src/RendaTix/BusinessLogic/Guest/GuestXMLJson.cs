@@ -487,7 +487,7 @@ namespace Guest
                                 main.Add(sub);
                             }
 
-                            i++;
+                            if (sub.Count > 0) i++;
                         }
                     }
                 }
