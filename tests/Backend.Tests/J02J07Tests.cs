@@ -159,6 +159,13 @@ namespace Backend.Tests
             Assert.Equal("Kavya|Kavi|4", Text("SELECT CONCAT_WS('|', u.FirstName, g.FirstName, r.Role_Id) FROM UserEvents ue JOIN UserMaster u ON u.Id = ue.Guest_Id " +
                 "JOIN EventGuest g ON g.User_Id = u.Id AND g.Event_Id = ue.Event_Id JOIN UserRole r ON r.User_Id = u.Id AND r.Event_Id = ue.Event_Id " +
                 "WHERE ue.Guest_Type = 1 AND ue.Guest_Id = " + known + " AND ue.Event_Id = " + e.EventId));
+
+            // and so does one known by the email given without a phone
+            int byEmail = Fixtures.NewUser("Lata", "Nair");
+            string mail = "lata" + byEmail + "@mail.test";
+            Db.Scalar("UPDATE UserMaster SET UserEmail = '" + mail + "' WHERE Id = " + byEmail);
+            Assert.Equal("{\"success\":\"1\",\"data\":\"" + byEmail + "\"}", Call("/GuestXMLJson/StoreGuestDetails", DetailsRequest(e, e.AccountId, family, "Lata", "", mail)));
+            Assert.Equal(1, Count("UserMaster WHERE UserEmail = '" + mail + "'"));
         }
 
         [Fact]

@@ -152,7 +152,18 @@ namespace Guest
                         DataTable adt = new DataTable();
                         if (vContactNo == "")
                         {
-                            NewUser = true;
+                            if (vEmail != string.Empty)
+                            {
+                                adt = ocGDB.CheckEmailexits(vEmail);
+                                if (adt == null)
+                                {
+                                    throw (new Exception(ocGDB.ErrorLog));
+                                }
+                            }
+                            if (adt.Rows.Count == 0)
+                            {
+                                NewUser = true;
+                            }
                         }
                         else
                         {

@@ -191,7 +191,18 @@ namespace Guest
                         DataTable oclsmobile=new DataTable();
                         if (vContactNo == "")
                         {
-                            blmobile = true;
+                            if (vEmail != string.Empty)
+                            {
+                                oclsmobile = ocGuest.CheckEmailexits(vEmail);
+                                if (oclsmobile == null)
+                                {
+                                    throw (new Exception(ocGuest.ErrorLog));
+                                }
+                            }
+                            if (oclsmobile.Rows.Count == 0)
+                            {
+                                blmobile = true;
+                            }
                         }
                         else
                         {

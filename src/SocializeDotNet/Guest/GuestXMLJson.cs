@@ -242,7 +242,18 @@ namespace Guest
                         DataTable dtMobileNumber = new DataTable();
                         if (vContactNo == "")
                         {
-                            pMobileContactNumberExist = true;
+                            if (vEmail != string.Empty)
+                            {
+                                dtMobileNumber = ocGuest.CheckEmailexits(vEmail);
+                                if (dtMobileNumber == null)
+                                {
+                                    throw new Exception(ocGuest.ErrorLog);
+                                }
+                            }
+                            if (dtMobileNumber.Rows.Count == 0)
+                            {
+                                pMobileContactNumberExist = true;
+                            }
                         }
                         else
                         {
