@@ -147,7 +147,7 @@ namespace Guest
                     {
                         if (vUserRole == 4)
                         {
-                            drGReg = dt.Select("GuestGroupId='" + vGGroupId + "' And CreatedBy='" + vLUserId + "'");
+                            drGReg = dt.Select("GuestGroupId='" + vGGroupId + "'");
                         }
                         else
                         {
