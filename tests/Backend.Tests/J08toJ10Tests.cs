@@ -137,6 +137,7 @@ namespace Backend.Tests
             GuestLists g = new GuestLists();
             XDocument xml = GuestLists.Xml("GuestXMLJson", "GetGuestOccListWithFilterXML", "vFilePath", "vEventId", g.Ev, "vOrderBy", 1, "vFOccId", g.Occs, "vFAttend", 0, "vSearchStr", "Shah");
             Assert.Equal("Anil,Ravi", g.Ids(xml));
+            Assert.Equal(2, xml.Descendants("Guest").Count());
             Assert.Equal("Wedding,Mehendi", GuestLists.All(xml, "OccName"));
         }
 

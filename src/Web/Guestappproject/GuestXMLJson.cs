@@ -480,6 +480,12 @@ namespace Guest
                             }
 
 
+                            if (!aGuest.HasChildNodes)
+                            {
+                                root.RemoveChild(aGuest);
+                                continue;
+                            }
+
                             iTag++;
 
                             #endregion
