@@ -516,7 +516,7 @@ namespace Guest
                             sourceFile = DefaultPath + @"/" + vEventType + @"/" + vEventSubType + @"/" + "-100" + @"/" + ImageName;
                         }
                     }
-                    if (!File.Exists(destFile))
+                    if (ImageName != "" && !File.Exists(destFile))
                     {
                         File.Copy(sourceFile, destFile, true);
                     }
