@@ -344,7 +344,8 @@ namespace Guest
                                 user.Add("NonAttending", listNAO);
                             }
 
-                            users.Add(user);
+                            if (user.Count != 0)
+                                users.Add(user);
                         }
                     }
                     char_val.Add(Convert.ToString(cVal), users);
