@@ -545,7 +545,7 @@ namespace Guest
 
 
 
-                    string vCheckPlus = contactNo.Substring(0, 2);
+                    string vCheckPlus = contactNo.Length >= 2 ? contactNo.Substring(0, 2) : contactNo;
                     if (vCheckPlus == "00")
                     {
                         string vNumber1 = "+" + contactNo.Substring(2);
@@ -553,7 +553,7 @@ namespace Guest
                     }
 
                     string vNoCountry = string.Empty;
-                    string vCheckPlus1 = contactNo.Substring(0, 1);
+                    string vCheckPlus1 = contactNo.Length >= 1 ? contactNo.Substring(0, 1) : contactNo;
                     if (vCheckPlus1 == "+")
                     {
                         string vCheckNumber = string.Empty;
@@ -598,7 +598,7 @@ namespace Guest
                         }
                         else
                         {
-                            contactNo = contactNo.Remove(0, n);
+                            contactNo = contactNo.Remove(0, vNoCountry == string.Empty ? 1 : n);
                         }
 
 
