@@ -70,6 +70,19 @@ namespace Backend.Tests
         }
 
         [Fact]
+        public void AnOccasionWithoutDefaultImageIsMadeWithoutImage()
+        {
+            int user = Fixtures.NewUser();
+            NameValueCollection request = Fixtures.EventRequest(user, Fixtures.NewImageFolders(), Fixtures.OccList(Fixtures.Occasion("Wedding", "2027-05-01")));
+            request["vEventType"] = "3";
+            string body;
+            Program.Dispatch("/GuestXMLJson/EventEntryPoint", request, out body);
+            string ev = Text("SELECT MAX(Id) FROM EventInfo WHERE CreatedBy = " + user);
+            Assert.Equal("{\"success\":\"1\",\"AccountId\":\"" + ev + "\",\"data\":\"\"}", body);
+            Assert.Equal("Wedding||0", Text("SELECT CONCAT_WS('|', Occ_Name, Event_Image, Default_Image_Id) FROM EventMaster WHERE Event_Id = " + ev));
+        }
+
+        [Fact]
         public void TheSamePhoneForBothAnswersTheCodesMessageAndMakesNoEvent()
         {
             int user = Fixtures.NewUser();
