@@ -160,7 +160,7 @@ namespace Backend.Tests
             GuestLists g = new GuestLists();
             int planner = Convert.ToInt32(AddGuestTests.Call("/GuestXMLJson/StoreGuestDetails",
                 AddGuestTests.DetailsRequest(g.E, g.E.AccountId, g.Friends, "Priya", Fixtures.NewPhone())).Split('"')[7]);
-            int account = Issue11.Account(g.E, planner);
+            int account = J14toJ21.Account(g.E, planner);
             Fixtures.GroupAccess(g.E, account, g.Friends + "_1", 5);
             NameValueCollection request = Fixtures.GuestRequest(g.E, "Kiran", Fixtures.NewPhone());
             request.Set("vLUserId", planner.ToString());

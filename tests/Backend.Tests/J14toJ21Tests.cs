@@ -7,8 +7,8 @@ using Xunit;
 
 namespace Backend.Tests
 {
-    // Calls of the start for issue 11's jobs
-    static class Issue11
+    // Calls of the start for J14 to J21
+    static class J14toJ21
     {
         public const string Done = "{\"success\":\"1\",\"data\":\"\"}";
 
@@ -86,14 +86,14 @@ namespace Backend.Tests
         public void AddEditGuestGroupMasterAddsAGroupToTheEventAndRenamesIt()
         {
             Fixtures.CoupleEvent e = Fixtures.NewEvent(), other = Fixtures.NewEvent();
-            Assert.Equal(Stored, Issue11.Json("AddEditGuestGroupMaster", GroupRequest(e, 0, "Cousins")));
+            Assert.Equal(Stored, J14toJ21.Json("AddEditGuestGroupMaster", GroupRequest(e, 0, "Cousins")));
             string id = AddGuestTests.Text("SELECT MAX(Id) FROM EventGroupMaster WHERE Event_Id = " + e.EventId);
             Assert.Equal("Cousins|0|" + e.UserId + "|1", AddGuestTests.Text("SELECT CONCAT_WS('|', Group_Name, GroupMaster_Id, CreatedBy, Valid_Entry) FROM EventGroupMaster WHERE Id = " + id));
 
-            Assert.Equal(Stored, Issue11.Json("AddEditGuestGroupMaster", GroupRequest(e, id, "Cousins abroad")));
+            Assert.Equal(Stored, J14toJ21.Json("AddEditGuestGroupMaster", GroupRequest(e, id, "Cousins abroad")));
             Assert.Equal("Cousins abroad", AddGuestTests.Text("SELECT Group_Name FROM EventGroupMaster WHERE Id = " + id));
             // a group of another event keeps its name
-            Assert.Equal(Stored, Issue11.Json("AddEditGuestGroupMaster", GroupRequest(e, Fixtures.GroupId(other, 3), "Ours")));
+            Assert.Equal(Stored, J14toJ21.Json("AddEditGuestGroupMaster", GroupRequest(e, Fixtures.GroupId(other, 3), "Ours")));
             Assert.Equal("Family", AddGuestTests.Text("SELECT Group_Name FROM EventGroupMaster WHERE Id = " + Fixtures.GroupId(other, 3)));
         }
 
@@ -102,7 +102,7 @@ namespace Backend.Tests
         {
             Fixtures.CoupleEvent e = Fixtures.NewEvent();
             string errors = StandIn.ErrorLog(), message = "AddEditGuestGroupMaster :DB_AddEditGuestGroupMaster:Data too long for column 'Name'";
-            Assert.StartsWith("{\"success\":\"0\",\"data\":\"" + message, Issue11.Json("AddEditGuestGroupMaster", GroupRequest(e, 0, new string('x', 101))));
+            Assert.StartsWith("{\"success\":\"0\",\"data\":\"" + message, J14toJ21.Json("AddEditGuestGroupMaster", GroupRequest(e, 0, new string('x', 101))));
             Assert.Equal("5", AddGuestTests.Text("SELECT COUNT(*) FROM EventGroupMaster WHERE Event_Id = " + e.EventId));
             Assert.StartsWith(message, StandIn.ErrorLog().Substring(errors.Length));
         }
@@ -113,11 +113,11 @@ namespace Backend.Tests
             Fixtures.CoupleEvent e = Fixtures.NewEvent(), other = Fixtures.NewEvent();
             int colleagues = Fixtures.GroupId(e, 5), others = Fixtures.GroupId(other, 5);
             NameValueCollection request = new NameValueCollection { { "EventGroupId", colleagues.ToString() }, { "UserId", e.UserId.ToString() }, { "vEventId", e.EventId.ToString() } };
-            Assert.Equal(Stored, Issue11.Json("DeleteGuestGroupMaster", request));
+            Assert.Equal(Stored, J14toJ21.Json("DeleteGuestGroupMaster", request));
             Assert.Equal("0|" + e.UserId, AddGuestTests.Text("SELECT CONCAT_WS('|', Valid_Entry, UpdatedBy) FROM EventGroupMaster WHERE Id = " + colleagues));
             // a group of another event is not deleted through this one
             request["EventGroupId"] = others.ToString();
-            Assert.Equal(Stored, Issue11.Json("DeleteGuestGroupMaster", request));
+            Assert.Equal(Stored, J14toJ21.Json("DeleteGuestGroupMaster", request));
             Assert.Equal("1", AddGuestTests.Text("SELECT Valid_Entry FROM EventGroupMaster WHERE Id = " + others));
         }
 
@@ -127,8 +127,8 @@ namespace Backend.Tests
             Fixtures.CoupleEvent e = Fixtures.NewEvent();
             int ravi = Fixtures.NewGuest(e, "Ravi"), meera = Fixtures.NewGuest(e, "Meera"), family = Fixtures.GroupId(e, 3);
             int table = Fixtures.NewTable(e, e.OccIds[0], "Rose", ravi, e.BrideId);
-            Assert.Equal(Issue11.Done, Issue11.Json("GuestGroupMove", Move(e, ravi + "_" + meera, family, e.UserId)));
-            Assert.Equal(Issue11.In(family, ravi, meera), Issue11.Groups(ravi, meera));
+            Assert.Equal(J14toJ21.Done, J14toJ21.Json("GuestGroupMove", Move(e, ravi + "_" + meera, family, e.UserId)));
+            Assert.Equal(J14toJ21.In(family, ravi, meera), J14toJ21.Groups(ravi, meera));
             Assert.Equal("0," + e.BrideId, Chairs(table));
         }
 
@@ -136,12 +136,12 @@ namespace Backend.Tests
         public void GuestGroupMoveTakesAGuestWithItsCompanionsAndACompanionWithItsGuest()
         {
             Fixtures.CoupleEvent e = Fixtures.NewEvent();
-            int[] users = Issue11.ParentAndCompanion(e);
-            int parent = Issue11.Account(e, users[0]), companion = Issue11.Account(e, users[1]), friends = Fixtures.GroupId(e, 4), colleagues = Fixtures.GroupId(e, 5);
-            Assert.Equal(Issue11.Done, Issue11.Json("GuestGroupMove", Move(e, parent.ToString(), friends, e.UserId)));
-            Assert.Equal(Issue11.In(friends, parent, companion), Issue11.Groups(parent, companion));
-            Assert.Equal(Issue11.Done, Issue11.Json("GuestGroupMove", Move(e, companion.ToString(), colleagues, e.UserId)));
-            Assert.Equal(Issue11.In(colleagues, parent, companion), Issue11.Groups(parent, companion));
+            int[] users = J14toJ21.ParentAndCompanion(e);
+            int parent = J14toJ21.Account(e, users[0]), companion = J14toJ21.Account(e, users[1]), friends = Fixtures.GroupId(e, 4), colleagues = Fixtures.GroupId(e, 5);
+            Assert.Equal(J14toJ21.Done, J14toJ21.Json("GuestGroupMove", Move(e, parent.ToString(), friends, e.UserId)));
+            Assert.Equal(J14toJ21.In(friends, parent, companion), J14toJ21.Groups(parent, companion));
+            Assert.Equal(J14toJ21.Done, J14toJ21.Json("GuestGroupMove", Move(e, companion.ToString(), colleagues, e.UserId)));
+            Assert.Equal(J14toJ21.In(colleagues, parent, companion), J14toJ21.Groups(parent, companion));
         }
 
         [Fact]
@@ -151,12 +151,12 @@ namespace Backend.Tests
             int family = Fixtures.GroupId(e, 3), ravi = Fixtures.NewGuest(e, "Ravi");
             string body = AddGuestTests.Call("/GuestXMLJson/StoreGuestDetails", AddGuestTests.DetailsRequest(e, e.AccountId, Fixtures.GroupId(e, 4), "Priya", Fixtures.NewPhone()));
             int planner = Convert.ToInt32(body.Split('"')[7]);
-            Assert.Equal(Issue11.Refused("User has not group Access"), Issue11.Json("GuestGroupMove", Move(e, ravi.ToString(), family, planner)));
+            Assert.Equal(J14toJ21.Refused("User has not group Access"), J14toJ21.Json("GuestGroupMove", Move(e, ravi.ToString(), family, planner)));
             // the access is kept under the co-planner's user-events id, where StoreUserGroupAccess finds the role StoreGuestDetails gave it
-            int account = Issue11.Account(e, planner);
+            int account = J14toJ21.Account(e, planner);
             Fixtures.GroupAccess(e, account, family + "_1", 1);
-            Assert.Equal(Issue11.Done, Issue11.Json("GuestGroupMove", Move(e, ravi.ToString(), family, planner)));
-            Assert.Equal(Issue11.In(family, ravi), Issue11.Groups(ravi));
+            Assert.Equal(J14toJ21.Done, J14toJ21.Json("GuestGroupMove", Move(e, ravi.ToString(), family, planner)));
+            Assert.Equal(J14toJ21.In(family, ravi), J14toJ21.Groups(ravi));
         }
 
         [Fact]
@@ -165,8 +165,8 @@ namespace Backend.Tests
             Fixtures.CoupleEvent e = Fixtures.NewEvent();
             int ravi = Fixtures.NewGuest(e, "Ravi"), meera = Fixtures.NewGuest(e, "Meera"), family = Fixtures.GroupId(e, 3);
             int table = Fixtures.NewTable(e, e.OccIds[0], "Rose", ravi);
-            Assert.Equal(Issue11.Done, Issue11.Json("GuestGroupMoveConfirm", Move(e, ravi + "_" + meera, family, e.AccountId)));
-            Assert.Equal(Issue11.In(family, ravi, meera), Issue11.Groups(ravi, meera));
+            Assert.Equal(J14toJ21.Done, J14toJ21.Json("GuestGroupMoveConfirm", Move(e, ravi + "_" + meera, family, e.AccountId)));
+            Assert.Equal(J14toJ21.In(family, ravi, meera), J14toJ21.Groups(ravi, meera));
             Assert.Equal(ravi.ToString(), Chairs(table));
         }
 
@@ -175,44 +175,44 @@ namespace Backend.Tests
         {
             Fixtures.CoupleEvent e = Fixtures.NewEvent();
             int planner = Fixtures.NewGuest(e, "Priya"), ravi = Fixtures.NewGuest(e, "Ravi"), meera = Fixtures.NewGuest(e, "Meera"), family = Fixtures.GroupId(e, 3);
-            Assert.Equal(Issue11.Refused("User has not group Access"), Issue11.Json("GuestGroupMoveConfirm", Move(e, ravi + "_" + meera, family, planner)));
+            Assert.Equal(J14toJ21.Refused("User has not group Access"), J14toJ21.Json("GuestGroupMoveConfirm", Move(e, ravi + "_" + meera, family, planner)));
             Fixtures.GroupAccess(e, planner, family + "_1", 0);
-            Assert.Equal(Issue11.Refused("User has not allowed count"), Issue11.Json("GuestGroupMoveConfirm", Move(e, ravi + "_" + meera, family, planner)));
+            Assert.Equal(J14toJ21.Refused("User has not allowed count"), J14toJ21.Json("GuestGroupMoveConfirm", Move(e, ravi + "_" + meera, family, planner)));
             Fixtures.GroupAccess(e, planner, family + "_1", 1);
-            Assert.Equal(Issue11.Refused("User can not move Guest in this group"), Issue11.Json("GuestGroupMoveConfirm", Move(e, ravi + "_" + meera, family, planner)));
-            Assert.Equal(Issue11.In(Fixtures.GroupId(e, 4), ravi, meera), Issue11.Groups(ravi, meera));
+            Assert.Equal(J14toJ21.Refused("User can not move Guest in this group"), J14toJ21.Json("GuestGroupMoveConfirm", Move(e, ravi + "_" + meera, family, planner)));
+            Assert.Equal(J14toJ21.In(Fixtures.GroupId(e, 4), ravi, meera), J14toJ21.Groups(ravi, meera));
             Fixtures.GroupAccess(e, planner, family + "_1", 2);
-            Assert.Equal(Issue11.Done, Issue11.Json("GuestGroupMoveConfirm", Move(e, ravi + "_" + meera, family, planner)));
-            Assert.Equal(Issue11.In(family, ravi, meera), Issue11.Groups(ravi, meera));
+            Assert.Equal(J14toJ21.Done, J14toJ21.Json("GuestGroupMoveConfirm", Move(e, ravi + "_" + meera, family, planner)));
+            Assert.Equal(J14toJ21.In(family, ravi, meera), J14toJ21.Groups(ravi, meera));
         }
 
         [Fact]
         public void GuestGroupMoveConfirmTakesTheCompanionsAndKeepsPlacesForThoseNotYetAdded()
         {
             Fixtures.CoupleEvent e = Fixtures.NewEvent();
-            int[] users = Issue11.ParentAndCompanion(e);
-            int parent = Issue11.Account(e, users[0]), companion = Issue11.Account(e, users[1]), friends = Fixtures.GroupId(e, 4), colleagues = Fixtures.GroupId(e, 5);
-            Assert.Equal(Issue11.Done, Issue11.Json("GuestGroupMoveConfirm", Move(e, users[0].ToString(), friends, e.AccountId)));
-            Assert.Equal(Issue11.In(friends, parent, companion), Issue11.Groups(parent, companion));
+            int[] users = J14toJ21.ParentAndCompanion(e);
+            int parent = J14toJ21.Account(e, users[0]), companion = J14toJ21.Account(e, users[1]), friends = Fixtures.GroupId(e, 4), colleagues = Fixtures.GroupId(e, 5);
+            Assert.Equal(J14toJ21.Done, J14toJ21.Json("GuestGroupMoveConfirm", Move(e, users[0].ToString(), friends, e.AccountId)));
+            Assert.Equal(J14toJ21.In(friends, parent, companion), J14toJ21.Groups(parent, companion));
             // the guest, its companion and the place of the second companion allowed make three
             int planner = Fixtures.NewGuest(e, "Priya");
             Fixtures.GroupAccess(e, planner, colleagues + "_1", 2);
-            Assert.Equal(Issue11.Refused("User can not move Guest in this group"), Issue11.Json("GuestGroupMoveConfirm", Move(e, users[0].ToString(), colleagues, planner)));
+            Assert.Equal(J14toJ21.Refused("User can not move Guest in this group"), J14toJ21.Json("GuestGroupMoveConfirm", Move(e, users[0].ToString(), colleagues, planner)));
             Fixtures.GroupAccess(e, planner, colleagues + "_1", 3);
-            Assert.Equal(Issue11.Done, Issue11.Json("GuestGroupMoveConfirm", Move(e, users[0].ToString(), colleagues, planner)));
-            Assert.Equal(Issue11.In(colleagues, parent, companion), Issue11.Groups(parent, companion));
+            Assert.Equal(J14toJ21.Done, J14toJ21.Json("GuestGroupMoveConfirm", Move(e, users[0].ToString(), colleagues, planner)));
+            Assert.Equal(J14toJ21.In(colleagues, parent, companion), J14toJ21.Groups(parent, companion));
         }
 
         [Fact]
         public void GetGroupOnlyMoveMovesTheGuestsGivenAndEmptiesTheirChairs()
         {
             Fixtures.CoupleEvent e = Fixtures.NewEvent();
-            int[] users = Issue11.ParentAndCompanion(e);
-            int parent = Issue11.Account(e, users[0]), companion = Issue11.Account(e, users[1]), ravi = Fixtures.NewGuest(e, "Ravi");
+            int[] users = J14toJ21.ParentAndCompanion(e);
+            int parent = J14toJ21.Account(e, users[0]), companion = J14toJ21.Account(e, users[1]), ravi = Fixtures.NewGuest(e, "Ravi");
             int friends = Fixtures.GroupId(e, 4), family = Fixtures.GroupId(e, 3);
             int table = Fixtures.NewTable(e, e.OccIds[1], "Lily", parent, ravi);
-            Assert.Equal(Issue11.Done, Issue11.Json("GetGroupOnlyMove", Move(e, parent.ToString(), friends, e.AccountId)));
-            Assert.Equal(Issue11.In(friends, parent) + "," + Issue11.In(family, companion), Issue11.Groups(parent, companion));
+            Assert.Equal(J14toJ21.Done, J14toJ21.Json("GetGroupOnlyMove", Move(e, parent.ToString(), friends, e.AccountId)));
+            Assert.Equal(J14toJ21.In(friends, parent) + "," + J14toJ21.In(family, companion), J14toJ21.Groups(parent, companion));
             Assert.Equal("0," + ravi, Chairs(table));
         }
 
@@ -222,9 +222,9 @@ namespace Backend.Tests
             Fixtures.CoupleEvent e = Fixtures.NewEvent();
             int planner = Fixtures.NewGuest(e, "Priya"), ravi = Fixtures.NewGuest(e, "Ravi"), meera = Fixtures.NewGuest(e, "Meera"), family = Fixtures.GroupId(e, 3);
             Fixtures.GroupAccess(e, planner, family + "_1", 1);
-            Assert.Equal(Issue11.Refused("User can not move Guest in this group"), Issue11.Json("GetGroupOnlyMove", Move(e, ravi + "_" + meera, family, planner)));
-            Assert.Equal(Issue11.Done, Issue11.Json("GetGroupOnlyMove", Move(e, ravi.ToString(), family, planner)));
-            Assert.Equal(Issue11.In(family, ravi) + "," + Issue11.In(Fixtures.GroupId(e, 4), meera), Issue11.Groups(ravi, meera));
+            Assert.Equal(J14toJ21.Refused("User can not move Guest in this group"), J14toJ21.Json("GetGroupOnlyMove", Move(e, ravi + "_" + meera, family, planner)));
+            Assert.Equal(J14toJ21.Done, J14toJ21.Json("GetGroupOnlyMove", Move(e, ravi.ToString(), family, planner)));
+            Assert.Equal(J14toJ21.In(family, ravi) + "," + J14toJ21.In(Fixtures.GroupId(e, 4), meera), J14toJ21.Groups(ravi, meera));
         }
 
         [Fact]
@@ -232,7 +232,7 @@ namespace Backend.Tests
         {
             Fixtures.CoupleEvent e = Fixtures.NewEvent();
             int ravi = Fixtures.NewGuest(e, "Ravi"), meera = Fixtures.NewGuest(e, "Meera");
-            Func<string, string> flag = ids => Issue11.Json("GetGuestMovePopUpFlag", new NameValueCollection {
+            Func<string, string> flag = ids => J14toJ21.Json("GetGuestMovePopUpFlag", new NameValueCollection {
                 { "vGuestIds", ids }, { "vEventId", e.EventId.ToString() }, { "vUserId", e.AccountId.ToString() } });
             Fixtures.Invite(meera, e.OccIds[0], 3);
             Fixtures.Invite(meera, e.OccIds[1], 5);
@@ -287,7 +287,7 @@ namespace Backend.Tests
         {
             Fixtures.CoupleEvent e = Fixtures.NewEvent();
             int planner = Fixtures.NewGuest(e, "Priya"), family = Fixtures.GroupId(e, 3), friends = Fixtures.GroupId(e, 4);
-            Assert.Equal(Issue11.Done, Issue11.Json("StoreUserGroupAccess",
+            Assert.Equal(J14toJ21.Done, J14toJ21.Json("StoreUserGroupAccess",
                 StoreRequest(e, planner, family + "_1|" + friends + "_0", e.OccIds[0] + "_3|" + e.OccIds[1] + "_0")));
             Assert.Equal(family + ":1," + friends + ":0", Access(planner));
             Assert.Equal(e.OccIds[0] + ":3," + e.OccIds[1] + ":0", Counts(planner));
@@ -295,11 +295,11 @@ namespace Backend.Tests
                 "), (SELECT MAX(CreatedBy) FROM OccHostEvents WHERE UserEvents_Id = " + planner + "))"));
             // the groups it may add to allow the largest of its occasions' counts
             NameValueCollection request = Ids(e, planner);
-            request["pFilepath"] = Issue11.TempFile();
-            Func<string> groups = () => Issue11.Json("GetUserGroupAccessXML", request) + ":" + GroupsOf(request["pFilepath"], "GroupName", "AllowAccess", "AllowCount");
+            request["pFilepath"] = J14toJ21.TempFile();
+            Func<string> groups = () => J14toJ21.Json("GetUserGroupAccessXML", request) + ":" + GroupsOf(request["pFilepath"], "GroupName", "AllowAccess", "AllowCount");
             Assert.Equal("true:Hosts:0:0,Couple:0:0,Family:1:3,Friends:0:0,Colleagues:0:0", groups());
 
-            Assert.Equal(Issue11.Done, Issue11.Json("StoreUserGroupAccess", StoreRequest(e, planner, friends + "_1", e.OccIds[0] + "_1")));
+            Assert.Equal(J14toJ21.Done, J14toJ21.Json("StoreUserGroupAccess", StoreRequest(e, planner, friends + "_1", e.OccIds[0] + "_1")));
             Assert.Equal(family + ":1," + friends + ":1", Access(planner));
             Assert.Equal(e.OccIds[0] + ":1," + e.OccIds[1] + ":0", Counts(planner));
             Assert.Equal("true:Hosts:0:0,Couple:0:0,Family:1:1,Friends:1:1,Colleagues:0:0", groups());
@@ -310,16 +310,16 @@ namespace Backend.Tests
         {
             Fixtures.CoupleEvent e = Fixtures.NewEvent();
             int planner = Fixtures.NewGuest(e, "Priya"), family = Fixtures.GroupId(e, 3);
-            Assert.Equal(Issue11.Refused("Please select Valid Group"), Issue11.Json("StoreUserGroupAccess", StoreRequest(e, planner, "", e.OccIds[0] + "_1")));
+            Assert.Equal(J14toJ21.Refused("Please select Valid Group"), J14toJ21.Json("StoreUserGroupAccess", StoreRequest(e, planner, "", e.OccIds[0] + "_1")));
             // the bride has role 1
-            Assert.Equal(Issue11.Done, Issue11.Json("StoreUserGroupAccess", StoreRequest(e, e.BrideId, family + "_1", e.OccIds[0] + "_1")));
+            Assert.Equal(J14toJ21.Done, J14toJ21.Json("StoreUserGroupAccess", StoreRequest(e, e.BrideId, family + "_1", e.OccIds[0] + "_1")));
             Assert.Equal("", Access(e.BrideId) + Counts(e.BrideId));
             // the co-planner added Ravi, who comes to the wedding with a companion: two people
             NameValueCollection request = Fixtures.GuestRequest(e, "Ravi", Fixtures.NewPhone());
             request["vLUserId"] = AddGuestTests.Text("SELECT Guest_Id FROM UserEvents WHERE Id = " + planner);
             Fixtures.Invite(Convert.ToInt32(AddGuestTests.Call("/GuestXMLJson/AddGuestDetails", request).Split('"')[7]), e.OccIds[0], 1, 1);
             Assert.Equal("{\"success\":\"1\",\"data\":\"Wedding\"}",
-                Issue11.Json("StoreUserGroupAccess", StoreRequest(e, planner, family + "_1", e.OccIds[0] + "_1|" + e.OccIds[1] + "_1")));
+                J14toJ21.Json("StoreUserGroupAccess", StoreRequest(e, planner, family + "_1", e.OccIds[0] + "_1|" + e.OccIds[1] + "_1")));
             Assert.Equal(e.OccIds[1] + ":1", Counts(planner));
             Assert.Equal(family + ":1", Access(planner));
         }
@@ -332,14 +332,14 @@ namespace Backend.Tests
             Fixtures.Invite(planner, e.OccIds[0], 1);
             Fixtures.Invite(planner, e.OccIds[1], 5);
             Assert.Equal("{\"Groups\":[{\"GroupId\":\"" + Fixtures.GroupId(e, 3) + "\",\"GroupName\":\"Family\",\"GMasterId\":\"3\"}]," +
-                "\"Occasion\":[{\"OccId\":\"" + e.OccIds[0] + "\",\"OccName\":\"Wedding\",\"AllowCount\":\"4\"}]}", Issue11.Json("GetUserGroupAccess", Ids(e, planner)));
+                "\"Occasion\":[{\"OccId\":\"" + e.OccIds[0] + "\",\"OccName\":\"Wedding\",\"AllowCount\":\"4\"}]}", J14toJ21.Json("GetUserGroupAccess", Ids(e, planner)));
         }
 
         [Fact]
         public void GuestXMLWebGetUserGroupAccessListsTheCoPlannersGroups()
         {
             Fixtures.CoupleEvent e = Fixtures.NewEvent();
-            Assert.Equal("{\"GroupType\":[{\"GGroupId\":\"" + Fixtures.GroupId(e, 3) + "\",\"GGroupName\":\"Family\"}]}", Issue11.Web("GetUserGroupAccess", Ids(e, Planner(e))));
+            Assert.Equal("{\"GroupType\":[{\"GGroupId\":\"" + Fixtures.GroupId(e, 3) + "\",\"GGroupName\":\"Family\"}]}", J14toJ21.Web("GetUserGroupAccess", Ids(e, Planner(e))));
         }
 
         [Fact]
@@ -347,8 +347,8 @@ namespace Backend.Tests
         {
             Fixtures.CoupleEvent e = Fixtures.NewEvent();
             NameValueCollection request = Ids(e, Planner(e));
-            request["pFilepath"] = Issue11.TempFile();
-            Assert.Equal("true", Issue11.Json("GetUserGroupAccessXML", request));
+            request["pFilepath"] = J14toJ21.TempFile();
+            Assert.Equal("true", J14toJ21.Json("GetUserGroupAccessXML", request));
             Assert.Equal("Hosts:0:0,Couple:0:0,Family:1:4,Friends:0:0,Colleagues:0:0", GroupsOf(request["pFilepath"], "GroupName", "AllowAccess", "AllowCount"));
         }
 
@@ -357,8 +357,8 @@ namespace Backend.Tests
         {
             Fixtures.CoupleEvent e = Fixtures.NewEvent();
             NameValueCollection request = Ids(e, Planner(e));
-            request["pFilepath"] = Issue11.TempFile();
-            Assert.Equal("true", Issue11.Web("GetUserGroupAccessXML", request));
+            request["pFilepath"] = J14toJ21.TempFile();
+            Assert.Equal("true", J14toJ21.Web("GetUserGroupAccessXML", request));
             Assert.Equal("4", (string)XDocument.Load(request["pFilepath"]).Root.Element("Role"));
             Assert.Equal("Hosts:0:0:1:0,Couple:0:0:2:1,Family:1:4:3:0,Friends:0:0:4:0,Colleagues:0:0:5:0",
                 GroupsOf(request["pFilepath"], "GroupName", "AllowAccess", "AllowCount", "GMasterId", "AllowFlag"));
@@ -370,9 +370,9 @@ namespace Backend.Tests
             Fixtures.CoupleEvent e = Fixtures.NewEvent();
             int planner = Planner(e), family = Fixtures.GroupId(e, 3), friends = Fixtures.GroupId(e, 4);
             string expected = "{\"Groups\":[{\"GroupId\":\"" + family + "\",\"GroupName\":\"Family\"},{\"GroupId\":\"" + friends + "\",\"GroupName\":\"Friends\"}]}";
-            Assert.Equal(expected, Issue11.Json("UserGroupAccess", Ids(e, planner)));
+            Assert.Equal(expected, J14toJ21.Json("UserGroupAccess", Ids(e, planner)));
             Fixtures.GroupAccess(e, planner, friends + "_1", 0);
-            Assert.Equal(expected, Issue11.Json("UserGroupAccess", Ids(e, planner)));
+            Assert.Equal(expected, J14toJ21.Json("UserGroupAccess", Ids(e, planner)));
         }
     }
 
@@ -424,7 +424,7 @@ namespace Backend.Tests
             Assert.Equal("{\"Guests\":[" + raj + "," + simran + "," + meera + "," + tara + "],\"Groups\":[" +
                 "{\"GroupId\":\"" + a.Couple + "\",\"GroupName\":\"Couple\",\"GuestCount\":2,\"AllowedFlag\":\"1\",\"Guests\":[" + raj + "," + simran + "]}," +
                 "{\"GroupId\":\"" + a.Family + "\",\"GroupName\":\"Family\",\"GuestCount\":2,\"AllowedFlag\":\"0\",\"Guests\":[" + meera + "," + tara + "]}]}",
-                Issue11.Json("GetEventUserAlbum", Request(a, e.UserId)));
+                J14toJ21.Json("GetEventUserAlbum", Request(a, e.UserId)));
         }
 
         [Fact]
@@ -432,8 +432,8 @@ namespace Backend.Tests
         {
             Album a = NewAlbum();
             NameValueCollection request = Request(a, a.Event.AccountId);
-            request["vFilePath"] = Issue11.TempFile();
-            Assert.Equal("true", Issue11.Web("GetEventUserAlbumXML", request));
+            request["vFilePath"] = J14toJ21.TempFile();
+            Assert.Equal("true", J14toJ21.Web("GetEventUserAlbumXML", request));
             XElement data = XDocument.Load(request["vFilePath"]).Root;
             Assert.Equal("Couple:2:1:Raj Kumar/Asha Rao,Simran Kaur/Asha Rao|Family:2:0:Meera Shah/Asha Rao,Tara Shah/Asha Rao", string.Join("|", data.Element("Groups").Elements("Group").Select(g =>
                 g.Element("GroupName").Value + ":" + g.Element("GuestCount").Value + ":" + g.Element("AllowedFlag").Value + ":" +
@@ -449,12 +449,12 @@ namespace Backend.Tests
             request["vGroupId"] = a.Couple.ToString();
             Assert.Equal("{\"Guests\":[" + Guest(a.Couple, "Couple", a.Event.GroomId, "Raj Kumar") + "," +
                 Guest("", "", a.Event.BrideId, "Simran Kaur") + "]}",
-                Issue11.Json("GetEventUserGroupAlbum", request));
+                J14toJ21.Json("GetEventUserGroupAlbum", request));
             request["vGroupId"] = a.Family.ToString();
-            Assert.Equal("{\"Guests\":[" + Guest(a.Family, "Family", a.Meera, "Meera Shah") + "]}", Issue11.Json("GetEventUserGroupAlbum", request));
+            Assert.Equal("{\"Guests\":[" + Guest(a.Family, "Family", a.Meera, "Meera Shah") + "]}", J14toJ21.Json("GetEventUserGroupAlbum", request));
             // a group of another event answers nothing
             request["vGroupId"] = Fixtures.GroupId(Fixtures.NewEvent(), 3).ToString();
-            Assert.Equal("", Issue11.Json("GetEventUserGroupAlbum", request));
+            Assert.Equal("", J14toJ21.Json("GetEventUserGroupAlbum", request));
         }
 
         [Fact]
@@ -463,7 +463,7 @@ namespace Backend.Tests
             Album a = NewAlbum();
             Assert.Equal("{\"Groups\":[{\"GroupId\":\"" + a.Couple + "\",\"GroupName\":\"Couple\",\"GuestCount\":2,\"AllowedFlag\":\"1\"}," +
                 "{\"GroupId\":\"" + a.Family + "\",\"GroupName\":\"Family\",\"GuestCount\":1,\"AllowedFlag\":\"0\"}]}",
-                Issue11.Json("GetEventUserCountAlbum", Request(a, a.Event.AccountId)));
+                J14toJ21.Json("GetEventUserCountAlbum", Request(a, a.Event.AccountId)));
         }
     }
 
@@ -479,9 +479,9 @@ namespace Backend.Tests
             Fixtures.NewTable(e, e.OccIds[1], "Rose 3");
             NameValueCollection request = new NameValueCollection { { "vOccId", e.OccIds[0].ToString() }, { "vTableLike", "ose" }, { "vEventId", e.EventId.ToString() } };
             Assert.Equal("{\"Table\":[{\"TableId\":\"" + rose1 + "\",\"TableName\":\"Rose 1\"},{\"TableId\":\"" + rose2 + "\",\"TableName\":\"Rose 2\"}]}",
-                Issue11.Json("GetTableLike", request));
+                J14toJ21.Json("GetTableLike", request));
             request["vTableLike"] = "Tulip";
-            Assert.Equal("{\"Table\":[]}", Issue11.Json("GetTableLike", request));
+            Assert.Equal("{\"Table\":[]}", J14toJ21.Json("GetTableLike", request));
         }
     }
 
@@ -496,9 +496,9 @@ namespace Backend.Tests
                 "'Dear guest, we are getting married'); SELECT LAST_INSERT_ID()");
             NameValueCollection request = new NameValueCollection { { "vEventId", e.EventId.ToString() }, { "vETempId", template } };
             Assert.Equal("{\"EmailTemplate\":[{\"ETempId\":\"" + template + "\",\"ETampSubject\":\"Save the date\",\"ETempTitle\":\"Dear guest, we are getting married\"}]}",
-                Issue11.Json("GetMailTemplateDetails", request));
+                J14toJ21.Json("GetMailTemplateDetails", request));
             request["vEventId"] = other.EventId.ToString();
-            Assert.Equal("{\"EmailTemplate\":[]}", Issue11.Json("GetMailTemplateDetails", request));
+            Assert.Equal("{\"EmailTemplate\":[]}", J14toJ21.Json("GetMailTemplateDetails", request));
         }
     }
 
@@ -510,7 +510,7 @@ namespace Backend.Tests
         public void GetErrorMessageAppendsTheUsersMessageToTheAppsLog()
         {
             string file = "C:\\Error_Log\\Apple_Wedding.txt", before = File.Exists(file) ? File.ReadAllText(file) : "";
-            Assert.Equal("true", Issue11.Json("GetErrorMessage", new NameValueCollection {
+            Assert.Equal("true", J14toJ21.Json("GetErrorMessage", new NameValueCollection {
                 { "message", "The guest list did not load" }, { "vUserId", "7" }, { "vEventId", "3" }, { "vRoleId", "4" } }));
             Assert.Matches(@"^UserId_7 =>:The guest list did not load  \d{4}-\d\d-\d\d \d\d:\d\d:\d\d\.\d{3}\r?\n$", File.ReadAllText(file).Substring(before.Length));
         }
