@@ -139,7 +139,6 @@ namespace Guest
                                     XmlElement groupNameNode = xmlDoc.CreateElement("GroupName");
                                     groupNameNode.InnerText = Convert.ToString(groupName);
                                     groupNodeContainer.AppendChild(groupNameNode);
-                                    // Bug fix 241
                                     XmlElement groupCntNode = xmlDoc.CreateElement("GroupCount");
                                     groupCntNode.InnerText = Convert.ToString(cntGroup);
                                     groupNodeContainer.AppendChild(groupCntNode);
@@ -270,7 +269,6 @@ namespace Guest
                                     groupNameNode.InnerText = Convert.ToString(groupName);
                                     groupNodeContainer.AppendChild(groupNameNode);
 
-                                    // Bug fix 241
                                     XmlElement groupCntNode = xmlDoc.CreateElement("GroupCount");
                                     groupCntNode.InnerText = Convert.ToString(cntGroup);
                                     groupNodeContainer.AppendChild(groupCntNode);
@@ -393,7 +391,6 @@ namespace Guest
 
                                     XmlElement groupNameNode = xmlDoc.CreateElement("GroupName");
                                     groupNodeContainer.AppendChild(groupNameNode);
-                                    // Bug fix 241
                                     XmlElement groupCntNode = xmlDoc.CreateElement("GroupCount");
                                     groupNodeContainer.AppendChild(groupCntNode);
 
@@ -531,7 +528,6 @@ namespace Guest
 
                                 XmlElement groupNameNode = xmlDoc.CreateElement("GroupName");
                                 groupNodeContainer.AppendChild(groupNameNode);
-                                // Bug fix 241
                                 XmlElement groupCntNode = xmlDoc.CreateElement("GroupCount");
                                 groupNodeContainer.AppendChild(groupCntNode);
 
@@ -768,7 +764,6 @@ namespace Guest
 
                             }
 
-                            // bug fix 241
                             cntIterator++;
 
                         }
