@@ -132,14 +132,14 @@ namespace Guest
                                             OccInvite.Add("CreatedName", Convert.ToString(dr["CreatedName"]));                                           
                                            
                                             
-                                            DataTable tblParentCompanyInfo = ocGuest.GetCompParentName(USERID, vEventId);
-                                            if (tblParentCompanyInfo == null)
+                                            DataTable tblCompParentInfo = ocGuest.GetCompParentName(USERID, vEventId);
+                                            if (tblCompParentInfo == null)
                                             {
                                                 throw (new Exception(ocGuest.ErrorLog));
                                             }
                                             int parentid = 0;
                                             string parentname = string.Empty;
-                                            foreach (DataRow dr1 in tblParentCompanyInfo.Rows)
+                                            foreach (DataRow dr1 in tblCompParentInfo.Rows)
                                             {
                                                 parentid = Convert.ToInt32(dr1["UserId"]);
                                                 parentname = Convert.ToString(dr1["FirstName"]) + " " + Convert.ToString(dr1["LastName"]);
@@ -286,14 +286,14 @@ namespace Guest
                                             OccInvite.Add("CreatedName", Convert.ToString(dr["CreatedName"]));                                            
 
 
-                                            DataTable tblParentCompanyInfo = ocGuest.GetCompParentName(USERID, vEventId);
-                                            if (tblParentCompanyInfo == null)
+                                            DataTable tblCompParentInfo = ocGuest.GetCompParentName(USERID, vEventId);
+                                            if (tblCompParentInfo == null)
                                             {
                                                 throw (new Exception(ocGuest.ErrorLog));
                                             }
                                             int parentid = 0;
                                             string parentname = string.Empty;
-                                            foreach (DataRow dr1 in tblParentCompanyInfo.Rows)
+                                            foreach (DataRow dr1 in tblCompParentInfo.Rows)
                                             {
                                                 parentid = Convert.ToInt32(dr1["UserId"]);
                                                 parentname = Convert.ToString(dr1["FirstName"]) + " " + Convert.ToString(dr1["LastName"]);
@@ -439,14 +439,14 @@ namespace Guest
                                             OccInvite.Add("CreatedName", Convert.ToString(dr["CreatedName"]));
                                             
                                                                                       
-                                            DataTable tblParentCompanyInfo = ocGuest.GetCompParentName(USERID, vEventId);
-                                            if (tblParentCompanyInfo == null)
+                                            DataTable tblCompParentInfo = ocGuest.GetCompParentName(USERID, vEventId);
+                                            if (tblCompParentInfo == null)
                                             {
                                                 throw (new Exception(ocGuest.ErrorLog));
                                             }
                                             int parentid = 0;
                                             string parentname = string.Empty;
-                                            foreach (DataRow dr1 in tblParentCompanyInfo.Rows)
+                                            foreach (DataRow dr1 in tblCompParentInfo.Rows)
                                             {
                                                 parentid = Convert.ToInt32(dr1["UserId"]);
                                                 parentname = Convert.ToString(dr1["FirstName"]) + " " + Convert.ToString(dr1["LastName"]);
@@ -567,14 +567,14 @@ namespace Guest
 
                                                
 
-                                                DataTable tblParentCompanyInfo = ocGuest.GetCompParentName(USERID, vEventId);
-                                                if (tblParentCompanyInfo == null)
+                                                DataTable tblCompParentInfo = ocGuest.GetCompParentName(USERID, vEventId);
+                                                if (tblCompParentInfo == null)
                                                 {
                                                     throw (new Exception(ocGuest.ErrorLog));
                                                 }
                                                 int parentid = 0;
                                                 string parentname = string.Empty;
-                                                foreach (DataRow dr1 in tblParentCompanyInfo.Rows)
+                                                foreach (DataRow dr1 in tblCompParentInfo.Rows)
                                                 {
                                                     parentid = Convert.ToInt32(dr1["UserId"]);
                                                     parentname = Convert.ToString(dr1["FirstName"]) + " " + Convert.ToString(dr1["LastName"]);

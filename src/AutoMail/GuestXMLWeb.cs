@@ -115,9 +115,9 @@ namespace Guest
                         bool AvlFlag = false;
                         if (GroupId == vCoupleGrId)
                         {
-                            foreach (DataRow odRRR in ocGInv)
+                            foreach (DataRow drInvited in ocGInv)
                             {
-                                int vGuId = Convert.ToInt32(odRRR["UserId"]);
+                                int vGuId = Convert.ToInt32(drInvited["UserId"]);
                                 DataRow[] cCoupleRec = ocCouple.Select("UserId='" + vGuId + "'"); //Couple Record
                                 if (cCoupleRec.Length > 0)
                                 {
@@ -281,9 +281,9 @@ namespace Guest
                         bool AvlFlag = false;
                         if (GroupId == vCoupleGrId)
                         {
-                            foreach (DataRow odRRR in ocGInv)
+                            foreach (DataRow drInvited in ocGInv)
                             {
-                                int vGuId = Convert.ToInt32(odRRR["UserId"]);
+                                int vGuId = Convert.ToInt32(drInvited["UserId"]);
                                 DataRow[] cCoupleRec = ocCouple.Select("UserId='" + vGuId + "'"); //Couple Record
                                 if (cCoupleRec.Length > 0)
                                 {
@@ -430,9 +430,9 @@ namespace Guest
                         bool AvlFlag = false;
                         if (GroupId == vCoupleGrId)
                         {
-                            foreach (DataRow odRRR in ocGInv)
+                            foreach (DataRow drInvited in ocGInv)
                             {
-                                int vGuId = Convert.ToInt32(odRRR["UserId"]);
+                                int vGuId = Convert.ToInt32(drInvited["UserId"]);
                                 DataRow[] cCoupleRec = ocCouple.Select("UserId='" + vGuId + "'"); //Couple Record
                                 if (cCoupleRec.Length > 0)
                                 {

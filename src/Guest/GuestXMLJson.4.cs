@@ -93,8 +93,8 @@ namespace Guest
 
                     if (eventImageName != "")
                     {
-                        string goalBatch = ocComm.GetURL() + "Eventimage//" + vOccId;
-                        URL1 = goalBatch + "//" + eventImageName;
+                        string imageFolderURL = ocComm.GetURL() + "Eventimage//" + vOccId;
+                        URL1 = imageFolderURL + "//" + eventImageName;
                     }
 
                     row.Add("ImageURL", Convert.ToString(URL1));
@@ -371,8 +371,8 @@ namespace Guest
 
                     if (eventImageName != "")
                     {
-                        string goalBatch = ocComm.GetURL() + "Eventimage//" + vOccId;
-                        URL1 = goalBatch + "//" + eventImageName;
+                        string imageFolderURL = ocComm.GetURL() + "Eventimage//" + vOccId;
+                        URL1 = imageFolderURL + "//" + eventImageName;
                     }
 
                     XmlElement ImageURL = xmlDoc.CreateElement("ImageURL");

@@ -241,20 +241,20 @@ namespace Guest
 
                 foreach (DataRow odrCountry in odtCountry.Rows)
                 {
-                    XmlElement CountryLey = oXdoc.CreateElement("Country");
-                    Country.AppendChild(CountryLey);
+                    XmlElement ECountry = oXdoc.CreateElement("Country");
+                    Country.AppendChild(ECountry);
 
                     XmlElement ECountryId = oXdoc.CreateElement("CountryId");
                     ECountryId.InnerText = Convert.ToString(odrCountry["CountryId"]);
-                    CountryLey.AppendChild(ECountryId);
+                    ECountry.AppendChild(ECountryId);
 
                     XmlElement ECountryName = oXdoc.CreateElement("CountryName");
                     ECountryName.InnerText = Convert.ToString(odrCountry["CountryName"]);
-                    CountryLey.AppendChild(ECountryName);
+                    ECountry.AppendChild(ECountryName);
 
-                    XmlElement EESPositon = oXdoc.CreateElement("CountryCode");
-                    EESPositon.InnerText = Convert.ToString(odrCountry["CountryCode"]);
-                    CountryLey.AppendChild(EESPositon);
+                    XmlElement ECountryCode = oXdoc.CreateElement("CountryCode");
+                    ECountryCode.InnerText = Convert.ToString(odrCountry["CountryCode"]);
+                    ECountry.AppendChild(ECountryCode);
                 }
 
                 //close and save the document

@@ -21,7 +21,7 @@ namespace Guest
             try
             {
                 List<int> gcount = new List<int>();
-                string pblock = "You can not add guest ";
+                string blockedMessage = "You can not add guest ";
 
                 int uID = ocGuest.GetUserEventsIdForRole(vCreatedBy, vEventId);
                 if (uID == 0)
@@ -201,9 +201,9 @@ namespace Guest
                                         gcount.Add(1);
                                         if (gcount.Count > 1)
                                         {
-                                            pblock += ",";
+                                            blockedMessage += ",";
                                         }
-                                        pblock += occName;
+                                        blockedMessage += occName;
                                     }
                                 }
                                 else // host or admin
@@ -441,7 +441,7 @@ namespace Guest
                 {
                     Dictionary<string, string> dictresult = new Dictionary<string, string>();
                     dictresult.Add("success", "2");
-                    dictresult.Add("data", pblock);
+                    dictresult.Add("data", blockedMessage);
                     return giveJson(dictresult);
                 }
                 else
@@ -471,7 +471,7 @@ namespace Guest
             {
                 ClearErrors();
                 List<int> gcount = new List<int>();
-                string pblock = string.Empty;
+                string blockedMessage = string.Empty;
                 string[] guestIds = vGuestIds.Split('|');
                 if (guestIds.Length > 0)
                 {
@@ -607,16 +607,16 @@ namespace Guest
                                 gcount.Add(1);
                                 if (gcount.Count > 1)
                                 {
-                                    pblock += ",";
+                                    blockedMessage += ",";
                                 }
-                                pblock += ugstName;
+                                blockedMessage += ugstName;
                             }
                         }
                     }
                 }
                 Dictionary<string, string> dictresult = new Dictionary<string, string>();
                 dictresult.Add("success", "1");
-                dictresult.Add("data", pblock);
+                dictresult.Add("data", blockedMessage);
                 return giveJson(dictresult);
             }
             catch (Exception ex)

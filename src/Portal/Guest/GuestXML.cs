@@ -1191,14 +1191,14 @@ namespace Guest
 
 
                     #region "Users List"
-                    foreach (DataRow uerDR in EventGroupRows)
+                    foreach (DataRow userDR in EventGroupRows)
                     {
                         XmlElement xmlUser = xmldocument1.CreateElement("User");
                         xmlUsers.AppendChild(xmlUser);
 
-                        int vUserId = Convert.ToInt32(uerDR["UserId"]);
-                        string FirstName = Convert.ToString(uerDR["FirstName"]);
-                        string LastName = Convert.ToString(uerDR["LastName"]);
+                        int vUserId = Convert.ToInt32(userDR["UserId"]);
+                        string FirstName = Convert.ToString(userDR["FirstName"]);
+                        string LastName = Convert.ToString(userDR["LastName"]);
 
                         #region "GroupCount"
 
@@ -1253,13 +1253,13 @@ namespace Guest
                             {
                                 #region "UserId"
                                 XmlElement xmlUserId = xmldocument1.CreateElement("UserId");
-                                xmlUserId.InnerText = Convert.ToString(uerDR["UserId"]);
+                                xmlUserId.InnerText = Convert.ToString(userDR["UserId"]);
                                 xmlUser.AppendChild(xmlUserId);
                                 #endregion
 
                                 #region "UserName"
                                 XmlElement xmlUserName = xmldocument1.CreateElement("UserName");
-                                xmlUserName.InnerText = Convert.ToString(uerDR["FirstName"] + " " + uerDR["LastName"]);
+                                xmlUserName.InnerText = Convert.ToString(userDR["FirstName"] + " " + userDR["LastName"]);
                                 xmlUser.AppendChild(xmlUserName);
                                 #endregion
 
@@ -1271,7 +1271,7 @@ namespace Guest
 
                                 #region "CratedBy"
                                 XmlElement xmlCompCount = xmldocument1.CreateElement("CratedBy");
-                                xmlCompCount.InnerText = Convert.ToString(uerDR["CreatedName"]);
+                                xmlCompCount.InnerText = Convert.ToString(userDR["CreatedName"]);
                                 xmlUser.AppendChild(xmlCompCount);
                                 #endregion
 
@@ -1391,13 +1391,13 @@ namespace Guest
                             {
                                 #region "UserId"
                                 XmlElement xmlUserId = xmldocument1.CreateElement("UserId");
-                                xmlUserId.InnerText = Convert.ToString(uerDR["UserId"]);
+                                xmlUserId.InnerText = Convert.ToString(userDR["UserId"]);
                                 xmlUser.AppendChild(xmlUserId);
                                 #endregion
 
                                 #region "UserName"
                                 XmlElement xmlUserName = xmldocument1.CreateElement("UserName");
-                                xmlUserName.InnerText = Convert.ToString(uerDR["FirstName"] + " " + uerDR["LastName"]);
+                                xmlUserName.InnerText = Convert.ToString(userDR["FirstName"] + " " + userDR["LastName"]);
                                 xmlUser.AppendChild(xmlUserName);
                                 #endregion
 
@@ -1409,7 +1409,7 @@ namespace Guest
 
                                 #region "CratedBy"
                                 XmlElement xmlCompCount = xmldocument1.CreateElement("CratedBy");
-                                xmlCompCount.InnerText = Convert.ToString(uerDR["CreatedName"]);
+                                xmlCompCount.InnerText = Convert.ToString(userDR["CreatedName"]);
                                 xmlUser.AppendChild(xmlCompCount);
                                 #endregion
 
@@ -1529,13 +1529,13 @@ namespace Guest
                             {
                                 #region "UserId"
                                 XmlElement xmlUserId = xmldocument1.CreateElement("UserId");
-                                xmlUserId.InnerText = Convert.ToString(uerDR["UserId"]);
+                                xmlUserId.InnerText = Convert.ToString(userDR["UserId"]);
                                 xmlUser.AppendChild(xmlUserId);
                                 #endregion
 
                                 #region "UserName"
                                 XmlElement xmlUserName = xmldocument1.CreateElement("UserName");
-                                xmlUserName.InnerText = Convert.ToString(uerDR["FirstName"] + " " + uerDR["LastName"]);
+                                xmlUserName.InnerText = Convert.ToString(userDR["FirstName"] + " " + userDR["LastName"]);
                                 xmlUser.AppendChild(xmlUserName);
                                 #endregion
 
@@ -1547,7 +1547,7 @@ namespace Guest
 
                                 #region "CratedBy"
                                 XmlElement xmlCompCount = xmldocument1.CreateElement("CratedBy");
-                                xmlCompCount.InnerText = Convert.ToString(uerDR["CreatedName"]);
+                                xmlCompCount.InnerText = Convert.ToString(userDR["CreatedName"]);
                                 xmlUser.AppendChild(xmlCompCount);
                                 #endregion
 
@@ -1662,13 +1662,13 @@ namespace Guest
                         {
                             #region "UserId"
                             XmlElement xmlUserId = xmldocument1.CreateElement("UserId");
-                            xmlUserId.InnerText = Convert.ToString(uerDR["UserId"]);
+                            xmlUserId.InnerText = Convert.ToString(userDR["UserId"]);
                             xmlUser.AppendChild(xmlUserId);
                             #endregion
 
                             #region "UserName"
                             XmlElement xmlUserName = xmldocument1.CreateElement("UserName");
-                            xmlUserName.InnerText = Convert.ToString(uerDR["FirstName"] + " " + uerDR["LastName"]);
+                            xmlUserName.InnerText = Convert.ToString(userDR["FirstName"] + " " + userDR["LastName"]);
                             xmlUser.AppendChild(xmlUserName);
                             #endregion
 
@@ -1680,7 +1680,7 @@ namespace Guest
 
                             #region "CratedBy"
                             XmlElement xmlCompCount = xmldocument1.CreateElement("CratedBy");
-                            xmlCompCount.InnerText = Convert.ToString(uerDR["CreatedName"]);
+                            xmlCompCount.InnerText = Convert.ToString(userDR["CreatedName"]);
                             xmlUser.AppendChild(xmlCompCount);
                             #endregion
 
@@ -2319,14 +2319,14 @@ namespace Guest
                         #region "Users List"
                         XmlElement xmlUsers = xmldocument1.CreateElement("Users");
                         xmlGroup.AppendChild(xmlUsers);
-                        foreach (DataRow uerDR in EventGroupRows)
+                        foreach (DataRow userDR in EventGroupRows)
                         {
                             XmlElement xmlUser = xmldocument1.CreateElement("User");
                             xmlUsers.AppendChild(xmlUser);
 
-                            int vUserId = Convert.ToInt32(uerDR["UserId"]);
-                            string FirstName = Convert.ToString(uerDR["FirstName"]);
-                            string LastName = Convert.ToString(uerDR["LastName"]);
+                            int vUserId = Convert.ToInt32(userDR["UserId"]);
+                            string FirstName = Convert.ToString(userDR["FirstName"]);
+                            string LastName = Convert.ToString(userDR["LastName"]);
 
                             #region "GroupCount"
 
@@ -2381,19 +2381,19 @@ namespace Guest
                                 {
                                     #region "UserId"
                                     XmlElement xmlUserId = xmldocument1.CreateElement("UserId");
-                                    xmlUserId.InnerText = Convert.ToString(uerDR["UserId"]);
+                                    xmlUserId.InnerText = Convert.ToString(userDR["UserId"]);
                                     xmlUser.AppendChild(xmlUserId);
                                     #endregion
 
                                     #region "UserName"
                                     XmlElement xmlUserName = xmldocument1.CreateElement("UserName");
-                                    xmlUserName.InnerText = Convert.ToString(uerDR["FirstName"] + " " + uerDR["LastName"]);
+                                    xmlUserName.InnerText = Convert.ToString(userDR["FirstName"] + " " + userDR["LastName"]);
                                     xmlUser.AppendChild(xmlUserName);
                                     #endregion
 
                                     #region "CratedBy"
                                     XmlElement xmlCompCount = xmldocument1.CreateElement("CratedBy");
-                                    xmlCompCount.InnerText = Convert.ToString(uerDR["CreatedName"]);
+                                    xmlCompCount.InnerText = Convert.ToString(userDR["CreatedName"]);
                                     xmlUser.AppendChild(xmlCompCount);
                                     #endregion
 
@@ -2515,19 +2515,19 @@ namespace Guest
                                 {
                                     #region "UserId"
                                     XmlElement xmlUserId = xmldocument1.CreateElement("UserId");
-                                    xmlUserId.InnerText = Convert.ToString(uerDR["UserId"]);
+                                    xmlUserId.InnerText = Convert.ToString(userDR["UserId"]);
                                     xmlUser.AppendChild(xmlUserId);
                                     #endregion
 
                                     #region "UserName"
                                     XmlElement xmlUserName = xmldocument1.CreateElement("UserName");
-                                    xmlUserName.InnerText = Convert.ToString(uerDR["FirstName"] + " " + uerDR["LastName"]);
+                                    xmlUserName.InnerText = Convert.ToString(userDR["FirstName"] + " " + userDR["LastName"]);
                                     xmlUser.AppendChild(xmlUserName);
                                     #endregion
 
                                     #region "CratedBy"
                                     XmlElement xmlCompCount = xmldocument1.CreateElement("CratedBy");
-                                    xmlCompCount.InnerText = Convert.ToString(uerDR["CreatedName"]);
+                                    xmlCompCount.InnerText = Convert.ToString(userDR["CreatedName"]);
                                     xmlUser.AppendChild(xmlCompCount);
                                     #endregion
 
@@ -2649,19 +2649,19 @@ namespace Guest
                                 {
                                     #region "UserId"
                                     XmlElement xmlUserId = xmldocument1.CreateElement("UserId");
-                                    xmlUserId.InnerText = Convert.ToString(uerDR["UserId"]);
+                                    xmlUserId.InnerText = Convert.ToString(userDR["UserId"]);
                                     xmlUser.AppendChild(xmlUserId);
                                     #endregion
 
                                     #region "UserName"
                                     XmlElement xmlUserName = xmldocument1.CreateElement("UserName");
-                                    xmlUserName.InnerText = Convert.ToString(uerDR["FirstName"] + " " + uerDR["LastName"]);
+                                    xmlUserName.InnerText = Convert.ToString(userDR["FirstName"] + " " + userDR["LastName"]);
                                     xmlUser.AppendChild(xmlUserName);
                                     #endregion
 
                                     #region "CratedBy"
                                     XmlElement xmlCompCount = xmldocument1.CreateElement("CratedBy");
-                                    xmlCompCount.InnerText = Convert.ToString(uerDR["CreatedName"]);
+                                    xmlCompCount.InnerText = Convert.ToString(userDR["CreatedName"]);
                                     xmlUser.AppendChild(xmlCompCount);
                                     #endregion
 
@@ -2778,19 +2778,19 @@ namespace Guest
                             {
                                 #region "UserId"
                                 XmlElement xmlUserId = xmldocument1.CreateElement("UserId");
-                                xmlUserId.InnerText = Convert.ToString(uerDR["UserId"]);
+                                xmlUserId.InnerText = Convert.ToString(userDR["UserId"]);
                                 xmlUser.AppendChild(xmlUserId);
                                 #endregion
 
                                 #region "UserName"
                                 XmlElement xmlUserName = xmldocument1.CreateElement("UserName");
-                                xmlUserName.InnerText = Convert.ToString(uerDR["FirstName"] + " " + uerDR["LastName"]);
+                                xmlUserName.InnerText = Convert.ToString(userDR["FirstName"] + " " + userDR["LastName"]);
                                 xmlUser.AppendChild(xmlUserName);
                                 #endregion
 
                                 #region "CratedBy"
                                 XmlElement xmlCompCount = xmldocument1.CreateElement("CratedBy");
-                                xmlCompCount.InnerText = Convert.ToString(uerDR["CreatedName"]);
+                                xmlCompCount.InnerText = Convert.ToString(userDR["CreatedName"]);
                                 xmlUser.AppendChild(xmlCompCount);
                                 #endregion
 

@@ -479,7 +479,7 @@ namespace Guest
         #endregion
 
         #region WriteSMSLog
-        private void WriteSMSLog(string vFCMLog)
+        private void WriteSMSLog(string vSMSLog)
         {
             string logDirPath = "C:\\Error_Log";
             string logFilePath = logDirPath + @"\WeddingSMSLog.txt";
@@ -491,7 +491,7 @@ namespace Guest
                 {
                     using (StreamWriter sw = File.AppendText(logFilePath))
                     {
-                        sw.WriteLine(vFCMLog + " " + DateTime.Now);
+                        sw.WriteLine(vSMSLog + " " + DateTime.Now);
                     }
                 }
                 else
@@ -499,7 +499,7 @@ namespace Guest
 
                     using (StreamWriter sw = File.CreateText(logFilePath))
                     {
-                        sw.WriteLine(vFCMLog + " " + DateTime.Now);
+                        sw.WriteLine(vSMSLog + " " + DateTime.Now);
                     }
                 }
             }

@@ -397,7 +397,7 @@ namespace Guest
                         vGuestType = Convert.ToInt32(dtrow["GuestType"]);
                     }
                 }
-                DateTime vCurrentTimeHog = new DateTime(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day, DateTime.Now.Hour, DateTime.Now.Minute, DateTime.Now.Second);
+                DateTime vCurrentTime = new DateTime(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day, DateTime.Now.Hour, DateTime.Now.Minute, DateTime.Now.Second);
                 int vCompOccId = 0;
                 if (vParentId != 0)
                 {
@@ -427,7 +427,7 @@ namespace Guest
                 }
                 if (vOccId != 0)
                 {
-                    bool ret = ocGuest.DeleteGuest(vGuestId, vOccId, vCompOccId, vLUserId, vCurrentTimeHog);
+                    bool ret = ocGuest.DeleteGuest(vGuestId, vOccId, vCompOccId, vLUserId, vCurrentTime);
                     if (!ret)
                     {
                         if (ocGuest.ErrorFlag == true)

@@ -290,10 +290,10 @@ namespace Guest
 
                     var WaitingOcc = new List<Dictionary<string, string>>();
 
-                    foreach (DataRow kam in dr1)
+                    foreach (DataRow drOcc in dr1)
                     {
-                        Int32 OccId = Convert.ToInt32(kam["OccId"]);
-                        String OccName = Convert.ToString(kam["OccName"]);
+                        Int32 OccId = Convert.ToInt32(drOcc["OccId"]);
+                        String OccName = Convert.ToString(drOcc["OccName"]);
                         var row = new Dictionary<string, string>();
                         row.Add("OccId", Convert.ToString(OccId));
                         row.Add("OccName", Convert.ToString(OccName));
@@ -307,10 +307,10 @@ namespace Guest
 
                     var AttendingOcc = new List<Dictionary<string, string>>();
 
-                    foreach (DataRow kam in dr2)
+                    foreach (DataRow drOcc in dr2)
                     {
-                        Int32 OccId = Convert.ToInt32(kam["OccId"]);
-                        String OccName = Convert.ToString(kam["OccName"]);
+                        Int32 OccId = Convert.ToInt32(drOcc["OccId"]);
+                        String OccName = Convert.ToString(drOcc["OccName"]);
                         var row = new Dictionary<string, string>();
                         row.Add("OccId", Convert.ToString(OccId));
                         row.Add("OccName", Convert.ToString(OccName));
@@ -324,10 +324,10 @@ namespace Guest
 
                     var NonAttendingOcc = new List<Dictionary<string, string>>();
 
-                    foreach (DataRow kam in dr3)
+                    foreach (DataRow drOcc in dr3)
                     {
-                        Int32 OccId = Convert.ToInt32(kam["OccId"]);
-                        String OccName = Convert.ToString(kam["OccName"]);
+                        Int32 OccId = Convert.ToInt32(drOcc["OccId"]);
+                        String OccName = Convert.ToString(drOcc["OccName"]);
                         var row = new Dictionary<string, string>();
                         row.Add("OccId", Convert.ToString(OccId));
                         row.Add("OccName", Convert.ToString(OccName));
@@ -461,10 +461,10 @@ namespace Guest
 
                     if (dtGuestIdAndType.Rows.Count > 0)
                     {
-                        foreach (DataRow gril in dtGuestIdAndType.Rows)
+                        foreach (DataRow drGuest in dtGuestIdAndType.Rows)
                         {
-                            GuestId = Convert.ToInt32(gril["GuestId"]);
-                            GuestTypeVal = Convert.ToInt32(gril["GuestType"]);
+                            GuestId = Convert.ToInt32(drGuest["GuestId"]);
+                            GuestTypeVal = Convert.ToInt32(drGuest["GuestType"]);
                         }
                     }
 
@@ -494,10 +494,10 @@ namespace Guest
                     Int32 ParentId = 0;
                     String ParentName = string.Empty;
 
-                    foreach (DataRow gril in dtGuestParent.Rows)
+                    foreach (DataRow drParent in dtGuestParent.Rows)
                     {
-                        ParentId = Convert.ToInt32(gril["UserId"]);
-                        ParentName = Convert.ToString(gril["FirstName"] + " " + gril["LastName"]);
+                        ParentId = Convert.ToInt32(drParent["UserId"]);
+                        ParentName = Convert.ToString(drParent["FirstName"] + " " + drParent["LastName"]);
                     }
 
                     RRow.Add("ParentId", Convert.ToString(ParentId));

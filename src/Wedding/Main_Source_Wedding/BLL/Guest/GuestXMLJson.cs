@@ -162,12 +162,12 @@ namespace Guest
                         throw new Exception(ocGuest.ErrorLog);
                     }
                 }
-                DataTable dtGuestPhSly = ocGuest.CheckPhNoInEvent(vUserPhone, GetEventId);
-                if (dtGuestPhSly == null)
+                DataTable dtGuestPhNo = ocGuest.CheckPhNoInEvent(vUserPhone, GetEventId);
+                if (dtGuestPhNo == null)
                 {
                     throw new Exception(ocGuest.ErrorLog);
                 }
-                if (dtGuestPhSly.Rows.Count == 0)//Add Groom in event
+                if (dtGuestPhNo.Rows.Count == 0)//Add Groom in event
                 {
                     int AddedUserId = 0;
                     string strGroomAdd = AddGuestDetails(
@@ -212,7 +212,7 @@ namespace Guest
                     int LoggedInUserId = 0;
                     int EventId = 0;
                     int GuestType = 0;
-                    foreach (DataRow drGuest in dtGuestPhSly.Rows)
+                    foreach (DataRow drGuest in dtGuestPhNo.Rows)
                     {
                         LoggedInUserId = Convert.ToInt32(drGuest["UserId"]);
                         EventId = Convert.ToInt32(drGuest["EventId"]);

@@ -46,7 +46,7 @@ namespace Guest
         }
 
         /// <summary>
-        /// To Convert into josn format.
+        /// To Convert into JSON format.
         /// </summary>
         /// <param name="convertme"></param>
         /// <returns></returns>
