@@ -21,16 +21,16 @@ namespace Guest
                 SqlParameter[] loParameterArray = new SqlParameter[12];
 
                 loParameterArray[0] = new SqlParameter("@UserId", SqlDbType.BigInt);
-                loParameterArray[0].Value = (object)vUserId;
+                loParameterArray[0].Value = vUserId;
 
                 loParameterArray[1] = new SqlParameter("@FirstName", SqlDbType.NVarChar, 100);
-                loParameterArray[1].Value = (object)vFirstName;
+                loParameterArray[1].Value = vFirstName;
 
                 loParameterArray[2] = new SqlParameter("@LastName", SqlDbType.NVarChar, 100);
-                loParameterArray[2].Value = (object)vLastName;
+                loParameterArray[2].Value = vLastName;
 
                 loParameterArray[3] = new SqlParameter("@UserAddress", SqlDbType.NVarChar,100);
-                loParameterArray[3].Value = (object)vUserAddress;
+                loParameterArray[3].Value = vUserAddress;
 
                 loParameterArray[4] = new SqlParameter("@GenderId", SqlDbType.Int);
                 loParameterArray[4].Value = vGenderId;
@@ -79,10 +79,10 @@ namespace Guest
                 SqlParameter[] loParameterArray = new SqlParameter[5];
 
                 loParameterArray[0] = new SqlParameter("@UserId", SqlDbType.BigInt);
-                loParameterArray[0].Value = (object)vUserId;
+                loParameterArray[0].Value = vUserId;
 
                 loParameterArray[1] = new SqlParameter("@EventId", SqlDbType.BigInt);
-                loParameterArray[1].Value = (object)vEventId;
+                loParameterArray[1].Value = vEventId;
 
                 loParameterArray[2] = new SqlParameter("@RelationId", SqlDbType.Int);
                 loParameterArray[2].Value =vRelationId;
@@ -116,10 +116,10 @@ namespace Guest
                 SqlParameter[] loParameterArray = new SqlParameter[3];
 
                 loParameterArray[0] = new SqlParameter("@UserId", SqlDbType.BigInt);
-                loParameterArray[0].Value = (object)vUserId;
+                loParameterArray[0].Value = vUserId;
 
                 loParameterArray[1] = new SqlParameter("@EventId", SqlDbType.BigInt);
-                loParameterArray[1].Value = (object)vEventId;
+                loParameterArray[1].Value = vEventId;
 
                 loParameterArray[2] = new SqlParameter("@ParentId", SqlDbType.BigInt);
                 loParameterArray[2].Value =vParentId;
@@ -210,10 +210,10 @@ namespace Guest
 
                 SqlParameter[] loParameterArray = new SqlParameter[3];
                 loParameterArray[0] = new SqlParameter("@OccId", SqlDbType.BigInt);
-                loParameterArray[0].Value = (object)vOccId;
+                loParameterArray[0].Value = vOccId;
 
                 loParameterArray[1] = new SqlParameter("@TableName", SqlDbType.NVarChar, 50);
-                loParameterArray[1].Value = (object)vTableLike;
+                loParameterArray[1].Value = vTableLike;
 
                 loParameterArray[2] = new SqlParameter("@EventId", SqlDbType.BigInt);
                 loParameterArray[2].Value = vEventId;
@@ -254,13 +254,13 @@ namespace Guest
                 SqlParameter[] loParameterArray = new SqlParameter[7];
 
                 loParameterArray[0] = new SqlParameter("@EventTableId", SqlDbType.BigInt);
-                loParameterArray[0].Value = (object)vEventTableId;
+                loParameterArray[0].Value = vEventTableId;
 
                 loParameterArray[1] = new SqlParameter("@TableName", SqlDbType.NVarChar,50);
-                loParameterArray[1].Value = (object)vTableName;
+                loParameterArray[1].Value = vTableName;
 
                 loParameterArray[2] = new SqlParameter("@EventId", SqlDbType.BigInt);
-                loParameterArray[2].Value = (object)vEventId;
+                loParameterArray[2].Value = vEventId;
 
                 loParameterArray[3] = new SqlParameter("@Chairs_per_Table", SqlDbType.Int);
                 loParameterArray[3].Value = vTableChairs;
@@ -297,10 +297,10 @@ namespace Guest
                 SqlParameter[] loParameterArray = new SqlParameter[2];
 
                 loParameterArray[0] = new SqlParameter("@OccId", SqlDbType.BigInt);
-                loParameterArray[0].Value = (object)LEventId;
+                loParameterArray[0].Value = LEventId;
 
                 loParameterArray[1] = new SqlParameter("@EventId", SqlDbType.BigInt);
-                loParameterArray[1].Value = (object)vEventId;
+                loParameterArray[1].Value = vEventId;
 
                 Int32 loResult = Convert.ToInt32(ocSql.ExecuteScalar(ocSql.connString(), 
                                             CommandType.StoredProcedure, cStoredProc, 
@@ -328,13 +328,13 @@ namespace Guest
                 SqlParameter[] loParameterArray = new SqlParameter[3];
 
                 loParameterArray[0] = new SqlParameter("@EventTableId", SqlDbType.BigInt);
-                loParameterArray[0].Value = (object)LEveTableId;
+                loParameterArray[0].Value = LEveTableId;
 
                 loParameterArray[1] = new SqlParameter("@TableName", SqlDbType.NVarChar, 50);
-                loParameterArray[1].Value = (object)LTableName;
+                loParameterArray[1].Value = LTableName;
 
                 loParameterArray[2] = new SqlParameter("@EventId", SqlDbType.BigInt);
-                loParameterArray[2].Value = (object)vEventId;
+                loParameterArray[2].Value = vEventId;
 
                 Int32 loResult = Convert.ToInt32(ocSql.ExecuteScalar(ocSql.connString(), 
                                             CommandType.StoredProcedure, cStoredProc, 
@@ -364,13 +364,13 @@ namespace Guest
                 SqlParameter[] loParameterArray = new SqlParameter[7];
 
                 loParameterArray[0] = new SqlParameter("@EventTableId", SqlDbType.BigInt);
-                loParameterArray[0].Value = (object)vEventTableId;
+                loParameterArray[0].Value = vEventTableId;
 
                 loParameterArray[1] = new SqlParameter("@TableName", SqlDbType.NVarChar, 50);
-                loParameterArray[1].Value = (object)vTableName;
+                loParameterArray[1].Value = vTableName;
 
                 loParameterArray[2] = new SqlParameter("@EventId", SqlDbType.BigInt);
-                loParameterArray[2].Value = (object)vEventId;
+                loParameterArray[2].Value = vEventId;
 
                 loParameterArray[3] = new SqlParameter("@Chairs_per_Table", SqlDbType.Int);
                 loParameterArray[3].Value = vTableChairs;
@@ -411,13 +411,13 @@ namespace Guest
                 SqlParameter[] loParameterArray = new SqlParameter[4];
 
                 loParameterArray[0] = new SqlParameter("@EventId", SqlDbType.BigInt);
-                loParameterArray[0].Value = (object)vEventId;
+                loParameterArray[0].Value = vEventId;
 
                 loParameterArray[1] = new SqlParameter("@GuestId", SqlDbType.BigInt);
-                loParameterArray[1].Value = (object)vUserId;
+                loParameterArray[1].Value = vUserId;
 
                 loParameterArray[2] = new SqlParameter("@TableId",SqlDbType.BigInt);
-                loParameterArray[2].Value = (object)vTableId;
+                loParameterArray[2].Value = vTableId;
 
                 loParameterArray[3] = new SqlParameter("@GuestStatus", SqlDbType.TinyInt);
                 loParameterArray[3].Value = vGuestStatus;
@@ -445,13 +445,13 @@ namespace Guest
                 SqlParameter[] loParameterArray = new SqlParameter[3];
 
                 loParameterArray[0] = new SqlParameter("@EventId", SqlDbType.BigInt);
-                loParameterArray[0].Value = (object)vEventId;
+                loParameterArray[0].Value = vEventId;
 
                 loParameterArray[1] = new SqlParameter("@GuestId", SqlDbType.BigInt);
-                loParameterArray[1].Value = (object)vUserId;
+                loParameterArray[1].Value = vUserId;
 
                 loParameterArray[2] = new SqlParameter("@TableId", SqlDbType.BigInt);
-                loParameterArray[2].Value = (object)vTableId;
+                loParameterArray[2].Value = vTableId;
 
                 ocSql.ExecuteNonQuery(ocSql.connString(), CommandType.StoredProcedure, cStoredProc, loParameterArray);
 
@@ -478,13 +478,13 @@ namespace Guest
                 SqlParameter[] loParameterArray = new SqlParameter[3];
 
                 loParameterArray[0] = new SqlParameter("@EventId", SqlDbType.BigInt);
-                loParameterArray[0].Value = (object)vEventId;
+                loParameterArray[0].Value = vEventId;
 
                 loParameterArray[1] = new SqlParameter("@GuestId", SqlDbType.BigInt);
-                loParameterArray[1].Value = (object)vUserId;
+                loParameterArray[1].Value = vUserId;
 
                 loParameterArray[2] = new SqlParameter("@TableId", SqlDbType.BigInt);
-                loParameterArray[2].Value = (object)vTableId;
+                loParameterArray[2].Value = vTableId;
 
                 ocSql.ExecuteNonQuery(ocSql.connString(), CommandType.StoredProcedure, cStoredProc, 
                                                           loParameterArray);
@@ -529,10 +529,10 @@ namespace Guest
                 SqlParameter[] loParameterArray = new SqlParameter[2];
 
                 loParameterArray[0] = new SqlParameter("@UserId", SqlDbType.BigInt);
-                loParameterArray[0].Value = (object)vUserId;
+                loParameterArray[0].Value = vUserId;
 
                 loParameterArray[1] = new SqlParameter("@EventId", SqlDbType.BigInt);
-                loParameterArray[1].Value = (object)vEventId;
+                loParameterArray[1].Value = vEventId;
 
                 cnCon = ocSql.OpenDatabaseConnection();
 
@@ -569,16 +569,16 @@ namespace Guest
                 SqlParameter[] loParameterArray = new SqlParameter[4];
 
                 loParameterArray[0] = new SqlParameter("@GuestId", SqlDbType.BigInt);
-                loParameterArray[0].Value = (object)vGuestId;
+                loParameterArray[0].Value = vGuestId;
 
                 loParameterArray[1] = new SqlParameter("@EventId", SqlDbType.BigInt);
-                loParameterArray[1].Value = (object)vEventId;
+                loParameterArray[1].Value = vEventId;
 
                 loParameterArray[2] = new SqlParameter("@CreatedBy", SqlDbType.BigInt);
-                loParameterArray[2].Value = (object)vCreatedby;
+                loParameterArray[2].Value = vCreatedby;
 
                 loParameterArray[3] = new SqlParameter("@CreatedOn", SqlDbType.DateTime);
-                loParameterArray[3].Value = (object)vCreatedOn.ToString("yyyy-MM-dd HH:mm:ss");
+                loParameterArray[3].Value = vCreatedOn.ToString("yyyy-MM-dd HH:mm:ss");
 
 
                 ocSql.ExecuteNonQuery(ocSql.connString(), CommandType.StoredProcedure, cStoredProc, loParameterArray);
@@ -603,7 +603,7 @@ namespace Guest
                 SqlParameter[] loParameterArray = new SqlParameter[1];
 
                 loParameterArray[0] = new SqlParameter("@GuestId", SqlDbType.BigInt);
-                loParameterArray[0].Value = (object)vGuestId;
+                loParameterArray[0].Value = vGuestId;
               
 
                 ocSql.ExecuteNonQuery(ocSql.connString(), CommandType.StoredProcedure, cStoredProc, loParameterArray);
@@ -630,10 +630,10 @@ namespace Guest
                 SqlParameter[] loParameterArray = new SqlParameter[2];
 
                 loParameterArray[0] = new SqlParameter("@GuestId", SqlDbType.BigInt);
-                loParameterArray[0].Value = (object)vGuestId;
+                loParameterArray[0].Value = vGuestId;
 
                 loParameterArray[1] = new SqlParameter("@EventId", SqlDbType.BigInt);
-                loParameterArray[1].Value = (object)vEventId;
+                loParameterArray[1].Value = vEventId;
                
 
                 ocSql.ExecuteNonQuery(ocSql.connString(), CommandType.StoredProcedure, cStoredProc, loParameterArray);
@@ -660,16 +660,16 @@ namespace Guest
                 SqlParameter[] loParameterArray = new SqlParameter[4];
 
                 loParameterArray[0] = new SqlParameter("@GuestId", SqlDbType.BigInt);
-                loParameterArray[0].Value = (object)vGuestId;
+                loParameterArray[0].Value = vGuestId;
 
                 loParameterArray[1] = new SqlParameter("@EventId", SqlDbType.BigInt);
-                loParameterArray[1].Value = (object)vEventId;
+                loParameterArray[1].Value = vEventId;
 
                 loParameterArray[2] = new SqlParameter("@CreatedBy", SqlDbType.BigInt);
-                loParameterArray[2].Value = (object)vCreatedby;
+                loParameterArray[2].Value = vCreatedby;
 
                 loParameterArray[3] = new SqlParameter("@CreatedOn", SqlDbType.DateTime);
-                loParameterArray[3].Value = (object)vCreatedOn.ToString("yyyy-MM-dd HH:mm:ss");
+                loParameterArray[3].Value = vCreatedOn.ToString("yyyy-MM-dd HH:mm:ss");
 
 
                 ocSql.ExecuteNonQuery(ocSql.connString(), CommandType.StoredProcedure, cStoredProc, loParameterArray);
@@ -703,7 +703,7 @@ namespace Guest
                 SqlParameter[] loParameterArray = new SqlParameter[1];
 
                 loParameterArray[0] = new SqlParameter("@GuestId", SqlDbType.BigInt);
-                loParameterArray[0].Value = (object)vGuestId;
+                loParameterArray[0].Value = vGuestId;
 
 
                 cnCon = ocSql.OpenDatabaseConnection();
@@ -741,7 +741,7 @@ namespace Guest
                 SqlParameter[] loParameterArray = new SqlParameter[2];
 
                 loParameterArray[0] = new SqlParameter("@GuestId", SqlDbType.BigInt);
-                loParameterArray[0].Value = (object)vGuestId;
+                loParameterArray[0].Value = vGuestId;
 
                 loParameterArray[1] = new SqlParameter("@vStatus", SqlDbType.TinyInt);
                 loParameterArray[1].Value = vStatus;
@@ -771,7 +771,7 @@ namespace Guest
                 SqlParameter[] loParameterArray = new SqlParameter[2];
 
                 loParameterArray[0] = new SqlParameter("@GuestId", SqlDbType.BigInt);
-                loParameterArray[0].Value = (object)vGuestId;
+                loParameterArray[0].Value = vGuestId;
 
                 loParameterArray[1] = new SqlParameter("@vStatus", SqlDbType.TinyInt);
                 loParameterArray[1].Value = vStatus;
@@ -808,7 +808,7 @@ namespace Guest
                 SqlParameter[] loParameterArray = new SqlParameter[1];
 
                 loParameterArray[0] = new SqlParameter("@GuestId", SqlDbType.BigInt);
-                loParameterArray[0].Value = (object)vGuestId;
+                loParameterArray[0].Value = vGuestId;
 
 
                 cnCon = ocSql.OpenDatabaseConnection();
@@ -863,10 +863,10 @@ namespace Guest
                 SqlParameter[] loParameterArray = new SqlParameter[2];
 
                 loParameterArray[0] = new SqlParameter("@UserId", SqlDbType.BigInt);
-                loParameterArray[0].Value = (object)vUserId;
+                loParameterArray[0].Value = vUserId;
 
                 loParameterArray[1] = new SqlParameter("@EventId", SqlDbType.BigInt);
-                loParameterArray[1].Value = (object)vEventId;
+                loParameterArray[1].Value = vEventId;
 
 
                 cnCon = ocSql.OpenDatabaseConnection();

@@ -351,7 +351,7 @@ namespace Guest
                     for (int i = 0; i < jsonList.Length; i++)
                     {
                         JsonObject jsonlist1 = JsonConvert.Import<JsonObject>(Convert.ToString(jsonList[i]));
-                        string cOccasionName = Convert.ToString(Convert.ToString(jsonlist1["OccasionName"]));
+                        string cOccasionName = Convert.ToString(jsonlist1["OccasionName"]);
                         DateTime dOccasionDate = Convert.ToDateTime(Convert.ToString(jsonlist1["OccasionDate"]));
                         int nYear = Convert.ToInt32(jsonlist1["Year"]);
                         string cMonth = Convert.ToString(jsonlist1["Month"]);
