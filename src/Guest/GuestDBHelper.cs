@@ -1,747 +1,898 @@
+#region "References"
 using System;
-using Core;
-using System.Data.SqlClient;
 using System.Data;
-using Budgets;
-using Event;
+using System.Data.SqlClient;
+using Core;
+#endregion
 
 namespace Guest
 {
     public partial class GuestDBHelper
     {
-        public bool StoreTaskMgnt(string vTaskName, int vTaskPriority, DateTime vTaskDate, int vTaskCatId, string vNote, int vAssignToId, int vIsDone,
-                                    int vUserId, DateTime vCreatedOn, int vEventId, DateTime vRemindme, int vTaskDefId, DateTime vTaskTime, DateTime vRemindDate)
+        private ClsSQLHelper ocSql = new ClsSQLHelper();
+        //Added for Error Handling
+        private bool cErrorFlag;
+        private string cErrorLog;
+        public void ClearErrors()
         {
-            try
+            cErrorFlag = false;
+            cErrorLog = string.Empty;
+        }
+        public bool ErrorFlag
+        {
+            get
             {
-                ClearErrors();
-                string cSp = "spStoreTaskMgnt";
-                SqlParameter[] param = new SqlParameter[15];
-                param[0] = new SqlParameter("@TaskName", SqlDbType.NVarChar);
-                param[0].Value = vTaskName;
-                param[1] = new SqlParameter("@TaskPriority", SqlDbType.TinyInt);
-                param[1].Value = vTaskPriority;
-                param[2] = new SqlParameter("@TaskDate", SqlDbType.DateTime);
-                param[2].Value = vTaskDate.ToString("yyyy-MM-dd");
-                param[3] = new SqlParameter("@TaskCatId", SqlDbType.Int);
-                param[3].Value = vTaskCatId;
-                param[4] = new SqlParameter("@Note", SqlDbType.NVarChar,100);
-                param[4].Value = vNote;
-                param[5] = new SqlParameter("@AssignToId", SqlDbType.Int);
-                param[5].Value = vAssignToId;
-                param[6] = new SqlParameter("@IsDone", SqlDbType.TinyInt);
-                param[6].Value = vIsDone;
-                param[7] = new SqlParameter("@UserId", SqlDbType.BigInt);
-                param[7].Value = vUserId;
-                param[8] = new SqlParameter("@CreatedOn", SqlDbType.DateTime);
-                param[8].Value = vCreatedOn.ToString("yyyy-MM-dd HH:mm:ss");
-                param[9] = new SqlParameter("@EventId", SqlDbType.BigInt);
-                param[9].Value = vEventId;
-                param[10] = new SqlParameter("@RemindMe", SqlDbType.DateTime);
-                param[10].Value = vRemindme.ToString("HH:mm");
-                param[11] = new SqlParameter("@DefaultEntry", SqlDbType.TinyInt);
-                param[11].Value = "0";
-                param[12] = new SqlParameter("@TaskDefId", SqlDbType.Int);
-                param[12].Value = vTaskDefId;
-                param[13] = new SqlParameter("@TaskTime", SqlDbType.DateTime);
-                param[13].Value = vTaskTime.ToString("HH:mm");
-                param[14] = new SqlParameter("@RemindDate", SqlDbType.DateTime);
-                param[14].Value = vRemindDate.ToString("yyyy-MM-dd");
-                ocSql.ExecuteNonQuery(ocSql.connString(), CommandType.StoredProcedure, cSp, param);
-                return true;
+                return cErrorFlag;
             }
-            catch (Exception e)
+            set
             {
-                cErrorFlag = true;
-                cErrorLog = "DB_StoreTaskMgnt :" + e.Message;
-                return false;
+                cErrorFlag = value;
+            }
+        }
+        public string ErrorLog
+        {
+            get
+            {
+                return cErrorLog;
+            }
+            set
+            {
+                cErrorLog = value;
             }
         }
 
-        public string GetGroupName(int vGroupId, int vEventId)
-        {
-            try
-            {
-                ClearErrors();
-                string cSp = "spGetGroupName";
-                SqlParameter[] param = new SqlParameter[2];
-                param[0] = new SqlParameter("@GroupId", SqlDbType.BigInt);
-                param[0].Value = vGroupId;
-                param[1] = new SqlParameter("@EventId", SqlDbType.BigInt);
-                param[1].Value = vEventId;
-                string name = Convert.ToString(ocSql.ExecuteScalar(ocSql.connString(),CommandType.StoredProcedure, cSp, param));
-                return name;
-            }
-            catch (Exception e)
-            {
-                cErrorFlag = true;
-                cErrorLog = "DB_GetGroupName :" + e.Message;
-                return string.Empty;
-            }
-        }
-        public DataTable GetDrinkTypeJson()
-        {
-            SqlConnection sqlConn = null;
-            try
-            {
-                ClearErrors();
-                DataTable dtDrink = new DataTable();
-                dtDrink.Columns.Add("DrinkId");
-                dtDrink.Columns.Add("DrinkType");
-                string cSp = "spGetDrinkTypeJson";
-                sqlConn = ocSql.OpenDatabaseConnection();
-                SqlDataReader dr = ocSql.ExecuteReader(sqlConn, CommandType.StoredProcedure, cSp,null);
+        #region "Common CRUD Method"
 
+        //Get complete guest Details
+        public DataTable GetCompDetails(int vGuestId, int vGuestType)
+        {
+            SqlConnection oConn = null;
+            try
+            {
+                ClearErrors();
+                DataTable oDt = new DataTable();
+
+                oDt.Columns.Add("CopmId");
+                oDt.Columns.Add("CompType");
+                oDt.Columns.Add("FirstName");
+                oDt.Columns.Add("LastName");
+                oDt.Columns.Add("DialingCode");
+                oDt.Columns.Add("Email");
+                oDt.Columns.Add("PhoneNo");
+                oDt.Columns.Add("UserStatus");
+                oDt.Columns.Add("Adult_Status");
+
+                string vStr = "spGetComDetails";
+                SqlParameter[] vParam = new SqlParameter[2];
+                vParam[0] = new SqlParameter("@CompId", SqlDbType.BigInt);
+                vParam[0].Value = vGuestId;
+                vParam[1] = new SqlParameter("@CompType", SqlDbType.Int);
+                vParam[1].Value = vGuestType;
+
+                oConn = ocSql.OpenDatabaseConnection();
+                SqlDataReader dr = ocSql.ExecuteReader(oConn, CommandType.StoredProcedure, vStr, vParam);
                 while (dr.Read())
                 {
-                    dtDrink.Rows.Add(dr["Id"], dr["Drink_Type"]);
+                    oDt.Rows.Add(dr["CompId"],
+                                 dr["CompType"],
+                                 dr["FirstName"],
+                                 dr["LastName"],
+                                 dr["Dialing_Code"],
+                                 dr["Email"],
+                                 dr["PhoneNo"],
+                                 dr["UserStatus"],
+                                 dr["Adult_Status"]);
                 }
                 dr.Close();
-                return dtDrink;
+
+                return oDt;
             }
-            catch (Exception e)
+            catch (Exception ex)
             {
-                cErrorFlag = true;
-                cErrorLog = "DB_GetDrinkTypeJson :" + e.Message;
+                ErrorFlag = true;
+                ErrorLog = "DB_GetCompDetails :" + ex.Message;
                 return null;
             }
             finally
             {
-                ocSql.CloseDatabaseConncetion(sqlConn);
+                ocSql.CloseDatabaseConncetion(oConn);
             }
         }
-        public bool UpdateEventGuestDetails(int vUserId, int vEventId, string vFirstName, string vLastName, int vAdultStatus,
-                                            int vUpdatedBy, string vDialingCode)
+
+        // Guest current Email
+        public string GuestCurrEmail(int vUserId, int vUserType)
         {
             try
             {
                 ClearErrors();
-                string cSp = "spUpdateEventGuestDetails";
-                SqlParameter[] param = new SqlParameter[8];
-                param[0] = new SqlParameter("@UserId", SqlDbType.BigInt);
-                param[0].Value = vUserId;
-                param[1] = new SqlParameter("@EventId", SqlDbType.BigInt);
-                param[1].Value = vEventId;
-                param[2] = new SqlParameter("@FirstName", SqlDbType.NVarChar,100);
-                param[2].Value = vFirstName;
-                param[3] = new SqlParameter("@LastName", SqlDbType.NVarChar, 100);
-                param[3].Value = vLastName;
-                param[4] = new SqlParameter("@AdultStatus", SqlDbType.Int);
-                param[4].Value = vAdultStatus;
-                param[5] = new SqlParameter("@UpdatedBy", SqlDbType.BigInt);
-                param[5].Value = vUpdatedBy;
-                param[6] = new SqlParameter("@UpdatedOn", SqlDbType.DateTime);
-                param[6].Value = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
-                param[7] = new SqlParameter("@DialingCode", SqlDbType.NVarChar, 50);
-                param[7].Value = vDialingCode;
-                ocSql.ExecuteNonQuery(ocSql.connString(), CommandType.StoredProcedure, cSp, param);
-                return true;
+                string vStr = "spGetGuestCurrEmail";
+                SqlParameter[] vParam = new SqlParameter[2];
+
+
+                vParam[0] = new SqlParameter("@UserId", SqlDbType.BigInt);
+                vParam[0].Value = vUserId;
+
+                vParam[1] = new SqlParameter("@UserType", SqlDbType.Int);
+                vParam[1].Value = vUserType;
+                
+                string vEmail = Convert.ToString(ocSql.ExecuteScalar(ocSql.connString(), CommandType.StoredProcedure, vStr, vParam));
+                return vEmail;
             }
-            catch (Exception e)
+            catch (Exception ex)
             {
-                cErrorFlag = true;
-                cErrorLog = "DB_UpdateEventGuestDetails :" + e.Message;
-                return false;
+                ErrorFlag = true;
+                ErrorLog = "DB_GetEventName :" + ex.Message;
+                return "";
             }
         }
 
-          public bool UpdateEventGuestUserName(int vUserId, int vEventId, string vFirstName, string vLastName, string vDialingCode)
-          {
-              try
-              {
-                  ClearErrors();
-                  string cSp = "spUpdateEventGuestUserName";
-                  SqlParameter[] param = new SqlParameter[5];
-                  param[0] = new SqlParameter("@UserId", SqlDbType.BigInt);
-                  param[0].Value = vUserId;
-                  param[1] = new SqlParameter("@EventId", SqlDbType.BigInt);
-                  param[1].Value = vEventId;
-                  param[2] = new SqlParameter("@FirstName", SqlDbType.NVarChar, 100);
-                  param[2].Value = vFirstName;
-                  param[3] = new SqlParameter("@LastName", SqlDbType.NVarChar, 100);
-                  param[3].Value = vLastName;
-                  param[4] = new SqlParameter("@DialingCode", SqlDbType.NVarChar, 50);
-                  param[4].Value = vDialingCode;
-                  ocSql.ExecuteNonQuery(ocSql.connString(), CommandType.StoredProcedure, cSp, param);
-                  return true;
-              }
-              catch (Exception e)
-              {
-                  cErrorFlag = true;
-                  cErrorLog = "DB_UpdateEventGuestUserName :" + e.Message;
-                  return false;
-              }
-          }
-        public bool UpdateGuestGroup(int vEventId, int vGuestId, int vGroupId)
-        {
-              try
-              {
-                  ClearErrors();
-                  string cSp = "spUpdateGuestGroup";
-                  SqlParameter[] param = new SqlParameter[3];
-                  param[0] = new SqlParameter("@EventId", SqlDbType.BigInt);
-                  param[0].Value = vEventId;
-                  param[1] = new SqlParameter("@GuestId", SqlDbType.BigInt);
-                  param[1].Value = vGuestId;
-                  param[2] = new SqlParameter("@GroupId", SqlDbType.BigInt);
-                  param[2].Value = vGroupId;
-                  ocSql.ExecuteNonQuery(ocSql.connString(), CommandType.StoredProcedure, cSp, param);
-                  return true;
-              }
-              catch (Exception e)
-              {
-                  cErrorFlag = true;
-                  cErrorLog = "DB_UpdateGuestGroup :" + e.Message;
-                  return false;
-              }
-        }
-
-        public bool AddEditGuestGroupMaster(int EventGroupId, string Name,  int vCreatedBy, int vEventId, int vGroupId)
+        //Get Lock Flag value
+        public Int32 GetLockFlag(int vOccId)
         {
             try
             {
                 ClearErrors();
-                string cSp = "spAddEditGuestGroupMaster";
-                SqlParameter[] param = new SqlParameter[5];
-                param[0] = new SqlParameter("@Id", SqlDbType.BigInt);
-                param[0].Value = EventGroupId;
-                param[1] = new SqlParameter("@Name", SqlDbType.NVarChar);
-                param[1].Value = Name;
-                param[2] = new SqlParameter("@UserId", SqlDbType.BigInt);
-                param[2].Value = vCreatedBy;
-                param[3] = new SqlParameter("@EventId", SqlDbType.BigInt);
-                param[3].Value = vEventId;
-                param[4] = new SqlParameter("@GroupId", SqlDbType.Int);
-                param[4].Value = vGroupId;
-                ocSql.ExecuteNonQuery(ocSql.connString(), CommandType.StoredProcedure, cSp, param);
-                return true;
+                string vstr = "spGetLockFlag";
+                SqlParameter[] vParam = new SqlParameter[1];
+
+                vParam[0] = new SqlParameter("@OccId", SqlDbType.BigInt);
+                vParam[0].Value = vOccId;
+
+                int vReturn = Convert.ToInt32(ocSql.ExecuteScalar(ocSql.connString(), CommandType.StoredProcedure, vstr, vParam));
+                return vReturn;
             }
-            catch (Exception e)
+            catch (Exception ex)
             {
-                cErrorFlag = true;
-                cErrorLog = "DB_AddEditGuestGroupMaster:" + e.Message;
-                return false;
-            }
-        }
-        public bool DeleteGuestGroupMaster(int EventGroupId, int vCreatedBy,int vEventId)
-        {
-            try
-            {
-                ClearErrors();
-                string cSp = "spDeleteGuestGroupMaster";
-                SqlParameter[] param = new SqlParameter[3];
-                param[0] = new SqlParameter("@Id", SqlDbType.BigInt);
-                param[0].Value = EventGroupId;
-                param[1] = new SqlParameter("@UserId", SqlDbType.BigInt);
-                param[1].Value = vCreatedBy;
-                param[2] = new SqlParameter("@EventId", SqlDbType.BigInt);
-                param[2].Value = vEventId;
-                ocSql.ExecuteNonQuery(ocSql.connString(), CommandType.StoredProcedure, cSp, param);
-                return true;
-            }
-            catch (Exception e)
-            {
-                cErrorFlag = true;
-                cErrorLog = "DB_DeleteGuestGroupMaster:" + e.Message;
-                return false;
+                ErrorFlag = true;
+                ErrorLog = "DB_GetLockFlag:" + ex.Message;
+                return -1;
             }
         }
 
-        public DataTable GetEventUserAddLUser(int vEventId,int vOrderBy, string vSearchStr, int vUserId)
+        //Get Menus for the Specific Occasion
+        public DataTable GetMenuForLockFlag(int vOccId)
         {
-            SqlConnection sqlConn = null;
+            SqlConnection oConn = null;
             try
             {
                 ClearErrors();
-                DataTable dtUsers = new DataTable();
-                dtUsers.Columns.Add("UserId");
-                dtUsers.Columns.Add("FirstName");
-                dtUsers.Columns.Add("LastName");
-                dtUsers.Columns.Add("GuestGroupId",typeof(int));
-                dtUsers.Columns.Add("CreatedName");
-                dtUsers.Columns.Add("FavoriteFlag");
-                dtUsers.Columns.Add("GuestType");
-                string cSp = "spGetEventUserAddLUser";
-                SqlParameter[] param = new SqlParameter[4];
-                param[0] = new SqlParameter("@EventId", SqlDbType.BigInt);
-                param[0].Value = vEventId;
-                param[1] = new SqlParameter("@Orderby", SqlDbType.Int);
-                param[1].Value = vOrderBy;
-                param[2] = new SqlParameter("@SerchStr", SqlDbType.NVarChar,50);
-                param[2].Value = vSearchStr;
-                param[3] = new SqlParameter("@UserId", SqlDbType.BigInt);
-                param[3].Value = vUserId;
-                sqlConn = ocSql.OpenDatabaseConnection();
-                SqlDataReader dr = ocSql.ExecuteReader(sqlConn, CommandType.StoredProcedure, cSp, param);
+                DataTable oDt = new DataTable();
+                oDt.Columns.Add("OccId");
+                oDt.Columns.Add("MenuId");
 
+                string vStr = "spGetMenuForLockFlag";
+                SqlParameter[] vParam = new SqlParameter[1];
+                vParam[0] = new SqlParameter("@OccId", SqlDbType.BigInt);
+                vParam[0].Value = vOccId;
+
+                oConn = ocSql.OpenDatabaseConnection();
+                SqlDataReader dr = ocSql.ExecuteReader(oConn, CommandType.StoredProcedure, vStr, vParam);
                 while (dr.Read())
                 {
-                    dtUsers.Rows.Add(dr["User_Id"], dr["FirstName"], dr["LastName"], dr["Guest_Group_Id"], dr["UFirstName"] + " " + dr["ULastName"],dr["FavoriteFlag"],dr["Guest_Type"]);
+                    oDt.Rows.Add(dr["Occasion_Id"], dr["MenuId"]);
                 }
                 dr.Close();
-                return dtUsers;
+                return oDt;
             }
-            catch (Exception e)
+            catch (Exception ex)
             {
-                cErrorFlag = true;
-                cErrorLog = "DB_GetEventUserAddLUser :" + e.Message;
+                ErrorFlag = true;
+                ErrorLog = "DB_GetMenuForLockFlag :" + ex.Message;
                 return null;
             }
             finally
             {
-                ocSql.CloseDatabaseConncetion(sqlConn);
+                ocSql.CloseDatabaseConncetion(oConn);
             }
-
         }
 
-        public DataTable GetEventGroupMaster(int vEventId)
+        //Get Drinkss for the Specific Occasion
+        public DataTable GetDrinkForLockFlag(int vOccId)
         {
-            SqlConnection sqlConn = null;
+            SqlConnection oConn = null;
             try
             {
                 ClearErrors();
-                DataTable dtGroups = new DataTable();
-                dtGroups.Columns.Add("GGroupId");
-                dtGroups.Columns.Add("GGroupName");
-                dtGroups.Columns.Add("GMasterId");
-                string cSp = "spGetEventGroupMaster";
-                SqlParameter[] param = new SqlParameter[1];
-                param[0] = new SqlParameter("@EventId", SqlDbType.BigInt);
-                param[0].Value = vEventId;
-                sqlConn = ocSql.OpenDatabaseConnection();
-                SqlDataReader dr = ocSql.ExecuteReader(sqlConn, CommandType.StoredProcedure, cSp, param);
+                DataTable oDt = new DataTable();
+                oDt.Columns.Add("OccId");
+                oDt.Columns.Add("DrinkId");
 
+                string vStr = "spGetDrinkForLockFlag";
+                SqlParameter[] vParam = new SqlParameter[1];
+                vParam[0] = new SqlParameter("@OccId", SqlDbType.BigInt);
+                vParam[0].Value = vOccId;
+
+                oConn = ocSql.OpenDatabaseConnection();
+                SqlDataReader dr = ocSql.ExecuteReader(oConn, CommandType.StoredProcedure, vStr, vParam);
                 while (dr.Read())
                 {
-                    dtGroups.Rows.Add(dr["Id"], dr["Group_Name"],dr["GroupMaster_Id"]);
+                    oDt.Rows.Add(dr["Occasion_Id"], dr["DrinkId"]);
                 }
                 dr.Close();
-                return dtGroups;
+                return oDt;
             }
-            catch (Exception e)
+            catch (Exception ex)
             {
-                cErrorFlag = true;
-                cErrorLog = "DB_GetEventGroupMaster :" + e.Message;
+                ErrorFlag = true;
+                ErrorLog = "DB_GetDrinkForLockFlag :" + ex.Message;
                 return null;
             }
             finally
             {
-                ocSql.CloseDatabaseConncetion(sqlConn);
+                ocSql.CloseDatabaseConncetion(oConn);
             }
-
         }
-        public int GetEventGroupIdByGroupId(int vEventId,int vGroupId)
+
+        //Get guest without DrinkId starts
+        public DataTable GetRemainigGuestInDrink(int vOccId, int vEventId)
+        {
+            SqlConnection oConn = null;
+            try
+            {
+                ClearErrors();
+                DataTable oDt = new DataTable();
+
+                oDt.Columns.Add("UserId");
+                oDt.Columns.Add("DrinkId");
+                oDt.Columns.Add("FirstName");
+                oDt.Columns.Add("LastName");
+                oDt.Columns.Add("CreatedById");
+                oDt.Columns.Add("CreatedName");
+                oDt.Columns.Add("GroupId");
+
+                string vStr = "spGetRemainigGuestInDrink";
+                SqlParameter[] vParam = new SqlParameter[2];
+                vParam[0] = new SqlParameter("@OccId", SqlDbType.BigInt);
+                vParam[0].Value = vOccId;
+                vParam[1] = new SqlParameter("@EventId", SqlDbType.BigInt);
+                vParam[1].Value = vEventId;
+
+                oConn = ocSql.OpenDatabaseConnection();
+                SqlDataReader dr = ocSql.ExecuteReader(oConn, CommandType.StoredProcedure, vStr, vParam);
+                while (dr.Read())
+                {
+                    oDt.Rows.Add(dr["UserId"],
+                                 dr["DrinkId"],
+                                 dr["FirstName"],
+                                 dr["LastName"],
+                                 dr["createdBy"],
+                                 dr["CFirstName"] + " " + dr["CLastName"],
+                                 dr["Guest_Group_Id"]);
+                }
+                dr.Close();
+
+                return oDt;
+            }
+            catch (Exception ex)
+            {
+                ErrorFlag = true;
+                ErrorLog = "DB_GetRemainigGuestInDrink :" + ex.Message;
+                return null;
+            }
+            finally
+            {
+                ocSql.CloseDatabaseConncetion(oConn);
+            }
+        }//Get guest without DrinkId Ends
+
+        //Get guest without MenuId starts
+        public DataTable GetRemainigGuestInMenu(int vOccId, int vEventId)
+        {
+            SqlConnection oConn = null;
+            try
+            {
+                ClearErrors();
+                DataTable oDt = new DataTable();
+
+                oDt.Columns.Add("UserId");
+                oDt.Columns.Add("MenuId");
+                oDt.Columns.Add("FirstName");
+                oDt.Columns.Add("LastName");
+                oDt.Columns.Add("CreatedById");
+                oDt.Columns.Add("CreatedName");
+                oDt.Columns.Add("GroupId");
+
+                string vStr = "spGetRemainigGuestInMenu";
+                SqlParameter[] vParam = new SqlParameter[2];
+                vParam[0] = new SqlParameter("@OccId", SqlDbType.BigInt);
+                vParam[0].Value = vOccId;
+                vParam[1] = new SqlParameter("@EventId", SqlDbType.BigInt);
+                vParam[1].Value = vEventId;
+
+                oConn = ocSql.OpenDatabaseConnection();
+                SqlDataReader dr = ocSql.ExecuteReader(oConn, CommandType.StoredProcedure, vStr, vParam);
+                while (dr.Read())
+                {
+                    oDt.Rows.Add(dr["UserId"],
+                                 dr["MenuId"],
+                                 dr["FirstName"],
+                                 dr["LastName"],
+                                 dr["createdBy"],
+                                 dr["CFirstName"] + " " + dr["CLastName"],
+                                 dr["Guest_Group_Id"]);
+                }
+                dr.Close();
+
+                return oDt;
+            }
+            catch (Exception ex)
+            {
+                ErrorFlag = true;
+                ErrorLog = "DB_GetRemainigGuestInMenu :" + ex.Message;
+                return null;
+            }
+            finally
+            {
+                ocSql.CloseDatabaseConncetion(oConn);
+            }
+        }//Get guest without MenuId Ends
+
+        //GetGuestWithMenuId
+        public DataTable GetGuestWithMenu(int vOccId, int vEventId)
+        {
+            SqlConnection oConn = null;
+            try
+            {
+                ClearErrors();
+                DataTable oDt = new DataTable();
+
+                oDt.Columns.Add("UserId");
+                oDt.Columns.Add("MenuId");
+
+                string vStr = "spGetGuestWithMenu";
+                SqlParameter[] vParam = new SqlParameter[2];
+                vParam[0] = new SqlParameter("@OccId", SqlDbType.BigInt);
+                vParam[0].Value = vOccId;
+                vParam[1] = new SqlParameter("@EventId", SqlDbType.BigInt);
+                vParam[1].Value = vEventId;
+
+                oConn = ocSql.OpenDatabaseConnection();
+                SqlDataReader dr = ocSql.ExecuteReader(oConn, CommandType.StoredProcedure, vStr, vParam);
+                while (dr.Read())
+                {
+                    oDt.Rows.Add(dr["UserId"],
+                                 dr["MenuId"]);
+                }
+                dr.Close();
+                return oDt;
+            }
+            catch (Exception ex)
+            {
+                ErrorFlag = true;
+                ErrorLog = "DB_GetGuestWithMenu :" + ex.Message;
+                return null;
+            }
+            finally
+            {
+                ocSql.CloseDatabaseConncetion(oConn);
+            }
+        }
+
+        //GetGuestWithDrink
+        public DataTable GetGuestWithDrink(int vOccId, int vEventId)
+        {
+            SqlConnection oConn = null;
+            try
+            {
+                ClearErrors();
+                DataTable oDt = new DataTable();
+
+                oDt.Columns.Add("UserId");
+                oDt.Columns.Add("DrinkId");
+
+                string vStr = "spGetGuestWithDrink";
+                SqlParameter[] vParam = new SqlParameter[2];
+                vParam[0] = new SqlParameter("@OccId", SqlDbType.BigInt);
+                vParam[0].Value = vOccId;
+                vParam[1] = new SqlParameter("@EventId", SqlDbType.BigInt);
+                vParam[1].Value = vEventId;
+
+                oConn = ocSql.OpenDatabaseConnection();
+                SqlDataReader dr = ocSql.ExecuteReader(oConn, CommandType.StoredProcedure, vStr, vParam);
+                while (dr.Read())
+                {
+                    oDt.Rows.Add(dr["UserId"],
+                                 dr["DrinkId"]);
+                }
+                dr.Close();
+                return oDt;
+            }
+            catch (Exception ex)
+            {
+                ErrorFlag = true;
+                ErrorLog = "DB_GetGuestWithDrink :" + ex.Message;
+                return null;
+            }
+            finally
+            {
+                ocSql.CloseDatabaseConncetion(oConn);
+            }
+        }
+
+        //Store Lock Flag
+        public bool StoreLockOcc(Int32 vOccId, Int32 vLockFlag, DateTime vFromDate, DateTime vToDate, Int32 vCreatedBy, DateTime vCreatedOn)
         {
             try
             {
                 ClearErrors();
-                string cSp = "spGetEventGroupIdByGroupId";
-                SqlParameter[] param = new SqlParameter[2];
-                param[0] = new SqlParameter("@EventId", SqlDbType.BigInt);
-                param[0].Value = vEventId;
-                param[1] = new SqlParameter("@GroupId", SqlDbType.Int);
-                param[1].Value = vGroupId;
-                int Id = Convert.ToInt32(ocSql.ExecuteScalar(ocSql.connString(), CommandType.StoredProcedure, cSp, param));
-                return Id;
+                string vStr = "spStoreLockOcc";
+                SqlParameter[] vParam = new SqlParameter[6];
+                vParam[0] = new SqlParameter("@OccId", SqlDbType.BigInt);
+                vParam[0].Value = vOccId;
+                vParam[1] = new SqlParameter("@LockFlag", SqlDbType.Int);
+                vParam[1].Value = vLockFlag;
+                vParam[2] = new SqlParameter("@FromDate", SqlDbType.DateTime);
+                vParam[2].Value = vFromDate;
+                vParam[3] = new SqlParameter("@ToDate", SqlDbType.DateTime);
+                vParam[3].Value = vToDate;
+                vParam[4] = new SqlParameter("@CBy", SqlDbType.BigInt);
+                vParam[4].Value = vCreatedBy;
+                vParam[5] = new SqlParameter("@COn", SqlDbType.DateTime);
+                vParam[5].Value = vCreatedOn;
+
+                ocSql.ExecuteNonQuery(ocSql.connString(), CommandType.StoredProcedure, vStr, vParam);
+                return true;
             }
-            catch (Exception e)
+            catch (Exception ex)
             {
-                cErrorFlag = true;
-                cErrorLog = "DB_GetEventGroupIdByGroupId :" + e.Message;
+                ErrorFlag = true;
+                ErrorLog = "DB_StoreLockOcc :" + ex.Message;
+                return false;
+            }
+        }
+
+
+        //Get guestlist based on eventId
+        public DataTable GetGstListByEventId(int vEventId)
+        {
+            SqlConnection oConn = null;
+            try
+            {
+                ClearErrors();
+                DataTable oDt = new DataTable();
+
+                oDt.Columns.Add("GuestId");
+                oDt.Columns.Add("FirstName");
+                oDt.Columns.Add("LastName");
+                oDt.Columns.Add("CreatedName");
+                oDt.Columns.Add("GroupId");
+
+                string vStr = "spGetGstListByEventId";
+                SqlParameter[] vParam = new SqlParameter[1];
+                vParam[0] = new SqlParameter("@EventId", SqlDbType.BigInt);
+                vParam[0].Value = vEventId;
+
+                oConn = ocSql.OpenDatabaseConnection();
+                SqlDataReader dr = ocSql.ExecuteReader(oConn, CommandType.StoredProcedure, vStr, vParam);
+                while (dr.Read())
+                {
+                    oDt.Rows.Add(dr["UserId"], dr["FirstName"], dr["LastName"], dr["CFirstName"] + " " + dr["CLastName"], dr["Guest_group_id"]);
+                }
+                dr.Close();
+
+                return oDt;
+            }
+            catch (Exception ex)
+            {
+                ErrorFlag = true;
+                ErrorLog = "DB_GetGstListByEventId:" + ex.Message;
+                return null;
+            }
+            finally
+            {
+                ocSql.CloseDatabaseConncetion(oConn);
+            }
+        }//get guestlist based on eventId ends
+
+        //Get Guest from RSVPSchId
+        public DataTable GetGuestByRSVPSchId(int vRSVPSchId)
+        {
+            SqlConnection oConn = null;
+            try
+            {
+                ClearErrors();
+                DataTable oDt = new DataTable();
+
+                oDt.Columns.Add("GuestId");
+                oDt.Columns.Add("FirstName");
+                oDt.Columns.Add("LastName");
+                oDt.Columns.Add("GroupId");
+                oDt.Columns.Add("CreatedName");
+
+                string vStr = "spGetGuestByIdRSVPSchId";
+                SqlParameter[] vParam = new SqlParameter[1];
+                vParam[0] = new SqlParameter("@RSVPSchId", SqlDbType.BigInt);
+                vParam[0].Value = vRSVPSchId;
+
+                oConn = ocSql.OpenDatabaseConnection();
+                SqlDataReader dr = ocSql.ExecuteReader(oConn, CommandType.StoredProcedure, vStr, vParam);
+                while (dr.Read())
+                {
+                    oDt.Rows.Add(dr["GuestId"],
+                                 dr["FirstName"],
+                                 dr["LastName"],
+                                 dr["Guest_Group_Id"],
+                                 dr["CFirstName"] + " " + dr["CLastName"]);
+                }
+                dr.Close();
+
+                return oDt;
+            }
+            catch (Exception ex)
+            {
+                ErrorFlag = true;
+                ErrorLog = "DB_GetGuestByRSVPSchId :" + ex.Message;
+                return null;
+            }
+            finally
+            {
+                ocSql.CloseDatabaseConncetion(oConn);
+            }
+        }
+
+        //Get senttime based on templateId and guestId
+        public DataTable GetSentTimeByTempIdAndGuestID(int vTempId, int vGuestId, int vSchType)
+        {
+            SqlConnection oConn = null;
+            try
+            {
+                ClearErrors();
+                DataTable oDt = new DataTable();
+
+                oDt.Columns.Add("Id");
+                oDt.Columns.Add("DateTime");
+
+                string vStr = "spGetSentTime";
+                SqlParameter[] vParam = new SqlParameter[3];
+                vParam[0] = new SqlParameter("@TemplateId", SqlDbType.BigInt);
+                vParam[0].Value = vTempId;
+                vParam[1] = new SqlParameter("@GuestId", SqlDbType.BigInt);
+                vParam[1].Value = vGuestId;
+                vParam[2] = new SqlParameter("@SchType", SqlDbType.BigInt);
+                vParam[2].Value = vSchType;
+
+                oConn = ocSql.OpenDatabaseConnection();
+                SqlDataReader dr = ocSql.ExecuteReader(oConn, CommandType.StoredProcedure, vStr, vParam);
+                while (dr.Read())
+                {
+                    oDt.Rows.Add(dr["Id"],
+                                 dr["COn"]);
+                }
+                dr.Close();
+
+                return oDt;
+            }
+            catch (Exception ex)
+            {
+                ErrorFlag = true;
+                ErrorLog = "DB_GetSentTimeByTempIdAndGuestID :" + ex.Message;
+                return null;
+            }
+            finally
+            {
+                ocSql.CloseDatabaseConncetion(oConn);
+            }
+        }//Get senttime based on templateId and guestId Ends
+
+        //Update Valid Occasion as Invalid
+        public bool InvalidOccHostEvent(int vUserEventsId, Int32 vOccId, Int32 vCreatedBy)
+        {
+            try
+            {
+                ClearErrors();
+                string vStr = "spInvalidOccHostEvents";
+                SqlParameter[] vParam = new SqlParameter[4];
+                vParam[0] = new SqlParameter("@UserEventdId", SqlDbType.BigInt);
+                vParam[0].Value = vUserEventsId;
+                vParam[1] = new SqlParameter("@OccId", SqlDbType.BigInt);
+                vParam[1].Value = vOccId;
+                vParam[2] = new SqlParameter("@UpdatedBy", SqlDbType.BigInt);
+                vParam[2].Value = vCreatedBy;
+                vParam[3] = new SqlParameter("@UpdatedOn", SqlDbType.DateTime);
+                vParam[3].Value = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
+
+                ocSql.ExecuteNonQuery(ocSql.connString(), CommandType.StoredProcedure, vStr, vParam);
+                return true;
+            }
+            catch (Exception ex)
+            {
+                ErrorFlag = true;
+                ErrorLog = "DB_InvalidOccHostEvent :" + ex.Message;
+                return false;
+            }
+        }
+
+        //Get UserId and RoleId 
+        public DataTable GetCreatedByRoleId(int vUserId, int vEventId)
+        {
+            SqlConnection oConn = null;
+            try
+            {
+                ClearErrors();
+                DataTable oDt = new DataTable();
+                oDt.Columns.Add("RoleId", typeof(int));
+                oDt.Columns.Add("UserEventId");
+                oDt.Columns.Add("UserId", typeof(int));
+
+                string vStr = "spGetCreatedByRoleId";
+
+                SqlParameter[] vParam = new SqlParameter[2];
+
+                vParam[0] = new SqlParameter("@UserId", SqlDbType.BigInt);
+                vParam[0].Value = vUserId;
+                vParam[1] = new SqlParameter("@EventId", SqlDbType.BigInt);
+                vParam[1].Value = vEventId;
+
+                oConn = ocSql.OpenDatabaseConnection();
+                SqlDataReader dr = ocSql.ExecuteReader(oConn, CommandType.StoredProcedure, vStr, vParam);
+                while (dr.Read())
+                {
+                    oDt.Rows.Add(dr["Role_Id"], dr["Id"], dr["Guest_Id"]);
+                }
+                dr.Close();
+
+                return oDt;
+            }
+            catch (Exception ex)
+            {
+                ErrorFlag = true;
+                ErrorLog = "DB_GetGuestOccList :" + ex.Message;
+                return null;
+            }
+            finally
+            {
+                ocSql.CloseDatabaseConncetion(oConn);
+            }
+        }
+
+        //Get AllowedGuest Count during during data entry
+        public int GetGuestAllowedCountByOccId(int vUserId, int vOccId)
+        {
+            try
+            {
+                ClearErrors();
+                string vstr = "spGetGuestAllowedCountByOccId";
+                SqlParameter[] vParam = new SqlParameter[2];
+
+                vParam[0] = new SqlParameter("@UserId", SqlDbType.BigInt);
+                vParam[0].Value = vUserId;
+                vParam[1] = new SqlParameter("@OccId", SqlDbType.BigInt);
+                vParam[1].Value = vOccId;
+
+                int vReturn = Convert.ToInt32(ocSql.ExecuteScalar(ocSql.connString(), CommandType.StoredProcedure, vstr, vParam));
+                return vReturn;
+            }
+            catch (Exception ex)
+            {
+                ErrorFlag = true;
+                ErrorLog = "DB_GetGuestAllowedCountByOccId:" + ex.Message;
+                return 0;
+            }
+        }//Get AllowedGuest Count during during data entry ENDS
+
+        //Get Allowed Occasion
+        public DataTable GetEventOccOrderWise_New(int vEventId, int vUserId)
+        {
+            SqlConnection oConn = null;
+            try
+            {
+                ClearErrors();
+                DataTable oDt = new DataTable();
+                oDt.Columns.Add("OccId");
+                oDt.Columns.Add("OccName");
+                oDt.Columns.Add("OccDate", typeof(DateTime));
+                oDt.Columns.Add("OccTime", typeof(DateTime));
+                oDt.Columns.Add("ImageName");
+                oDt.Columns.Add("VenueId");
+                oDt.Columns.Add("VenueName");
+
+                string vStr = "spGetEventOccOrderWise_New";
+                SqlParameter[] vParam = new SqlParameter[2];
+                vParam[0] = new SqlParameter("@EventId", SqlDbType.BigInt);
+                vParam[0].Value = vEventId;
+                vParam[1] = new SqlParameter("@UserId", SqlDbType.BigInt);
+                vParam[1].Value = vUserId;
+
+                oConn = ocSql.OpenDatabaseConnection();
+                SqlDataReader dr = ocSql.ExecuteReader(oConn, CommandType.StoredProcedure, vStr, vParam);
+                while (dr.Read())
+                {
+                    oDt.Rows.Add(dr["Id"],
+                                 dr["Occ_Name"],
+                                 Convert.ToDateTime(dr["Occ_Date"]).ToString("yyyy-MM-dd"),
+                                 Convert.ToDateTime(dr["Occ_Time"]).ToString("HH:mm"),
+                                 dr["Event_Image"],
+                                 dr["Venue_Id"],
+                                 dr["Venue_Name"]);
+                }
+                dr.Close();
+                return oDt;
+            }
+            catch (Exception ex)
+            {
+                ErrorFlag = true;
+                ErrorLog = "DB_GetEventOccOrderWise_New :" + ex.Message;
+                return null;
+            }
+            finally
+            {
+                ocSql.CloseDatabaseConncetion(oConn);
+            }
+        }//Get Allowed Occasion ENDS
+        #endregion
+
+         #region "STORING GUEST COUNT"
+        //Stores user group access - Based on UserID
+        public bool StoreUserGroupAccess(int vUserId, int vGroupId, int vCreatedBy, int vStatus)
+        {
+            try
+            {
+                ClearErrors();
+                string vStr = "spStoreUserGroupAccess";
+                SqlParameter[] vParam = new SqlParameter[5];
+                vParam[0] = new SqlParameter("@UserId", SqlDbType.BigInt);
+                vParam[0].Value = vUserId;
+                vParam[1] = new SqlParameter("@GroupId", SqlDbType.BigInt);
+                vParam[1].Value = vGroupId;
+                vParam[2] = new SqlParameter("@CreatedBy", SqlDbType.BigInt);
+                vParam[2].Value = vCreatedBy;
+                vParam[3] = new SqlParameter("@CreatedOn", SqlDbType.DateTime);
+                vParam[3].Value = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
+                vParam[4] = new SqlParameter("@Status", SqlDbType.BigInt);
+                vParam[4].Value = vStatus;
+
+                ocSql.ExecuteNonQuery(ocSql.connString(), CommandType.StoredProcedure, vStr, vParam);
+                return true;
+            }
+            catch (Exception ex)
+            {
+                ErrorFlag = true;
+                ErrorLog = "DB_StoreUserGroupAccess :" + ex.Message;
+                return false;
+            }
+        }
+
+        // Updates Bring guest count in Occ_Host_Events
+
+        public bool StoreOccHstEvents(int vUserId, int vOccId, int vCount, int vCreatedBy)
+        {
+            try
+            {
+                ClearErrors();
+                string vStr = "spStoreOccHstEvents";
+                SqlParameter[] vParam = new SqlParameter[5];
+                vParam[0] = new SqlParameter("@UserEventsId", SqlDbType.BigInt);
+                vParam[0].Value = vUserId;
+                vParam[1] = new SqlParameter("@OccId", SqlDbType.BigInt);
+                vParam[1].Value = vOccId;
+                vParam[2] = new SqlParameter("@GuestCount", SqlDbType.Int);
+                vParam[2].Value = vCount;
+                vParam[3] = new SqlParameter("@CreatedBy", SqlDbType.BigInt);
+                vParam[3].Value = vCreatedBy;
+                vParam[4] = new SqlParameter("@CreatedOn", SqlDbType.DateTime);
+                vParam[4].Value = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
+
+                ocSql.ExecuteNonQuery(ocSql.connString(), CommandType.StoredProcedure, vStr, vParam);
+                return true;
+            }
+            catch (Exception ex)
+            {
+                ErrorFlag = true;
+                ErrorLog = "DB_StoreOccHstEvents :" + ex.Message;
+                return false;
+            }
+        }
+        #endregion
+
+        public DataTable GetGuestOccList(int vUserId, int vEventId)
+        {
+            SqlConnection oConn = null;
+            try
+            {
+                ClearErrors();
+                DataTable oDt = new DataTable();
+                oDt.Columns.Add("OccId",typeof(int));
+                oDt.Columns.Add("OccName");
+                oDt.Columns.Add("GuestStatus");
+
+                string vStr = "GetGuestOccList";
+
+                SqlParameter[] vParam = new SqlParameter[2];
+
+                vParam[0] = new SqlParameter("@UserId", SqlDbType.BigInt);
+                vParam[0].Value = vUserId;
+                vParam[1] = new SqlParameter("@EventId", SqlDbType.BigInt);
+                vParam[1].Value = vEventId;
+
+                oConn = ocSql.OpenDatabaseConnection();
+                SqlDataReader dr = ocSql.ExecuteReader(oConn, CommandType.StoredProcedure, vStr, vParam);
+                while (dr.Read())
+                {
+                    oDt.Rows.Add(dr["Occ_Id"],dr["Occ_Name"],dr["Guest_Status"]);
+                }
+                dr.Close();
+                
+                return oDt;
+            }
+            catch (Exception ex)
+            {
+                ErrorFlag = true;
+                ErrorLog = "DB_GetGuestOccList :" + ex.Message;
+                return null;
+            }
+            finally
+            {
+                ocSql.CloseDatabaseConncetion(oConn);
+            }
+        }
+        
+        //Get AddedByCount
+        public DataTable GetAddedByCount(int vUserId, int vEventId,Int32 vOccId)
+        {
+            SqlConnection oConn = null;
+            try
+            {
+                ClearErrors();
+                DataTable oDt = new DataTable();
+                oDt.Columns.Add("UserId",typeof(int));
+                oDt.Columns.Add("CompCount");
+
+                string vStr = "spGetAddedByCount";
+                SqlParameter[] vParam = new SqlParameter[3];
+                vParam[0] = new SqlParameter("@UserId", SqlDbType.BigInt);
+                vParam[0].Value = vUserId;
+                vParam[1] = new SqlParameter("@EventId", SqlDbType.BigInt);
+                vParam[1].Value = vEventId;
+                vParam[2] = new SqlParameter("@OccId", SqlDbType.BigInt);
+                vParam[2].Value = vOccId;
+
+
+                oConn = ocSql.OpenDatabaseConnection();
+                SqlDataReader dr = ocSql.ExecuteReader(oConn, CommandType.StoredProcedure, vStr, vParam);
+                while (dr.Read())
+                {
+                    oDt.Rows.Add(dr["User_Id"], dr["Comp_Count"]);
+                }
+                dr.Close();
+
+                return oDt;
+            }
+            catch (Exception ex)
+            {
+                ErrorFlag = true;
+                ErrorLog = "DB_GetAddedByCount :" + ex.Message;
+                return null;
+            }
+            finally
+            {
+                ocSql.CloseDatabaseConncetion(oConn);
+            }
+        }
+
+        //Get AllowedCount
+        public Int32 GetAllowCount(int vUserId, int vOccId)
+        {
+            try
+            {
+                ClearErrors();
+                string vstr = "spGetAllowCount";
+                SqlParameter[] vParam = new SqlParameter[2];
+
+                vParam[0] = new SqlParameter("@UserId", SqlDbType.BigInt);
+                vParam[0].Value = vUserId;
+                vParam[1] = new SqlParameter("@OccId", SqlDbType.BigInt);
+                vParam[1].Value = vOccId;
+
+                int vReturn = Convert.ToInt32(ocSql.ExecuteScalar(ocSql.connString(), CommandType.StoredProcedure, vstr, vParam));
+                return vReturn;
+            }
+            catch (Exception ex)
+            {
+                ErrorFlag = true;
+                ErrorLog = "DB_GetAllowCount :" + ex.Message;
                 return 0;
             }
         }
 
-        public DataTable CheckEmailexits(string vUserEmail)
-        {
-            SqlConnection sqlConn = null;
-            try
-            {
-                ClearErrors();
-                DataTable dtEmail = new DataTable();
-                dtEmail.Columns.Add("UserId");
-                dtEmail.Columns.Add("Flag");
-                string cSp = "spCheckEmailexits";
-                SqlParameter[] param = new SqlParameter[1];
-                param[0] = new SqlParameter("@UserEmail", SqlDbType.NVarChar,50);
-                param[0].Value = vUserEmail;
-               
-                sqlConn = ocSql.OpenDatabaseConnection();
-                SqlDataReader dr = ocSql.ExecuteReader(sqlConn, CommandType.StoredProcedure, cSp, param);
-
-                while (dr.Read())
-                {
-                    dtEmail.Rows.Add(dr["Id"],0);
-                }
-                dr.Close();
-                return dtEmail;
-            }
-            catch (Exception e)
-            {
-                cErrorFlag = true;
-                cErrorLog = "DB_CheckEmailexits :" + e.Message;
-                return null;
-            }
-            finally
-            {
-                ocSql.CloseDatabaseConncetion(sqlConn);
-            }
-
-        }
-
-        public bool CheckEmailOtherUser(string vUserEmail,int vUserId)
-        {
-            SqlConnection sqlConn = null;
-            try
-            {
-                ClearErrors();
-                string cSp = "spCheckEmailOtherUser";
-                SqlParameter[] param = new SqlParameter[2];
-                param[0] = new SqlParameter("@UserId", SqlDbType.BigInt);
-                param[0].Value = vUserId;
-                param[1] = new SqlParameter("@Email", SqlDbType.NVarChar, 50);
-                param[1].Value = vUserEmail;
-
-                sqlConn = ocSql.OpenDatabaseConnection();
-                SqlDataReader dr = ocSql.ExecuteReader(sqlConn, CommandType.StoredProcedure, cSp, param);
-
-                if (dr.HasRows)
-                {
-                    dr.Close();
-                    return true;
-                }
-                dr.Close();
-                return false;
-            }
-            catch (Exception e)
-            {
-                cErrorFlag = true;
-                cErrorLog = "DB_CheckEmailOtherUser :" + e.Message;
-                return false;
-            }
-            finally
-            {
-                ocSql.CloseDatabaseConncetion(sqlConn);
-            }
-
-        }
-
-        public DataTable GetUserGroupAccess(int userid, int eventid)
-        {
-            SqlConnection sqlConn = null;
-            try
-            {
-                ClearErrors();
-                DataTable dtGroup = new DataTable();
-                dtGroup.Columns.Add("GroupId", typeof(int));
-                dtGroup.Columns.Add("GroupName");
-                dtGroup.Columns.Add("AllowedCount");
-                string cSp = "spGetUserGroupAccess";
-                SqlParameter[] param = new SqlParameter[2];
-                param[0] = new SqlParameter("@UserId", SqlDbType.BigInt);
-                param[0].Value = userid;
-                param[1] = new SqlParameter("@EventId", SqlDbType.BigInt);
-                param[1].Value = eventid;
-              
-                sqlConn = ocSql.OpenDatabaseConnection();
-                SqlDataReader dr = ocSql.ExecuteReader(sqlConn, CommandType.StoredProcedure, cSp, param);
-
-                while (dr.Read())
-                {
-                    dtGroup.Rows.Add(dr["id"], dr["Guest_Group"],dr["AllowedCount"]);
-                }
-                dr.Close();
-                return dtGroup;
-            }
-            catch (Exception e)
-            {
-                cErrorFlag = true;
-                cErrorLog = "DB_GetUserGroupAccess :" + e.Message;
-                return null;
-            }
-            finally
-            {
-                ocSql.CloseDatabaseConncetion(sqlConn);
-            }
-
-        }
-
-        public DataTable GetGroupUserOccStatus(int vGroupId, int vEventId, int vOccId, int vUserId)
-        {
-            SqlConnection sqlConn = null;
-            try
-            {
-                ClearErrors();
-                DataTable dtUser = new DataTable();
-                dtUser.Columns.Add("UserId", typeof(int));
-                dtUser.Columns.Add("UserStatus", typeof(int));
-                dtUser.Columns.Add("GuestType", typeof(int));
-
-                string cSp = "spGetGroupUserOccStatus";
-                SqlParameter[] param = new SqlParameter[4];
-                param[0] = new SqlParameter("@GroupId", SqlDbType.BigInt);
-                param[0].Value = vGroupId;
-                param[1] = new SqlParameter("@EventId", SqlDbType.BigInt);
-                param[1].Value = vEventId;
-                param[2] = new SqlParameter("@OccId", SqlDbType.BigInt);
-                param[2].Value = vOccId;
-                param[3] = new SqlParameter("@UserId", SqlDbType.BigInt);
-                param[3].Value = vUserId;
-
-                sqlConn = ocSql.OpenDatabaseConnection();
-                SqlDataReader dr = ocSql.ExecuteReader(sqlConn, CommandType.StoredProcedure, cSp, param);
-
-                while (dr.Read())
-                {
-                    dtUser.Rows.Add(dr["User_Id"],dr["Guest_Status"], dr["Guest_Type"]);
-                }
-                dr.Close();
-                return dtUser;
-            }
-            catch (Exception e)
-            {
-                cErrorFlag = true;
-                cErrorLog = "DB_GetGroupUserOccStatus :" + e.Message;
-                return null;
-            }
-            finally
-            {
-                ocSql.CloseDatabaseConncetion(sqlConn);
-            }
-
-        }
-
-        public DataTable GetGroupUserNotInviteOcc(int vGroupId, int vEventId, int vOccId, int vUserId)
-        {
-            SqlConnection sqlConn = null;
-            try
-            {
-                ClearErrors();
-                DataTable dtUser = new DataTable();
-                dtUser.Columns.Add("UserId", typeof(int));
-               
-                string cSp = "spGetGroupUserNotInviteOcc";
-                SqlParameter[] param = new SqlParameter[4];
-                param[0] = new SqlParameter("@GroupId", SqlDbType.BigInt);
-                param[0].Value = vGroupId;
-                param[1] = new SqlParameter("@EventId", SqlDbType.BigInt);
-                param[1].Value = vEventId;
-                param[2] = new SqlParameter("@OccId", SqlDbType.BigInt);
-                param[2].Value = vOccId;
-                param[3] = new SqlParameter("@UserId", SqlDbType.BigInt);
-                param[3].Value = vUserId;
-
-                sqlConn = ocSql.OpenDatabaseConnection();
-                SqlDataReader dr = ocSql.ExecuteReader(sqlConn, CommandType.StoredProcedure, cSp, param);
-
-                while (dr.Read())
-                {
-                    dtUser.Rows.Add(dr["User_Id"]);
-                }
-                dr.Close();
-                return dtUser;
-            }
-            catch (Exception e)
-            {
-                cErrorFlag = true;
-                cErrorLog = "DB_GetGroupUserNotInviteOcc :" + e.Message;
-                return null;
-            }
-            finally
-            {
-                ocSql.CloseDatabaseConncetion(sqlConn);
-            }
-
-        }
-        public DataTable GetGroupUserAddByUser(int vUserId, int vGroupId, int vEventId)
-        {
-            SqlConnection sqlConn = null;
-            try
-            {
-                ClearErrors();
-                DataTable dtUser = new DataTable();
-                dtUser.Columns.Add("UserId");
-                dtUser.Columns.Add("FirstName");
-                dtUser.Columns.Add("LastName");
-                string cSp = "spGetGroupUserAddByUser";
-                SqlParameter[] param = new SqlParameter[3];
-                param[0] = new SqlParameter("@GroupId", SqlDbType.BigInt);
-                param[0].Value = vGroupId;
-                param[1] = new SqlParameter("@EventId", SqlDbType.BigInt);
-                param[1].Value = vEventId;
-                param[2] = new SqlParameter("@UserId", SqlDbType.BigInt);
-                param[2].Value = vUserId;
-                sqlConn = ocSql.OpenDatabaseConnection();
-                SqlDataReader dr = ocSql.ExecuteReader(sqlConn, CommandType.StoredProcedure, cSp, param);
-
-                while (dr.Read())
-                {
-                    dtUser.Rows.Add(dr["User_Id"], dr["FirstName"], dr["LastName"]);
-                }
-                dr.Close();
-                return dtUser;
-            }
-            catch (Exception e)
-            {
-                cErrorFlag = true;
-                cErrorLog = "DB_GetGroupUserAddByUser :" + e.Message;
-                return null;
-            }
-            finally
-            {
-                ocSql.CloseDatabaseConncetion(sqlConn);
-            }
-
-        }
-        public DataTable GetUserCreatedName(int vEventId)
-        {
-            SqlConnection sqlConn = null;
-            try
-            {
-                ClearErrors();
-                DataTable dtCreatedBy = new DataTable();
-                dtCreatedBy.Columns.Add("UserId");
-                dtCreatedBy.Columns.Add("UserName");
-                string cSp = "spGetUserCreatedName";
-                SqlParameter[] param = new SqlParameter[1];
-                param[0] = new SqlParameter("@EventId", SqlDbType.BigInt);
-                param[0].Value = vEventId;
-                sqlConn = ocSql.OpenDatabaseConnection();
-                SqlDataReader dr = ocSql.ExecuteReader(sqlConn, CommandType.StoredProcedure, cSp, param);
-
-                while (dr.Read())
-                {
-                    dtCreatedBy.Rows.Add(dr["CreatedBy"], dr["FirstName"] + " " + dr["LastName"]);
-                }
-                dr.Close();
-                return dtCreatedBy;
-            }
-            catch (Exception e)
-            {
-                cErrorFlag = true;
-                cErrorLog = "DB_GetUserCreatedName :" + e.Message;
-                return null;
-            }
-            finally
-            {
-                ocSql.CloseDatabaseConncetion(sqlConn);
-            }
-
-        }
-        public DataTable GetDrinkMaster()
-        {
-            SqlConnection sqlConn = null;
-            try
-            {
-                ClearErrors();
-                DataTable dtDrink = new DataTable();
-                dtDrink.Columns.Add("DrinkId");
-                dtDrink.Columns.Add("DrinkType");
-                string cSp = "spGetDrinkMaster";
-                sqlConn = ocSql.OpenDatabaseConnection();
-                SqlDataReader dr = ocSql.ExecuteReader(sqlConn, CommandType.StoredProcedure, cSp, null);
-
-                while (dr.Read())
-                {
-                    dtDrink.Rows.Add(dr["Id"], dr["Drink_Type"]);
-                }
-                dr.Close();
-                return dtDrink;
-            }
-            catch (Exception e)
-            {
-                cErrorFlag = true;
-                cErrorLog = "DB_GetDrinkTypeJson :" + e.Message;
-                return null;
-            }
-            finally
-            {
-                ocSql.CloseDatabaseConncetion(sqlConn);
-            }
-        }
-
-        public int GetGroupIdByEventGroupId(int vEventGroupId)
-        {
-            try
-            {
-                ClearErrors();
-                string cSp = "spGetGroupIdByEventGroupId";
-                SqlParameter[] param = new SqlParameter[1];
-                param[0] = new SqlParameter("@EventGroupId", SqlDbType.BigInt);
-                param[0].Value = vEventGroupId;
-
-                int Id = Convert.ToInt32(ocSql.ExecuteScalar(ocSql.connString(), CommandType.StoredProcedure, cSp, param));
-                return Id;
-            }
-            catch (Exception e)
-            {
-                cErrorFlag = true;
-                cErrorLog = "DB_GetGroupIdByEventGroupId :" + e.Message;
-                return 0;
-            }
-        }
-
-        public DataTable GetUserWithCompCountAddByUserGroupId(int vUserId, int vEventId, int vGroupId)
-        {
-            SqlConnection sqlConn = null;
-            try
-            {
-                ClearErrors();
-                DataTable dtUsers = new DataTable();
-                dtUsers.Columns.Add("UserId");
-                dtUsers.Columns.Add("FirstName");
-                dtUsers.Columns.Add("LastName");
-                dtUsers.Columns.Add("CompCount");
-                string cSp = "spGetUserWithCompCountAddByUserGroupId";
-                SqlParameter[] param = new SqlParameter[3];
-                param[0] = new SqlParameter("@UserId", SqlDbType.BigInt);
-                param[0].Value = vUserId;
-                param[1] = new SqlParameter("@EventId", SqlDbType.BigInt);
-                param[1].Value = vEventId;
-                param[2] = new SqlParameter("@GroupId", SqlDbType.BigInt);
-                param[2].Value = vGroupId;
-                sqlConn = ocSql.OpenDatabaseConnection();
-                SqlDataReader dr = ocSql.ExecuteReader(sqlConn, CommandType.StoredProcedure, cSp, param);
-
-                while (dr.Read())
-                {
-                    dtUsers.Rows.Add(dr["User_Id"], dr["FirstName"], dr["LastName"],dr["Companion_Count"]);
-                }
-                dr.Close();
-                return dtUsers;
-            }
-            catch (Exception e)
-            {
-                cErrorFlag = true;
-                cErrorLog = "DB_GetUserWithCompCountAddByUserGroupId :" + e.Message;
-                return null;
-            }
-            finally
-            {
-                ocSql.CloseDatabaseConncetion(sqlConn);
-            }
-
-        }
-        public int GetParentGroupId(int vParentId, int vEventId)
-        {
-            try
-            {
-                ClearErrors();
-                string cSp = "spGetParentGroupId";
-                SqlParameter[] param = new SqlParameter[2];
-                param[0] = new SqlParameter("@ParentId", SqlDbType.BigInt);
-                param[0].Value = vParentId;
-                param[1] = new SqlParameter("@EventId", SqlDbType.BigInt);
-                param[1].Value = vEventId;
-                int Id = Convert.ToInt32(ocSql.ExecuteScalar(ocSql.connString(), CommandType.StoredProcedure, cSp, param));
-                return Id;
-            }
-            catch (Exception e)
-            {
-                cErrorFlag = true;
-                cErrorLog = "DB_GetParentGroupId :" + e.Message;
-                return 0;
-            }
-        }
     }
 }

@@ -1,620 +1,936 @@
 using System;
 using System.Collections.Generic;
-using System.Data;
-using System.Net.Http;
-using Microsoft.VisualBasic;
-using Jayrock.Json.Conversion;
+using System.Linq;
+using System.Web;
 using Jayrock.Json;
-using System.Web.Script.Serialization;
-using Google.Apis.Auth;
+using Jayrock;
+using Jayrock.Json.Conversion;
+using Common;
+
+using System.Data.SqlClient;
+using System.Data;
 
 namespace Guest
 {
     public partial class GuestXMLJson
     {
-        public string GetEventUserGroupRemCountNew(int vUserId, int vEventId, int vOccId)
+        private Boolean cErrorFlag;
+        private String cErrorLog;
+
+        public void ClearErrors()
         {
-            try
-            {
-                ClearErrors();
-                int vUserEventsId;
-                int vRoleId;
-                int vEventUsersId = ocGuest.GetUserEventsIdForRole(vUserId, vEventId);
-                if (vEventUsersId == 0)
-                {
-                    if (ocGuest.ErrorFlag == true)
-                    {
-                        throw new Exception(ocGuest.ErrorLog);
-                    }
-                }
-                vUserEventsId = vEventUsersId;
-                int vEventRoleId = ocGuest.GetUserEventRole(vEventUsersId, vEventId);
-                if (vEventRoleId == 0)
-                {
-                    if (ocGuest.ErrorFlag == true)
-                    {
-                        throw new Exception(ocGuest.ErrorLog);
-                    }
-                }
-                vRoleId = vEventRoleId;
-                DataTable tblGroup = ocGuest.GetUserGroupAccess(vUserEventsId, vEventId);
-                if (tblGroup == null)
-                {
-                    throw new Exception(ocGuest.ErrorLog);
-                }
-                List<Dictionary<string, object>> listGroups = new List<Dictionary<string, object>>();
-                Dictionary<string, object> rowGroups;
-                int vRemainCount = 0;
-                foreach (DataRow dr in tblGroup.Rows)
-                {
-                    int vGroupId = Convert.ToInt32(dr["GroupId"]);
-                    string vGroupName = Convert.ToString(dr["GroupName"]);
-                    int vGuestCount = Convert.ToInt32(dr["AllowedCount"]);
-                    rowGroups = new Dictionary<string, object>();
-                    rowGroups.Add("GroupId", Convert.ToString(vGroupId));
-                    rowGroups.Add("GroupName", vGroupName);
-                    if (vRoleId == 1 || vRoleId == 2 || vRoleId == 3)
-                    {
-                        rowGroups.Add("AllowedCount", Convert.ToString(0));
-                    }
-                    else
-                    {
-                        rowGroups.Add("AllowedCount", Convert.ToString(vGuestCount));
-                    }
-
-                    DataTable tblUser = ocGuest.GetUserWithCompCountAddByUserGroupIdNoComp_New(vUserId, vEventId, vGroupId, vOccId);
-                    if (tblUser == null)
-                    {
-                        throw new Exception(ocGuest.ErrorLog);
-                    }
-                    int vAddedCount1 = 0;
-                    int vAddedCount2 = 0;
-                    foreach (DataRow dr1 in tblUser.Rows)
-                    {
-                        int vUserId1 = Convert.ToInt32(dr1["UserId"]);
-                        int vCompCount1 = Convert.ToInt32(dr1["CompCount"]);
-                        if (vCompCount1 == 0)
-                        {
-                            vAddedCount1 = vAddedCount1 + 1;
-                            vAddedCount2 = vAddedCount2 + 1;
-                        }
-                        else
-                        {
-                            vAddedCount1 = vAddedCount1 + 1;
-                            vAddedCount2 = vAddedCount2 + vCompCount1 + 1;
-                            if (vRoleId == 4)
-                            {
-                                DataTable tblUserId = ocGuest.GetGuestIdAndType(vUserId1);
-                                if (tblUserId == null)
-                                {
-                                    if (ocGuest.ErrorFlag == true)
-                                    {
-                                        throw new Exception(ocGuest.ErrorLog);
-                                    }
-                                } // (IF) TABLE ERROR CHECKING
-
-                                int vGuestId11 = 0;
-                                int vGuestType11 = 0;
-                                if (tblUserId.Rows.Count > 0)
-                                {
-                                    foreach (DataRow dr13 in tblUserId.Rows)
-                                    {
-                                        vGuestId11 = Convert.ToInt32(dr13["GuestId"]);
-                                        vGuestType11 = Convert.ToInt32(dr13["GuestType"]);
-                                    }
-                                }
-                                DataTable tblCompUser = ocGuest.GetGuestCompanions(vGuestId11, vEventId, vGuestType11);
-                                if (tblCompUser == null)
-                                {
-                                    throw new Exception(ocGuest.ErrorLog);
-                                } // (IF) TABLE ERROR CHECKING
-                                vAddedCount1 = vAddedCount1 + tblCompUser.Rows.Count;
-                            }//If role For User If 
-                        }
-                    }
-                    int vRCount = vGuestCount - vAddedCount2;
-                    rowGroups.Add("AddedCount", Convert.ToString(vAddedCount1));
-                    if (vRoleId == 1 || vRoleId == 2 || vRoleId == 3)
-                    {
-                        rowGroups.Add("RemCount", Convert.ToString(0));
-                    }
-                    else
-                    {
-                        rowGroups.Add("RemCount", Convert.ToString(vRCount));
-                    }
-                    vRemainCount = vRemainCount + vRCount;
-                    listGroups.Add(rowGroups);
-                }
-                #region Head Tables
-                DataTable tblHead = ocGuest.GetOccEventHeadTable(vOccId, vEventId);
-                if (tblHead == null)
-                {
-                    throw new Exception(ocGuest.ErrorLog);
-                }
-                List<Dictionary<string, object>> listHead = new List<Dictionary<string, object>>();
-                int vHeadTable = 0;
-                if (tblHead.Rows.Count > 0)
-                {
-                    vHeadTable = 1;
-                    foreach (DataRow dr in tblHead.Rows)
-                    {
-                        int vTableId = Convert.ToInt32(dr["TableId"]);
-                        int vOccTableId = Convert.ToInt32(dr["OccTableId"]);
-                        string vTableName = Convert.ToString(dr["TableName"]);
-                        int vTableTypeId = Convert.ToInt32(dr["TableTypeId"]);
-                        string vTableType = Convert.ToString(dr["TableType"]);
-                        int vNoOfChairs = Convert.ToInt32(dr["NoOfChairs"]);
-                        DataTable tblTableUser = ocGuest.GetOccTableDetails(vTableId, vOccId, vEventId);
-                        if (tblTableUser == null)
-                        {
-                            throw new Exception(ocGuest.ErrorLog);
-                        }
-                        int vSeatedCount = 0;
-                        foreach (DataRow dr1 in tblTableUser.Rows)
-                        {
-                            int vTableUserId = Convert.ToInt32(dr1["UserId"]);
-                            if (vTableUserId != 0)
-                            {
-                                vSeatedCount = vSeatedCount + 1;
-                            }
-                        }
-                        rowGroups = new Dictionary<string, object>();
-                        rowGroups.Add("TableId", Convert.ToString(vTableId));
-                        rowGroups.Add("OccTableId", Convert.ToString(vOccTableId));
-                        rowGroups.Add("TableName", Convert.ToString(vTableName));
-                        rowGroups.Add("TableTypeId", Convert.ToString(vTableTypeId));
-                        rowGroups.Add("TableType", Convert.ToString(vTableType));
-                        rowGroups.Add("NoOfChairs", Convert.ToString(vNoOfChairs));
-                        rowGroups.Add("SeatedCount", Convert.ToString(vSeatedCount));
-                        listHead.Add(rowGroups);
-                    }
-                }
-                #endregion Head Tables
-
-                rowGroups = new Dictionary<string, object>();
-                rowGroups.Add("HeadTable", Convert.ToString(vHeadTable));
-                rowGroups.Add("HeadDetails", listHead);
-                rowGroups.Add("Groups", listGroups);
-                if (vRoleId == 1 || vRoleId == 2 || vRoleId == 3)
-                {
-                    rowGroups.Add("RemainingCount", Convert.ToString(0));
-                }
-                else
-                {
-                    rowGroups.Add("RemainingCount", Convert.ToString(vRemainCount));
-                }
-
-                return giveJson(rowGroups);
-            }
-            catch (Exception ex)
-            {
-                cErrorFlag = true;
-                cErrorLog = "GetEventUserGroupRemCountNew :" + ex.Message;
-                objErr.GetErrorMessage(cErrorLog + " Event Id :" + vEventId, "Wedding");
-                return cErrorLog;
-            }
+            cErrorFlag = false;
+            cErrorLog = String.Empty;
         }
-        public string ImportHostComp(string vUserList, int vUserId, int vEventId, string vOccIds)
+
+        public Boolean ErrorFlag { get { return cErrorFlag; } set { cErrorFlag = value; } }
+
+        public String ErrorLog { get { return cErrorLog; } set { cErrorLog = value; } }
+
+
+        GuestDBHelper ocGuest;
+        Budgets.BudgetMgntXML ocBudget;
+        GuestDBHelper ocGDB;
+        Event.EventMgnt ocEvent;
+        ErrorHandler.ErrorHandlerClass objErr = new ErrorHandler.ErrorHandlerClass();
+        clsComman ocComm = new clsComman();
+        GuestWeb ocGuestWeb = new GuestWeb();
+
+        /*/// <summary>   /// To Instance Class  /// </summary>   */
+        public GuestXMLJson()
         {
-            try
-            {
-                ClearErrors();
-                string vDCode = ocGuest.GetUserDialingCode(vUserId);
-                if (vDCode == string.Empty)
-                {
-                    if (ocGuest.ErrorFlag == true)
-                    {
-                        throw new Exception(ocGuest.ErrorLog);
-                    }
-                }
-                string vRetuResult = string.Empty;
-                List<Dictionary<string, string>> tblExistUser = new List<Dictionary<string, string>>();
-                Dictionary<string, string> rowUsers;
-                JsonArray array = (JsonArray)JsonConvert.Import(vUserList);
-                Dictionary<string, object> rowRetu = new Dictionary<string, object>();
-                for (int i = 0; i < array.Length; i++)
-                {
-                    JsonObject draft = JsonConvert.Import<JsonObject>(array[i].ToString());
-                    string vFName = Convert.ToString(draft["FirstName"].ToString());
-                    string vLName = Convert.ToString(draft["LastName"].ToString());
-                    string vEmail = Convert.ToString(draft["email"].ToString());
-                    string vContact = Convert.ToString(draft["contactNo"].ToString());
-                    string vAddress = Convert.ToString(draft["address"].ToString());
-                    string vGender = Convert.ToString(draft["gender"].ToString());
-                    string vUserGroup = Convert.ToString(draft["group"].ToString());
-                    string vRoleId = Convert.ToString(draft["roleId"].ToString());
-                    string vMenu = Convert.ToString(draft["menu"].ToString());
-                    string vGuestTypeId = Convert.ToString(draft["guestTypeId"].ToString());
-                    string vParentId = Convert.ToString(draft["parentId"].ToString());
-                    DateTime vDOB = Convert.ToDateTime(draft["dob"].ToString());
-                    string vCompCount = Convert.ToString(draft["compCount"].ToString());
-                    string vAdultStatus = Convert.ToString(draft["adultStatus"].ToString());
-
-                    #region Internation Code Set
-
-                    string vCheckChar = vContact.Length >= 2 ? vContact.Substring(0, 2) : vContact;
-                    if (vCheckChar == "00")
-                    {
-                        string vNewStr = "+" + vContact.Substring(2);
-                        vContact = vNewStr;
-                    }
-
-                    string vContactCode = string.Empty;
-                    string vNewCheckChar = vContact.Length >= 1 ? vContact.Substring(0, 1) : vContact;
-                    if (vNewCheckChar == "+")
-                    {
-                        #region Check Special Number
-                        string str = string.Empty;
-                        int ix = 1;
-                        foreach (char c in vContact)
-                        {
-                            if (str == string.Empty)
-                            {
-                                str = Convert.ToString(c);
-                            }
-                            else
-                            {
-                                str = str + Convert.ToString(c);
-                            }
-                            if (vContact.StartsWith("+1"))
-                            {
-                                string vCheckUS = GetCountryCodePlus1(str);
-                                if (vCheckUS == string.Empty)
-                                {
-                                    if (cErrorFlag == true)
-                                    {
-                                        throw new Exception(cErrorLog);
-                                    }
-                                }
-                                else
-                                {
-                                    vContactCode = vCheckUS;
-                                    break;
-                                }
-                            }
-                            else
-                            {
-                                string vCheck = GetCountryCode(str);
-                                if (vCheck == string.Empty)
-                                {
-                                    if (cErrorFlag == true)
-                                    {
-                                        throw new Exception(cErrorLog);
-                                    }
-                                }
-                                else
-                                {
-                                    vContactCode = vCheck;
-                                    break;
-                                }
-                            }
-                            ix += 1;
-                        }
-                        if (vContact.StartsWith("+1"))
-                        {
-                            if (vContactCode == string.Empty)
-                            {
-                                vContactCode = "+1";
-                                vContact = vContact.Remove(0, 2);
-                            }
-                            else
-                            {
-                                vContact = vContact.Remove(0, ix);
-                            }
-                        }
-                        else
-                        {
-                            vContact = vContact.Remove(0, vContactCode == string.Empty ? 1 : ix);
-                        }
-                        #endregion Check Special Number
-                    }
-                    else if (vNewCheckChar == "0")
-                    {
-                        vContact = vContact.Remove(0, 1);
-                        vContactCode = vDCode;
-                    }
-                    else
-                    {
-                        vContactCode = vDCode;
-                    }
-                    #endregion Internation Code Set
-                    vContact = vContact.Trim();
-                    vContact = vContact.Replace(" ", "");
-                    string vReturn = string.Empty;
-                    if (Convert.ToInt32(vParentId) != 0)
-                    {
-                        vReturn = AddHostCompanion(vUserId, Convert.ToInt32(vGuestTypeId), vFName, vLName, vContact, vEmail, Convert.ToInt32(vRoleId), Convert.ToInt32(vAdultStatus), vContactCode, 0, 0, 0);
-                    }
-                    else
-                    {
-                        continue;
-                    }
-                    JsonObject set = JsonConvert.Import<JsonObject>(vReturn);
-                    string vSuccess = Convert.ToString(set["success"].ToString());
-                    string vData = Convert.ToString(set["data"].ToString());
-                    if (vSuccess == "0")
-                    {
-                        if (vData == "Guest Already Exist")
-                        {
-                            rowUsers = new Dictionary<string, string>();
-                            rowUsers.Add("UserName", vFName + " " + vLName);
-                            rowUsers.Add("Email", "");
-                            tblExistUser.Add(rowUsers);
-                            if (vRetuResult == string.Empty)
-                            {
-                                vRetuResult = vFName + " " + vLName;
-                            }
-                            else
-                            {
-                                vRetuResult = vRetuResult + "," + vFName + " " + vLName;
-                            }
-                        }
-                        else if (vData == "Email Already Exist")
-                        {
-                            rowUsers = new Dictionary<string, string>();
-                            rowUsers.Add("UserName", "");
-                            rowUsers.Add("Email", vFName + " " + vLName);
-                            tblExistUser.Add(rowUsers);
-                            if (vRetuResult == string.Empty)
-                            {
-                                vRetuResult = vFName + " " + vLName;
-                            }
-                            else
-                            {
-                                vRetuResult = vRetuResult + "," + vFName + " " + vLName;
-                            }
-                        }
-                        else
-                        {
-                            rowRetu.Add("success", "0");
-                            rowRetu.Add("data", vData);
-                            rowRetu.Add("StringData", "0");
-                            return giveJson(rowRetu);
-                        }
-                    }
-                }
-                if (vRetuResult == string.Empty)
-                {
-                    rowRetu.Add("success", "1");
-                    rowRetu.Add("data", "");
-                    rowRetu.Add("StringData", "0");
-                    return giveJson(rowRetu);
-                }
-                else
-                {
-                    rowRetu.Add("success", "0");
-                    rowRetu.Add("data", tblExistUser);
-                    rowRetu.Add("StringData", "1");
-                    return giveJson(rowRetu);
-                }
-
-            }
-            catch (Exception ex)
-            {
-                cErrorFlag = true;
-                cErrorLog = "ImportCompContactUser :" + ex.Message;
-                objErr.GetErrorMessage(cErrorLog + " Event Id :" + vEventId, "Wedding");
-                Dictionary<string, object> rowUserCheck = new Dictionary<string, object>();
-                rowUserCheck.Add("success", "0");
-                rowUserCheck.Add("data", cErrorLog);
-                return giveJson(rowUserCheck);
-            }
+            ocGuest = new GuestDBHelper();
+            ocBudget = new Budgets.BudgetMgntXML();
+            ocGDB = new GuestDBHelper();
+            ocEvent = new Event.EventMgnt();
         }
-        public string ImportCompContactUser(string vUserList, int vUserId, int vEventId, string vOccIds)
+
+        /// <summary>
+        /// To Convert into JSON format.
+        /// </summary>
+        /// <param name="convertme"></param>
+        /// <returns></returns>
+        private String giveJson(object convertme)
+        {
+            string jsondata = JsonConvert.ExportToString(convertme);
+            return jsondata;
+        }
+
+        /// <summary>
+        /// To Get GuestMovePopUpFlag
+        /// </summary>
+        /// <param name="vGuestIds"></param>
+        /// <param name="vEventId"></param>
+        /// <param name="vUserId"></param>
+        /// <returns></returns>
+        public String GetGuestMovePopUpFlag(String vGuestIds, Int32 vEventId, Int32 vUserId)
         {
             try
             {
-                ClearErrors();
-                string vDCode = ocGuest.GetUserDialingCode(vUserId);
-                if (vDCode == string.Empty)
+                bool flag = false;
+                string[] arrGsId = vGuestIds.Split('_');
+                if (arrGsId != null && arrGsId.Length > 0)
                 {
-                    if (ocGuest.ErrorFlag == true)
+                    for (int i = 0; i <= arrGsId.Length - 1; i++)
                     {
-                        throw new Exception(ocGuest.ErrorLog);
-                    }
-                }
-                string vRetuResult = string.Empty;
-                List<Dictionary<string, string>> tblExistUser = new List<Dictionary<string, string>>();
-                Dictionary<string, string> rowUsers;
-                JsonArray array = (JsonArray)JsonConvert.Import(vUserList);
-                Dictionary<string, object> rowRetu = new Dictionary<string, object>();
-                for (int i = 0; i < array.Length; i++)
-                {
-                    JsonObject draft = JsonConvert.Import<JsonObject>(array[i].ToString());
-                    string vFName = Convert.ToString(draft["FirstName"].ToString());
-                    string vLName = Convert.ToString(draft["LastName"].ToString());
-                    string vEmail = Convert.ToString(draft["email"].ToString());
-                    string vContact = Convert.ToString(draft["contactNo"].ToString());
-                    string vAddress = Convert.ToString(draft["address"].ToString());
-                    string vGender = Convert.ToString(draft["gender"].ToString());
-                    string vUserGroup = Convert.ToString(draft["group"].ToString());
-                    string vRoleId = Convert.ToString(draft["roleId"].ToString());
-                    string vMenu = Convert.ToString(draft["menu"].ToString());
-                    string vGuestTypeId = Convert.ToString(draft["guestTypeId"].ToString());
-                    string vParentId = Convert.ToString(draft["parentId"].ToString());
-                    DateTime vDOB = Convert.ToDateTime(draft["dob"].ToString());
-                    string vCompCount = Convert.ToString(draft["compCount"].ToString());
-                    string vAdultStatus = Convert.ToString(draft["adultStatus"].ToString());
-
-                    #region Internation Code Set
-
-                    string vCheckChar = vContact.Length >= 2 ? vContact.Substring(0, 2) : vContact;
-                    if (vCheckChar == "00")
-                    {
-                        string vNewStr = "+" + vContact.Substring(2);
-                        vContact = vNewStr;
-                    }
-
-                    string vContactCode = string.Empty;
-                    string vNewCheckChar = vContact.Length >= 1 ? vContact.Substring(0, 1) : vContact;
-                    if (vNewCheckChar == "+")
-                    {
-                        #region Check Special Number
-                        string str = string.Empty;
-                        int ix = 1;
-                        foreach (char c in vContact)
+                        if (flag == false)//to get false value,we will run loop
                         {
-                            if (str == string.Empty)
-                            {
-                                str = Convert.ToString(c);
-                            }
-                            else
-                            {
-                                str = str + Convert.ToString(c);
-                            }
-                            if (vContact.StartsWith("+1"))
-                            {
-                                string vCheckUS = GetCountryCodePlus1(str);
-                                if (vCheckUS == string.Empty)
-                                {
-                                    if (cErrorFlag == true)
-                                    {
-                                        throw new Exception(cErrorLog);
-                                    }
-                                }
-                                else
-                                {
-                                    vContactCode = vCheckUS;
-                                    break;
-                                }
-                            }
-                            else
-                            {
-                                string vCheck = GetCountryCode(str);
-                                if (vCheck == string.Empty)
-                                {
-                                    if (cErrorFlag == true)
-                                    {
-                                        throw new Exception(cErrorLog);
-                                    }
-                                }
-                                else
-                                {
-                                    vContactCode = vCheck;
-                                    break;
-                                }
-                            }
-                            ix += 1;
-                        }
-                        if (vContact.StartsWith("+1"))
-                        {
-                            if (vContactCode == string.Empty)
-                            {
-                                vContactCode = "+1";
-                                vContact = vContact.Remove(0, 2);
-                            }
-                            else
-                            {
-                                vContact = vContact.Remove(0, ix);
-                            }
-                        }
-                        else
-                        {
-                            vContact = vContact.Remove(0, vContactCode == string.Empty ? 1 : ix);
-                        }
-                        #endregion Check Special Number
-                    }
-                    else if (vNewCheckChar == "0")
-                    {
-                        vContact = vContact.Remove(0, 1);
-                        vContactCode = vDCode;
-                    }
-                    else
-                    {
-                        vContactCode = vDCode;
-                    }
-                    #endregion Internation Code Set
-                    vContact = vContact.Trim();
-                    vContact = vContact.Replace(" ", "");
-                    if (vUserGroup == "1")
-                    {
-                        int vGroupId = ocGuest.GetEventGroupIdByGroupId(vEventId, Convert.ToInt32(1));
-                        if (vGroupId == 0)
-                        {
-                            if (ocGuest.ErrorFlag == true)
+                            int vGsId = Convert.ToInt32(arrGsId[i]);
+                            DataTable tblGuest = ocGuest.GetGuestOccList(vGsId, vEventId);
+                            if (tblGuest == null)
                             {
                                 throw new Exception(ocGuest.ErrorLog);
-                            } // CHECKING ERROR
-                        }
-                        vUserGroup = Convert.ToString(vGroupId);
-
-                    }
-                    string vReturn = string.Empty;
-                    if (Convert.ToInt32(vParentId) != 0)
-                    {
-                        vReturn = AddCompanion(vEventId, vUserId, Convert.ToInt32(vUserGroup), Convert.ToInt32(vParentId), Convert.ToInt32(vGuestTypeId), vFName, vLName, vContact, vEmail, Convert.ToInt32(vRoleId), vOccIds, Convert.ToInt32(vAdultStatus), vContactCode, 0, 0, 0);
-                    }
-                    JsonObject set = JsonConvert.Import<JsonObject>(vReturn);
-                    string vSuccess = Convert.ToString(set["success"].ToString());
-                    string vData = Convert.ToString(set["data"].ToString());
-                    if (vSuccess == "0")
-                    {
-                        if (vData == "Guest Already Exist")
-                        {
-                            rowUsers = new Dictionary<string, string>();
-                            rowUsers.Add("UserName", vFName + " " + vLName);
-                            rowUsers.Add("Email", "");
-                            tblExistUser.Add(rowUsers);
-                            if (vRetuResult == string.Empty)
-                            {
-                                vRetuResult = vFName + " " + vLName;
                             }
                             else
                             {
-                                vRetuResult = vRetuResult + "," + vFName + " " + vLName;
+                                foreach (DataRow dr in tblGuest.Rows)
+                                {
+                                    int OccId = Convert.ToInt32(dr["OccId"]);
+                                    string OccName = (dr["OccName"]).ToString();
+                                    int GuestStatus = Convert.ToInt32(dr["GuestStatus"]);
+                                    if (GuestStatus == Convert.ToInt32(Guest.GuestStatus.Participating) || GuestStatus == Convert.ToInt32(Guest.GuestStatus.Not_willing_to_share_an_opinion) || GuestStatus == Convert.ToInt32(Guest.GuestStatus.Not_sure))
+                                    {
+                                        flag = true;
+                                    }
+                                }
                             }
-                        }
-                        else if (vData == "Email Already Exist")
-                        {
-                            rowUsers = new Dictionary<string, string>();
-                            rowUsers.Add("UserName", "");
-                            rowUsers.Add("Email", vFName + " " + vLName);
-                            tblExistUser.Add(rowUsers);
-                            if (vRetuResult == string.Empty)
-                            {
-                                vRetuResult = vFName + " " + vLName;
-                            }
-                            else
-                            {
-                                vRetuResult = vRetuResult + "," + vFName + " " + vLName;
-                            }
-                        }
-                        else
-                        {
-                            rowRetu.Add("success", "0");
-                            rowRetu.Add("data", vData);
-                            rowRetu.Add("StringData", "0");
-                            return giveJson(rowRetu);
                         }
                     }
                 }
-                if (vRetuResult == string.Empty)
+                if (flag == true)
                 {
-                    rowRetu.Add("success", "1");
-                    rowRetu.Add("data", "");
-                    rowRetu.Add("StringData", "0");
-                    return giveJson(rowRetu);
+                    Dictionary<string, String> dicretunval = new Dictionary<string, string>();
+                    dicretunval.Add("success", "1");
+                    dicretunval.Add("Flag", "1");
+                    return giveJson(dicretunval);
                 }
                 else
                 {
-                    rowRetu.Add("success", "0");
-                    rowRetu.Add("data", tblExistUser);
-                    rowRetu.Add("StringData", "1");
-                    return giveJson(rowRetu);
+                    Dictionary<string, String> dicretunval = new Dictionary<string, string>();
+                    dicretunval.Add("success", "1");
+                    dicretunval.Add("Flag", "0");
+                    return giveJson(dicretunval);
                 }
-
             }
             catch (Exception ex)
             {
                 cErrorFlag = true;
-                cErrorLog = "ImportCompContactUser :" + ex.Message;
-                objErr.GetErrorMessage(cErrorLog + " Event Id :" + vEventId, "Wedding");
-                Dictionary<string, object> rowUserCheck = new Dictionary<string, object>();
-                rowUserCheck.Add("success", "0");
-                rowUserCheck.Add("data", cErrorLog);
-                return giveJson(rowUserCheck);
+                cErrorLog = "GetGuestMovePopUpFlag :" + ex.Message;
+                objErr.GetErrorMessage(cErrorLog, "Wedding");
+                Dictionary<string, String> dicretunval = new Dictionary<string, string>();
+                dicretunval.Add("success", "0");
+                dicretunval.Add("data", cErrorLog);
+                return giveJson(dicretunval);
+            }
+        }
+        /// <summary>
+        /// To Get CompanionTabFlag
+        /// </summary>
+        /// <param name="vGuestId"></param>
+        /// <param name="vEventId"></param>
+        /// <param name="vUserId"></param>
+        /// <returns></returns>
+        public String GetCompanionTabFlag(Int32 vGuestId, Int32 vEventId, Int32 vUserId)
+        {
+            try
+            {
+                int i_GuestId = 0;
+                int i_GuestType = 0;
+                DataTable dt_GuestIdAndType = ocGuest.GetGuestIdAndType(vGuestId);
+                if (dt_GuestIdAndType == null)
+                {
+                    if (ocGuest.ErrorFlag == true)
+                        throw new Exception(ocGuest.ErrorLog);
+                }
+                if (dt_GuestIdAndType.Rows.Count > 0)
+                {
+                    foreach (DataRow dr in dt_GuestIdAndType.Rows)
+                    {
+                        i_GuestId = Convert.ToInt32(dr["GuestId"]);
+                        i_GuestType = Convert.ToInt32(dr["GuestType"]);
+                    }
+                }
+
+                DataTable dt = ocGuest.GetUserAllOccOrderWise(i_GuestId, vEventId, i_GuestType);
+                if (dt == null)
+                {
+                    if (ocGuest.ErrorFlag == true)
+                        throw new Exception(ocGuest.ErrorLog);
+                }
+                bool bFlag = false;
+                if (dt.Rows.Count > 0)
+                {
+                    foreach (DataRow dr in dt.Rows)
+                    {
+                        int iGuestStatus = Convert.ToInt32(dr["GuestStatus"]);
+                        if (iGuestStatus != Convert.ToInt32(Guest.GuestStatus.Maybe_all) &&
+                            iGuestStatus != Convert.ToInt32(Guest.GuestStatus.Not_invited))//  if user maybe all and not invited  then flag will false,else true.
+                        {
+                            bFlag = true;
+                        }
+                    }
+
+                    if (bFlag == true)
+                    {
+                        Dictionary<string, String> dicretunval = new Dictionary<string, string>();
+                        dicretunval.Add("success", "1");
+                        dicretunval.Add("Flag", "1");
+                        return giveJson(dicretunval);
+                    }
+                    else
+                    {
+                        Dictionary<string, String> dicretunval = new Dictionary<string, string>();
+                        dicretunval.Add("success", "1");
+                        dicretunval.Add("Flag", "0");
+                        return giveJson(dicretunval);
+                    }
+
+                }
+                else
+                {
+                    Dictionary<string, String> dicretunval = new Dictionary<string, string>();
+                    dicretunval.Add("success", "1");
+                    dicretunval.Add("Flag", "0");
+                    return giveJson(dicretunval);
+                }
+            }
+            catch (Exception ex)
+            {
+                cErrorFlag = true;
+                cErrorLog = "GetCompDetails :" + ex.Message;
+                objErr.GetErrorMessage(cErrorLog, "Wedding");
+                Dictionary<string, String> dicretunval = new Dictionary<string, string>();
+                dicretunval.Add("success", "0");
+                dicretunval.Add("data", cErrorLog);
+                return giveJson(dicretunval);
+            }
+        }
+        public String GetCompDetails(Int32 vCompanionId, Int32 vCompType, Int32 LUserId)
+        {
+            try
+            {
+                List<Dictionary<String, String>> companionlist = new List<Dictionary<String, String>>();
+                DataTable tbl = ocGuest.GetCompDetails(vCompanionId, vCompType);
+                if (tbl == null)
+                {
+                    if (ocGuest.ErrorFlag == true)
+                        throw new Exception(ocGuest.ErrorLog);
+                }
+                if (tbl.Rows.Count > 0)
+                {
+                    foreach (DataRow dr in tbl.Rows)
+                    {
+                        Dictionary<String, String> dic = new Dictionary<String, String>();
+                        int CopmId = Convert.ToInt32(dr["CopmId"]);
+                        int CompType = Convert.ToInt32(dr["CompType"]);
+                        String CompName = Convert.ToString(dr["FirstName"]);
+                        String CompLastName = Convert.ToString(dr["LastName"]);
+                        String dialing_code = Convert.ToString(dr["DialingCode"]);
+                        String Email = Convert.ToString(dr["Email"]);
+                        String Phone = Convert.ToString(dr["PhoneNo"]);
+                        String userstatus = Convert.ToString(dr["UserStatus"]);
+                        String adultstatus = Convert.ToString(dr["Adult_Status"]);
+
+                        dic.Add("CopmId", CopmId.ToString());
+                        dic.Add("CompType", vCompType.ToString());
+                        dic.Add("FirstName", CompName);
+                        dic.Add("LastName", CompLastName);
+                        dic.Add("DialingCode", dialing_code);
+                        dic.Add("Email", Email);
+                        dic.Add("PhoneNo", Phone);
+                        dic.Add("UserStatus", userstatus);
+                        dic.Add("Adult_Status", adultstatus);
+                        companionlist.Add(dic);
+                    }
+
+                }
+                Dictionary<String, Object> dictionarysetevalue = new Dictionary<String, Object>();
+                dictionarysetevalue.Add("Companion", companionlist);
+                return giveJson(dictionarysetevalue);
+            }
+
+            catch (Exception ex)
+            {
+                cErrorFlag = true;
+                cErrorLog = "GetCompDetails :" + ex.Message;
+                objErr.GetErrorMessage(cErrorLog, "Wedding");
+                Dictionary<string, String> dicretunval = new Dictionary<string, string>();
+                dicretunval.Add("success", "0");
+                dicretunval.Add("data", cErrorLog);
+                return giveJson(dicretunval);
             }
         }
 
+
+
+        /// <summary>
+        /// To Get Event Id For Role
+        /// </summary>
+        /// <param name="vUserId"></param>
+        /// <param name="vEventId"></param>
+        /// <returns></returns>
+        public String GetUserEventId(Int32 vUserId, Int32 vEventId)
+        {
+            try
+            {
+                Int32 id = ocGuest.GetUserEventsIdForRole(vUserId, vEventId);
+                if (id == 0)
+                {
+                    if (ocGuest.ErrorFlag == true)
+                        throw new Exception(ocGuest.ErrorLog);
+                }
+                Dictionary<String, String> dictionarysetevalue = new Dictionary<String, String>();
+                dictionarysetevalue.Add("success", "1");
+                dictionarysetevalue.Add("UserEventId", id.ToString());
+                return giveJson(dictionarysetevalue);
+            }
+            catch (Exception ex)
+            {
+                ErrorFlag = true;
+                ErrorLog = "GetUserEventId" + ex.Message;
+                objErr.GetErrorMessage("GetUserEventId" + ErrorLog.ToString(), "Wedding");
+                Dictionary<string, String> dicretunval = new Dictionary<string, string>();
+                dicretunval.Add("success", "0");
+                dicretunval.Add("data", ErrorLog);
+                return giveJson(dicretunval);
+            }
+        }
+        /// <summary>
+        /// To Get Remaining Guest List For Menu and Drink
+        /// </summary>
+        /// <param name="vUserId"></param>
+        /// <param name="vEventId"></param>
+        /// <param name="vOccId"></param>
+        /// <returns></returns>
+        public String GetRemainingGuestListForMenuDrink(Int32 vUserId, Int32 vEventId, Int32 vOccId)
+        {
+            try
+            {
+                ClearErrors();
+                DataTable tbl = new DataTable();
+                tbl.Columns.Add("GuestId");
+                tbl.Columns.Add("GuestName");
+                tbl.Columns.Add("CreatedBy");
+                tbl.Columns.Add("ParentId");
+                tbl.Columns.Add("ParentName");
+                tbl.Columns.Add("GroupId");
+                tbl.Columns.Add("GroupName");
+                List<Dictionary<string, Object>> returnvalues = new List<Dictionary<string, Object>>();
+                Dictionary<string, Object> dic;
+                Int32 evnttuserrole = ocGuest.GetUserEventsIdForRole(vUserId, vEventId);
+                if (evnttuserrole == 0)
+                {
+                    if (ocGuest.ErrorFlag == true)
+                        throw new Exception(ocGuest.ErrorLog);
+                }
+                DataTable tbl_UserGrp = ocGuest.GetUserGroupAccess(evnttuserrole, vEventId);
+                if (tbl_UserGrp == null)
+                {
+                    throw new Exception(ocGuest.ErrorLog);
+                }
+                Int32 Couple_GoupId = ocGuest.GetEventGroupIdByGroupName(vEventId, "Couple");
+                if (Couple_GoupId == 0)
+                {
+                    if (ocGuest.ErrorFlag == true)
+                        throw new Exception(ocGuest.ErrorLog);
+                }
+
+                DataTable tbl_GstMenu = ocGuest.GetMenuForLockFlag(vOccId);
+                if (tbl_GstMenu == null)
+                {
+                    if (ocGuest.ErrorFlag == true)
+                        throw new Exception(ocGuest.ErrorLog);
+                }
+                if (tbl_GstMenu.Rows.Count == 0)
+                {
+                    DataTable tbl_GstDrink = ocGuest.GetDrinkForLockFlag(vOccId);
+                    if (tbl_GstDrink == null)
+                    {
+                        if (ocGuest.ErrorFlag == true)
+                            throw new Exception(ocGuest.ErrorLog);
+                    }
+                    if (tbl_GstDrink.Rows.Count == 0)
+                    {
+                        Dictionary<String, String> dictionarysetevalue = new Dictionary<String, String>();
+                        dictionarysetevalue.Add("success", "1");
+                        dictionarysetevalue.Add("data", "No menu and drink selected");
+                        return giveJson(dictionarysetevalue);
+                    }
+                }
+
+
+                DataTable tbl__dr_menu = ocGuest.GetRemainigGuestInMenu(vOccId, vEventId);
+                if (tbl__dr_menu == null)
+                {
+                    if (ocGuest.ErrorFlag == true)
+                        throw new Exception(ocGuest.ErrorLog);
+                }
+
+                DataTable tbl__dr_drink = ocGuest.GetRemainigGuestInDrink(vOccId, vEventId);
+                if (tbl__dr_drink == null)
+                {
+                    if (ocGuest.ErrorFlag == true)
+                        throw new Exception(ocGuest.ErrorLog);
+                }
+
+                foreach (DataRow rw in tbl_UserGrp.Rows)
+                {
+                    int iGroupId = Convert.ToInt32(rw["GroupId"]);
+                    string sGroupName = Convert.ToString(rw["GroupName"]);
+                    if (Couple_GoupId != iGroupId)
+                    {
+                        //GuestMenu
+                        DataRow[] foundRows_menu;
+                        foundRows_menu = tbl__dr_menu.Select("GroupId='" + iGroupId + "'");
+                        if (foundRows_menu.Length != 0)
+                        {
+                            foreach (DataRow dr_menu in foundRows_menu)
+                            {
+                                int iGuestId = Convert.ToInt32(dr_menu["UserId"]);
+                                string iGuestName = Convert.ToString(dr_menu["FirstName"]) + " " + Convert.ToString(dr_menu["LastName"]);
+                                string iCreatorName = Convert.ToString(dr_menu["CreatedName"]);
+                                //Getting GuestParentName///////
+                                DataTable tbl_Parent = ocGuest.GetCompParentName(iGuestId, vEventId);
+                                if (tbl_Parent == null)
+                                {
+                                    throw new Exception(ocGuest.ErrorLog);
+                                }
+                                int iParentId_Guest = 0;
+                                string iParentName_Guest = "";
+                                if (tbl_Parent != null)
+                                {
+                                    foreach (DataRow dr_Parent in tbl_Parent.Rows)
+                                    {
+                                        iParentId_Guest = Convert.ToInt32(dr_Parent["UserId"]);
+                                        iParentName_Guest = Convert.ToString(dr_Parent["FirstName"]) + " " + Convert.ToString(dr_Parent["LastName"]);
+                                    }
+                                }
+
+                                //GuestParentName End//////
+
+                                DataRow[] found;
+                                found = tbl.Select("GuestId='" + iGuestId + "'");
+                                if (found.Length == 0)
+                                {
+                                    tbl.Rows.Add(iGuestId, iGuestName, iCreatorName, iParentId_Guest, iParentName_Guest, iGroupId, sGroupName);
+                                }
+                            }
+
+                        }
+
+                        //GuestDrink
+                        DataRow[] foundRows_drink;
+                        foundRows_drink = tbl__dr_drink.Select("GroupId='" + iGroupId + "'");
+                        if (foundRows_drink.Length != 0)
+                        {
+                            foreach (DataRow dr_drink in foundRows_drink)
+                            {
+                                int iGuestId = Convert.ToInt32(dr_drink["UserId"]);
+                                string iGuestName = Convert.ToString(dr_drink["FirstName"]) + " " + Convert.ToString(dr_drink["LastName"]);
+                                string iCreatorName = Convert.ToString(dr_drink["CreatedName"]);
+                                //Getting GuestParentName///////
+                                DataTable tbl_Parent = ocGuest.GetCompParentName(iGuestId, vEventId);
+                                if (tbl_Parent == null)
+                                {
+                                    throw new Exception(ocGuest.ErrorLog);
+                                }
+                                int iParentId_Guest = 0;
+                                string iParentName_Guest = "";
+
+                                foreach (DataRow dr_Parent in tbl_Parent.Rows)
+                                {
+                                    iParentId_Guest = Convert.ToInt32(dr_Parent["UserId"]);
+                                    iParentName_Guest = Convert.ToString(dr_Parent["FirstName"]) + " " + Convert.ToString(dr_Parent["LastName"]);
+                                }
+
+                                //GuestParentName End//////
+                                DataRow[] found;
+                                found = tbl.Select("GuestId='" + iGuestId + "'");
+                                if (found.Length == 0)
+                                {
+                                    tbl.Rows.Add(iGuestId, iGuestName, iCreatorName, iParentId_Guest, iParentName_Guest, iGroupId, sGroupName);
+                                }
+                            }
+
+                        }
+                    }
+                }
+
+                foreach (DataRow dr in tbl.Rows)
+                {
+                    dic = new Dictionary<string, object>();
+                    dic.Add("GuestId", dr["GuestId"].ToString());
+                    dic.Add("GuestName", dr["GuestName"].ToString());
+                    dic.Add("CreatedBy", dr["CreatedBy"].ToString());
+                    dic.Add("ParentId", dr["ParentId"].ToString());
+                    dic.Add("ParentName", dr["ParentName"].ToString());
+                    dic.Add("GroupId", dr["GroupId"].ToString());
+                    dic.Add("GroupName", dr["GroupName"].ToString());
+
+                    returnvalues.Add(dic);
+                }
+                dic = new Dictionary<string, Object>();
+                dic.Add("GuestList", returnvalues);
+                return giveJson(dic);
+            }
+            catch (Exception ex)
+            {
+                ErrorFlag = true;
+                ErrorLog = "GetRemainingGuestListForMenuDrink" + ex.Message;
+                objErr.GetErrorMessage("GetRemainingGuestListForMenuDrink" + ErrorLog.ToString(), "Wedding");
+                Dictionary<string, String> dicretunval = new Dictionary<string, string>();
+                dicretunval.Add("success", "0");
+                dicretunval.Add("data", ErrorLog);
+                return giveJson(dicretunval);
+            }
+        }
+
+        /// <summary>
+        /// To Get Lock Flag For Menu and Drink
+        /// </summary>
+        /// <param name="vOccId"></param>
+        /// <returns></returns>
+        public String GetLockFlag(Int32 vOccId)
+        {
+            try
+            {
+                Int32 lockflag = ocGuest.GetLockFlag(vOccId);
+                if (lockflag == -1)
+                {
+                    if (ocGuest.ErrorFlag == true)
+                        throw new Exception(ocGuest.ErrorLog);
+                }
+                Dictionary<String, String> dictionarysetevalue = new Dictionary<String, String>();
+                dictionarysetevalue.Add("success", "1");
+                dictionarysetevalue.Add("data", lockflag.ToString());
+                return giveJson(dictionarysetevalue);
+            }
+            catch (Exception ex)
+            {
+                ErrorFlag = true;
+                ErrorLog = "GetLockFlag" + ex.Message;
+                objErr.GetErrorMessage("GetLockFlag" + ErrorLog.ToString(), "Wedding");
+                Dictionary<string, String> dicretunval = new Dictionary<string, string>();
+                dicretunval.Add("success", "0");
+                dicretunval.Add("data", ErrorLog);
+                return giveJson(dicretunval);
+            }
+        }
+
+        /// <summary>
+        /// To Check Lock Status For Menu and Drink
+        /// </summary>
+        /// <param name="vEventId"></param>
+        /// <param name="vOccId"></param>
+        /// <param name="vUserId"></param>
+        /// <returns></returns>
+        public String CheckLockMenuDrink(Int32 vEventId, Int32 vOccId, Int32 vUserId)
+        {
+            try
+            {
+                DataTable tbl_Menu = ocGuest.GetGuestWithMenu(vOccId, vEventId);
+                if (tbl_Menu == null)
+                {
+                    if (ocGuest.ErrorFlag == true)
+                        throw new Exception(ocGuest.ErrorLog);
+                }
+                bool flagm = ProcessGuestMenu(tbl_Menu);
+                if (flagm == false)
+                {
+                    if (ErrorFlag == true)
+                        throw new Exception(ErrorLog);
+                    else
+                    {
+                        Dictionary<String, String> dictionarysetevalue = new Dictionary<String, String>();
+                        dictionarysetevalue.Add("success", "1");
+                        dictionarysetevalue.Add("Flag", "1");//To Lock Menu
+                        return giveJson(dictionarysetevalue);
+                    }
+                }
+                else
+                {
+                    if (flagm == true)
+                    {
+
+                        DataTable tbl_Drink = ocGuest.GetGuestWithDrink(vOccId, vEventId);
+                        if (tbl_Drink == null)
+                        {
+                            if (ocGuest.ErrorFlag == true)
+                                throw new Exception(ocGuest.ErrorLog);
+                        }
+                        bool flagd = ProcessGuestDrink(tbl_Drink);
+                        if (flagd == false)
+                        {
+                            if (ErrorFlag == true)
+                                throw new Exception(ErrorLog);
+                            else
+                            {
+                                Dictionary<String, String> dictionarysetevalue1 = new Dictionary<String, String>();
+                                dictionarysetevalue1.Add("success", "1");
+                                dictionarysetevalue1.Add("Flag", "1");//To Lock Menu
+                                return giveJson(dictionarysetevalue1);
+                            }
+                        }
+                    }
+                }
+
+                Dictionary<String, String> dictionarysetevalue2 = new Dictionary<String, String>();
+                dictionarysetevalue2.Add("success", "1");
+                dictionarysetevalue2.Add("Flag", "0");
+                return giveJson(dictionarysetevalue2);
+            }
+            catch (Exception ex)
+            {
+
+                ErrorFlag = true;
+                ErrorLog = "CheckLockMenuDrink" + ex.Message;
+                objErr.GetErrorMessage("CheckLockMenuDrink" + ErrorLog.ToString(), "Wedding");
+                Dictionary<string, String> dicretunval = new Dictionary<string, string>();
+                dicretunval.Add("success", "0");
+                dicretunval.Add("data", ErrorLog);
+                return giveJson(dicretunval);
+            }
+        }
+
+        public bool ProcessGuestMenu(DataTable tblGstMenu)
+        {
+
+            try
+            {
+                foreach (DataRow dr in tblGstMenu.Rows)
+                {
+                    int iMenuId = Convert.ToInt32(dr["MenuId"]);
+                    if (iMenuId == 0)
+                    {
+                        return false;
+                    }
+                }
+                return true;
+            }
+            catch (Exception ex)
+            {
+                ErrorFlag = true;
+                ErrorLog = "ProcessGuestMenu" + ex.Message;
+                objErr.GetErrorMessage("ProcessGuestMenu" + ErrorLog.ToString(), "Wedding");
+                return false;
+            }
+        }
+
+        public bool ProcessGuestDrink(DataTable tblGstDrink)
+        {
+
+            try
+            {
+                foreach (DataRow dr in tblGstDrink.Rows)
+                {
+                    int iDrinkId = Convert.ToInt32(dr["DrinkId"]);
+                    if (iDrinkId == 0)
+                    {
+                        return false;
+                    }
+                }
+                return true;
+            }
+            catch (Exception ex)
+            {
+                ErrorFlag = true;
+                ErrorLog = "ProcessGuestDrink" + ex.Message;
+                objErr.GetErrorMessage("ProcessGuestDrink" + ErrorLog.ToString(), "Wedding");
+                return false;
+            }
+        }
+
+        /// <summary>
+        /// To Update Fav Guest Flag
+        /// </summary>
+        /// <param name="jGuestId"></param>
+        /// <param name="jStatus"></param>
+        /// <param name="jEventId"></param>
+        /// <returns></returns>
+        public String UpdateFavGuestFlag(Int32 jGuestId, Int32 jStatus, Int32 jEventId)
+        {
+            try
+            {
+                bool updateflag = ocGuest.UpdateFavGuestFlag(jGuestId, jStatus, jEventId);
+                if (updateflag == false)
+                {
+                    if (ocGuest.ErrorFlag == true)
+                        throw new Exception(ocGuest.ErrorLog);
+                }
+
+                Dictionary<String, String> dictionarysetevalue = new Dictionary<String, String>();
+                dictionarysetevalue.Add("success", "1");
+                dictionarysetevalue.Add("data", "");
+                return giveJson(dictionarysetevalue);
+            }
+
+            catch (Exception ex)
+            {
+                ErrorFlag = true;
+                ErrorLog = "UpdateFavGuestFlag" + ex.Message;
+                objErr.GetErrorMessage("UpdateFavGuestFlag" + ErrorLog.ToString(), "Wedding");
+                Dictionary<string, String> dicretunval = new Dictionary<string, string>();
+                dicretunval.Add("success", "0");
+                dicretunval.Add("data", ErrorLog);
+                return giveJson(dicretunval);
+            }
+        }
+
+
+        public String LockMenuDrink(Int32 vOccId, Int32 vCreatedBy)
+        {
+            try
+            {
+                DateTime tdate = System.DateTime.Now;
+                DateTime expdate = Convert.ToDateTime("2100-01-01");
+                bool updateflag = ocGuest.StoreLockOcc(vOccId, 1, tdate, expdate, vCreatedBy, tdate);
+                if (updateflag == false)
+                {
+                    if (ocGuest.ErrorFlag == true)
+                        throw new Exception(ocGuest.ErrorLog);
+                }
+
+                Dictionary<String, String> dictionarysetevalue = new Dictionary<String, String>();
+                dictionarysetevalue.Add("success", "1");
+                dictionarysetevalue.Add("data", "");
+                return giveJson(dictionarysetevalue);
+            }
+            catch (Exception ex)
+            {
+                ErrorFlag = true;
+                ErrorLog = "LockMenuDrink" + ex.Message;
+                objErr.GetErrorMessage("LockMenuDrink" + ErrorLog.ToString(), "Wedding");
+                Dictionary<string, String> dicretunval = new Dictionary<string, string>();
+                dicretunval.Add("success", "0");
+                dicretunval.Add("data", ErrorLog);
+                return giveJson(dicretunval);
+            }
+        }
+        /// <summary>
+        /// To Get Guest List For Manually - Event id wise
+        /// </summary>
+        /// <param name="vUserId"></param>
+        /// <param name="vEventId"></param>
+        /// <returns></returns>
+        public String GetGuestListForManually(Int32 vUserId, Int32 vEventId)
+        {
+            try
+            {
+                ClearErrors();
+                Int32 evnttuserrole = ocGuest.GetUserEventsIdForRole(vUserId, vEventId);
+                if (evnttuserrole == 0)
+                {
+                    if (ocGuest.ErrorFlag == true)
+                        throw new Exception(ocGuest.ErrorLog);
+                }
+                DataTable tbl_UserGrp = ocGuest.GetUserGroupAccess(evnttuserrole, vEventId);
+                if (tbl_UserGrp == null)
+                {
+                    throw new Exception(ocGuest.ErrorLog);
+                }
+                Int32 Couple_GoupId = ocGuest.GetEventGroupIdByGroupName(vEventId, "Couple");
+                if (Couple_GoupId == 0)
+                {
+                    if (ocGuest.ErrorFlag == true)
+                        throw new Exception(ocGuest.ErrorLog);
+                }
+
+                DataTable tbl_Guest = ocGuest.GetGstListByEventId(vEventId);
+                if (tbl_Guest == null)
+                {
+                    if (ocGuest.ErrorFlag == true)
+                        throw new Exception(ocGuest.ErrorLog);
+                }
+
+                List<Dictionary<string, Object>> returnvalues = new List<Dictionary<string, Object>>();
+
+                Dictionary<string, Object> diction, dicGroup, dicguest;
+                foreach (DataRow rw in tbl_UserGrp.Rows)
+                {
+                    int totalguest = 0;
+                    int iGroupId = Convert.ToInt32(rw["GroupId"]);
+                    string sGroupName = Convert.ToString(rw["GroupName"]);
+                    int iAllowedCount = Convert.ToInt32(rw["AllowedCount"]);
+                    if (Couple_GoupId != iGroupId)
+                    {
+                        List<Dictionary<string, Object>> guestlist = new List<Dictionary<string, Object>>();
+                        DataRow[] foundRows_menu;
+                        foundRows_menu = tbl_Guest.Select("GroupId='" + iGroupId + "'");
+                        if (foundRows_menu.Length != 0)
+                        {
+                            dicGroup = new Dictionary<string, object>();
+                            dicGroup.Add("GroupId", Convert.ToString(iGroupId));
+                            dicGroup.Add("GroupName", sGroupName);
+                            dicGroup.Add("AllowedCount", Convert.ToString(iAllowedCount));
+                            foreach (DataRow dr_menu in foundRows_menu)
+                            {
+                                dicguest = new Dictionary<string, Object>();
+
+                                int iGuestId = Convert.ToInt32(dr_menu["GuestId"]);
+                                string iGuestFName = Convert.ToString(dr_menu["FirstName"]);
+                                string iGuestLName = Convert.ToString(dr_menu["LastName"]);
+                                string iCreatorName = Convert.ToString(dr_menu["CreatedName"]);
+                                //Getting GuestParentName///////
+                                DataTable tbl_Parent = ocGuest.GetCompParentName(iGuestId, vEventId);
+                                if (tbl_Parent == null)
+                                {
+                                    throw new Exception(ocGuest.ErrorLog);
+                                }
+                                Int32 iParentId_Guest = 0;
+                                String iParentName_Guest = "";
+                                foreach (DataRow dr_Parent in tbl_Parent.Rows)
+                                {
+                                    iParentId_Guest = Convert.ToInt32(dr_Parent["UserId"]);
+                                    iParentName_Guest = Convert.ToString(dr_Parent["FirstName"]) + " " + Convert.ToString(dr_Parent["LastName"]);
+                                }
+                                //GuestParentName End//////
+                                dicguest.Add("GuestId", iGuestId.ToString());
+                                dicguest.Add("FirstName", iGuestFName);
+                                dicguest.Add("LastName", iGuestLName);
+                                dicguest.Add("CreatedBy", iCreatorName);
+                                dicguest.Add("ParentId", Convert.ToString(iParentId_Guest));
+                                dicguest.Add("ParentName", iParentName_Guest);
+                                guestlist.Add(dicguest);
+                                totalguest++;
+                            }
+                            dicGroup.Add("TotalGuest", totalguest.ToString());
+                            dicGroup.Add("Guest", guestlist);
+                            returnvalues.Add(dicGroup);
+                        }
+                    }
+                }
+
+                diction = new Dictionary<string, Object>();
+                diction.Add("GroupList", returnvalues);
+                return giveJson(diction);
+            }
+
+            catch (Exception ex)
+            {
+                cErrorFlag = true;
+                cErrorLog = "GetGuestListForManually :" + ex.Message;
+                Dictionary<String, String> dicretunval = new Dictionary<String, String>();
+                dicretunval.Add("success", "0");
+                dicretunval.Add("data", cErrorLog);
+                return giveJson(dicretunval);
+            }
+        }
+
+        /// <summary>
+        /// To Get Guest List
+        /// </summary>
+        /// <param name="vRSVPSchId"></param>
+        /// <param name="vUserId"></param>
+        /// <param name="vEventId"></param>
+        /// <returns></returns>
+        public String GetGuestList(Int32 vRSVPSchId, Int32 vUserId, Int32 vEventId, Int32 vSchType)
+        {
+            try
+            {
+                ClearErrors();
+                Int32 evnttuserrole = ocGuest.GetUserEventsIdForRole(vUserId, vEventId);
+                if (evnttuserrole == 0)
+                {
+                    if (ocGuest.ErrorFlag == true)
+                        throw new Exception(ocGuest.ErrorLog);
+                }
+                DataTable tbl_UserGrp = ocGuest.GetUserGroupAccess(evnttuserrole, vEventId);
+                if (tbl_UserGrp == null)
+                {
+                    throw new Exception(ocGuest.ErrorLog);
+                }
+
+                DataTable tbl_Guest = ocGuest.GetGuestByRSVPSchId(vRSVPSchId);
+                if (tbl_Guest == null)
+                {
+                    if (ocGuest.ErrorFlag == true)
+                        throw new Exception(ocGuest.ErrorLog);
+                }
+
+                List<Dictionary<string, Object>> returnvalues = new List<Dictionary<string, Object>>();
+
+                Dictionary<string, Object> diction, dicGroup, dicguest, dicsent;
+                foreach (DataRow rw in tbl_UserGrp.Rows)
+                {
+                    int totalguest = 0;
+                    int iGroupId = Convert.ToInt32(rw["GroupId"]);
+                    string sGroupName = Convert.ToString(rw["GroupName"]);
+                    int iAllowedCount = Convert.ToInt32(rw["AllowedCount"]);
+                    List<Dictionary<string, Object>> guestlist = new List<Dictionary<string, Object>>();
+                    DataRow[] foundRows_menu;
+                    foundRows_menu = tbl_Guest.Select("GroupId='" + iGroupId + "'");
+                    if (foundRows_menu.Length != 0)
+                    {
+                        dicGroup = new Dictionary<string, object>();
+                        dicGroup.Add("GroupId", Convert.ToString(iGroupId));
+                        dicGroup.Add("GroupName", sGroupName);
+                        dicGroup.Add("AllowedCount", Convert.ToString(iAllowedCount));
+                        foreach (DataRow dr_menu in foundRows_menu)
+                        {
+                            dicguest = new Dictionary<string, Object>();
+
+                            int iGuestId = Convert.ToInt32(dr_menu["GuestId"]);
+                            string iGuestFName = Convert.ToString(dr_menu["FirstName"]);
+                            string iGuestLName = Convert.ToString(dr_menu["LastName"]);
+                            string iCreatorName = Convert.ToString(dr_menu["CreatedName"]);
+                            //Getting GuestParentName///////
+                            DataTable tbl_Parent = ocGuest.GetCompParentName(iGuestId, vEventId);
+                            if (tbl_Parent == null)
+                            {
+                                throw new Exception(ocGuest.ErrorLog);
+                            }
+                            Int32 iParentId_Guest = 0;
+                            String iParentName_Guest = "";
+                            foreach (DataRow dr_Parent in tbl_Parent.Rows)
+                            {
+                                iParentId_Guest = Convert.ToInt32(dr_Parent["UserId"]);
+                                iParentName_Guest = Convert.ToString(dr_Parent["FirstName"]) + " " + Convert.ToString(dr_Parent["LastName"]);
+                            }
+                            //GuestParentName End//////
+                            dicguest.Add("GuestId", iGuestId.ToString());
+                            dicguest.Add("FirstName", iGuestFName);
+                            dicguest.Add("LastName", iGuestLName);
+                            dicguest.Add("CreatedBy", iCreatorName);
+                            dicguest.Add("ParentId", Convert.ToString(iParentId_Guest));
+                            dicguest.Add("ParentName", iParentName_Guest);
+                            List<Dictionary<string, Object>> sent = new List<Dictionary<string, Object>>();
+                            DataTable tblsent = ocGuest.GetSentTimeByTempIdAndGuestID(vRSVPSchId, iGuestId, vSchType);
+                            if (tblsent == null)
+                            {
+                                if (ocGuest.ErrorFlag == true)
+                                    throw new Exception(ocGuest.ErrorLog);
+                            }
+                            foreach (DataRow dr in tblsent.Rows)
+                            {
+                                dicsent = new Dictionary<string, Object>();
+                                DateTime dt = Convert.ToDateTime(dr["DateTime"]);
+                                dicsent.Add("Time", dt.ToString("dd-MM-yyyy hh:mm tt"));
+                                sent.Add(dicsent);
+                            }
+                            dicguest.Add("SentTime", sent);
+                            guestlist.Add(dicguest);
+                            totalguest++;
+                        }
+                        dicGroup.Add("TotalGuest", totalguest.ToString());
+                        dicGroup.Add("Guest", guestlist);
+                        returnvalues.Add(dicGroup);
+                    }
+                }
+
+                diction = new Dictionary<string, Object>();
+                diction.Add("GroupList", returnvalues);
+                return giveJson(diction);
+            }
+
+            catch (Exception ex)
+            {
+                cErrorFlag = true;
+                cErrorLog = "GetGuestList :" + ex.Message;
+                Dictionary<String, String> dicretunval = new Dictionary<String, String>();
+                dicretunval.Add("success", "0");
+                dicretunval.Add("data", cErrorLog);
+                return giveJson(dicretunval);
+            }
+        }
     }
 }
