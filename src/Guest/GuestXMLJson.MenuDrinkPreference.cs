@@ -669,6 +669,18 @@ namespace Guest
                     }
                 }
 
+                if (vCompGuestEventId == 0)
+                {
+                    vCompGuestEventId = ocGuest.GetCompUserEventsId(vGuestId, vEventId, vCompGuestType);
+                    if (vCompGuestEventId == 0)
+                    {
+                        if (ocGuest.ErrorFlag)
+                        {
+                            throw new Exception(ocGuest.ErrorLog);
+                        }
+                    }
+                }
+
                 //Store GuestOccMenuDrink
                 bool vGuestOccMenuDrinkFlag = ocGuest.StoreGuestOccMenuDrink(vCompGuestEventId, 0);
                 if (!vGuestOccMenuDrinkFlag)
@@ -686,18 +698,6 @@ namespace Guest
                     if (ocGuest.ErrorFlag)
                     {
                         throw new Exception(ocGuest.ErrorLog);
-                    }
-                }
-
-                if (vCompGuestEventId == 0)
-                {
-                    vCompGuestEventId = ocGuest.GetCompUserEventsId(vGuestId, vEventId, vCompGuestType);
-                    if (vCompGuestEventId == 0)
-                    {
-                        if (ocGuest.ErrorFlag)
-                        {
-                            throw new Exception(ocGuest.ErrorLog);
-                        }
                     }
                 }
 
