@@ -102,7 +102,7 @@ namespace Guest
                     int iGroupId2 = Convert.ToInt32(dw["GroupId"]);
                     String vGroupName = Convert.ToString(dw["GroupName"]);
                     DataRow[] dwGuest;
-                    if (vFilterUserId != "")
+                    if (vFilterUserId != "" && vEventRole != 4)
                     {
                         dwGuest = dtLUserGroupAccessGuest.Select("GuestGroupId='" + iGroupId2 + "' And CreatedBy in (" + vFilterUserId + ")", "FirstName ASC");
                     }

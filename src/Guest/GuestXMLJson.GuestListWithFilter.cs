@@ -1,6 +1,7 @@
 using System.Xml.Xsl;
 using System.Collections.Generic;
 using System.Data;
+using System.Linq;
 using System;
 using System.Web;
 using Budgets;
@@ -193,6 +194,7 @@ namespace Guest
                 {
                     vAlphaChar = "ZYXWVUTSRQPONMLKJIHGFEDCBA";
                 }
+                vAlphaChar += string.Concat(dtEvent.Rows.Cast<DataRow>().Select(guest => char.ToUpper(Convert.ToString(guest["FirstName"]).FirstOrDefault())).Where(c => char.IsLetterOrDigit(c) && vAlphaChar.IndexOf(c) < 0).Distinct());
 
                 List<Dictionary<string, Object>> listalphaChar = new List<Dictionary<string, object>>();
 

@@ -39,6 +39,7 @@ namespace Guest
                 {
                     vOrderString = "ZYXWVUTSRQPONMLKJIHGFEDCBA";
                 }
+                vOrderString += string.Concat(dtGuest.Rows.Cast<DataRow>().Select(guest => char.ToUpper(Convert.ToString(guest["FirstName"]).FirstOrDefault())).Where(c => char.IsLetterOrDigit(c) && vOrderString.IndexOf(c) < 0).Distinct());
 
                 var main = new List<Dictionary<string, object>>();
                 Dictionary<string, object> sub;

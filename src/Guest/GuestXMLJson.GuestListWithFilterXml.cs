@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Linq;
 using System.Xml;
 
 namespace Guest
@@ -27,6 +28,7 @@ namespace Guest
                 {
                     strOrderByAlphabate = "ZYXWVUTSRQPONMLKJIHGFEDCBA";
                 }
+                strOrderByAlphabate += string.Concat(objGuests.Rows.Cast<DataRow>().Select(guest => char.ToUpper(Convert.ToString(guest["FirstName"]).FirstOrDefault())).Where(c => char.IsLetterOrDigit(c) && strOrderByAlphabate.IndexOf(c) < 0).Distinct());
                 XmlDocument doc = new XmlDocument();
 
                 XmlDeclaration dec = doc.CreateXmlDeclaration("1.0", "utf-8", null);

@@ -118,14 +118,21 @@ namespace Backend.Tests
             // not attending, Z to A; any other answer: everyone, with all their answers
             Assert.Equal("Meera", g.Ids(GuestLists.Json("GetGuestOccListJsonWithFilter", "vEventId", g.Ev, "vOrderBy", 2, "vFOccId", g.Occs, "vFAttend", 2, "vSearchStr", "")));
             Assert.Equal("Ravi,Meera,Anil", g.Ids(GuestLists.Json("GetGuestOccListJsonWithFilter", "vEventId", g.Ev, "vOrderBy", 2, "vFOccId", g.Occs, "vFAttend", 9, "vSearchStr", "Shah")));
+            // a first name that starts with no letter of A to Z is listed under its own first letter
+            int elodie = Fixtures.NewGuest(g.E, "Élodie");
+            Fixtures.Invite(elodie, g.Wed, 1);
+            Assert.Contains("{\"É\":[{\"UserId\":\"" + elodie + "\"", GuestLists.Json("GetGuestOccListJsonWithFilter", "vEventId", g.Ev, "vOrderBy", 1, "vFOccId", g.Wed, "vFAttend", 1, "vSearchStr", ""));
         }
 
         [Fact]
         public void GetGuestOccListJsonWithFilterNewTagsTheFirstOfALetterAndNamesTheTable()
         {
             GuestLists g = new GuestLists();
+            int elodie = Fixtures.NewGuest(g.E, "Élodie");
+            Fixtures.Invite(elodie, g.Wed, 1);
             string body = GuestLists.Json("GetGuestOccListJsonWithFilterNew", "vEventId", g.Ev, "vOrderBy", 1, "vFOccId", g.Wed, "vFAttend", 1, "vSearchStr", "Shah");
             Assert.Equal("Ravi", g.Ids(body));
+            Assert.Contains("\"tag\":\"É\",\"UserId\":\"" + elodie + "\"", body);
             Assert.Contains("\"tag\":\"R\",\"UserId\":\"" + g.Ravi + "\"", body);
             Assert.Contains("\"OccName\":\"Wedding\",\"TableId\":\"", body);
             Assert.Contains("\"TableName\":\"Rose\"", body);
@@ -135,10 +142,13 @@ namespace Backend.Tests
         public void GetGuestOccListWithFilterXmlWritesTheGuestsWithThatAnswer()
         {
             GuestLists g = new GuestLists();
+            int elodie = Fixtures.NewGuest(g.E, "Élodie");
+            Fixtures.Invite(elodie, g.Wed, 0);
             XDocument xml = GuestLists.Xml("GuestXMLJson", "GetGuestOccListWithFilterXML", "vFilePath", "vEventId", g.Ev, "vOrderBy", 1, "vFOccId", g.Occs, "vFAttend", 0, "vSearchStr", "Shah");
             Assert.Equal("Anil,Ravi", g.Ids(xml));
-            Assert.Equal(2, xml.Descendants("Guest").Count());
-            Assert.Equal("Wedding,Mehendi", GuestLists.All(xml, "OccName"));
+            Assert.Equal(3, xml.Descendants("Guest").Count());
+            Assert.Contains(elodie.ToString(), GuestLists.All(xml, "UserId"));
+            Assert.Equal("Wedding,Mehendi,Wedding", GuestLists.All(xml, "OccName"));
         }
 
         [Fact]
@@ -155,7 +165,7 @@ namespace Backend.Tests
         }
 
         [Fact]
-        public void GetGuestOccListFilterListsACoPlannersOwnGuests()
+        public void GetGuestOccListFilterAndGetEventAllUserListACoPlannersOwnGuests()
         {
             GuestLists g = new GuestLists();
             int planner = Convert.ToInt32(AddGuestTests.Call("/GuestXMLJson/StoreGuestDetails",
@@ -170,6 +180,9 @@ namespace Backend.Tests
             Assert.Contains("\"UserId\":\"" + kiran + "\",\"UserName\":\"Kiran Shah\"", body);
             Assert.Contains("\"FavoriteFlag\":\"0\"", body);
             Assert.Equal("", g.Ids(body));
+            // filtered by who added them
+            body = GuestLists.Json("GetEventAllUser", "vEventId", g.Ev, "vUserId", planner, "vFOccId", g.Wed, "vOrderBy", 1, "vFAttend", 0, "vFilterUserId", planner);
+            Assert.Contains("\"UserId\":\"" + kiran + "\",\"UserName\":\"Kiran Shah\"", body);
         }
 
         [Fact]
